@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class AssetReferenceSO : ScriptableObject
+{
+    public Object asset;
+
+}

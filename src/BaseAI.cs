@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Base AI for all game objects
+/// </summary>
+public class BaseAI : MonoBehaviour
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class BuildingAnimationCurveAttribute : PropertyAttribute
+{
+    public string label;
+
+    public CurveColor color;
+}

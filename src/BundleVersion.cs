@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class BundleVersion
+{
+    public string name;
+    public int version;
+}

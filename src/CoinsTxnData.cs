@@ -1,0 +1,7 @@
+public class CoinsTxnData {
+    public string sourceId;
+    public string category;
+    public int amount;
+    public int level;
+    public int coinsBalance;
+}

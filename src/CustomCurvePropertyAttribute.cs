@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CustomCurvePropertyAttribute : PropertyAttribute
+{
+    public string easeParamName;
+}

@@ -1,0 +1,16 @@
+public class CustomizationRequirement : BaseRequirement
+{
+    public CustomizationRequirement(string objectId, string skinId)
+    {
+        ObjectId = objectId;
+        SkinId = skinId;
+    }
+
+    public string ObjectId { get; private set; }
+    public string SkinId { get; private set; }
+
+    public override bool IsCompleted()
+    {
+        return false;
+    }
+}

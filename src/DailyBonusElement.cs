@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class DailyBonusElement
+{
+    public int dayId;
+
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

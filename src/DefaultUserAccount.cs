@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class DefaultUserAccount : UserAccount
+{
+	public DefaultUserAccount() : base()
+	{
+	}
+
+	public override string GetId()
+	{
+		return SystemInfo.deviceUniqueIdentifier;
+	}
+
+	public override string GetToken()
+	{
+		return SystemInfo.deviceUniqueIdentifier;
+	}
+}

@@ -1,0 +1,70 @@
+using System;
+using System.Linq;
+using UnityEngine;
+
+public class DressReward : BaseReward
+{
+    public DressReward(string dressId)
+    {
+        DressId = dressId;
+    }
+
+    public string DressId { get; private set; }
+
+    public override string GetUIPrefabName()
+    {
+        throw new NotImplementedException();
+    }
+
+    public override void ReceiveReward(bool purchase = false, bool ignoreSave = false)
+    {
+        var skin = GameController.Instance.MagicBox.GetCharacterSkinByName(DressId);
+        if (skin != null)
+        {
+            skin.Unlocked = true;
+            AnalyticsController.Instance.TrackChallangeSkinUnlocked(DressId);
+        }
+        else if (ResourceManager.GetGeneralSettings().DebugMode)
+            Debug.LogErrorFormat("Reward is received but Skin id: {0} not found in character", DressId);
+
+        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "GardenScene")
+            GameController.Instance.AddActionOnGardenLoad(() =>
+            {
+                OpenMagicBox();
+            });
+    }
+
+    public override bool IsReceivableFromDCh()
+    {
+        var skin = GameController.Instance.MagicBox.GetCharacterSkinByName(DressId);
+        return skin != null && !skin.Unlocked;
+    }
+
+    public override bool IsReceivableFromRoulette()
+    {
+        var skin = GameController.Instance.MagicBox.GetCharacterSkinByName(DressId);
+        return skin != null && !skin.Unlocked;
+    }
+
+    public override string GetAnalyticsName()
+    {
+        return DressId;
+    }
+
+    private void OpenMagicBox()
+    {
+        UIMainController.Instance.NotifyActiveWindows(new UIEventsArgs() { eventType = UIEventType.MagicBoxUpdated });
+        GameController.Instance.GardenSceneGameEventsQueue.Enqueue(new ShowPopupGameEvent<UIMagicBoxWindow>("MagicBox", x => {
+            Debug.LogError("Open magic box from dress reward " + DressId);
+            UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").ForceOpenMagicBox();
+            x.OpenJournalWardrobeTab(true);
+            var item = x.wardrobeContainer.GetAllItems().FirstOrDefault(a => a.Value.Origin.Id.Equals(DressId)).Value;
+            if (item != null)
+                item.transform.SetAsFirstSibling();
+
+            var dC = GameController.Instance.DailyChallenges;
+            dC.ChangeFUEStep(DailyChallengeSystem.FUEsStep.WonDc);
+            InvokeHelper.Invoke(()=>dC.ShowFUE("dc_win", new DCFUEParams() { SkinName = DressId }), 0.85f);
+        }, GameEventsPriority.Highest, "challenhge_reward"));
+    }
+}

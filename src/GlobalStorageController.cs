@@ -1,0 +1,27 @@
+using GameDevWare.Serialization;
+using GameDevWare.Serialization.MessagePack;
+using UnityEngine;
+
+public class GlobalStorageController
+{
+    private static GlobalStorageController _instance;
+
+    public static GlobalStorageController Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new GlobalStorageController();
+            }
+            return _instance;
+        }
+    }
+
+    public LocalStorage LocalStorage { get; private set; }
+
+    public GlobalStorageController()
+    {
+        LocalStorage = new LocalStorage();
+    }
+}

@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+
+using UnityEngine;
+using UnityEngine.UI;
+
+[AddComponentMenu("UI/Effects/Gradient")]
+public class Gradient : BaseMeshEffect
+{
+    public Color32 topColor = Color.white;
+    public Color32 bottomColor = Color.black;
+
+    public override void ModifyMesh(VertexHelper helper)
+    {
+        if (!IsActive() || helper.currentVertCount == 0)
+        {
+            return;
+        }
+
+        List<UIVertex> vertexList = new List<UIVertex>();
+        helper.GetUIVertexStream(vertexList);
+
+        float bottomY = vertexList[0].position.y;
+        float topY = vertexList[0].position.y;
+
+        for (int i = 1; i < vertexList.Count; i++)
+        {
+            float y = vertexList[i].position.y;
+            if (y > topY)
+            {
+                topY = y;
+            }
+            else if (y < bottomY)
+            {
+                bottomY = y;
+            }
+        }
+
+        float height = topY - bottomY;
+
+        var vertex = new UIVertex();
+        for (int i = 0; i < helper.currentVertCount; i++)
+        {
+            helper.PopulateUIVertex(ref vertex, i);
+            vertex.color = Color32.Lerp(bottomColor, topColor, (vertex.position.y - bottomY) / height);
+            helper.SetUIVertex(vertex, i);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+    [System.Serializable]
+    public class InputSaveItem
+    {
+        public string id;
+        public string value;
+    }

@@ -1,0 +1,8 @@
+public class MailEventArgs : GameEventArgs
+{
+    public MailEventArgs()
+    {
+    }
+
+    public string MailId { get; set; }
+}

@@ -1,0 +1,7 @@
+using System;
+
+	[Serializable]
+	public class MailSaveItem
+    {
+		public string Name;
+	}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace Match3Engine {
+    public class InfinityLevelFinishHandler : LevelFinishHandler {        
+    }
+}

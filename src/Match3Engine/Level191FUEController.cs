@@ -1,0 +1,13 @@
+/*
+ * Adds no members and uses FUEController's tutorial flow as is.
+ */
+using Match3Engine.NewFUE;
+using UnityEngine;
+
+namespace Match3Engine
+{
+    public class Level191FUEController : FUEController
+    {
+
+    }
+}

@@ -1,0 +1,12 @@
+/*
+ * Runs the base FUEController tutorial flow with no added behaviour.
+ */
+using Match3Engine.NewFUE;
+using UnityEngine;
+
+namespace Match3Engine
+{
+    public class Level237FUEController : FUEController
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Match3Engine.NewFUE
+{
+    public class AdditionalHandItem : AdditionalItem
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Match3Engine.NewFUE
+{
+    public class SpecialStepFieldDataAttribute : PropertyAttribute
+    {
+    }
+}

@@ -1,0 +1,17 @@
+/*
+ * Tutorial controller for timed levels; every behavior comes unchanged from FUEController.
+ */
+using DG.Tweening;
+using Match3Engine.NewFUE;
+using UnityEngine;
+
+namespace Match3Engine
+{
+	public class TimeLevelFUEController : FUEController
+	{
+        public TimeLevelFUEController()
+		{
+            
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace Match3Level
+{
+    using System.Xml.Serialization;
+
+    public class FruitsBasketGoal
+    {
+        [XmlAttribute("sum")]
+        public int count;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Match3Level
+{
+    public class GoalYogurt
+    {
+
+    }
+}

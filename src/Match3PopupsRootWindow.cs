@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Match3PopupsRootWindow : UIBaseWindow
+{
+    public Match3PopupsRootWindow()
+    {
+    }
+}

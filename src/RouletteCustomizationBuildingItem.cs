@@ -1,0 +1,26 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "RouletteItem", menuName = "Scriptable Objects/Roulette Item/Building Customization")]
+public class RouletteCustomizationBuildingItem : RouletteItem
+{
+	[Header("Building id:")]
+	[SerializeField]
+	private string _buildingId;
+
+	[SerializeField]
+	private string _skinId;
+
+	[SerializeField]
+	private string _imageName;
+
+	public override BaseReward CreateChildReward()
+	{
+		return new SimpleCustomizationReward(_buildingId, _skinId);
+	}
+
+	public override Sprite GetUIRouletteSprite()
+	{
+		return MonoSingleton<AssetBundlesLoader>
+			.Instance.GetResourceAsset<Sprite>("commonresources", "Customization/Roulette", _imageName, "png", true);
+	}
+}

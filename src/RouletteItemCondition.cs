@@ -1,0 +1,18 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public abstract class RouletteItemCondition
+{
+	[SerializeField]
+	protected string _conditionValue;
+	[SerializeField]
+	private bool _check;
+
+	public bool Check()
+	{
+		return !_check || CheckCondition();
+	}
+
+	protected abstract bool CheckCondition();
+}

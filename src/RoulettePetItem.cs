@@ -1,0 +1,28 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "RouletteItem", menuName = "Scriptable Objects/Roulette Item/Pet")]
+public class RoulettePetItem : RouletteItem
+{
+	[Header("Animal:")]
+	[SerializeField]
+	private string _animalId;
+
+	public string AnimalId
+	{
+		get
+		{
+			return _animalId;
+		}
+	}
+
+	public override Sprite GetUIRouletteSprite()
+	{
+		return MonoSingleton<AssetBundlesLoader>
+			.Instance.GetResourceAsset<Sprite>("commonresources", "Pets", _animalId, "png", true);
+	}
+
+	public override BaseReward CreateChildReward()
+	{
+		return new SimpleAnimalReward(_animalId);
+	}
+}

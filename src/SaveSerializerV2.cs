@@ -1,0 +1,3 @@
+public class SaveSerializerV2 : SaveSerializerV1
+{
+}

@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class StreamingAssetsBundlesVersions : ScriptableObject
+{
+	public List<BundleVersion> versions;
+}

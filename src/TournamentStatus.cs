@@ -1,0 +1,8 @@
+/// <summary>
+/// Lifecycle state of a tournament.
+/// </summary>
+public enum TournamentStatus
+{
+    Active,
+    Finished
+}

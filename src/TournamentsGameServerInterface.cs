@@ -1,0 +1,6 @@
+public class TournamentsGameServerInterface : BaseGameServerInterface
+{
+	public TournamentsGameServerInterface(GameServerAPI api) : base(api)
+	{
+	}
+}

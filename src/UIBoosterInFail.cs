@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+
+public class UIBoosterInFail : MonoBehaviour
+{
+    public TextMeshProUGUI Label;
+    public Image Image;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class UIBuildingIconWaitingForButtonState : UIBuildingIconBase
+{ 
+
+    public override BuildingIconType GetIconType()
+    {
+        return BuildingIconType.WaitingForButton;
+    }
+}

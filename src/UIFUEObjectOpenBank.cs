@@ -1,0 +1,20 @@
+using Assets.Scripts.Core;
+using UnityEngine;
+
+public class UIFUEObjectOpenBank : UIRichFUEObject
+{
+	public override void SwitchStage(int stageIndex)
+	{
+		base.SwitchStage(stageIndex);
+
+		if (stageIndex == 1)
+		{
+			StorageController.Instance.IAPHistory.IsBankFUEShowed = true;
+		}
+	}
+
+	public void OnBankButtonClick()
+	{
+		SwitchStage(1);
+	}
+}

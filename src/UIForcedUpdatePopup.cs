@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class UIForcedUpdatePopup : UISimplePopupWindow {
+    public void OnDownloadButtonClick() {
+        AppUtils.OpenLinkInNewTab("https://play.google.com/store/apps/details?id=com.example.familyyards", false);
+    }
+}

@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using FacebookSocialPlatform;
+
+public class UIFriendsContainer : UIContainerWithPool<UIFriend, Friend> {
+	
+    protected override string GetKey( Friend origin )
+    {
+        return origin.FriendInfo.FriendId;
+    }
+
+	public void UpdateContainer(IEnumerable<FBFriend> list)
+	{
+		ClearAllItems();
+		
+		foreach (FBFriend fbFriend in list)
+		{
+			var friend = new Friend();
+			friend.FriendInfo = fbFriend;
+			Add( friend );
+		}
+	}
+
+    public void ClearAllItems()
+    {
+        Clear();
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+[RequireComponent(typeof(Image))]
+public class UIImageGrayscale : MonoBehaviour
+{
+    public void EnableGrayscale(bool enable)
+    {
+        Image component = GetComponent<Image>();
+        component.material = (enable ? ResourceManager.GetResource<Material>("UIGrayscale", string.Empty) : null);
+    }
+}

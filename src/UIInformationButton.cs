@@ -1,0 +1,24 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UIInformationButton : MonoBehaviour
+{
+    public string contentID;
+    public GameObject informationTarget;
+    
+    
+    public void Click()
+    {
+        if (string.IsNullOrEmpty(contentID)) {
+            if (informationTarget != null) {
+                contentID = informationTarget.GetComponent<IInformative>().GetInformationID();
+            }
+            if(string.IsNullOrEmpty(contentID))
+                return;
+        }
+        
+        UIInformationPopup informationPopup = UIMainController.Instance.GetWindow<UIInformationPopup>("InformationPopup");
+        informationPopup.Initialize(contentID, this.gameObject);
+        informationPopup.OpenPopup(x => { });
+    }
+}

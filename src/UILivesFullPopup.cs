@@ -1,0 +1,10 @@
+using DevToDev.Analytics;
+
+
+using TMPro;
+
+using UnityEngine;
+
+public class UILivesFullPopup : UIPopupWindow
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine.UI;
+using UnityEngine;
+
+public class UIPonyComingSoon : UIBaseWindow
+{
+}

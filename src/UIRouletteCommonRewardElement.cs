@@ -1,0 +1,26 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UIRouletteCommonRewardElement : UIBaseRouletteRewardElement
+{
+    [SerializeField]
+    private Image _customImage;
+    
+    public override BaseReward GetRewardFromRewardList(RewardsList rl)
+    {
+        return rl.Rewards.FirstOrDefault(x => x is RouletteItemReward);
+    }
+
+    public override void SetData(BaseReward br)
+    {
+        base.SetData(br);    
+        RouletteItemReward trowOutReward = br as RouletteItemReward;
+        
+        if (trowOutReward == null)
+            return;
+        
+        _customImage.sprite = trowOutReward.GetUIRouletteSprite();
+        _customImage.SetNativeSize();
+    }
+}

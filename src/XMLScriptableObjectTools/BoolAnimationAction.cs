@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+using CharacterSystem;
+using Districts;
+using UnityEngine;
+
+namespace XMLScriptableObjectTools
+{
+    public class BoolAnimationAction : ScActionBase
+    {
+        public string CharacterName;
+        public string Animation;
+        public int DirectionToLook;
+        public bool IsPlayAnimation;
+
+        private BaseCharacter character;
+        private List<AnimationObject> animationObjects;
+
+        public BoolAnimationAction()
+        {
+
+        }
+
+        public override void Start()
+        {
+            base.Start();
+
+            PlayBoolAnimation();
+            Finish();
+        }
+
+        public override void ForceFinish()
+        {
+            base.ForceFinish();
+
+            if (!IsPlayAnimation)
+            {
+                PlayBoolAnimation();
+            }
+        }
+
+        private void PlayBoolAnimation()
+        {
+            character = GameController.Instance.Characters.GetCharacterByName(CharacterName);
+            if (character != null)
+            {
+                character.MovementController.SetDirection(DirectionToLook);
+                character.AnimController.PlayBoolAnimation(Animation, IsPlayAnimation);
+            }
+            else
+            {
+                animationObjects =  new List<AnimationObject>();
+                animationObjects = GameController.Instance.GetAnimationObjectByName(CharacterName);
+                if (animationObjects != null && animationObjects.Count > 0)
+                {
+                    foreach (var animObject in animationObjects)
+                    {
+                        animObject.MovementController.SetDirection(DirectionToLook);
+                        animObject.AnimController.PlayBoolAnimation(Animation, IsPlayAnimation);
+                    }
+                }
+            }
+        }
+    }
+}
