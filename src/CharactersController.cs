@@ -3,7 +3,6 @@ using Assets.Scripts.Core;
 using Assets.Scripts.Cutscene;
 using CharacterSystem;
 using Designer.Interfaces;
-using Toggle;
 using UnityEngine;
 
 public class CharactersController : IGameUnit

@@ -136,6 +136,11 @@ public class ExtendedDataMemberAttribute : Attribute
         this.options = pOptions;
         this.overrideDeserializeType = pOverrideDeserializeType;
     }
+
+    public ExtendedDataMemberAttribute(string pName, DataMemberSerializationOptions pOptions)
+        : this(pName, null, pOptions)
+    {
+    }
 }
 
 public class ExtendedDataMemberSerializer<T> : DataMemberSerializer<T>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using DevToDev.Analytics;
 using FacebookSocialPlatform;
 using TMPro;
 using UnityEngine;

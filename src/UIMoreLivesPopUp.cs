@@ -1,6 +1,5 @@
 using System;
 using Assets.Scripts.Core;
-using DevToDev.Analytics;
 using TMPro;
 using UnityEngine;
 

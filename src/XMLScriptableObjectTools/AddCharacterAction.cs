@@ -1,7 +1,6 @@
 using UnityEngine;
 using Assets.Scripts.Core;
 using CharacterSystem;
-using Districts;
 using System.Linq;
 
 namespace XMLScriptableObjectTools

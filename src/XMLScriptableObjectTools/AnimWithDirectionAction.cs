@@ -1,5 +1,4 @@
 using CharacterSystem;
-using Districts;
 using UnityEngine;
 
 namespace XMLScriptableObjectTools

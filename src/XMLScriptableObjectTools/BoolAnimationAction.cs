@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using CharacterSystem;
-using Districts;
 using UnityEngine;
 
 namespace XMLScriptableObjectTools

@@ -3,7 +3,6 @@
  * that mail to open in a popup, and when the popup closes it claims the mail and tracks the
  * chapter as restored. Both Start and the popup callback call Finish.
  */
-using Analytics;
 using UnityEngine;
 
 namespace XMLScriptableObjectTools

@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using Assets.Scripts.Quests;
-using Districts;
 using UnityEngine;
 
 

@@ -1,7 +1,5 @@
 using System.Xml;
 using System;
-using Ara;
-using Districts;
 using Assets.Scripts.Quests;
 using System.Collections.Generic;
 using UnityEngine;

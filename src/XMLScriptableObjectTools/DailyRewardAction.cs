@@ -4,8 +4,6 @@
  * the reward, so a skipped step still queues the mail.
  */
 using Assets.Scripts.Core;
-using Assets.Scripts.Utils;
-using Analytics;
 using UnityEngine;
 
 namespace XMLScriptableObjectTools

@@ -5,7 +5,6 @@
  * control back to the base step.
  */
 using System.Linq;
-using SimpleXMLScriptableObjects;
 using UnityEngine;
 
 namespace XMLScriptableObjectTools

@@ -6,7 +6,6 @@
  * frame.
  */
 using System.Linq;
-using SimpleXMLScriptableObjects;
 using UnityEngine;
 
 namespace XMLScriptableObjectTools

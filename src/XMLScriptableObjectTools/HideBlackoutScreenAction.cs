@@ -2,7 +2,6 @@
  * Hides the game window's blackout screen and ends the quest step once its GameObject has become
  * inactive, so the quest waits for the hide to complete.
  */
-using SimpleXMLScriptableObjects;
 
 namespace XMLScriptableObjectTools
 {

@@ -4,7 +4,6 @@
  * reports Closed, and Finish then restores the default panel. A forced finish does every step at
  * once.
  */
-using SimpleXMLScriptableObjects;
 
 namespace XMLScriptableObjectTools
 {

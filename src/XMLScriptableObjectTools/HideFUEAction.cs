@@ -2,7 +2,6 @@
  * Unloads the tutorial (FUE) stage named by stageName from the game FUE window and finishes in the
  * same frame.
  */
-using SimpleXMLScriptableObjects;
 
 namespace XMLScriptableObjectTools
 {

@@ -2,7 +2,6 @@
  * Hides the character dialogue bubble and panel, then keeps the quest step open until the dialogue
  * window's hide animation stops playing.
  */
-using SimpleXMLScriptableObjects;
 
 namespace XMLScriptableObjectTools
 {

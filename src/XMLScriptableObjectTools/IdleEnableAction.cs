@@ -2,7 +2,6 @@
  * Turns a named character's AI idle behaviour on or off according to enable and finishes in the
  * same frame. A forced finish applies the same setting.
  */
-using SimpleXMLScriptableObjects;
 using UnityEngine;
 
 namespace XMLScriptableObjectTools

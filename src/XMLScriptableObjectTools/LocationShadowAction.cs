@@ -2,7 +2,6 @@
  * Changes a location's shadow to the given side through the locations controller and finishes
  * immediately. An empty location name does nothing.
  */
-using SimpleXMLScriptableObjects;
 using UnityEngine;
 
 namespace XMLScriptableObjectTools

@@ -3,7 +3,6 @@
  * same frame. When it is true, the step stays active until the journal window is completely
  * closed, so the quest waits for the player to close it.
  */
-using SimpleXMLScriptableObjects;
 
 namespace XMLScriptableObjectTools
 {

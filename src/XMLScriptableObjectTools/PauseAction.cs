@@ -2,7 +2,6 @@
  * Holds the quest step either for Duration seconds or until the player presses the dialogue
  * window's accept button, chosen by WaitForAnyKey.
  */
-using SimpleXMLScriptableObjects;
 using UnityEngine;
 
 namespace XMLScriptableObjectTools

@@ -2,7 +2,6 @@
  * Removes the named character from the scene and finishes immediately; a forced finish removes it
  * too.
  */
-using SimpleXMLScriptableObjects;
 using UnityEngine;
 
 namespace XMLScriptableObjectTools

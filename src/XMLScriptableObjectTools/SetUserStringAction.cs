@@ -5,7 +5,6 @@
  * completely closed. If the step is forced to end, defaultValue is stored instead, so the key
  * always holds a value afterwards.
  */
-using SimpleXMLScriptableObjects;
 
 namespace XMLScriptableObjectTools
 {

@@ -2,7 +2,6 @@
  * Grants a booster and schedules its unlock tutorial, but only when the booster type is unlocked
  * and the player holds none.
  */
-using SimpleXMLScriptableObjects;
 using UnityEngine;
 
 namespace XMLScriptableObjectTools

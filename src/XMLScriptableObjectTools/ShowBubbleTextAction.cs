@@ -2,7 +2,6 @@
  * Shows a localized speech bubble over a named character for Duration seconds, then hides it when
  * the step ends. A forced finish also hides it.
  */
-using SimpleXMLScriptableObjects;
 using UnityEngine;
 
 namespace XMLScriptableObjectTools

@@ -2,7 +2,6 @@
  * Starts a cut-scene from the game UI unless the character dialogue window is already visible. It
  * then keeps the quest step open until that dialogue window's state is Closed.
  */
-using SimpleXMLScriptableObjects;
 
 namespace XMLScriptableObjectTools
 {

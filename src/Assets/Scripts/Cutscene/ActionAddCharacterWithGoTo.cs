@@ -34,7 +34,7 @@ namespace Assets.Scripts.Cutscene
 
         private void AddCharacterWithGoTo()
         {
-            BaseCharacter characterByName = GameController.Instance.GetCharacterByName(characterName);
+            BaseCharacter characterByName = GameController.Instance.Characters.GetCharacterByName(characterName);
             if (characterByName != null)
             {
                 float num = Vector3.Distance(characterByName.GetPosition(), gotoPosition);
@@ -47,7 +47,7 @@ namespace Assets.Scripts.Cutscene
                 return;
             }
 
-            characterByName = GameController.Instance.CreateCharacterInScene((String.IsNullOrEmpty(characterPrefabName)) ? characterName : characterPrefabName, characterPosition, new Vector3(0f, 180f, 0f), true, string.Empty);
+            characterByName = GameController.Instance.Characters.CreateCharacterInScene((String.IsNullOrEmpty(characterPrefabName)) ? characterName : characterPrefabName, characterPosition, new Vector3(0f, 180f, 0f), true, string.Empty);
 
             if (characterByName != null)
             {

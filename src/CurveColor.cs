@@ -1,0 +1,9 @@
+/// <summary>
+/// Colour an editor draws a BuildingAnimationCurve in.
+/// </summary>
+public enum CurveColor
+{
+    Red,
+    Green,
+    Yellow
+}

@@ -1,0 +1,4 @@
+/*
+ * Called with the response of a game-server request whose data is read as JSON.
+ */
+public delegate void GameServerCallback(GameServerResponse response);

@@ -1,0 +1,7 @@
+/// <summary>
+/// A game unit that GameController updates every frame.
+/// </summary>
+public interface IUpdateableUnit
+{
+    void Update();
+}

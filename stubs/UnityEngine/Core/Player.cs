@@ -1,0 +1,91 @@
+// The stand-in's player loop (stands in for the Unity player, not served by any registry): the host and the
+// tests drive frames with Step/Run, and Reset makes a clean engine (no objects, no scenes, time zero).
+using System.IO;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine.StandIn
+{
+    public static class Player
+    {
+        // True once the game has called Application.Quit.
+        public static bool QuitRequested { get { return Application.s_QuitRequested; } }
+
+        // One frame: time moves by 1/60 s; queued scene loads; Start of new behaviours; FixedUpdate steps;
+        // Update; coroutines; LateUpdate; WaitForEndOfFrame; Invoke calls; Destroy; PlayerPrefs written.
+        public static void Step()
+        {
+            Engine.s_InFrame = true;
+            Engine.s_PastEndOfFrame = false;
+            try
+            {
+                Time.BeginFrame();
+                SceneManager.ProcessPending();
+                Engine.RunPendingStarts();
+                while (Time.s_FixedTime + Time.s_FixedDeltaTime <= Time.s_Time + 1e-6)
+                {
+                    Time.s_FixedTime += Time.s_FixedDeltaTime;
+                    Time.s_InFixedUpdate = true;
+                    try
+                    {
+                        Engine.RunLoop(Engine.Loop.FixedUpdate);
+                        Coroutines.Resume(CoroutineWait.FixedUpdate);
+                    }
+                    finally
+                    {
+                        Time.s_InFixedUpdate = false;
+                    }
+                }
+                Engine.RunLoop(Engine.Loop.Update);
+                Coroutines.Resume(CoroutineWait.NextFrame);
+                Engine.RunPendingStarts();
+                Engine.RunLoop(Engine.Loop.LateUpdate);
+                Engine.s_PastEndOfFrame = true;
+                Coroutines.Resume(CoroutineWait.EndOfFrame);
+                Invokes.Run();
+                Engine.ProcessDestroys();
+                Engine.Compact();
+                PlayerPrefs.Flush();
+            }
+            finally
+            {
+                Engine.s_InFrame = false;
+            }
+        }
+
+        public static void Run(int frames)
+        {
+            for (int i = 0; i < frames; i++)
+                Step();
+        }
+
+        // Destroys every object (OnDisable/OnDestroy run), forgets scenes, coroutines, Invokes, loaded resources
+        // and the PlayerPrefs held in memory, and sets time back to zero. The paths set below are kept.
+        public static void Reset()
+        {
+            Engine.s_InFrame = false;
+            Engine.DestroyAll();
+            Coroutines.Clear();
+            Invokes.Clear();
+            SceneManager.Reset();
+            Time.Reset();
+            Resources.ClearCache();
+            PlayerPrefs.Unload();
+            Application.Reset();
+            Object.s_NextInstanceId = 0;
+        }
+
+        public static void SetPersistentDataPath(string path)
+        {
+            PlayerPrefs.Flush();
+            PlayerPrefs.Unload();
+            Application.s_PersistentDataPath = path;
+        }
+
+        // Default: the Resources folder beside the program.
+        public static void SetResourcesPath(string path)
+        {
+            Resources.s_Root = path;
+            Resources.ClearCache();
+        }
+    }
+}

@@ -1,0 +1,58 @@
+// Stand-in for UnityEngine's Input, Touch, TouchPhase and KeyCode (Unity engine, not served by any registry): no keyboard, mouse or touch screen is attached, so nothing is ever pressed.
+namespace UnityEngine
+{
+    public static class Input
+    {
+        private static readonly Touch[] NoTouches = new Touch[0];
+
+        public static int touchCount { get { return NoTouches.Length; } }
+
+        /// <summary>The touch at index; there are none, so any index is out of range.</summary>
+        public static Touch GetTouch(int index)
+        {
+            return NoTouches[index];
+        }
+
+        public static Vector3 mousePosition { get { return Vector3.zero; } }
+
+        public static bool GetMouseButton(int button) { return false; }
+        public static bool GetMouseButtonDown(int button) { return false; }
+
+        public static bool GetKeyDown(KeyCode key) { return false; }
+    }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public float deltaTime { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    public enum TouchPhase
+    {
+        Began = 0,
+        Moved = 1,
+        Stationary = 2,
+        Ended = 3,
+        Canceled = 4
+    }
+
+    public enum KeyCode
+    {
+        None = 0,
+        Return = 13,
+        Escape = 27,
+        Space = 32,
+        F = 102,
+        H = 104,
+        J = 106,
+        K = 107,
+        L = 108,
+        KeypadEnter = 271,
+        Mouse0 = 323,
+        Mouse1 = 324,
+        Mouse2 = 325
+    }
+}

@@ -1,0 +1,146 @@
+// Stand-in for the HTTP transport inside Unity's WWW and UnityWebRequest (Unity engine, not served by any registry): runs one request on a background task with System.Net.Http.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace UnityEngine.Networking
+{
+    /// <summary>What came back from one request: a status and body, or a transport error.</summary>
+    internal sealed class WebAnswer
+    {
+        public long Code;
+        public string Reason;
+        public byte[] Body = new byte[0];
+        public Dictionary<string, string> Headers = new Dictionary<string, string>();
+        /// <summary>Set when the request never got an HTTP answer (Unity's "network error").</summary>
+        public string NetworkError;
+
+        public bool IsHttpError
+        {
+            get { return NetworkError == null && Code >= 400; }
+        }
+    }
+
+    /// <summary>
+    /// Sends requests. Only loopback hosts (the game's server stand-in on 127.0.0.1) are contacted;
+    /// any other host is unreachable here and fails the way Unity reports an unresolved host.
+    /// file:// URLs and absolute paths are read from disk.
+    /// </summary>
+    internal static class WebTransport
+    {
+        private static readonly HttpClient Client = new HttpClient { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
+
+        public static Task<WebAnswer> Send(string method, string url, byte[] body, IDictionary<string, string> headers,
+            int timeoutSeconds, CancellationToken abort)
+        {
+            return Task.Run(() => SendCore(method, url, body, headers, timeoutSeconds, abort));
+        }
+
+        private static async Task<WebAnswer> SendCore(string method, string url, byte[] body,
+            IDictionary<string, string> headers, int timeoutSeconds, CancellationToken abort)
+        {
+            var response = new WebAnswer();
+            Uri uri;
+            if (string.IsNullOrEmpty(url)
+                || !(Uri.TryCreate(url, UriKind.Absolute, out uri) || Uri.TryCreate("http://" + url, UriKind.Absolute, out uri)))
+            {
+                response.NetworkError = "Malformed URL";
+                return response;
+            }
+
+            if (uri.IsFile)
+                return ReadFile(uri, response);
+
+            if (uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps)
+            {
+                response.NetworkError = "Unsupported Protocol";
+                return response;
+            }
+
+            if (!uri.IsLoopback)
+            {
+                response.NetworkError = "Cannot resolve destination host";
+                return response;
+            }
+
+            using (var timeout = new CancellationTokenSource())
+            using (var linked = CancellationTokenSource.CreateLinkedTokenSource(abort, timeout.Token))
+            using (var request = new HttpRequestMessage(new HttpMethod(method), uri))
+            {
+                if (timeoutSeconds > 0)
+                    timeout.CancelAfter(TimeSpan.FromSeconds(timeoutSeconds));
+
+                if (body != null)
+                    request.Content = new ByteArrayContent(body);
+
+                if (headers != null)
+                {
+                    foreach (var header in headers)
+                    {
+                        if (string.Equals(header.Key, "Content-Type", StringComparison.OrdinalIgnoreCase))
+                        {
+                            if (request.Content == null)
+                                request.Content = new ByteArrayContent(new byte[0]);
+                            request.Content.Headers.Remove("Content-Type");
+                            request.Content.Headers.TryAddWithoutValidation("Content-Type", header.Value);
+                        }
+                        else
+                        {
+                            request.Headers.Remove(header.Key);
+                            request.Headers.TryAddWithoutValidation(header.Key, header.Value);
+                        }
+                    }
+                }
+
+                try
+                {
+                    using (var answer = await Client.SendAsync(request, linked.Token).ConfigureAwait(false))
+                    {
+                        response.Code = (long)answer.StatusCode;
+                        response.Reason = answer.ReasonPhrase;
+                        foreach (var header in answer.Headers)
+                            response.Headers[header.Key] = string.Join(", ", header.Value);
+                        foreach (var header in answer.Content.Headers)
+                            response.Headers[header.Key] = string.Join(", ", header.Value);
+                        response.Body = await answer.Content.ReadAsByteArrayAsync(linked.Token).ConfigureAwait(false);
+                    }
+                }
+                catch (OperationCanceledException)
+                {
+                    response.NetworkError = abort.IsCancellationRequested ? "Request aborted" : "Request timeout";
+                }
+                catch (HttpRequestException e)
+                {
+                    var socket = e.InnerException as SocketException;
+                    response.NetworkError = socket != null && socket.SocketErrorCode == SocketError.HostNotFound
+                        ? "Cannot resolve destination host"
+                        : "Cannot connect to destination host";
+                }
+                catch (Exception)
+                {
+                    response.NetworkError = "Cannot connect to destination host";
+                }
+            }
+            return response;
+        }
+
+        private static WebAnswer ReadFile(Uri uri, WebAnswer response)
+        {
+            try
+            {
+                response.Body = File.ReadAllBytes(uri.LocalPath);
+                response.Code = 200;
+                response.Reason = "OK";
+            }
+            catch (Exception)
+            {
+                response.NetworkError = "Cannot connect to destination host";
+            }
+            return response;
+        }
+    }
+}

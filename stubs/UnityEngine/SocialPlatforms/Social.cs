@@ -1,0 +1,16 @@
+// Stand-in for UnityEngine's Social (Unity engine, not served by any registry): holds the active social platform, the local one unless another is set.
+using UnityEngine.SocialPlatforms;
+
+namespace UnityEngine
+{
+    public static class Social
+    {
+        private static ISocialPlatform _active;
+
+        public static ISocialPlatform Active
+        {
+            get { return _active ?? (_active = new Local()); }
+            set { _active = value; }
+        }
+    }
+}
