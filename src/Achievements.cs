@@ -1,6 +1,5 @@
 using Assets.Scripts.Core;
 using UnityEngine;
-using VoxelBusters.NativePlugins;
 
 public class Achievements : MonoSingleton<Achievements>
 {

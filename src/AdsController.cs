@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using DALVEREX.Ads;
 using UnityEngine;
 using Assets.Scripts.Core;
 using Assets.Scripts.Quests;
-using Chronos;
 using System;
 
 public class AdsController : IGameUnit

@@ -192,7 +192,7 @@ public class AnalyticsController : MonoSingleton<AnalyticsController>
         if (AnalyticsIsDisabled())
             return;
 
-        if (data.sequenceMode == Match3Engine.LevelSequenceMod.Regular || data.sequenceMode == Match3Engine.LevelSequenceMod.DailyChallangeMode)
+        if (data.sequenceMode == Match3Engine.LevelSequenceMod.None || data.sequenceMode == Match3Engine.LevelSequenceMod.DailyChallangeMode)
         {
             MonoSingleton<DevToDevSystem>.Instance.PlayLevel(levelId, data, abData);
 
@@ -212,7 +212,7 @@ public class AnalyticsController : MonoSingleton<AnalyticsController>
         if (AnalyticsIsDisabled())
             return;
 
-        if (data.sequenceMode == Match3Engine.LevelSequenceMod.Regular || data.sequenceMode == Match3Engine.LevelSequenceMod.DailyChallangeMode)
+        if (data.sequenceMode == Match3Engine.LevelSequenceMod.None || data.sequenceMode == Match3Engine.LevelSequenceMod.DailyChallangeMode)
         {
             TrackCoinsEarned(data.coinsEarned, levelId.ToString(), "LevelCompleted");
 
@@ -245,7 +245,7 @@ public class AnalyticsController : MonoSingleton<AnalyticsController>
         if (AnalyticsIsDisabled())
             return;
 
-        if (data.sequenceMode == Match3Engine.LevelSequenceMod.Regular || data.sequenceMode == Match3Engine.LevelSequenceMod.DailyChallangeMode)
+        if (data.sequenceMode == Match3Engine.LevelSequenceMod.None || data.sequenceMode == Match3Engine.LevelSequenceMod.DailyChallangeMode)
         {
             MonoSingleton<DevToDevSystem>.Instance.LevelEndDifficulty(levelId, false, data, abData);
             MonoSingleton<DevToDevSystem>.Instance.LevelEndInventory(levelId, false, data, abData);

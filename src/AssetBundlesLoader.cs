@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
-using Assets.Scripts.App;
 using Assets.Scripts.Core;
 using Match3Engine.NewFUE;
 using UnityEngine;

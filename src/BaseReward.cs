@@ -1,6 +1,5 @@
 using System;
 using System.Xml;
-using Assets.Scripts.Analytics;
 using UnityEngine;
 
 public abstract class BaseReward

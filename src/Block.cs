@@ -81,7 +81,7 @@ public class Block : Immovable
         if (_birth == SessionAssistant.EventCount && !force)
             return;
         _birth = SessionAssistant.EventCount;
-        MonoSingleton<PoolManager>.Instance.BlockCrushEffect_Pool.GetObject().Spawn(null, gameObject.transform.position);
+        MonoSingleton<Match3Engine.PoolManager>.Instance.BlockCrushEffect_Pool.GetObject().Spawn(null, gameObject.transform.position);
         AudioAssistant.Shot("BlockCrush");
         level--;
         FieldAssistant.main.field.blocks[slot.x, slot.y] = level;

@@ -27,7 +27,7 @@ public class Bottle : Block
             punchDir = new Vector3(3, 4, 0),
             objGenerator = () =>
             {
-                return MonoSingleton<PoolManager>.Instance.FlyLadybug_Pool.GetObject().Spawn(null, Vector3.down * 100).gameObject;
+                return MonoSingleton<Match3Engine.PoolManager>.Instance.FlyLadybug_Pool.GetObject().Spawn(null, Vector3.down * 100).gameObject;
             }
         };
         logic.Collect(data);

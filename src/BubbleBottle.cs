@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using Match3Engine;
 public class BubbleBottle : Block
 {
     public Bubble bubbleTemplate;

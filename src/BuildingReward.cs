@@ -1,7 +1,5 @@
 using System;
-using Assets.Scripts.Analytics;
 using Assets.Scripts.Core;
-using ObjectRoulette.UI;
 using UnityEngine;
 
 public class BuildingReward : BaseReward

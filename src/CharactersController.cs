@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Assets.Scripts.Core;
 using Assets.Scripts.Cutscene;
 using CharacterSystem;
-using Designer.Interfaces;
 using UnityEngine;
 
 public class CharactersController : IGameUnit

@@ -67,7 +67,7 @@ public class ColorBlock : Block
             return;
         _birth = SessionAssistant.EventCount;
         Animation animation = GetComponent<Animation>();
-        var eff = MonoSingleton<PoolManager>.Instance.ColorBoxCrushEffect_Pool.GetObject().Spawn(null, gameObject.transform.position);
+        var eff = MonoSingleton<Match3Engine.PoolManager>.Instance.ColorBoxCrushEffect_Pool.GetObject().Spawn(null, gameObject.transform.position);
         eff.GetComponent<IPainter>().SetColor(color);
         AudioAssistant.Shot("GrassCrush");
         level--;
@@ -97,7 +97,7 @@ public class ColorBlock : Block
                 item = transform,
                 objGenerator = () =>
                 {
-                    return MonoSingleton<PoolManager>.Instance.FlyToy_Pool.GetObject().Spawn(null, gameObject.transform.position).gameObject;
+                    return MonoSingleton<Match3Engine.PoolManager>.Instance.FlyToy_Pool.GetObject().Spawn(null, gameObject.transform.position).gameObject;
                 }
             };
             logic.Collect(colData);

@@ -1,4 +1,3 @@
-using Assets.Scripts.Analytics;
 using SimpleJSON;
 using UnityEngine;
 

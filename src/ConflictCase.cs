@@ -1,3 +1,4 @@
+using static SavesResolverNew;
 using System;
 
 public class ConflictCase

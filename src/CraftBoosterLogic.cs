@@ -50,7 +50,7 @@ public class CraftBoosterLogic : MonoBehaviour
     {
         tempCraftCount = 1;
 
-        PlantElement plantElement = GameController.Instance.MagicBox.GetPlantElementByName(name: "Watermelon");
+        PlantElement plantElement = GameController.Instance.MagicBox.GetPlantElementByName(plantElementId: "Watermelon");
 
         // Every booster costs watermelon, so without an unlocked watermelon element nothing can be
         // crafted.
@@ -76,7 +76,7 @@ public class CraftBoosterLogic : MonoBehaviour
                 break;
             case BoosterType.DynamiteAndLightning:
 
-                PlantElement pumpkinElement = GameController.Instance.MagicBox.GetPlantElementByName(name: "Pumpkin");
+                PlantElement pumpkinElement = GameController.Instance.MagicBox.GetPlantElementByName(plantElementId: "Pumpkin");
 
                 if (pumpkinElement == null)
                 {
@@ -98,7 +98,7 @@ public class CraftBoosterLogic : MonoBehaviour
                 break;
             case BoosterType.Lightning:
 
-                PlantElement fruitTree = GameController.Instance.MagicBox.GetPlantElementByName(name: "FruitTree");
+                PlantElement fruitTree = GameController.Instance.MagicBox.GetPlantElementByName(plantElementId: "FruitTree");
 
                 if (fruitTree == null)
                 {
@@ -250,7 +250,7 @@ public class CraftBoosterLogic : MonoBehaviour
     {
         // The compound assignment writes the reduced total back into the plant element, then
         // copies it into both counters. With 5 stored and a quantity of 2, all three become 3.
-        _tempWatermelonCount = _watermelonCount = GameController.Instance.MagicBox.GetPlantElementByName(name: "Watermelon").currentRewardCount -= tempCraftCount;
+        _tempWatermelonCount = _watermelonCount = GameController.Instance.MagicBox.GetPlantElementByName(plantElementId: "Watermelon").currentRewardCount -= tempCraftCount;
 
         // Craft stays enabled only while some watermelon remains after the deduction.
         craftB.interactable = _tempWatermelonCount <= 0 ? false : true;
@@ -260,8 +260,8 @@ public class CraftBoosterLogic : MonoBehaviour
 
     public void CraftDynamiteAndLightening()
     {
-        _tempWatermelonCount = _watermelonCount = GameController.Instance.MagicBox.GetPlantElementByName(name: "Watermelon").currentRewardCount -= tempCraftCount;
-        _tempPumpkinCount = _pumpkinCount = GameController.Instance.MagicBox.GetPlantElementByName(name: "Pumpkin").currentRewardCount -= tempCraftCount;
+        _tempWatermelonCount = _watermelonCount = GameController.Instance.MagicBox.GetPlantElementByName(plantElementId: "Watermelon").currentRewardCount -= tempCraftCount;
+        _tempPumpkinCount = _pumpkinCount = GameController.Instance.MagicBox.GetPlantElementByName(plantElementId: "Pumpkin").currentRewardCount -= tempCraftCount;
 
         // Stays enabled only when both crops have some left over.
         craftB.interactable = (_tempWatermelonCount <= 0 || _tempPumpkinCount <= 0) ? false : true;
@@ -271,8 +271,8 @@ public class CraftBoosterLogic : MonoBehaviour
 
     public void CraftLightening()
     {
-        _tempWatermelonCount = _watermelonCount = GameController.Instance.MagicBox.GetPlantElementByName(name: "Watermelon").currentRewardCount -= tempCraftCount;
-        _tempFruitsCount = _fruitsCount = GameController.Instance.MagicBox.GetPlantElementByName(name: "FruitTree").currentRewardCount -= tempCraftCount;
+        _tempWatermelonCount = _watermelonCount = GameController.Instance.MagicBox.GetPlantElementByName(plantElementId: "Watermelon").currentRewardCount -= tempCraftCount;
+        _tempFruitsCount = _fruitsCount = GameController.Instance.MagicBox.GetPlantElementByName(plantElementId: "FruitTree").currentRewardCount -= tempCraftCount;
 
         craftB.interactable = (_tempWatermelonCount <= 0 || _tempFruitsCount <= 0) ? false : true;
 
@@ -290,10 +290,10 @@ public class CraftBoosterLogic : MonoBehaviour
 
         boosterWindow.RefreshCount();
 
-        GameController.Instance.AddBooster(boosterType: boosterType, count: tempCraftCount);
-        GameController.Instance.SelectBooster(boosterTypeSelected: boosterType);
+        GameController.Instance.AddBooster(type: boosterType, amount: tempCraftCount);
+        GameController.Instance.SelectBooster(type: boosterType);
 
-        boosterWindow.CloseWindow(_params: new PopupCallbackParameters { CallbackType = PopupCallbackType.Skip, CustomData = tempCraftCount });
+        boosterWindow.CloseWindow(popupCallbackParameters: new PopupCallbackParameters { CallbackType = PopupCallbackType.Skip, CustomData = tempCraftCount });
 
         // Hides this panel and its cost views before the quantity is reset.
         DeInit();

@@ -1,6 +1,4 @@
-using MergeCheckpoint;
 using Match3Engine;
-using SaveService;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;

@@ -5,7 +5,6 @@ using M3Tournaments;
 using System;
 using UnityEngine.SceneManagement;
 using Assets.Scripts.Core;
-using Assets.Scripts.Match3;
 
 public class DevToDevSystem : MonoSingleton<DevToDevSystem>
 {

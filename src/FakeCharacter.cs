@@ -1,4 +1,3 @@
-using Characters;
 using UnityEngine;
 
 public class FakeCharacter : ICachedCharacter

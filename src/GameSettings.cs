@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using BackEnd;
 using System.Collections.Generic;
 using System;
 

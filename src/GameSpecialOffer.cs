@@ -1,6 +1,5 @@
 using System;
 using Assets.Scripts.Core;
-using Assets.Scripts.UI.Popup;
 using SimpleJSON;
 
 public class GameSpecialOffer : SpecialOffer

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.Scripts.Player;
 using System;
 
 public class GeneralSettings : ScriptableObject

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Match3Engine.CollectLevelLogic;
+using static Match3Engine.CollectLevelLogic;
 
 public class LevelEndAnalyticsData
 {

@@ -11,7 +11,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Core;
-using Match3;
+using NewFUE = Match3Engine.NewFUE;
 using Match3Engine;
 using UnityEngine;
 using Random = UnityEngine.Random;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Assets.Scripts.Core;
-using Assets.Scripts.UI.Popups.Tournaments;
 using M3Tournaments;
 using UnityEngine;
 using Object = UnityEngine.Object;

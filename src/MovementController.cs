@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Assets.Scripts.Cutscene;
-using Assets.Scripts.MainMenu.CityMap;
-using Assets.Scripts.Match3.Desktop;
 using CharacterSystem;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Core;
-using Assets.Scripts.Core.AnaliticsQueue;
 using UnityEngine;
 
 public class PNController:IGameUnit

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Torvevik.AI;
 using Passers;
 using UnityEngine;
 using UnityEngine.AI;

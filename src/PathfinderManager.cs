@@ -1,4 +1,3 @@
-using Descent;
 using UnityEngine;
 
 public class PathfinderManager : MonoBehaviour

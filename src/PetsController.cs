@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Core;
 using Assets.Scripts.Cutscene;
-using Assets.Scripts.Game.Data;
 using CharacterSystem;
 using UnityEngine;
 

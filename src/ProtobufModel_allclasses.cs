@@ -4,6 +4,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
 
+using Assets.Scripts.Core;
 using GameDevWare.Serialization;
 
 /// <summary>

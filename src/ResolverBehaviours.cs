@@ -1,3 +1,4 @@
+using static SavesResolverNew;
 public abstract class BaseResolverBehaviour
 {
     public bool IsAutoMergeRequired()

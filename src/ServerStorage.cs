@@ -1,8 +1,6 @@
 using System;
 using Assets.Scripts.Core;
 using Assets.Scripts.Server;
-using Assets.Scripts.Utils;
-using DialogData;
 using EncryptStringSample;
 using SimpleJSON;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Assets.Scripts.Core;
-using Assets.Scripts.UI.Common.Widgets;
 using Facebook.Unity;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using SocialServices;
 
 public class SocialServicesUserAccount : UserAccount
 {

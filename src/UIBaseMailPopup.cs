@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using TMPro;
-using Tutorial2_3.Scripts;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -127,7 +126,7 @@ public class UIBaseMailPopup : UIPopupWindow
             if (coinReward != null)
             {
                 BaseReward rewardToAnimate = BaseReward.CreateRewardByType(RewardType.Coins, coinReward.Coins);
-                UIRewardAnimation animation = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").RewardAnimation;
+                RewardAnimController animation = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").RewardAnimation;
                 animation.PlayRewardAnimation(rewardToAnimate, startPointOfCoinAnim, () => CloseWindow());
             }
         }

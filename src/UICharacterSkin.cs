@@ -1,4 +1,3 @@
-using Assets.Scripts.Custom;
 
 using UnityEngine;
 

@@ -8,7 +8,6 @@
  */
 using System;
 using System.Collections.Generic;
-using Tutorial;
 using UnityEngine;
 using UnityEngine.Events;
 

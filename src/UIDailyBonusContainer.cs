@@ -1,5 +1,4 @@
 using Assets.Scripts.Core;
-using Scripts.UI.MainWindow;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Assets.Scripts.Core;
-using Scripts.UI.MainWindow;
 using TMPro;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System.Linq;
 using Assets.Scripts.Core;
 using DG.Tweening;
-using I2.Loc;
 using TMPro;
 using UnityEngine;
 

@@ -7,7 +7,6 @@
  * and item cached by earlier ones.
  */
 using System.Linq;
-using Assets.Scripts.Social;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,3 @@
-using DailyChallenge;
-using Match3;
 using System;
 using System.Linq;
 using DG.Tweening;

@@ -4,7 +4,6 @@
  * moves to stage 2 when the login fails, or once the popup and its child windows have closed.
  */
 using Assets.Scripts.Core;
-using Assets.Scripts.Social;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;

@@ -3,7 +3,6 @@
  * the game UI has no open non-FUE child window and the platform flag allows the check, then
  * advances to stage 3.
  */
-using Assets.Scripts.Social;
 using UnityEngine;
 
 public class UIFUEFrendiesPart2 : UIRichFUEObject

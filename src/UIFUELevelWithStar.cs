@@ -1,4 +1,3 @@
-using Match3;
 using UnityEngine;
 using UnityEngine.UI;
 

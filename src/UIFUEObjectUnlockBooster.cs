@@ -1,4 +1,3 @@
-using Assets.Scripts.UI.Windows.UIWindows.ForBooster;
 using UnityEngine;
 using UnityEngine.UI;
 

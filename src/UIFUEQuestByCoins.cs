@@ -5,7 +5,6 @@
  */
 using System.Linq;
 using DG.Tweening;
-using Solmevio.Localization;
 using TMPro;
 using UnityEngine;
 

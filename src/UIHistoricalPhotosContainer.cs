@@ -1,4 +1,3 @@
-using MatchingMinigame.UI;
 
 public class UIHistoricalPhotosContainer : UIContainerWithPool<UIHistoricalPhoto, HistoricalPhoto>
 {

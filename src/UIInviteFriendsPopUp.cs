@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using FacebookSocialPlatform;
+using static FacebookSocialPlatform;
 using TMPro;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using MatchingMinigame.UI;
 using UnityEngine;
 
 public class UIJournalFriendsContainer : UIContainerWithPool<UIJournalFriend, JournalFriend>

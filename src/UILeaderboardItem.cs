@@ -1,8 +1,6 @@
-using Assets.Scripts.Game.Match3.Model;
 using System;
 using M3Tournaments;
 using TMPro;
-using UI.Windows.Match3Tournaments;
 using UnityEngine;
 using UnityEngine.UI;
 

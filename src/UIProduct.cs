@@ -1,7 +1,6 @@
 using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
-using Stores;
 using TMPro;
 
 

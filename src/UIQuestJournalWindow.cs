@@ -12,8 +12,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using StripesLibrary;
-using Assets.Scripts.Achievements;
 
 public class UIQuestJournalWindow : UIBaseWindow
 {

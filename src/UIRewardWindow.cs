@@ -18,7 +18,7 @@ public class UIRewardWindow : UIPopupWindow
     private BaseReward _coinReward;
     private bool isReceiving;
     
-    public void ChangeRewardPopUp(UIRewardType rewardType, int coinCount, int lifesCount)
+    public void ChangeRewardPopUp(UIRewardType rewardType, int coinCount, int lifesCount = 0)
     {
         Refresh();
         titleText.text = Language.Get("RewardTitleText", "Common");

@@ -1,4 +1,3 @@
-using Analytics;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

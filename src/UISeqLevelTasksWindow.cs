@@ -1,5 +1,4 @@
 using Match3Engine;
-using Match3Engine.Purchases;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Core.Api.Dicts;
-using Assets.Scripts.Tools;
 using TMPro;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System;
 using PetAnimalType = PetAnimal.EatState;
-using CharacterState = StateType;
 using Object = System.Object;
 using UnityEngine;
 using UnityEngine.AI;

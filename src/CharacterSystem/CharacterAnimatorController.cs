@@ -1,6 +1,5 @@
 using System.Linq;
 using Assets.Scripts.Cutscene;
-using Assets.Scripts.MainMenu;
 using UnityEngine;
 
 namespace CharacterSystem

@@ -532,9 +532,9 @@ namespace Match3Engine
                 if (move.powerup)
                 {
                     Slot[] slots = ((SessionAssistant.BombSolution)move.solution).slots;
-                    foreach (Slot slot in slots)
+                    foreach (Slot bombSlot in slots)
                     {
-                        if (slot.GetJelly() && IsPhotoInSlot(slot.x, slot.y))
+                        if (bombSlot.GetJelly() && IsPhotoInSlot(bombSlot.x, bombSlot.y))
                         {
                             potencial++;
                         }

@@ -1187,9 +1187,9 @@ namespace Match3Engine
 				}
 			}
 
-			foreach (Portal item in items)
+			foreach (Portal p in items)
 			{
-				item.Initialize();
+				p.Initialize();
 			}
 		}
 

@@ -40,10 +40,7 @@ namespace Match3Engine
             if (_waitForGeneration && (_fireworks.Count >= _maxOnField))
             {
                 ChipSet.RemoveChip(11);
-                foreach (SlotGenerator s in FieldAssistant.main.allSlotGenerators)
-                {
-                    s.OnChipGenerated -= ChipGenerationHandler;
-                }
+                SlotGenerator.OnChipGenerated -= ChipGenerationHandler;
                 _waitForGeneration = false;
             }
         }
@@ -57,19 +54,13 @@ namespace Match3Engine
                 {
                     ChipSet.AddExtraChip(11, _bornChance);
                 }
-                foreach (SlotGenerator s in FieldAssistant.main.allSlotGenerators)
-                {
-                    s.OnChipGenerated += ChipGenerationHandler;
-                }
+                SlotGenerator.OnChipGenerated += ChipGenerationHandler;
             }
         }
 
         void OnDestroy()
         {
-            foreach (SlotGenerator s in FieldAssistant.main.allSlotGenerators)
-            {
-                s.OnChipGenerated -= ChipGenerationHandler;
-            }
+            SlotGenerator.OnChipGenerated -= ChipGenerationHandler;
         }
     }
 }

@@ -101,7 +101,7 @@ namespace Match3Engine
                 return;
             }
 
-            var collectPanelSlotPos = HUDController.GetCollectPanelSlotPos(11);
+            var collectPanelSlotPos = HUDController.Instance.GetCollectPanelSlotPos(11);
             FieldAssistant.main.RemoveCachedItem(gnome);
             SessionAssistant.logic.Collect(new CollectItemData { id = 11, manual = true });
 
@@ -124,7 +124,7 @@ namespace Match3Engine
             var wait = new WaitForSeconds(delay);
             yield return wait;
             _collectedCount += count;
-            HUDController.SetCollectPanelSlotData(slotId, _collectedCount, _needCount);
+            HUDController.Instance.SetCollectPanelSlotData(slotId, _collectedCount, _needCount);
             Destroy(go);
             SessionAssistant.main.processing--;
         }

@@ -1134,7 +1134,7 @@ namespace Match3Engine
             if (this.IsComplete && !this.IsFinished)
             {
                 UIMatch3FUEAnimationWindow window = UIMainController.Instance.GetWindow<UIMatch3FUEAnimationWindow>("Match3FUEAnimationPopUp");
-                if (window != null && window.CurrentState == UIWindowState.Opened)
+                if (window != null && window.CurrentState == UIBaseWindow.WindowState.Open)
                 {
                     window.CloseWindow();
                 }

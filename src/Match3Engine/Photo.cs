@@ -90,7 +90,7 @@ namespace Match3Engine
             _minSlotPoint = min;
         }
 
-        public void Crush(bool destroy)
+        public void Crush(bool destroy = false)
         {
             var fieldPhoto = FieldAssistant.main.field.photo;
             // If an exception happens partway through, the remaining slots are neither exploded

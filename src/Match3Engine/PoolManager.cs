@@ -46,6 +46,8 @@ namespace Match3Engine
         public UnityPool<ParticleEffectBase> ColorBoxCrushEffect_Pool { get; protected set; }
         public UnityPool<ParticleEffectBase> BombcornCrushEffect_Pool { get; protected set; }
         public UnityPool<EffectBase> CornDebrisEffect_Pool { get; protected set; }
+        public UnityPool<ParticleEffectBase> FireworkCrushEffect_Pool { get; protected set; }
+        public UnityPool<EffectBase> FireworkDebrisEffect_Pool { get; protected set; }
         public UnityPool<EffectBase> HammerBoosterEffect_Pool { get; protected set; }
         public UnityPool<ParticleEffectBase> HammerBoosterCrushEffect_Pool { get; protected set; }
         public UnityPool<ParticleEffectBase> FlyCoin_Pool { get; protected set; }
@@ -105,6 +107,8 @@ namespace Match3Engine
         public GameObject ColorBoxCrushEffect_Prototype;
         public GameObject BombcornCrushEffect_Prototype;
         public GameObject BombcornDebrisEffect_Prototype;
+        public GameObject FireworkCrushEffect_Prototype;
+        public GameObject FireworkDebrisEffect_Prototype;
         public GameObject HammerBoosterEffect_Prototype;
         public GameObject HammerBoosterCrushEffect_Prototype;
         public GameObject FlyCoin_Prototype;
@@ -217,6 +221,9 @@ namespace Match3Engine
 
             BombcornCrushEffect_Pool = new UnityPool<ParticleEffectBase>(() => { return Instantiate(BombcornCrushEffect_Prototype).GetComponent<ParticleEffectBase>(); }, container);
             CornDebrisEffect_Pool = new UnityPool<EffectBase>(() => { return Instantiate(BombcornDebrisEffect_Prototype).GetComponent<EffectBase>(); }, container);
+
+            FireworkCrushEffect_Pool = new UnityPool<ParticleEffectBase>(() => { return Instantiate(FireworkCrushEffect_Prototype).GetComponent<ParticleEffectBase>(); }, container);
+            FireworkDebrisEffect_Pool = new UnityPool<EffectBase>(() => { return Instantiate(FireworkDebrisEffect_Prototype).GetComponent<EffectBase>(); }, container);
 
             HammerBoosterEffect_Pool = new UnityPool<EffectBase>(() => { return Instantiate(HammerBoosterEffect_Prototype).GetComponent<EffectBase>(); }, container);
             HammerBoosterCrushEffect_Pool = new UnityPool<ParticleEffectBase>(() => { return Instantiate(HammerBoosterCrushEffect_Prototype).GetComponent<ParticleEffectBase>(); }, container);

@@ -25,7 +25,7 @@ namespace Match3Engine
         [SpineAnimation] public string stoveOpenAnimation;
         [SpineAnimation] public string stoveCloseAnimation;
 
-        private Slot _progressbarSlot;
+        private Spine.Slot _progressbarSlot;
         StovePool _pool = new StovePool();
 
         void Start()

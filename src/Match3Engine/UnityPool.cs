@@ -15,7 +15,7 @@ namespace Match3Engine
         private readonly Transform _parent;
         private readonly bool _active;
 
-        public UnityPool(Func<T> objGenerator, Transform parent, string name, bool activePool = false) : base(
+        public UnityPool(Func<T> objGenerator, Transform parent, string name = null, bool activePool = false) : base(
             objGenerator
         )
         {

@@ -91,6 +91,9 @@ namespace Match3Level
         [XmlElement("BubbleGoal")]
         public BubbleGoal bubbleGoal;
 
+        [XmlElement("HelpBonusChips")]
+        public HelpBonusChips helpBonusChips;
+
         public int width
         {
             get

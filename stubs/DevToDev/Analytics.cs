@@ -63,6 +63,11 @@ namespace DevToDev
             Log("InAppPurchase " + purchaseId + " " + purchaseAmount + " " + purchasePrice + " " + purchaseCurrency);
         }
 
+        public static void CustomEvent(string eventName, CustomEventParams eventParams)
+        {
+            Log("CustomEvent " + eventName + " " + eventParams);
+        }
+
         private static void Log(string message)
         {
             if (_logActive)

@@ -9,7 +9,6 @@ using Assets.Scripts.Quests;
 using CharacterSystem;
 using DG.Tweening;
 using DG.Tweening.Core.Easing;
-using GameHints;
 using SimpleJSON;
 using UnityEngine;
 using UnityEngine.SceneManagement;
