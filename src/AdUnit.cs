@@ -1,6 +1,7 @@
 using SimpleJSON;
 using System.Collections.Generic;
 using Assets.Scripts.Core;
+using Assets.Scripts.Source.Core.Rewards.Rewards;
 
 public class AdUnit
 {

@@ -87,7 +87,7 @@ public class AssetBundlesLoader : MonoSingleton<AssetBundlesLoader>
     /// <param name="path">Суб путь</param>
     /// <param name="assetName">Имя ассета</param>
     /// <returns></returns>
-    public T GetResourceAsset<T>(string bundleName, string path, string assetName, string extension, bool useAssetsCache = true) where T : Object
+    public T GetResourceAsset<T>(string bundleName, string path, string assetName, string extension = "png", bool useAssetsCache = true) where T : Object
     {
         string fullPath = string.Format("{0}/{1}/{2}.{3}", "Assets/Prefabs/ResBundles", path, assetName, extension);
         return GetBundleAsset<T>(bundleName, fullPath, useAssetsCache);

@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using Assets.Scripts.Source.Core.Rewards.Rewards;
 using UnityEngine;
 
 public abstract class BaseReward

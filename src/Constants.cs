@@ -102,6 +102,7 @@ public static class Constants
     // Formatting time to yyyy-mm-dd hh:mm
     public const int SEC_IN_HOUR = 3600;
     public const int SEC_IN_MINUTE = 60;
+    public const int DAY_IN_SECONDS = 86400;
 
     // Options
     public const string PLAYER_PREFS_MUTE_MUSIC = "PlayerPrefs.MuteMusic";

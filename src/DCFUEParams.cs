@@ -1,5 +1,3 @@
-using SaveService;
-
 public class DCFUEParams : FUEParams
 {
 	public string SkinName { get; set; }

@@ -74,6 +74,12 @@ public class FBPaymentSystem : IPaymentSystem
     {
     }
 
+    /// <summary>There is nothing to restore, so no restore button is shown.</summary>
+    public bool IsRestorePurchasesRequired()
+    {
+        return false;
+    }
+
     /// <summary>
     /// Grants each completed payment the server reports that has not been granted yet.
     /// </summary>

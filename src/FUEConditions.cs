@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using SaveService;
 
 public class FUEConditions
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SaveService;
 using TMPro;
 
 public class FpsCounterC : MonoBehaviour

@@ -352,7 +352,7 @@ public class GameSpeedControl : MonoBehaviour
         // Then the settings window is switched and the daily bonus window is offered.
         StorageController.Instance.Progress.DailyBonusCounter = 0;
         StorageController.Instance.Progress.LastTimeUpdatedDailyBonus = 0;
-        UIMainController.Instance.GetWindow<UISettingsWindow>("Settings").SwitchWindow();
+        UIMainController.Instance.GetWindow<UISettingsWindow>("Settings").SwitchWindow(string.Empty);
         GameController.Instance.DailyBonus.TryShowDailyBonusWindow();
     }
 

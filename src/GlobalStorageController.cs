@@ -20,8 +20,14 @@ public class GlobalStorageController
 
     public LocalStorage LocalStorage { get; private set; }
 
+    public ServerStorage ServerStorage { get; private set; }
+
+    public SavesResolverNew SavesResolver { get; private set; }
+
     public GlobalStorageController()
     {
         LocalStorage = new LocalStorage();
+        ServerStorage = new ServerStorage();
+        SavesResolver = new SavesResolverNew();
     }
 }

@@ -489,12 +489,12 @@ public class HUDController : MonoSingleton<HUDController>
         SettingsPanelTrans.HideElement(UIAnimationMode.Default);
     }
 
-    public void ShowAlice(bool happy)
+    public void ShowAlice(bool happy = false)
     {
         UIMainController.Instance.GetWindow<UIMatch3AliceWindow>("Match3Alice").ShowAlice(happy);
     }
 
-    public void HideAlice(bool happy)
+    public void HideAlice(bool happy = false)
     {
         UIMainController.Instance.GetWindow<UIMatch3AliceWindow>("Match3Alice").HideAlice(happy);
     }

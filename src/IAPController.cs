@@ -12,7 +12,6 @@ using System.Collections.Generic;
 
 using Assets.Scripts.Core;
 using SimpleJSON;
-using Utils;
 
 public class IapController : MonoSingleton<IapController>
 {
@@ -149,7 +148,7 @@ public class IapController : MonoSingleton<IapController>
         UIBaseWindow bankPopup = UIMainController.Instance.GetWindow("BankPopup");
         // The bank popup is closed only if it is currently open, before the thank-you window
         // opens.
-        if (bankPopup.CurrentState == UIBaseWindow.State.Opened)
+        if (bankPopup.CurrentState == UIBaseWindow.WindowState.Open)
         {
             bankPopup.CloseWindow();
         }

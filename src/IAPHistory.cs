@@ -261,7 +261,7 @@ public class IAPHistory
             // Non-offer products count as bought whenever an item exists, while offer products
             // also need a stored version at least equal to the product's.
             return
-                !product.IsOfferProduct ||
+                product.Type != IAPProductType.SpecialOfferProduct ||
                 !(item.OfferVersion < product.OfferVersion);
         }
 

@@ -18,4 +18,7 @@ public interface IPaymentSystem
     void BuyProduct(IAPProduct product);
 
     void RestorePurchases();
+
+    /// <summary>Whether the bank shows a button for restoring purchases.</summary>
+    bool IsRestorePurchasesRequired();
 }

@@ -76,6 +76,12 @@ public abstract class MobileStorePaymentSystem : IPaymentSystem, IStoreListener
         Debug.Log("RestorePurchases: consumable products are not restored");
     }
 
+    /// <summary>Nothing is restored (see RestorePurchases), so no restore button is shown.</summary>
+    public bool IsRestorePurchasesRequired()
+    {
+        return false;
+    }
+
     /// <summary>Sends the oldest pending purchase to the server, unless one is being checked.</summary>
     public void ValidateNext()
     {

@@ -7,6 +7,7 @@
  * ScheduleLocalNotification, with the title and text taken from the Notifications language table.
  */
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Serialization;
 
@@ -120,9 +121,9 @@ public class NotificationsController {
 		{
             return;
         }
-        PetAnimal[] animals = MonoSingleton<GameController>.Instance.MagicBox.GetAllPetAnimals();
+        IEnumerable<PetAnimal> animals = MonoSingleton<GameController>.Instance.MagicBox.GetAllPetAnimals();
         foreach (PetAnimal animal in animals) {
-            if (animal.CurrentEatState == PetEatState.WaitingForNextFeed) {
+            if (animal.CurrentEatState == PetAnimal.EatState.BetweenEating) {
                 var time = GameServer.Instance.GetServerTime();
                 // The wait is measured on the server clock, and only the remaining delta is added
                 // to the device clock. For example, last meal 1000, TimeBetweenEating 600 and
@@ -154,9 +155,9 @@ public class NotificationsController {
             if (!plant.Unlocked) {
                 continue;
             }
-            // Only unlocked plants in NeedsRegrow with time still left get a reminder, set at
+            // Only unlocked plants in BetweenPour with time still left get a reminder, set at
             // local now plus that time.
-            if (plant.currentPourState == PlantPourState.NeedsRegrow) {
+            if (plant.currentPourState == PlantElement.PlantPourStatus.BetweenPour) {
                 int remainingTime = MonoSingleton<GameController>.Instance.Plantation.GetRemainingTime(plant);
                 if (remainingTime > 0) {
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Assets.Scripts.Core;
 using Assets.Scripts.Quests;
 using CharacterSystem;
 using GameDevWare.Serialization;
@@ -370,7 +371,7 @@ public class SavesData
             {
                 foreach(KeyValuePair<string, Quest> kv3 in kv2.Value.Quests)
                 {
-                    if(kv3.Value.Status == Quest.State.Inactive)
+                    if(kv3.Value.Status == Quest.State.Locked)
                     {
                         continue;
                     }
@@ -390,7 +391,7 @@ public class SavesData
             questPack.EventPackQuests = new List<QuestSaveItem>();
             foreach(KeyValuePair<string, Quest> kv2 in kv1.Value.EventPackQuests)
             {
-                if(kv2.Value.Status == Quest.State.Inactive)
+                if(kv2.Value.Status == Quest.State.Locked)
                 {
                     continue;
                 }

@@ -152,7 +152,8 @@ public class SavesResolverNew
     private void OnGetSavesFromServer(JSONClass resp, SavesResolverNew.ResolveType type,
         SavesResolverNew.AutoMergeBehaviour autoMergeBehaviour, Action<SavesResolverNew.ResolveResult> callback)
     {
-        JSONClass jSONClass = GlobalStorageController.Instance.LocalStorage.GetLocalSaves();
+        SavesData localSavesData = GlobalStorageController.Instance.LocalStorage.GetLocalSaves();
+        JSONClass jSONClass = localSavesData != null ? JSONNode.Parse(SerializationUtils.Serialize(localSavesData)).AsObject : null;
         if (resp == null)
         {
             CurrentResolveStatus = SavesResolverNew.ResolveStatus.Resolved;
@@ -168,7 +169,7 @@ public class SavesResolverNew
         if (jSONClass == null)
         {
             CurrentResolveStatus = SavesResolverNew.ResolveStatus.Resolved;
-            GlobalStorageController.Instance.LocalStorage.SaveUserProgress(resp);
+            GlobalStorageController.Instance.LocalStorage.SaveUserProgress(SerializationUtils.Deserialize<SavesData>(resp.ToString()));
             callback(SavesResolverNew.ResolveResult.GetServerSaves);
             return;
         }
@@ -226,7 +227,7 @@ public class SavesResolverNew
             }
             else
             {
-                GlobalStorageController.Instance.LocalStorage.SaveUserProgress(serverSaves);
+                GlobalStorageController.Instance.LocalStorage.SaveUserProgress(SerializationUtils.Deserialize<SavesData>(serverSaves.ToString()));
             }
 
             callback(stayCurrentSaves

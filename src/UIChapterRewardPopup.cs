@@ -25,7 +25,7 @@ public class UIChapterRewardPopup : UIBaseMailPopup {
     }
 
     public override void OnWindowStateChanged() {
-        if (CurrentState == WindowState.Opened) {
+        if (CurrentState == WindowState.Open) {
             if (_callback != null) {
                 _callback(new PopupCallbackParameters() {
                     CallbackType = PopupCallbackType.Accepted

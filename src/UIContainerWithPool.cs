@@ -16,7 +16,7 @@ public abstract class UIContainerWithPool<T, TOrigin> : UIContainer<T, TOrigin>
     
     protected override T GetInstance(TOrigin origin )
     {
-        return _elementsPool.Get( useLastPosition: true );
+        return _elementsPool.Get(); // the pool hands the element back at its last position
     }
 
     protected override void DestroyInstance( T uiObject )

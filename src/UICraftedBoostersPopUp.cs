@@ -34,7 +34,7 @@ public class UICraftedBoostersPopUp : UIBaseWindow {
     public override void OnWindowStateChanged() {
         base.OnWindowStateChanged();
 
-        if (CurrentState == WindowState.Opened) {
+        if (CurrentState == WindowState.Open) {
             PlayRewardAnimations();
         }
         else if (CurrentState == WindowState.Closed) {

@@ -68,7 +68,7 @@ public class UIDailyBonusWindow : UIBaseWindow
     public override void OnWindowStateChanged()
     {
         base.OnWindowStateChanged();
-        if (CurrentState == WindowState.Opened)
+        if (CurrentState == WindowState.Open)
         {
             GameController.Instance.FUE.TryShowFUEConditionsByName("dc_daily_bonus", true);
         }

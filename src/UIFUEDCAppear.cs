@@ -50,7 +50,7 @@ public class UIFUEDCAppear : UIRichFUEObject
 
     public void FUEUpdate()
     {
-        if (gameUI.CurrentState == UIBaseWindow.WindowState.OpenAnimation || gameUI.CurrentState == global::UIBaseWindow.WindowState.Opened)
+        if (gameUI.CurrentState == UIBaseWindow.WindowState.OpenAnimation || gameUI.CurrentState == global::UIBaseWindow.WindowState.Open)
         {
             circleMask.position = _chNotificationElement.transform.position;
         }

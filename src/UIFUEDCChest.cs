@@ -45,7 +45,7 @@ public class UIFUEDCChest : UIRichFUEObject
     {
         if (gameUI.MagicBoxButton != null)
         {
-            if (gameUI.CurrentState == UIBaseWindow.WindowState.OpenAnimation || gameUI.CurrentState == global::UIBaseWindow.WindowState.Opened)
+            if (gameUI.CurrentState == UIBaseWindow.WindowState.OpenAnimation || gameUI.CurrentState == global::UIBaseWindow.WindowState.Open)
             {
                 circleMask.position = gameUI.MagicBoxButton.transform.position;
             }

@@ -74,7 +74,7 @@ public class UIFUEDCGarden : UIRichFUEObject {
             SetUpdateAction(() => {
                 // The mask follows the notification only while the game UI is opening or fully
                 // open, not during its other states.
-                if (gameUI.CurrentState == UIBaseWindow.WindowState.OpenAnimation || gameUI.CurrentState == UIBaseWindow.WindowState.Default)
+                if (gameUI.CurrentState == UIBaseWindow.WindowState.OpenAnimation || gameUI.CurrentState == UIBaseWindow.WindowState.Open)
                     GetcurrentStage().circleMask.position = _chNotificationElement.transform.position;
             }, true);
         }

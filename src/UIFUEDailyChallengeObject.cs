@@ -52,7 +52,7 @@ public class UIFUEDCOpen : UIRichFUEObject
 	public void FUEUpdate()
 	{
 		if(_chItem != null && (DCHPopup.CurrentState == UIBaseWindow.WindowState.OpenAnimation ||
-		                       DCHPopup.CurrentState == UIBaseWindow.WindowState.OpenedNow))
+		                       DCHPopup.CurrentState == UIBaseWindow.WindowState.Open))
 		{
 			circleMask.position = _chItem.ButtonText.transform.position;
 		}

@@ -30,7 +30,7 @@ public class UIFUEInfiniteLives : UIRichFUEObject
         if (_element != null) {
             SetUpdateAction(() =>
             {
-                if (gameUI.CurrentState == UIBaseWindow.WindowState.OpenAnimation || gameUI.CurrentState == UIBaseWindow.WindowState.Default)
+                if (gameUI.CurrentState == UIBaseWindow.WindowState.OpenAnimation || gameUI.CurrentState == UIBaseWindow.WindowState.Open)
                     GetcurrentStage().circleMask.position = _element.transform.position;
             }, true);
         }

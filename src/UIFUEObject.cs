@@ -1,5 +1,4 @@
 using System;
-using UIExtensions;
 using UnityEngine;
 
 public class UIFUEObject : MonoBehaviour

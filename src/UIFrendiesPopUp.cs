@@ -190,7 +190,7 @@ public class UIFrendiesPopUp : UIBaseWindow
 		if (_curRewardSet!=null)
 		{
 			progressFillImg.DOFillAmount(_finalFillAmount, progressBarSpeed * _finalFillAmount);
-			if (CurrentState == WindowState.Opened)
+			if (CurrentState == WindowState.Open)
 			{
 				PlayFrendiesAnim();
 			}
@@ -229,7 +229,7 @@ public class UIFrendiesPopUp : UIBaseWindow
 	public override void OnWindowStateChanged()
 	{
 		base.OnWindowStateChanged();
-		if (CurrentState == WindowState.Opened)
+		if (CurrentState == WindowState.Open)
 		{
 			PlayFrendiesAnim();
 		}

@@ -1,4 +1,3 @@
-using UIExtensions;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -8,7 +8,7 @@ public class UIInformationPopup : UIPopupWindow
     public TMP_Text textMesh;
     public TMP_Text titleMesh;
 
-    public void Initialize(string contentID, GameObject infoBtn)
+    public void Initialize(string contentID, GameObject infoBtn = null)
     {
         var data = MonoSingleton<AssetBundlesLoader>.Instance.GetBundleAssetByName<UIInformationData>("settings", contentID, true);
         if (data == null) {

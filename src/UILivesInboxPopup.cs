@@ -64,7 +64,7 @@ public class UILivesInboxPopup : UIPopupWindow
 
 		RequestsContainer.Foreach(x =>
 		{
-			if (x.Origin.Type == RequestInfo.RequestType.ForReason)
+			if (x.Origin.Type == RequestInfo.RequestType.Request)
 				askers.Add(x.Origin.Sender.FriendId);
 		});
 

@@ -77,13 +77,13 @@ public class UIMatch3SettingsPanel : MonoBehaviour
 	public void OnButtonMuteEffectAudioClick(bool value)
 	{
 		// Applies the choice to both audio systems; only AudioManager saves it.
-		MonoSingleton<AudioManager>.Instance.SwitchSound(value, save: true);
+		MonoSingleton<AudioManager>.Instance.SwitchSound(value, fromMatch3: true);
 		AudioAssistant.SwitchSound(value);
 	}
 
 	public void OnButtonMuteMusicClick(bool value)
 	{
-		MonoSingleton<AudioManager>.Instance.SwitchMusic(value, save: true);
+		MonoSingleton<AudioManager>.Instance.SwitchMusic(value, fromMatch3: true);
 		AudioAssistant.SwitchMusic(value);
 	}
 }

@@ -149,7 +149,7 @@ public class UIMatch3TaskWindow : UIBaseWindow
 			case BoosterType.TwoBombs:
 			case BoosterType.DynamiteAndLightning:
 			case BoosterType.Lightning:
-				if ( !MonoSingleton<GameController>.Instance.TryBuy3Boosters(booster, false) )
+				if ( !MonoSingleton<GameController>.Instance.TryBuyBoosters(booster, 3, false) )
 				{
 					ShowBankPopup();
 				}

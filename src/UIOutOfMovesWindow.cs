@@ -47,7 +47,7 @@ public class UIOutOfMovesWindow : UIBaseWindow
     public override void OnWindowStateChanged()
     {
         base.OnWindowStateChanged();
-        if (CurrentState == WindowState.FullyOpen)
+        if (CurrentState == WindowState.Open)
         {
             MonoSingleton<GameController>.Instance.FUE.TryShowFUEConditionsByName("dc_out_of_moves", true);
         }

@@ -12,7 +12,7 @@ public class UIProductsContainer : UIContainer<UIProduct, IAPProduct>
             var products = MonoSingleton<IapController>.Instance.GetAvaliableProducts();
             foreach (var f in products)
             {
-                Add(f, needExpand: false);
+                Add(f);
             }
 
             _initialized = true;

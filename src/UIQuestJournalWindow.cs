@@ -119,7 +119,7 @@ public class UIQuestJournalWindow : UIBaseWindow
         base.OnChildWindowStateChanged(w);
         // When a child window changes state while this window is open, all blockers are dropped,
         // including those held by quests.
-        if (CurrentState == UIBaseWindow.WindowState.Opened)
+        if (CurrentState == UIBaseWindow.WindowState.Open)
         {
             UnlockInput();
         }
@@ -368,7 +368,7 @@ public class UIQuestJournalWindow : UIBaseWindow
     public override void OnWindowStateChanged()
     {
         base.OnWindowStateChanged();
-        if (CurrentState == WindowState.Opened)
+        if (CurrentState == WindowState.Open)
         {
             // Runs each time the window reaches the opened state; the flag is passed as it stands.
             MonoSingleton<GameController>.Instance.FUE.TryShowFUEConditionsByName("dc_shop", true);

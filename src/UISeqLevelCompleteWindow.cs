@@ -78,7 +78,7 @@ public class UISeqLevelCompleteWindow : UIBaseWindow
         {
             LevelLoadController.LoadNextLevelFromSequence();
         }
-        else if (CurrentState == WindowState.Showed)
+        else if (CurrentState == WindowState.Open)
         {
             _m3TournamentPanel.ShowPanel();
         }

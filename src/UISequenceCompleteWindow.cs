@@ -45,7 +45,7 @@ public class UISequenceCompleteWindow : UIBaseWindow
     {
         base.OnWindowStateChanged();
 
-        if (CurrentState == WindowState.Showed)
+        if (CurrentState == WindowState.Open)
         {
             _m3TournamentPanel.ShowPanel();
         }

@@ -32,7 +32,7 @@ namespace DG.Tweening
         internal bool startupDone;
         internal bool playedOnce;
         // Time played since the delay ended, over all loops.
-        internal float fullPosition;
+        public float fullPosition;
 
         internal float FullDuration()
         {

@@ -3,10 +3,11 @@
 using System;
 using GooglePlayGames.BasicApi;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames
 {
+    using UnityEngine.SocialPlatforms;
+
     public class PlayGamesPlatform : ISocialPlatform
     {
         private static PlayGamesPlatform _instance;

@@ -6,6 +6,7 @@ namespace UnityEngine
     public sealed class AudioSource : Behaviour
     {
         private AudioClip m_Clip;
+        private float m_Volume = 1f;
         private bool m_Mute;
         private bool m_Loop;
         private bool m_Playing;
@@ -16,6 +17,13 @@ namespace UnityEngine
         {
             get { return m_Clip; }
             set { m_Clip = value; }
+        }
+
+        // Kept between 0 and 1, as in Unity.
+        public float volume
+        {
+            get { return m_Volume; }
+            set { m_Volume = Mathf.Clamp01(value); }
         }
 
         public bool mute

@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Application and its enums (Unity engine, not served by any registry): paths set by
-// the stand-in player (UnityEngine.StandIn.Player), the platform the stand-in runs on, the log event, and
-// Quit/OpenURL, which only log (Quit also sets Player.QuitRequested).
+// the stand-in player (UnityEngine.StandIn.Player), the platform the stand-in runs on, the system language
+// (from the UI culture), the log event, and Quit/OpenURL, which only log (Quit also sets Player.QuitRequested).
 using System;
+using System.Globalization;
 using System.IO;
 
 namespace UnityEngine
@@ -17,6 +18,15 @@ namespace UnityEngine
         LinuxPlayer = 13,
         LinuxEditor = 16,
         WebGLPlayer = 17
+    }
+
+    // Unity's numbers for the languages the stand-in can report.
+    public enum SystemLanguage
+    {
+        Arabic = 1,
+        English = 10,
+        Russian = 30,
+        Unknown = 42
     }
 
     public enum NetworkReachability
@@ -81,6 +91,25 @@ namespace UnityEngine
         public static string absoluteURL { get { return string.Empty; } }
 
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+
+        // The language of the process's UI culture.
+        public static SystemLanguage systemLanguage
+        {
+            get
+            {
+                switch (CultureInfo.CurrentUICulture.TwoLetterISOLanguageName)
+                {
+                    case "ar":
+                        return SystemLanguage.Arabic;
+                    case "en":
+                        return SystemLanguage.English;
+                    case "ru":
+                        return SystemLanguage.Russian;
+                    default:
+                        return SystemLanguage.Unknown;
+                }
+            }
+        }
 
         public static bool isEditor { get { return false; } }
 

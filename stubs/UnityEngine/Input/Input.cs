@@ -19,6 +19,9 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return false; }
 
         public static bool GetKeyDown(KeyCode key) { return false; }
+
+        // With no device attached every axis (mouse wheel, sticks) rests at 0.
+        public static float GetAxis(string axisName) { return 0f; }
     }
 
     public struct Touch

@@ -1,8 +1,8 @@
 // Stand-in for UnityEngine's Social (Unity engine, not served by any registry): holds the active social platform, the local one unless another is set.
-using UnityEngine.SocialPlatforms;
-
 namespace UnityEngine
 {
+    using UnityEngine.SocialPlatforms;
+
     public static class Social
     {
         private static ISocialPlatform _active;

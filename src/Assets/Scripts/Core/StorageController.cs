@@ -12,7 +12,6 @@ using DG.Tweening.Core.Easing;
 using SimpleJSON;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Utils;
 
 namespace Assets.Scripts.Core
 {
@@ -253,7 +252,7 @@ namespace Assets.Scripts.Core
             q.Status = qsi.Status;
             q.TimedBuilding = qsi.TimedBuilding;
 
-            if (qsi.DurationTotal > 0 && q.Status != Quest.State.Complete && q.Status != Quest.State.Blocked)
+            if (qsi.DurationTotal > 0 && q.Status != Quest.State.Complete && q.Status != Quest.State.Locked)
             {
                 q.DurationTotal = qsi.DurationTotal;
                 q.RestartTimer(qsi.EndTime);
