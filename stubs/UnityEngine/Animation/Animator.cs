@@ -100,15 +100,9 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) { Set(name, AnimatorControllerParameterType.Float, value); }
 
-        public float GetFloat(string name) { return Get(name); }
-
         public void SetInteger(string name, int value) { Set(name, AnimatorControllerParameterType.Int, value); }
 
-        public int GetInteger(string name) { return (int)Get(name); }
-
         public void SetBool(string name, bool value) { Set(name, AnimatorControllerParameterType.Bool, value ? 1f : 0f); }
-
-        public bool GetBool(string name) { return Get(name) != 0f; }
 
         // With no controller transitions to use it up, a trigger stays set.
         public void SetTrigger(string name) { Set(name, AnimatorControllerParameterType.Trigger, 1f); }
@@ -137,12 +131,6 @@ namespace UnityEngine
                 m_ParameterOrder.Add(name);
             }
             parameter.Value = value;
-        }
-
-        private float Get(string name)
-        {
-            Parameter parameter;
-            return m_Parameters.TryGetValue(name, out parameter) ? parameter.Value : 0f;
         }
     }
 }

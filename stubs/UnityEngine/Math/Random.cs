@@ -4,13 +4,7 @@ namespace UnityEngine
     public static class Random
     {
         // A fixed starting seed, so that runs repeat exactly (time is virtual as well).
-        private static System.Random _generator = new System.Random(0);
-
-        /// <summary>Restarts the sequence from the given seed.</summary>
-        public static void InitState(int seed)
-        {
-            _generator = new System.Random(seed);
-        }
+        private static readonly System.Random _generator = new System.Random(0);
 
         /// <summary>A float in [0, 1], both ends included.</summary>
         public static float value

@@ -14,18 +14,6 @@ namespace UnityEngine.UI
             get { return m_Vertices.Count; }
         }
 
-        public void AddVert(UIVertex v)
-        {
-            m_Vertices.Add(v);
-        }
-
-        public void AddTriangle(int idx0, int idx1, int idx2)
-        {
-            m_Indices.Add(idx0);
-            m_Indices.Add(idx1);
-            m_Indices.Add(idx2);
-        }
-
         public void PopulateUIVertex(ref UIVertex vertex, int i)
         {
             vertex = m_Vertices[i];
