@@ -19,7 +19,7 @@ namespace UnityEngine.StandIn
 
         internal static bool IsSerializedField(FieldInfo f)
         {
-            if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsNotSerialized)
+            if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false))
                 return false;
             if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false))
                 return false;
