@@ -20,7 +20,7 @@ public static class DateTimeUtils
 
     public static long GetCurrentTimeInMs()
     {
-        return (long)(DateTime.UtcNow - UnixEpoch).TotalMilliseconds;
+        return AppUtils.GetCurrentUnixTimestampMillis();
     }
 
     public static int DateTimeToUnixTime(DateTime dateTime)

@@ -57,17 +57,7 @@ namespace UnityEngine.Networking
         /// <summary>Null on success; the transport error, or "HTTP/1.1 code reason" for an HTTP error.</summary>
         public string error
         {
-            get
-            {
-                if (!isDone)
-                    return null;
-                var response = _task.Result;
-                if (response.NetworkError != null)
-                    return response.NetworkError;
-                if (response.IsHttpError)
-                    return "HTTP/1.1 " + response.Code + " " + response.Reason;
-                return null;
-            }
+            get { return isDone ? _task.Result.ErrorText("HTTP/1.1 ") : null; }
         }
     }
 }

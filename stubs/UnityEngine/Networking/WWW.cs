@@ -65,17 +65,7 @@ namespace UnityEngine
         /// <summary>Null on success; otherwise the transport error, or "code reason" for an HTTP error.</summary>
         public string error
         {
-            get
-            {
-                if (!isDone)
-                    return null;
-                var response = _task.Result;
-                if (response.NetworkError != null)
-                    return response.NetworkError;
-                if (response.IsHttpError)
-                    return response.Code + " " + response.Reason;
-                return null;
-            }
+            get { return isDone ? _task.Result.ErrorText("") : null; }
         }
 
         public byte[] bytes

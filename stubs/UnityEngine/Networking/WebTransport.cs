@@ -23,6 +23,16 @@ namespace UnityEngine.Networking
         {
             get { return NetworkError == null && Code >= 400; }
         }
+
+        /// <summary>Null on success; the transport error, or statusPrefix + "code reason" for an HTTP error.</summary>
+        public string ErrorText(string statusPrefix)
+        {
+            if (NetworkError != null)
+                return NetworkError;
+            if (IsHttpError)
+                return statusPrefix + Code + " " + Reason;
+            return null;
+        }
     }
 
     /// <summary>
