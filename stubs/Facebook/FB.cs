@@ -1,6 +1,7 @@
 // Stand-in for the Facebook SDK's FB class (Facebook.Unity): a plain stand-in of a sign-in service, no network.
 // Init completes at once; a login signs in one fixed local user with a generated token valid for a day;
-// graph requests, app requests and shares are answered at once from what the stand-in holds.
+// graph requests, app requests and shares are answered at once from what the stand-in holds: the app requests
+// sent are kept, listed under me/apprequests when they are sent to the local user, and deleted by id.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -142,8 +143,8 @@ namespace Facebook.Unity
         }
 
         /// <summary>
-        /// Answers a graph query: "me", its friends (none), its permissions, a stored app request,
-        /// and a POST under "me/" (a new object id). Pictures and anything else answer an error.
+        /// Answers a graph query: "me", its friends (none), its permissions, the stored app requests sent to it,
+        /// a stored app request, its DELETE, and a POST under "me/" (a new object id). Pictures and anything else answer an error.
         /// </summary>
         private static LocalResult Graph(string query, HttpMethod method)
         {
@@ -169,6 +170,15 @@ namespace Facebook.Unity
                 return LocalResult.Failure("Unsupported post request: " + query);
             }
 
+            if (method == HttpMethod.DELETE)
+            {
+                if (_appRequests.Remove(path))
+                {
+                    return LocalResult.Success(new Dictionary<string, object> { { "success", true } });
+                }
+                return LocalResult.Failure("Unknown object: " + query);
+            }
+
             if (method == HttpMethod.GET)
             {
                 if (path == "me")
@@ -183,6 +193,14 @@ namespace Facebook.Unity
                 {
                     var data = AccessToken.CurrentAccessToken.Permissions
                         .Select(x => (object)new Dictionary<string, object> { { "permission", x }, { "status", "granted" } })
+                        .ToList();
+                    return LocalResult.Success(new Dictionary<string, object> { { "data", data } });
+                }
+                if (path == "me/apprequests")
+                {
+                    var data = _appRequests.Values
+                        .Where(x => ((List<object>)x["to"]).Contains(LocalUserId))
+                        .Select(x => (object)new Dictionary<string, object>(x))
                         .ToList();
                     return LocalResult.Success(new Dictionary<string, object> { { "data", data } });
                 }
