@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.JsonUtility (Unity engine, not served by any registry): JSON with Unity's rules
 // (public and [SerializeField] fields, [Serializable] nested types, no properties, no dictionaries), done with
 // Newtonsoft.Json and a contract resolver that applies those rules. A field that references an engine object
-// is written as {"instanceID": n}; on reading, it may also be given as a Resources path string.
+// is written as {"instanceID": n}; on reading, it may also be given as a Resources path string (or, while an asset
+// file is read, the name of an object or asset that its owner finds).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -145,6 +146,9 @@ namespace UnityEngine.StandIn
     // An engine object inside JSON: {"instanceID": n} when written; a Resources path or null when read.
     internal sealed class ObjectReferenceConverter : JsonConverter
     {
+        // Set while an asset file is read: finds what a name in it stands for.
+        [ThreadStatic] internal static Func<string, Type, Object> s_Resolve;
+
         public override bool CanConvert(Type objectType)
         {
             return typeof(Object).IsAssignableFrom(objectType);
@@ -164,7 +168,9 @@ namespace UnityEngine.StandIn
             if (reader.TokenType == JsonToken.String)
             {
                 string path = (string)reader.Value;
-                return string.IsNullOrEmpty(path) ? null : Resources.Load(path, objectType);
+                if (string.IsNullOrEmpty(path))
+                    return null;
+                return s_Resolve != null ? s_Resolve(path, objectType) : Resources.Load(path, objectType);
             }
             if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
                 reader.Skip();

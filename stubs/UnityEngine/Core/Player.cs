@@ -81,6 +81,13 @@ namespace UnityEngine.StandIn
             Application.s_PersistentDataPath = path;
         }
 
+        // A prefab file that a scene holds (a path under the program's folder, e.g. "Prefabs/GameUI.prefab"): the
+        // prefab asset, to be instantiated or handed to the scene's components.
+        public static GameObject LoadPrefab(string file)
+        {
+            return Resources.LoadPrefabFile(file);
+        }
+
         // Default: the Resources folder beside the program.
         public static void SetResourcesPath(string path)
         {

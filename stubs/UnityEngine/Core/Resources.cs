@@ -1,8 +1,8 @@
 // Stand-in for UnityEngine.Resources (Unity engine, not served by any registry): loads from the resources
 // folder (UnityEngine.StandIn.Player.SetResourcesPath). A file whose name without extension matches the path
-// gives a TextAsset; a ScriptableObject comes from a .json file, filled like JsonUtility; art types (sprites,
-// textures, sounds, materials...) are missing, so they come back as a blank placeholder with that name;
-// prefabs are engine assets that are not written, so GameObjects and components are never found.
+// gives a TextAsset; a ScriptableObject comes from a .json file, filled like JsonUtility; a GameObject, or a
+// component on its root, from a .prefab file (see StandIn.Assets); art types (sprites, textures, sounds,
+// materials...) are missing, so they come back as a blank placeholder with that name.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,8 +14,6 @@ namespace UnityEngine
     {
         internal static string s_Root;
         private static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
-
-        private static readonly string[] s_TextExtensions = { ".txt", ".json", ".xml", ".bytes", ".csv", ".html", ".htm", ".yaml", ".yml" };
 
         internal static string Root
         {
@@ -76,30 +74,27 @@ namespace UnityEngine
 
         private static Object LoadUncached(string path, Type type)
         {
-            string assetName = Path.GetFileName(path);
-            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
-                return null;
-            if (type == typeof(TextAsset) || type == typeof(Object))
+            if (typeof(Component).IsAssignableFrom(type))
             {
-                string file = FindFile(path, ext => Array.IndexOf(s_TextExtensions, ext) >= 0);
-                return file == null ? null : new TextAsset(File.ReadAllBytes(file), assetName);
+                GameObject prefab = Load(path, typeof(GameObject)) as GameObject;
+                return prefab ? prefab.GetComponent(type) : null;
             }
-            if (typeof(ScriptableObject).IsAssignableFrom(type))
-            {
-                string file = FindFile(path, ext => ext == ".json");
-                if (file == null || type.IsAbstract)
-                    return null;
-                ScriptableObject so = ScriptableObject.CreateUninitialized(type);
-                so.name = assetName;
-                JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so);
-                ScriptableObject.Initialize(so);
-                return so;
-            }
-            if (type.IsAbstract || typeof(TextAsset).IsAssignableFrom(type))
-                return null;
-            Object placeholder = (Object)Cloner.CreateInstance(type);
-            placeholder.name = assetName;
-            return placeholder;
+            string file = FindFile(path, ext => Assets.Accepts(type, ext));
+            if (file == null)
+                return Assets.Placeholder(type, Path.GetFileName(path));
+            return Assets.Read(Path.GetFileName(path), Path.GetExtension(file).ToLowerInvariant(), File.ReadAllBytes(file), type, Load);
+        }
+
+        // A prefab file outside Resources (a path under the program's folder), as a scene holds it.
+        internal static GameObject LoadPrefabFile(string file)
+        {
+            string full = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, file));
+            Object asset;
+            if (s_Cache.TryGetValue("file|" + full, out asset) && asset)
+                return (GameObject)asset;
+            GameObject prefab = Assets.ReadPrefab(File.ReadAllText(full), Path.GetFileNameWithoutExtension(full), Load);
+            s_Cache["file|" + full] = prefab;
+            return prefab;
         }
     }
 }
