@@ -1,30 +1,28 @@
-// The start: the Unity player's part. It puts the first scene's start class on a GameObject,
-// as the first scene would, and plays the frame loop for a number of frames.
+// The start: the Unity player's part. It loads the first scene (GameStart), puts on each scene that the game
+// loads what the scene holds (Scenes.Table), plays the frame loop, delivers the player's input read from
+// standard input, and at the end prints a short summary of what the game holds.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using Assets.Scripts.Core;
+using Assets.Scripts.Quests;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 
 public static class Program
 {
 	public const int DefaultFrames = 600;
 
-	// The class the first scene holds; the scene names its script, so it is looked up by name.
-	public const string StartClass = "LoadStartScene";
-
-	// What the first scene holds: one GameObject with the start class on it (null while that class is not built).
-	public static GameObject LoadFirstScene(string persistentDataPath)
+	// A clean player whose first scene, GameStart, loads on the next frame.
+	public static void LoadFirstScene(string persistentDataPath)
 	{
 		Player.Reset();
 		Player.SetPersistentDataPath(persistentDataPath);
-		Type startType = typeof(MonoSingleton<>).Assembly.GetType(StartClass);
-		if (startType == null)
-		{
-			return null;
-		}
-		var start = new GameObject(StartClass);
-		start.AddComponent(startType);
-		return start;
+		SceneManager.sceneLoaded += Scenes.OnSceneLoaded;
+		SceneManager.LoadScene("GameStart");
 	}
 
 	public static int Main(string[] args)
@@ -32,16 +30,87 @@ public static class Program
 		int frames = args.Length > 0 ? int.Parse(args[0]) : DefaultFrames;
 		string dataPath = Path.Combine(AppContext.BaseDirectory, "persistent");
 		Directory.CreateDirectory(dataPath);
-		if (LoadFirstScene(dataPath) == null)
+		LoadFirstScene(dataPath);
+		Play(frames);
+		if (Console.IsInputRedirected)
 		{
-			Console.Error.WriteLine(StartClass + " is not in the build yet (see src/Game.csproj)");
-			return 1;
-		}
-		for (int i = 0; i < frames && !Player.QuitRequested; i++)
-		{
-			Player.Step();
+			string line;
+			while ((line = Console.In.ReadLine()) != null && !Player.QuitRequested)
+				Run(line);
 		}
 		Debug.Log("Played " + Time.frameCount + " frames");
+		Console.WriteLine(Summary());
 		return 0;
+	}
+
+	static void Play(int frames)
+	{
+		for (int i = 0; i < frames && !Player.QuitRequested; i++)
+			Player.Step();
+	}
+
+	// One input line: "wait N", "tap PATH" or "drag PATH PATH", PATH a GameObject path in the loaded scenes.
+	public static void Run(string line)
+	{
+		string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0)
+			return;
+		GameObject from = words.Length > 1 ? GameObject.Find(words[1]) : null;
+		if (words.Length > 1 && from == null)
+		{
+			Debug.LogWarning("[Input] no active object " + words[1]);
+			return;
+		}
+		switch (words[0])
+		{
+			case "wait": Play(int.Parse(words[1])); break;
+			case "tap": Touch(from, from); Player.Step(); break;
+			case "drag":
+				GameObject to = GameObject.Find(words[2]);
+				Touch(from, to);
+				Player.Step();
+				break;
+			default: Debug.LogWarning("[Input] unknown " + line); break;
+		}
+	}
+
+	// A touch pressed on one object and let go on another (the same for a tap): OnMouseDown on the first,
+	// OnMouseUp on it, and when let go where pressed, OnMouseUpAsButton and the pointer click handlers,
+	// the nearest from the object up its parents (a Button's onClick among them).
+	static void Touch(GameObject down, GameObject up)
+	{
+		Debug.Log("[Input] touch " + down.name + (up == down ? string.Empty : " to " + (up ? up.name : "nothing")));
+		Send(down, "OnMouseDown");
+		Send(down, "OnMouseUp");
+		if (up != down)
+			return;
+		Send(down, "OnMouseUpAsButton");
+		for (Transform t = down.transform; t != null; t = t.parent)
+		{
+			IPointerClickHandler[] handlers = t.GetComponents<IPointerClickHandler>();
+			foreach (IPointerClickHandler handler in handlers)
+				handler.OnPointerClick(new PointerEventData(null) { position = Vector2.zero });
+			if (handlers.Length > 0)
+				break;
+		}
+	}
+
+	static void Send(GameObject go, string message)
+	{
+		foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+			mb.GetType().GetMethod(message, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(mb, null);
+	}
+
+	// Player id, coins, lives, the level reached, the current quest and the open windows.
+	public static string Summary()
+	{
+		if (!GameController.HasInstance || !GameController.Instance.GameStarted)
+			return "Summary: the game has not started";
+		GameController game = GameController.Instance;
+		Quest quest = QuestSystem.HasInstance ? QuestSystem.Instance.GetAnyAvailableQuest() : null;
+		IEnumerable<string> windows = UnityEngine.Object.FindObjectsOfType<UIBaseWindow>().Where(w => w.IsWindowVisible()).Select(w => w.nameId);
+		return "Summary: player " + AppUtils.GetActualUserId() + ", coins " + game.GetCoins() + ", lives " + game.GetHearts()
+			+ ", level " + game.GetMatch3Level() + ", quest " + (quest != null ? quest.Id : "none")
+			+ ", open windows [" + string.Join(", ", windows) + "]";
 	}
 }

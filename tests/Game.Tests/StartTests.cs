@@ -9,7 +9,7 @@ namespace Game.Tests
 		[Fact]
 		public void StartSetsTheFrameRateAndLoadsTheMenuScene()
 		{
-			Assert.NotNull(Program.LoadFirstScene(DataPath));
+			Program.LoadFirstScene(DataPath);
 
 			Play(3);
 
