@@ -16,6 +16,12 @@ namespace Facebook.Unity
 
         private static readonly Dictionary<string, Dictionary<string, object>> _appRequests =
             new Dictionary<string, Dictionary<string, object>>();
+        // The local user's friends who play, and those who may be invited: none unless something puts them here.
+        private static readonly Dictionary<string, List<object>> _friends = new Dictionary<string, List<object>>
+        {
+            { "me/friends", new List<object>() },
+            { "me/invitable_friends", new List<object>() }
+        };
         private static int _lastId;
 
         public static bool IsInitialized { get; private set; }
@@ -143,7 +149,7 @@ namespace Facebook.Unity
         }
 
         /// <summary>
-        /// Answers a graph query: "me", its friends (none), its permissions, the stored app requests sent to it,
+        /// Answers a graph query: "me", its friends, its permissions, the stored app requests sent to it,
         /// a stored app request, its DELETE, and a POST under "me/" (a new object id). Pictures and anything else answer an error.
         /// </summary>
         private static LocalResult Graph(string query, HttpMethod method)
@@ -185,9 +191,9 @@ namespace Facebook.Unity
                 {
                     return LocalResult.Success(new Dictionary<string, object> { { "id", LocalUserId }, { "name", LocalUserName } });
                 }
-                if (path == "me/friends" || path == "me/invitable_friends")
+                if (_friends.ContainsKey(path))
                 {
-                    return LocalResult.Success(new Dictionary<string, object> { { "data", new List<object>() } });
+                    return LocalResult.Success(new Dictionary<string, object> { { "data", new List<object>(_friends[path]) } });
                 }
                 if (path == "me/permissions")
                 {
