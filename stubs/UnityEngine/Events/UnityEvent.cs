@@ -1,15 +1,48 @@
 // Stand-in for UnityEngine.Events.UnityEventBase, UnityEvent and UnityEvent<T0> (Unity engine, not served by
-// any registry): a list of runtime listeners, called in the order they were added. Listeners added while
-// the event is being invoked are called from the next Invoke, as in Unity.
+// any registry): the calls set in a prefab ("m_PersistentCalls": [{"m_Target": path, "m_MethodName": name}]),
+// then the runtime listeners in the order they were added. Listeners added while the event is being invoked
+// are called from the next Invoke, as in Unity.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
     [Serializable]
     public abstract class UnityEventBase
     {
+        [Serializable]
+        internal class PersistentCall
+        {
+            public Object m_Target;
+            public string m_MethodName;
+        }
+
         private readonly List<Delegate> m_Listeners = new List<Delegate>();
+
+        [SerializeField] private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+        // Each persistent call: the target's public method of that name (taking the event's argument or none);
+        // a GameObject target means its first component that has one.
+        internal void InvokePersistent(params object[] args)
+        {
+            foreach (PersistentCall call in m_PersistentCalls.ToArray())
+            {
+                Object target = call.m_Target;
+                if (!target)
+                    continue;
+                Component[] candidates = target is GameObject go ? go.GetComponents<Component>() : new[] { (Component)target };
+                foreach (Component c in candidates)
+                {
+                    MethodInfo m = c.GetType().GetMethod(call.m_MethodName, BindingFlags.Public | BindingFlags.Instance, null, Array.ConvertAll(args, a => a?.GetType() ?? typeof(object)), null)
+                        ?? c.GetType().GetMethod(call.m_MethodName, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null);
+                    if (m == null)
+                        continue;
+                    m.Invoke(c, m.GetParameters().Length == 0 ? null : args);
+                    break;
+                }
+            }
+        }
 
         public void RemoveAllListeners()
         {
@@ -38,6 +71,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            InvokePersistent();
             foreach (Delegate d in Snapshot())
                 ((UnityAction)d)();
         }
@@ -53,6 +87,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
+            InvokePersistent(arg0);
             foreach (Delegate d in Snapshot())
                 ((UnityAction<T0>)d)(arg0);
         }
