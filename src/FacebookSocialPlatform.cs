@@ -564,8 +564,23 @@ public class FacebookSocialPlatform : ISocialPlatform, ISFBFriends
         return userId;
     }
 
+    // Reads the app requests sent to the player and looks among them for invitations (GetFBRequestInfo).
     public void FBCheckInvitee()
     {
+        GraphAPIRequester.API("/me/apprequests?fields=id", HttpMethod.GET, res =>
+        {
+            if (!string.IsNullOrEmpty(res.Error) || string.IsNullOrEmpty(res.RawResult))
+                return;
+
+            JSONArray data = JSON.Parse(res.RawResult)["data"].AsArray;
+            if (data == null || data.Count == 0)
+                return;
+
+            string[] requestsIds = new string[data.Count];
+            for (int i = 0; i < data.Count; i++)
+                requestsIds[i] = data[i]["id"];
+            GetFBRequestInfo(requestsIds, new List<string>());
+        });
     }
 
     public string GetFBInviterId()
