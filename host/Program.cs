@@ -55,23 +55,19 @@ public static class Program
 		string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0)
 			return;
-		GameObject from = words.Length > 1 ? GameObject.Find(words[1]) : null;
-		if (words.Length > 1 && from == null)
+		if (words[0] == "wait")
 		{
-			Debug.LogWarning("[Input] no active object " + words[1]);
+			Play(int.Parse(words[1]));
 			return;
 		}
-		switch (words[0])
+		GameObject from = GameObject.Find(words[1]);
+		if (from == null || (words[0] != "tap" && words[0] != "drag"))
 		{
-			case "wait": Play(int.Parse(words[1])); break;
-			case "tap": Touch(from, from); Player.Step(); break;
-			case "drag":
-				GameObject to = GameObject.Find(words[2]);
-				Touch(from, to);
-				Player.Step();
-				break;
-			default: Debug.LogWarning("[Input] unknown " + line); break;
+			Debug.LogWarning("[Input] nothing to do for " + line);
+			return;
 		}
+		Touch(from, words[0] == "tap" ? from : GameObject.Find(words[2]));
+		Player.Step();
 	}
 
 	// A touch pressed on one object and let go on another (the same for a tap): OnMouseDown on the first,
