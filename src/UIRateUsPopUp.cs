@@ -59,6 +59,6 @@ public class UIRateUsPopUp : UIBaseWindow
     public void OnRateClick(int num)
     {
         _currentRate = num;
-        for (var i = 0; i < rateStars.Length; i++) rateStars[i].SetActive(i + 1 < _currentRate);
+        for (var i = 0; i < rateStars.Length; i++) rateStars[i].SetActive(i < _currentRate);
     }
 }

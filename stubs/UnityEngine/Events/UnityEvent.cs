@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Events.UnityEventBase, UnityEvent and UnityEvent<T0> (Unity engine, not served by
-// any registry): the calls set in a prefab ("m_PersistentCalls": [{"m_Target": path, "m_MethodName": name}]),
+// any registry): the calls set in a prefab ("m_PersistentCalls": [{"m_Target": path, "m_MethodName": name}], with
+// "m_Mode" 3, 5 or 6 and "m_Arguments" {"m_IntArgument", "m_StringArgument", "m_BoolArgument"} for a set argument),
 // then the runtime listeners in the order they were added. Listeners added while the event is being invoked
 // are called from the next Invoke, as in Unity.
 using System;
@@ -16,6 +17,16 @@ namespace UnityEngine.Events
         {
             public Object m_Target;
             public string m_MethodName;
+            public int m_Mode;
+            public ArgumentCache m_Arguments = new ArgumentCache();
+        }
+
+        [Serializable]
+        internal class ArgumentCache
+        {
+            public int m_IntArgument;
+            public string m_StringArgument;
+            public bool m_BoolArgument;
         }
 
         private readonly List<Delegate> m_Listeners = new List<Delegate>();
@@ -26,8 +37,13 @@ namespace UnityEngine.Events
         // a GameObject target means its first component that has one.
         internal void InvokePersistent(params object[] args)
         {
+            object[] eventArgs = args;
             foreach (PersistentCall call in m_PersistentCalls.ToArray())
             {
+                // Unity's PersistentListenerMode: Int 3, String 5, Bool 6 call with the argument set in the prefab.
+                args = call.m_Mode == 3 ? new object[] { call.m_Arguments.m_IntArgument }
+                    : call.m_Mode == 5 ? new object[] { call.m_Arguments.m_StringArgument }
+                    : call.m_Mode == 6 ? new object[] { call.m_Arguments.m_BoolArgument } : eventArgs;
                 Object target = call.m_Target;
                 if (!target)
                     continue;
