@@ -32,6 +32,8 @@ public static class Program
 		int frames = args.Length > 0 ? int.Parse(args[0]) : DefaultFrames;
 		string dataPath = Path.Combine(AppContext.BaseDirectory, "persistent");
 		Directory.CreateDirectory(dataPath);
+		// The game's server stand-in, at the address of the general settings.
+		Backend.GameBackend.Start(new Uri(ResourceManager.GetGeneralSettings().serverBaseUrl).Port);
 		if (LoadFirstScene(dataPath) == null)
 		{
 			Console.Error.WriteLine(StartClass + " is not in the build yet (see src/Game.csproj)");
@@ -42,6 +44,7 @@ public static class Program
 			Player.Step();
 		}
 		Debug.Log("Played " + Time.frameCount + " frames");
+		Backend.GameBackend.Stop();
 		return 0;
 	}
 }

@@ -113,7 +113,8 @@ public class GameServer
 
 	/// <summary>
 	/// Logs in with the Facebook token when the player is logged in to Facebook, else with the
-	/// stored account token, else as a new player of this device. The callback runs either way.
+	/// stored account token, else as a new player of this device. The callback runs either way, after
+	/// a login once the saves are resolved.
 	/// </summary>
 	public void TryLogin(Action callback)
 	{
@@ -160,6 +161,14 @@ public class GameServer
 			SessionTracker.OnSessionStarted(_account.Session);
 			_eventHandler.OnM3TournamentDataReceived(data.m3Tournaments);
 			CheckServer();
+
+			// The player's saves are resolved against the server's before the start goes on.
+			GlobalStorageController.Instance.SavesResolver.ResolveSavesOnStart(x =>
+			{
+				if (callback != null)
+					callback();
+			});
+			return;
 		}
 		else
 		{

@@ -1,0 +1,296 @@
+// Stand-in for the game's own server (not rebuilt): a plain HTTP server on 127.0.0.1 that answers the
+// requests of the game's client from what it was sent and what it holds. GameServerAPI posts JSON to
+// "v2/<op>", Assets.Scripts.Server.Server sends "api/?op=<op>", and the bundle loader downloads
+// "v2-bundles/<platform>/gv<major>/v<version>/<name>.bundle". Answers are {"status": "ok", "data": ...}
+// or {"status": "error", "message": ..., "code": n}. It holds the players (found by the credentials of
+// the Authorization header: "Bearer <token>", "Session <session>", "Device <id>", "Facebook <token>"),
+// their saves, tracked events and queued notifications, and lists the folders under Bundles/.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using Newtonsoft.Json.Linq;
+
+namespace Backend
+{
+	public static class GameBackend
+	{
+		private class Player
+		{
+			public string Id;
+			public string Token;
+			public JToken State;
+			public long Date;
+			public readonly List<JToken> Events = new List<JToken>();
+			public readonly List<JToken> Notifications = new List<JToken>();
+		}
+
+		// Error codes of the answers; 4 is the one the client reads (a purchase that isn't valid).
+		private const int NotAuthorized = 1, UnknownOp = 2, OldSave = 3, InvalidPurchase = 4;
+
+		private static readonly object Lock = new object();
+		private static HttpListener _listener;
+		private static string _bundlesPath;
+		private static List<Player> _players;
+		private static Dictionary<string, Player> _credentials;
+		private static long _lastDate;
+
+		/// <summary>The lowest build the server accepts (the "versions" answer).</summary>
+		public static int MinBuild { get; set; }
+
+		/// <summary>Listens on 127.0.0.1 at the port (a free one for 0), holding nothing yet; returns the base URL.</summary>
+		public static string Start(int port, string bundlesPath = null)
+		{
+			Stop();
+			if (port == 0)
+			{
+				var probe = new TcpListener(IPAddress.Loopback, 0);
+				probe.Start();
+				port = ((IPEndPoint)probe.LocalEndpoint).Port;
+				probe.Stop();
+			}
+
+			_bundlesPath = bundlesPath ?? Path.Combine(AppContext.BaseDirectory, "Bundles");
+			_players = new List<Player>();
+			_credentials = new Dictionary<string, Player>();
+			string url = "http://127.0.0.1:" + port + "/";
+			_listener = new HttpListener();
+			_listener.Prefixes.Add(url);
+			_listener.Start();
+			_listener.BeginGetContext(OnRequest, _listener);
+			return url;
+		}
+
+		public static void Stop()
+		{
+			if (_listener == null)
+				return;
+			_listener.Close();
+			_listener = null;
+		}
+
+		private static void OnRequest(IAsyncResult result)
+		{
+			var listener = (HttpListener)result.AsyncState;
+			HttpListenerContext context;
+			try
+			{
+				context = listener.EndGetContext(result);
+				listener.BeginGetContext(OnRequest, listener);
+			}
+			catch (Exception)
+			{
+				return; // stopped
+			}
+
+			HttpListenerRequest request = context.Request;
+			string path = request.Url.AbsolutePath.TrimStart('/');
+			string auth = request.Headers["Authorization"];
+			string body;
+			using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
+				body = reader.ReadToEnd();
+
+			byte[] answer = null;
+			string type = "application/json";
+			try
+			{
+				lock (Lock)
+				{
+					if (path.StartsWith("v2-bundles/"))
+					{
+						answer = ZipBundle(Path.GetFileNameWithoutExtension(path));
+						type = "application/octet-stream";
+					}
+					else if (path.StartsWith("v2/"))
+						answer = Encode(AnswerV2(path.Substring(3), auth, Parse(body)));
+					else if (path == "api/")
+						answer = Encode(AnswerApi(request.QueryString["op"], auth, Parse(body)));
+				}
+				context.Response.StatusCode = answer == null ? 404 : 200;
+			}
+			catch (Exception e)
+			{
+				Console.Error.WriteLine("Game server stand-in: " + path + ": " + e.Message);
+				context.Response.StatusCode = 500;
+			}
+
+			context.Response.ContentType = type;
+			if (answer != null)
+				context.Response.OutputStream.Write(answer, 0, answer.Length);
+			context.Response.Close();
+		}
+
+		// "v2/<op>": the game server client's posts.
+		private static JObject AnswerV2(string op, string auth, JObject body)
+		{
+			switch (op)
+			{
+				case "link.login":
+					return Login(auth, body);
+				case "pnrewards":
+					return Ok(new JArray()); // the server holds no push-notification rewards
+			}
+
+			Player player = Find(auth);
+			if (player == null)
+				return Error(NotAuthorized, "Not authorized");
+
+			switch (op)
+			{
+				case "state.check":
+					return Ok(new JObject { ["ts"] = Now(), ["payments"] = new JArray(), ["requests"] = 0, ["gifts"] = 0 });
+				case "state.save":
+					return SaveState(player, body);
+				case "track":
+					player.Events.Add(body);
+					return Ok(new JObject());
+				case "track.offline":
+					foreach (JToken action in body["actions"] ?? new JArray())
+						player.Events.Add(action);
+					return Ok(new JObject { ["session"] = auth.Substring(auth.IndexOf(' ') + 1) });
+				case "track.deposit":
+					return Error(InvalidPurchase, "The purchase can't be validated");
+				case "notifications.enqueue":
+					player.Notifications.Add(body);
+					return Ok(new JObject());
+			}
+
+			return Error(UnknownOp, "Unknown op " + op);
+		}
+
+		// "api/?op=<op>": the older client's requests; the player is found, or made, by its credentials.
+		private static JObject AnswerApi(string op, string auth, JObject body)
+		{
+			switch (op)
+			{
+				case "versions":
+					return Ok(new JObject { ["min"] = MinBuild });
+				case "bundles":
+					return Ok(BundleVersions());
+				case "offers.list":
+					return Ok(new JObject { ["segments"] = new JArray(), ["list"] = new JArray() });
+				case "events":
+				case "advertising":
+					return Ok(new JArray());
+			}
+
+			if (string.IsNullOrEmpty(auth))
+				return Error(NotAuthorized, "Not authorized");
+			Player player = Find(auth) ?? Register(NewPlayer(), auth);
+
+			switch (op)
+			{
+				case "state.load":
+					return Ok(player.State == null ? new JObject() : new JObject { ["state"] = player.State, ["date"] = player.Date });
+				case "state.save":
+					return SaveState(player, body);
+				case "track.deposit":
+					return Error(InvalidPurchase, "The purchase can't be validated");
+			}
+
+			return Error(UnknownOp, "Unknown op " + op);
+		}
+
+		// The player of the token (Bearer or Facebook), else of the device, else a new one; each login opens a new session.
+		private static JObject Login(string auth, JObject body)
+		{
+			string device = "Device " + body.Value<string>("device");
+			Player player = (auth != null ? Find(auth) : null) ?? Find(device) ?? NewPlayer();
+			if (auth != null && !auth.StartsWith("Session "))
+				Register(player, auth);
+			Register(player, device);
+			string session = Guid.NewGuid().ToString("N");
+			Register(player, "Session " + session);
+			return Ok(new JObject { ["id"] = player.Id, ["token"] = player.Token, ["session"] = session, ["ab"] = new JArray() });
+		}
+
+		// Takes the save unless it follows another save than the one the server holds.
+		private static JObject SaveState(Player player, JObject body)
+		{
+			long previous = body.Value<long?>("previous") ?? 0;
+			if (player.State != null && previous > 0 && previous != player.Date)
+				return Error(OldSave, "The server holds other saves than the ones this one follows");
+
+			player.State = body["state"];
+			player.Date = _lastDate = Math.Max(Now(), _lastDate + 1);
+			return Ok(new JObject { ["date"] = player.Date });
+		}
+
+		private static Player NewPlayer()
+		{
+			var player = new Player { Id = (_players.Count + 1).ToString(), Token = Guid.NewGuid().ToString("N") };
+			_players.Add(player);
+			return Register(player, "Bearer " + player.Token);
+		}
+
+		private static Player Register(Player player, string credentials)
+		{
+			_credentials[credentials] = player;
+			return player;
+		}
+
+		private static Player Find(string credentials)
+		{
+			Player player;
+			return credentials != null && _credentials.TryGetValue(credentials, out player) ? player : null;
+		}
+
+		// Each folder under Bundles/ with a version that changes with its files.
+		private static JObject BundleVersions()
+		{
+			var list = new JObject();
+			if (!Directory.Exists(_bundlesPath))
+				return list;
+			foreach (string folder in Directory.GetDirectories(_bundlesPath).OrderBy(x => x, StringComparer.Ordinal))
+			{
+				int hash = 17;
+				foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories).OrderBy(x => x, StringComparer.Ordinal))
+					foreach (byte b in Encoding.UTF8.GetBytes(Path.GetRelativePath(folder, file)).Concat(File.ReadAllBytes(file)))
+						hash = unchecked(hash * 31 + b);
+				list[Path.GetFileName(folder)] = 1 + (int)((uint)hash % 9999);
+			}
+			return list;
+		}
+
+		private static byte[] ZipBundle(string name)
+		{
+			string folder = Path.Combine(_bundlesPath, name);
+			if (name.Length == 0 || name.Contains("..") || !Directory.Exists(folder))
+				return null;
+			using (var zip = new MemoryStream())
+			{
+				ZipFile.CreateFromDirectory(folder, zip);
+				return zip.ToArray();
+			}
+		}
+
+		private static long Now()
+		{
+			return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+		}
+
+		private static JObject Parse(string body)
+		{
+			return string.IsNullOrWhiteSpace(body) ? new JObject() : JObject.Parse(body);
+		}
+
+		private static JObject Ok(JToken data)
+		{
+			return new JObject { ["status"] = "ok", ["data"] = data };
+		}
+
+		private static JObject Error(int code, string message)
+		{
+			return new JObject { ["status"] = "error", ["message"] = message, ["code"] = code };
+		}
+
+		private static byte[] Encode(JObject answer)
+		{
+			return Encoding.UTF8.GetBytes(answer.ToString(Newtonsoft.Json.Formatting.None));
+		}
+	}
+}
