@@ -2,7 +2,9 @@ using System;
 using System.Diagnostics;
 using System.Reflection;
 using System.Threading;
+using Assets.Scripts.Server;
 using Backend;
+using SimpleJSON;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -100,6 +102,56 @@ namespace Game.Tests
 			PlayUntil(() => GameServer.Instance.GetServerTime().status == GameServerTimerStatus.Reliable);
 
 			Assert.InRange(GameServer.Instance.GetServerTime().value, DateTimeUtils.GetCurrentTime() - 5, DateTimeUtils.GetCurrentTime() + 5);
+		}
+	
+		private static int ServerCoins()
+		{
+			JSONClass held = null;
+			MonoSingleton<Server>.Instance.GetSaves((JSONClass x) => held = x);
+			PlayUntil(() => held != null);
+			return held["Progress"]["Coins"].AsInt;
+		}
+
+		[Fact]
+		public void AConflictAtLoginKeepsTheLocalSavesAndUploadsThemWhenThePlayerIsNotOnFacebook()
+		{
+			LogIn();
+			var account = (GameServerAccount)GameServer.Instance.GetCurrentCredentials();
+			GameServer.Instance.UploadSave(new SavesData { Progress = new ProgressData { Coins = 20, Match3Level = 5 } });
+			PlayUntil(() => account.IsSynchronized());
+			GlobalStorageController.Instance.LocalStorage.SaveUserProgress(new SavesData { Progress = new ProgressData { Coins = 10, Match3Level = 3 } });
+
+			NextStart();
+			LogIn();
+
+			PlayUntil(() => ServerCoins() == 10);
+			Assert.Equal(10, GlobalStorageController.Instance.LocalStorage.GetLocalSaves().Progress.Coins);
+		}
+
+		[Fact]
+		public void SessionEventsAreKeptWhileTheServerDoesNotAnswerAndSentWhenItAnswersAgain()
+		{
+			LogIn();
+			GameServer.Instance.SessionTracker.AddEvent(GameServerOfflineEventType.SetLevel, null);
+			GameServer.Instance.SessionTracker.SaveSession();
+
+			NextStart();
+			var sending = (System.Collections.IList)typeof(GameServerSessionTracker)
+				.GetField("_sending", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameServer.Instance.SessionTracker);
+			ResourceManager.GetGeneralSettings().serverBaseUrl = "http://127.0.0.1:1/";
+			GameServer.Instance.SessionTracker.OnReadSave();
+			PlayUntil(() => sending.Count == 0);
+			Assert.Equal(2, KeptSessions().Packs[0].List.Count);
+
+			ResourceManager.GetGeneralSettings().serverBaseUrl = _url;
+			GameServer.Instance.SessionTracker.OnReadSave();
+			PlayUntil(() => sending.Count == 0);
+			Assert.Empty(KeptSessions().Packs);
+		}
+
+		private static SessionsDTO KeptSessions()
+		{
+			return SerializationUtils.Deserialize<SessionsDTO>(PlayerPrefs.GetString("GS_Sessions"));
 		}
 	}
 }
