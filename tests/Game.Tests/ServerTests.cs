@@ -14,7 +14,7 @@ namespace Game.Tests
 	// The jobs that talk to the game's server, each against its own server stand-in on a free port.
 	public class ServerTests : Frames, IDisposable
 	{
-		private readonly string _url = GameBackend.Start(0);
+		private readonly string _url = GameBackend.Start(0, System.IO.Path.Combine(AppContext.BaseDirectory, "Data", "Bundles"));
 
 		public ServerTests()
 		{
@@ -104,6 +104,20 @@ namespace Game.Tests
 			Assert.InRange(GameServer.Instance.GetServerTime().value, DateTimeUtils.GetCurrentTime() - 5, DateTimeUtils.GetCurrentTime() + 5);
 		}
 	
+		[Fact]
+		public void TheBundleListIsReadAndABundleIsDownloadedAndOpened()
+		{
+			bool listed = false, loaded = false;
+			MonoSingleton<Server>.Instance.GetBundleList(() => listed = true);
+			PlayUntil(() => listed);
+			Assert.Contains("settings", AssetBundlesLoader.Instance.GetServerBundleNames());
+
+			AssetBundlesLoader.Instance.LoadAssetBundle("settings", false, ok => loaded = ok);
+			PlayUntil(() => loaded);
+
+			Assert.Contains("welcome", AssetBundlesLoader.Instance.GetSettingsXMLAsset("Mail", "Mails").text);
+		}
+
 		private static int ServerCoins()
 		{
 			JSONClass held = null;
