@@ -4,7 +4,8 @@
 // "v2-bundles/<platform>/gv<major>/v<version>/<name>.bundle". Answers are {"status": "ok", "data": ...}
 // or {"status": "error", "message": ..., "code": n}. It holds the players (found by the credentials of
 // the Authorization header: "Bearer <token>", "Session <session>", "Device <id>", "Facebook <token>"),
-// their saves, tracked events and queued notifications, and lists the folders under Bundles/.
+// their saves, tracked events and queued notifications, the tournaments (a day, a week and a month of the
+// calendar, UTC) with each player's score, and lists the folders under Bundles/.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,16 +28,26 @@ namespace Backend
 			public long Date;
 			public readonly List<JToken> Events = new List<JToken>();
 			public readonly List<JToken> Notifications = new List<JToken>();
+			public readonly HashSet<string> FinishedTournaments = new HashSet<string>();
+		}
+
+		private class Tournament
+		{
+			public string Id;
+			public int Type;
+			public long End;
+			public readonly Dictionary<Player, int> Scores = new Dictionary<Player, int>();
 		}
 
 		// Error codes of the answers; 4 is the one the client reads (a purchase that isn't valid).
-		private const int NotAuthorized = 1, UnknownOp = 2, OldSave = 3, InvalidPurchase = 4;
+		private const int NotAuthorized = 1, UnknownOp = 2, OldSave = 3, InvalidPurchase = 4, NoTournament = 5;
 
 		private static readonly object Lock = new object();
 		private static HttpListener _listener;
 		private static string _bundlesPath;
 		private static List<Player> _players;
 		private static Dictionary<string, Player> _credentials;
+		private static Dictionary<string, Tournament> _tournaments;
 		private static long _lastDate;
 
 		/// <summary>The lowest build the server accepts (the "versions" answer).</summary>
@@ -57,6 +68,7 @@ namespace Backend
 			_bundlesPath = bundlesPath ?? Path.Combine(AppContext.BaseDirectory, "Bundles");
 			_players = new List<Player>();
 			_credentials = new Dictionary<string, Player>();
+			_tournaments = new Dictionary<string, Tournament>();
 			string url = "http://127.0.0.1:" + port + "/";
 			_listener = new HttpListener();
 			_listener.Prefixes.Add(url);
@@ -142,7 +154,7 @@ namespace Backend
 			switch (op)
 			{
 				case "state.check":
-					return Ok(new JObject { ["ts"] = Now(), ["payments"] = new JArray(), ["requests"] = 0, ["gifts"] = 0 });
+					return Ok(new JObject { ["ts"] = Now(), ["payments"] = new JArray(), ["requests"] = 0, ["gifts"] = 0, ["m3Tournaments"] = Tournaments(player) });
 				case "state.save":
 					return SaveState(player, body);
 				case "track":
@@ -157,6 +169,28 @@ namespace Backend
 				case "notifications.enqueue":
 					player.Notifications.Add(body);
 					return Ok(new JObject());
+				case "tournament.get":
+					return Ok(new JObject { ["m3TournamentsData"] = Tournaments(player) });
+				case "tournament.list":
+					return Ok(Tournaments(player));
+				case "tournament.score":
+					for (int type = 0; type < 3; type++)
+					{
+						Tournament current = CurrentTournament(type);
+						int score;
+						current.Scores.TryGetValue(player, out score);
+						current.Scores[player] = score + body.Value<int>("add");
+					}
+					return Ok(Tournaments(player));
+				case "tournament.lb":
+					return Ok(new JArray(Enumerable.Range(0, 3).Select(x => Leaderboard(CurrentTournament(x), player))));
+				case "tournament.finish":
+					Tournament ended;
+					string id = body.Value<string>("id") ?? "";
+					if (!_tournaments.TryGetValue(id, out ended) || ended.End > Now() / 1000 || !ended.Scores.ContainsKey(player)
+						|| !player.FinishedTournaments.Add(id))
+						return Error(NoTournament, "No tournament to finish");
+					return Ok(TournamentOf(ended, player));
 			}
 
 			return Error(UnknownOp, "Unknown op " + op);
@@ -205,7 +239,7 @@ namespace Backend
 			Register(player, device);
 			string session = Guid.NewGuid().ToString("N");
 			Register(player, "Session " + session);
-			return Ok(new JObject { ["id"] = player.Id, ["token"] = player.Token, ["session"] = session, ["ab"] = new JArray() });
+			return Ok(new JObject { ["id"] = player.Id, ["token"] = player.Token, ["session"] = session, ["ab"] = new JArray(), ["m3Tournaments"] = Tournaments(player) });
 		}
 
 		// Takes the save unless it follows another save than the one the server holds.
@@ -237,6 +271,54 @@ namespace Backend
 		{
 			Player player;
 			return credentials != null && _credentials.TryGetValue(credentials, out player) ? player : null;
+		}
+
+		// The tournament of the type (0 day, 1 week, 2 month) that runs now.
+		private static Tournament CurrentTournament(int type)
+		{
+			DateTime today = DateTime.UtcNow.Date;
+			DateTime start = type == 0 ? today
+				: type == 1 ? today.AddDays(-(((int)today.DayOfWeek + 6) % 7))
+				: today.AddDays(1 - today.Day);
+			string id = "dwm"[type] + start.ToString("yyyyMMdd");
+			Tournament tournament;
+			if (!_tournaments.TryGetValue(id, out tournament))
+			{
+				DateTime end = type == 0 ? start.AddDays(1) : type == 1 ? start.AddDays(7) : start.AddMonths(1);
+				tournament = new Tournament { Id = id, Type = type, End = new DateTimeOffset(end, TimeSpan.Zero).ToUnixTimeSeconds() };
+				_tournaments[id] = tournament;
+			}
+			return tournament;
+		}
+
+		// The player's tournaments: those that run now, and those that ended with a score of the player's not yet finished.
+		private static JArray Tournaments(Player player)
+		{
+			for (int type = 0; type < 3; type++)
+				CurrentTournament(type);
+			return new JArray(_tournaments.Values
+				.Where(x => x.End > Now() / 1000 || (x.Scores.ContainsKey(player) && !player.FinishedTournaments.Contains(x.Id)))
+				.Select(x => TournamentOf(x, player)));
+		}
+
+		private static JObject TournamentOf(Tournament tournament, Player player)
+		{
+			int score;
+			tournament.Scores.TryGetValue(player, out score);
+			return new JObject
+			{
+				["id"] = tournament.Id, ["type"] = tournament.Type, ["st"] = tournament.End > Now() / 1000 ? 0 : 1,
+				["n"] = 1 + tournament.Scores.Values.Count(x => x > score), ["s"] = score, ["et"] = tournament.End
+			};
+		}
+
+		private static JObject Leaderboard(Tournament tournament, Player player)
+		{
+			var list = tournament.Scores.OrderByDescending(x => x.Value).Select((x, i) => new JObject
+			{
+				["rank"] = i + 1, ["id"] = x.Key.Id, ["score"] = x.Value, ["name"] = "Player " + x.Key.Id, ["mine"] = x.Key == player
+			});
+			return new JObject { ["id"] = tournament.Id, ["type"] = tournament.Type, ["totalCount"] = tournament.Scores.Count, ["list"] = new JArray(list) };
 		}
 
 		// Each folder under Bundles/ with a version that changes with its files.

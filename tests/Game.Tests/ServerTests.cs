@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Diagnostics;
 using System.Reflection;
 using System.Threading;
@@ -116,6 +118,24 @@ namespace Game.Tests
 			PlayUntil(() => loaded);
 
 			Assert.Contains("welcome", AssetBundlesLoader.Instance.GetSettingsXMLAsset("Mail", "Mails").text);
+		}
+
+		[Fact]
+		public void PostedScoresRankThePlayerInTheTournamentsAndTheirLeaderboards()
+		{
+			LogIn();
+			List<M3Tournaments.M3TournamentDTO> tournaments = null;
+			List<M3Tournaments.M3TournamentLeaderboard> leaderboards = null;
+
+			GameServer.Instance.M3Tournament.PostScoreData(new M3Tournaments.M3PostScoreDTO { add = 40 }, x => tournaments = x);
+			PlayUntil(() => tournaments != null);
+			GameServer.Instance.M3Tournament.GetLeaderboardData(x => leaderboards = x);
+			PlayUntil(() => leaderboards != null);
+
+			Assert.Equal(3, tournaments.Count);
+			Assert.All(tournaments, x => Assert.Equal((40, 1, M3Tournaments.M3TournamentStatus.Current), (x.score, x.position, x.status)));
+			Assert.True(tournaments.Single(x => x.m3TourType == M3Tournaments.M3TournamentType.Month).endTime > GameServer.Instance.GetServerTime().value);
+			Assert.All(leaderboards, x => Assert.True(x.list.Single().mine && x.list.Single().score == 40));
 		}
 
 		private static int ServerCoins()
