@@ -50,8 +50,8 @@ namespace Backend
 		private static Dictionary<string, Tournament> _tournaments;
 		private static long _lastDate;
 
-		/// <summary>The lowest build the server accepts (the "versions" answer).</summary>
-		public static int MinBuild { get; set; }
+		// The lowest build the server accepts (the "versions" answer): every build.
+		private const int MinBuild = 0;
 
 		/// <summary>Listens on 127.0.0.1 at the port (a free one for 0), holding nothing yet; returns the base URL.</summary>
 		public static string Start(int port, string bundlesPath = null)
