@@ -43,10 +43,14 @@ public static class Program
 		return 0;
 	}
 
+	// Frames, each given a moment of real time, so that the server's answers come in as they would on a device.
 	static void Play(int frames)
 	{
 		for (int i = 0; i < frames && !Player.QuitRequested; i++)
+		{
 			Player.Step();
+			System.Threading.Thread.Sleep(1);
+		}
 	}
 
 	// One input line: "wait N", "tap PATH" or "drag PATH PATH", PATH a GameObject path in the loaded scenes.
