@@ -625,7 +625,7 @@ public class FacebookSocialPlatform : ISocialPlatform, ISFBFriends
                 else
                 {
                     _fbInvitersIds = friendsIds;
-                    if (StorageController.HasInstance && StorageController.Instance.InvitationHistory != null)
+                    if (StorageController.HasInstance && StorageController.Instance.SavesData != null)
                     {
                         StorageController.Instance.InvitationHistory.UpdateFBInviterId();
                     }

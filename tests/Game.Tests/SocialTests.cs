@@ -1,0 +1,190 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Reflection;
+using System.Threading;
+using Assets.Scripts.Core;
+using Backend;
+using Facebook.Unity;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The jobs of friends, ads, analytics, notifications, settings and feedback, each from the start as the host plays it.
+	public class SocialTests : Frames, IDisposable
+	{
+		private readonly string _url = GameBackend.Start(0);
+		// What the game logged, each line led by its LogType.
+		private readonly List<string> _log = new List<string>();
+
+		public SocialTests()
+		{
+			FB.LogOut();
+		}
+
+		void IDisposable.Dispose()
+		{
+			GameBackend.Stop();
+			FB.LogOut();
+			FacebookHolds("me/friends");
+			FacebookHolds("me/invitable_friends");
+			Requests().Clear();
+			ResourceManager.ClearCache();
+			Dispose();
+		}
+
+		// The start, as the host plays it, until the garden is reached.
+		private void StartGame()
+		{
+			ResourceManager.ClearCache();
+			foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController) })
+				type.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			ResourceManager.GetGeneralSettings().serverBaseUrl = _url;
+			Program.LoadFirstScene(DataPath);
+			Application.logMessageReceived += (condition, stackTrace, type) => _log.Add(type + " " + condition);
+			PlayUntil(() => GameController.HasInstance && GameController.Instance.GameStarted);
+			Play(5);
+		}
+
+		private static void PlayUntil(Func<bool> done)
+		{
+			var clock = Stopwatch.StartNew();
+			while (!done() && clock.Elapsed.TotalSeconds < 20)
+			{
+				Play(1);
+				Thread.Sleep(1);
+			}
+			Assert.True(done());
+		}
+
+		// The player's Facebook session on this device, kept from an earlier login.
+		private static void FacebookSession()
+		{
+			FB.LogInWithReadPermissions(new[] { "public_profile", "user_friends" });
+		}
+
+		// What Facebook holds for the local user: its friends (or those it may invite), by id and name.
+		private static void FacebookHolds(string list, params string[] friends)
+		{
+			var held = (Dictionary<string, List<object>>)typeof(FB).GetField("_friends", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			held[list] = new List<object>();
+			foreach (string id in friends)
+				held[list].Add(new Dictionary<string, object>
+				{
+					{ "id", id }, { "name", "Friend " + id },
+					{ "picture", new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "url", "" }, { "is_silhouette", true } } } } }
+				});
+		}
+
+		// A touch on the object at this path, as the host delivers the player's input, and a few frames.
+		private static void Tap(string path)
+		{
+			Assert.NotNull(GameObject.Find(path));
+			Program.Run("tap " + path);
+			Play(3);
+		}
+
+		// Whether the game sent this analytics event (devtodev's log of it).
+		private bool Sent(string eventName)
+		{
+			return _log.Exists(x => x.StartsWith("Log [DevToDev] CustomEvent " + eventName, StringComparison.Ordinal));
+		}
+
+		private static T Window<T>(string nameId) where T : UIBaseWindow
+		{
+			return UIMainController.Instance.GetWindow<T>(nameId);
+		}
+
+		private static Dictionary<string, Dictionary<string, object>> Requests()
+		{
+			return (Dictionary<string, Dictionary<string, object>>)typeof(FB).GetField("_appRequests", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		}
+
+		// An app request that a friend sent to the local user, as Facebook holds it.
+		private static void FacebookRequest(string id, string from, string message, string data)
+		{
+			Requests()[id] = new Dictionary<string, object>
+			{
+				{ "id", id }, { "message", message }, { "data", data },
+				{ "from", new Dictionary<string, object> { { "id", from }, { "name", "Friend " + from } } },
+				{ "to", new List<object> { FB.LocalUserId } }
+			};
+		}
+
+		private static int RequestsToMe()
+		{
+			int count = -1;
+			FB.API("/me/apprequests", HttpMethod.GET, x => count = ((List<object>)x.ResultDictionary["data"]).Count);
+			return count;
+		}
+
+		[Fact]
+		public void AKeptFacebookSessionLogsInAndLoadsTheFriends()
+		{
+			FacebookSession();
+			FacebookHolds("me/friends", "2", "3");
+			FacebookRequest("90", "3", "Come and play with me!", "inv");
+
+			StartGame();
+
+			FacebookSocialPlatform facebook = SocialController.Instance.FriendsPlatform;
+			Assert.True(facebook.IsLoggedIn());
+			Assert.Equal(new[] { "Friend 2", "Friend 3" }, facebook.GetFriends().ConvertAll(x => x.FriendName));
+			Assert.Equal("3", facebook.GetFBInviterId());
+			Assert.True(StorageController.Instance.Progress.EverLoginToFacebook);
+			Assert.DoesNotContain(_log, x => x.StartsWith("Exception", StringComparison.Ordinal));
+		}
+
+		[Fact]
+		public void InvitingFriendsKeepsHowManyWereInvited()
+		{
+			FacebookSession();
+			FacebookHolds("me/invitable_friends", "4");
+			StartGame();
+
+			Tap("UIRoot/GameUI/HUD/InviteButton");
+			Tap("UIRoot/InviteFriends/Invite");
+
+			Assert.Equal(1, StorageController.Instance.InvitationHistory.FriendsInvited);
+			Assert.False(Window<UIBaseWindow>("InviteFriends").IsWindowVisible());
+			Assert.True(Sent("InviteFriendsSent"));
+		}
+
+		[Fact]
+		public void AskingFriendsForLivesSendsThemARequest()
+		{
+			FacebookSession();
+			FacebookHolds("me/friends", "2");
+			StartGame();
+
+			Tap("UIRoot/GameUI/HUD/Top/HeartsButton");
+			Tap("UIRoot/LivesPopup/AskLives");
+			Tap("UIRoot/AskLivesPopup/Send");
+
+			Assert.False(Window<UIBaseWindow>("AskLivesPopup").IsWindowVisible());
+			Assert.True(Sent("Ask For Lives Used"));
+		}
+
+		[Fact]
+		public void TheLivesInboxTakesTheGiftsAndAnswersTheRequests()
+		{
+			FacebookSession();
+			FacebookHolds("me/friends", "2", "3");
+			FacebookRequest("91", "2", "Here is a life for you!", "");
+			FacebookRequest("92", "3", "Could you send me a life?", "");
+			StartGame();
+			GameController.Instance.RemoveOneHeart();
+			int hearts = GameController.Instance.GetHearts();
+
+			Window<UILivesInboxPopup>("LivesInboxPopup").OpenWindow();
+			Play(3);
+			Assert.Equal(2, Window<UILivesInboxPopup>("LivesInboxPopup").RequestsContainer.GetAllItems().Count);
+			Tap("UIRoot/LivesInboxPopup/Requests/Process");
+
+			Assert.Equal(hearts + 1, GameController.Instance.GetHearts());
+			Assert.Equal(0, RequestsToMe());
+			Assert.True(Sent("Send Lives Used"));
+		}
+	}
+}
