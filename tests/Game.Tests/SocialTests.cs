@@ -186,5 +186,68 @@ namespace Game.Tests
 			Assert.Equal(0, RequestsToMe());
 			Assert.True(Sent("Send Lives Used"));
 		}
+
+		[Fact]
+		public void SharingALevelPostsItAndClosesThePopup()
+		{
+			FacebookSession();
+			StartGame();
+
+			Window<UIPopupWindow>("ShareMotivationPopup").OpenPopup(x => { });
+			Tap("UIRoot/ShareMotivationPopup/Share");
+
+			Assert.False(Window<UIBaseWindow>("ShareMotivationPopup").IsWindowVisible());
+			Assert.True(Sent("ShareMade"));
+		}
+
+		[Fact]
+		public void AnAchievementIsReportedOnceThePlayerSignedIn()
+		{
+			StartGame();
+			Tap("UIRoot/GameUI/HUD/Top/GpButton");
+
+			Achievements.Instance.LevelComleted(20);
+
+			Assert.True(StorageController.Instance.Progress.CompletedAchievements[SocialServices.AchievementIds.CompleteTutorial]);
+		}
+
+		[Fact]
+		public void ARewardedVideoWatchedGivesItsCoins()
+		{
+			StartGame();
+			int coins = GameController.Instance.GetCoins();
+
+			Tap("UIRoot/GameUI/HUD/WatchAd");
+			Tap("UIRoot/RewardedVideo/Yes");
+
+			Assert.Equal(coins + 20, GameController.Instance.GetCoins());
+			Assert.Equal(1, StorageController.Instance.Progress.AdsViews);
+			Assert.True(Window<UIBaseWindow>("RewardReceived").IsWindowVisible());
+		}
+
+		[Fact]
+		public void ALevelUnderTestKeepsTheVariantItWasGiven()
+		{
+			StartGame();
+
+			ABLevelData first = GameController.Instance.AB.GetABLevelData(2);
+			ABLevelData again = GameController.Instance.AB.GetABLevelData(2);
+
+			Assert.Equal("1", first.ABGroupName);
+			Assert.Equal(first.asset.variant, again.asset.variant);
+			Assert.Equal("st002" + (first.asset.variant == 1 ? "a" : "b"), first.asset.asset.name);
+			Assert.Null(GameController.Instance.AB.GetABLevelData(1));
+		}
+
+		[Fact]
+		public void AnalyticsEventsHeldBeforeTheStartAreSentToBothServices()
+		{
+			StartGame();
+
+			int held = _log.FindIndex(x => x.EndsWith("[DevToDev] Initialize ", StringComparison.Ordinal));
+			Assert.True(held > 0);
+			Assert.Equal("Log [DevToDev] CustomEvent Game Started ", _log[held + 1]);
+			Assert.Equal("Log [BackOffice] SendEvent Game Started", _log[held + 2]);
+		}
 	}
 }
