@@ -27,6 +27,7 @@ namespace Game.Tests
 		{
 			GameBackend.Stop();
 			FB.LogOut();
+			GplayServices.Disconnect();
 			FacebookHolds("me/friends");
 			FacebookHolds("me/invitable_friends");
 			Requests().Clear();
@@ -34,7 +35,7 @@ namespace Game.Tests
 			Dispose();
 		}
 
-		// The start, as the host plays it, until the garden is reached.
+		// The start, as the host plays it, until the garden is reached and its loading screen is gone.
 		private void StartGame()
 		{
 			ResourceManager.ClearCache();
@@ -43,8 +44,8 @@ namespace Game.Tests
 			ResourceManager.GetGeneralSettings().serverBaseUrl = _url;
 			Program.LoadFirstScene(DataPath);
 			Application.logMessageReceived += (condition, stackTrace, type) => _log.Add(type + " " + condition);
-			PlayUntil(() => GameController.HasInstance && GameController.Instance.GameStarted);
-			Play(5);
+			PlayUntil(() => GameController.HasInstance && GameController.Instance.GameStarted
+				&& Window<UIBaseWindow>("SceneLoadingScreen").IsWindowCompletelyClosed());
 		}
 
 		private static void PlayUntil(Func<bool> done)
@@ -248,6 +249,84 @@ namespace Game.Tests
 			Assert.True(held > 0);
 			Assert.Equal("Log [DevToDev] CustomEvent Game Started ", _log[held + 1]);
 			Assert.Equal("Log [BackOffice] SendEvent Game Started", _log[held + 2]);
+		}
+
+		[Fact]
+		public void LeavingTheGameSchedulesTheComebackReminders()
+		{
+			StartGame();
+
+			GameController.Instance.OnApplicationQuit();
+
+			Assert.True(PlayerPrefs.GetInt("AndroidLastNotificationId") >= 3);
+		}
+
+		[Fact]
+		public void APushRewardTokenShowsThePushRewardButton()
+		{
+			StartGame();
+			Assert.False(GameObject.Find("UIRoot/GameUI/HUD/PNRewardButton"));
+
+			DevToDev.PushManager.PushReceived(new Dictionary<string, string> { { "reward_token", "comeback" } });
+			Play(3);
+
+			Assert.True(GameController.Instance.PN.IsPNReward());
+			Assert.True(GameObject.Find("UIRoot/GameUI/HUD/PNRewardButton"));
+		}
+
+		[Fact]
+		public void TheSettingsWindowTurnsMusicAndSoundOffAndChangesTheLanguage()
+		{
+			StartGame();
+			const string settings = "UIRoot/GameUI/Windows/Settings";
+
+			Tap("UIRoot/GameUI/HUD/Top/SettingsButton");
+			Tap(settings + "/Buttons/Music");
+			Tap(settings + "/Buttons/Sound");
+			Tap(settings + "/Buttons/Language");
+			Tap(settings + "/Languages/Grid/RU");
+
+			Assert.False(AudioManager.Instance.IsMusicOn());
+			Assert.False(AudioManager.Instance.IsSoundOn());
+			Assert.Equal(1, PlayerPrefs.GetInt("PlayerPrefs.MuteMusic"));
+			Assert.Equal(LanguageCode.RU, Language.CurrentLanguage());
+			Assert.Equal("RU", Window<UISettingsWindow>("Settings").CurrentLanguage);
+		}
+
+		[Fact]
+		public void TheRateUsReminderLightsTheStarsRatedAndOpensTheStore()
+		{
+			StartGame();
+			StorageController.Instance.Progress.Match3Level = 5;
+			StorageController.Instance.Progress.LastLevelWithInviteFriends = 5;
+			StorageController.Instance.Progress.LastLevelWithFacebookReminder = 5;
+			StorageController.Instance.SavesData.UF.levelSeed = 9;
+
+			GameController.Instance.CheckForLevelCompletedReminders();
+			Play(5);
+			Tap("UIRoot/RateUs/Buttons/4");
+
+			UIRateUsPopUp rateUs = Window<UIRateUsPopUp>("RateUs");
+			Assert.Equal(4, Array.FindAll(rateUs.rateStars, x => x.activeSelf).Length);
+			Tap("UIRoot/RateUs/Buttons/Ok");
+			Assert.True(StorageController.Instance.Progress.EverClickRateUs);
+			Assert.True(Sent("ReateUs"));
+		}
+
+		[Fact]
+		public void TheLevelFeedbackWindowSendsTheStarsGiven()
+		{
+			StartGame();
+			StorageController.Instance.Progress.Match3Level = 5;
+			StorageController.Instance.SavesData.UF.levelSeed = 5;
+
+			GameController.Instance.CheckForLevelCompletedReminders();
+			Play(5);
+			Tap("UIRoot/LevelFeedback/Buttons/3");
+			Play(60);
+
+			Assert.False(Window<UIBaseWindow>("LevelFeedback").IsWindowVisible());
+			Assert.True(Sent("LevelFeedback"));
 		}
 	}
 }
