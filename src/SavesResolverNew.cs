@@ -207,6 +207,7 @@ public class SavesResolverNew
         window.currentLevelText.text = asInt2.ToString();
         window.serverCoinsText.text = asInt3.ToString();
         window.serverLevelText.text = asInt.ToString();
+        window.SetMainData(new SavesMainData { level = asInt2, coins = asInt4 }, new SavesMainData { level = asInt, coins = asInt3 });
         if (type == SavesResolverNew.ResolveType.OnMismatch)
         {
             window.titleText.text = Language.Get("SavesResolver.TitleMismatch", "Common");

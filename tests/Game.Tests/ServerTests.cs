@@ -6,8 +6,10 @@ using System.Reflection;
 using System.Threading;
 using Assets.Scripts.Server;
 using Backend;
+using Facebook.Unity;
 using SimpleJSON;
 using UnityEngine;
+using UnityEngine.UI;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -36,7 +38,7 @@ namespace Game.Tests
 			Player.Reset();
 			Player.SetPersistentDataPath(DataPath);
 			ResourceManager.ClearCache();
-			foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController) })
+			foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController), typeof(UserAccountController) })
 				type.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			ResourceManager.GetGeneralSettings().serverBaseUrl = _url;
 		}
@@ -160,6 +162,35 @@ namespace Game.Tests
 
 			PlayUntil(() => ServerCoins() == 10);
 			Assert.Equal(10, GlobalStorageController.Instance.LocalStorage.GetLocalSaves().Progress.Coins);
+		}
+
+		[Fact]
+		public void AtTheStartAFacebookPlayerAskedInTheResolverWindowTakesTheServerSaves()
+		{
+			LogIn();
+			var account = (GameServerAccount)GameServer.Instance.GetCurrentCredentials();
+			GameServer.Instance.UploadSave(new SavesData { Progress = new ProgressData { Coins = 20, Match3Level = 5 } });
+			PlayUntil(() => account.IsSynchronized());
+			GlobalStorageController.Instance.LocalStorage.SaveUserProgress(new SavesData { Progress = new ProgressData { Coins = 10, Match3Level = 3 } });
+
+			NextStart();
+			FB.LogInWithReadPermissions();
+			try
+			{
+				Program.LoadFirstScene(DataPath);
+				UISavesResolver window = null;
+				PlayUntil(() => UIMainController.HasInstance()
+					&& (window = UIMainController.Instance.GetWindow<UISavesResolver>("SavesResolverWindow")).IsWindowVisible());
+				Assert.Equal(("10", "20"), (window.currentCoinsText.text, window.serverCoinsText.text));
+
+				window.transform.Find("Server").GetComponent<Button>().onClick.Invoke();
+				UIMainController.Instance.GetWindow("ResolveConfirmation").transform.Find("Accept").GetComponent<Button>().onClick.Invoke();
+				PlayUntil(() => GlobalStorageController.Instance.LocalStorage.GetLocalSaves().Progress.Coins == 20);
+			}
+			finally
+			{
+				FB.LogOut();
+			}
 		}
 
 		[Fact]
