@@ -18,7 +18,7 @@ namespace Game.Tests
 	// The jobs that talk to the game's server, each against its own server stand-in on a free port.
 	public class ServerTests : Frames, IDisposable
 	{
-		private readonly string _url = GameBackend.Start(0, System.IO.Path.Combine(AppContext.BaseDirectory, "Data", "Bundles"));
+		private readonly string _url = GameBackend.Start(0);
 
 		public ServerTests()
 		{
@@ -78,23 +78,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SavedProgressIsUploadedAndLoadsBackFromTheServerWhenTheLocalFileIsGone()
+		public void ProgressSavedInTheGardenIsUploadedAndLoadsBackFromTheServerWhenTheLocalFileIsGone()
 		{
-			LogIn();
-			var saves = new SavesData { Progress = new ProgressData { Coins = 321, Match3Level = 7 } };
-			GlobalStorageController.Instance.LocalStorage.SaveUserProgress(saves);
-			GameServer.Instance.UploadSave(saves);
-			var account = (GameServerAccount)GameServer.Instance.GetCurrentCredentials();
-			PlayUntil(() => account.IsSynchronized());
+			Program.LoadFirstScene(DataPath);
+			PlayUntil(() => GameController.HasInstance && GameController.Instance.GameStarted);
+			int coins = GameController.Instance.GetCoins() + 321;
+			GameController.Instance.AddCoins(321);
+			PlayUntil(() => ServerCoins() == coins);
 
 			NextStart();
 			System.IO.File.Delete(System.IO.Path.Combine(DataPath, "datamp.json"));
-			LogIn();
+			Program.LoadFirstScene(DataPath);
+			PlayUntil(() => GameController.HasInstance && GameController.Instance.GameStarted);
 
-			NextStart();
-			SavesData loaded = GlobalStorageController.Instance.LocalStorage.GetLocalSaves();
-			Assert.Equal(321, loaded.Progress.Coins);
-			Assert.Equal(7, loaded.Progress.Match3Level);
+			Assert.Equal(coins, GameController.Instance.GetCoins());
 		}
 
 		[Fact]
@@ -119,7 +116,7 @@ namespace Game.Tests
 			AssetBundlesLoader.Instance.LoadAssetBundle("settings", false, ok => loaded = ok);
 			PlayUntil(() => loaded);
 
-			Assert.Contains("welcome", AssetBundlesLoader.Instance.GetSettingsXMLAsset("Mail", "Mails").text);
+			Assert.Contains("<mainstory>", AssetBundlesLoader.Instance.GetSettingsXMLAsset(null, "quests").text);
 		}
 
 		[Fact]
