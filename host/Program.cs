@@ -30,8 +30,8 @@ public static class Program
 		int frames = args.Length > 0 ? int.Parse(args[0]) : DefaultFrames;
 		string dataPath = Path.Combine(AppContext.BaseDirectory, "persistent");
 		Directory.CreateDirectory(dataPath);
-		// The game's server stand-in, at the address of the general settings.
-		Backend.GameBackend.Start(new Uri(ResourceManager.GetGeneralSettings().serverBaseUrl).Port);
+		// The game's server stand-in, at the address of the general settings, keeping what it holds beside the program.
+		Backend.GameBackend.Start(new Uri(ResourceManager.GetGeneralSettings().serverBaseUrl).Port, null, Path.Combine(AppContext.BaseDirectory, "server.json"));
 		LoadFirstScene(dataPath);
 		Play(frames);
 		if (Console.IsInputRedirected)

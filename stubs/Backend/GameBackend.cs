@@ -5,7 +5,8 @@
 // or {"status": "error", "message": ..., "code": n}. It holds the players (found by the credentials of
 // the Authorization header: "Bearer <token>", "Session <session>", "Device <id>", "Facebook <token>"),
 // their saves, tracked events and queued notifications, the tournaments (a day, a week and a month of the
-// calendar, UTC) with each player's score, and lists the folders under Bundles/.
+// calendar, UTC) with each player's score, and lists the folders under Bundles/. Given a file, it keeps what it
+// holds there from one run to the next.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,6 +15,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace Backend
@@ -26,9 +28,9 @@ namespace Backend
 			public string Token;
 			public JToken State;
 			public long Date;
-			public readonly List<JToken> Events = new List<JToken>();
-			public readonly List<JToken> Notifications = new List<JToken>();
-			public readonly HashSet<string> FinishedTournaments = new HashSet<string>();
+			public List<JToken> Events = new List<JToken>();
+			public List<JToken> Notifications = new List<JToken>();
+			public HashSet<string> FinishedTournaments = new HashSet<string>();
 		}
 
 		private class Tournament
@@ -36,7 +38,15 @@ namespace Backend
 			public string Id;
 			public int Type;
 			public long End;
-			public readonly Dictionary<Player, int> Scores = new Dictionary<Player, int>();
+			public Dictionary<string, int> Scores = new Dictionary<string, int>(); // by player id
+		}
+
+		private class Holdings
+		{
+			public List<Player> Players = new List<Player>();
+			public Dictionary<string, string> Credentials = new Dictionary<string, string>(); // the player id of each
+			public Dictionary<string, Tournament> Tournaments = new Dictionary<string, Tournament>();
+			public long LastDate;
 		}
 
 		// Error codes of the answers; 4 is the one the client reads (a purchase that isn't valid).
@@ -45,16 +55,14 @@ namespace Backend
 		private static readonly object Lock = new object();
 		private static HttpListener _listener;
 		private static string _bundlesPath;
-		private static List<Player> _players;
-		private static Dictionary<string, Player> _credentials;
-		private static Dictionary<string, Tournament> _tournaments;
-		private static long _lastDate;
+		private static Holdings _held;
+		private static string _file;
 
 		// The lowest build the server accepts (the "versions" answer): every build.
 		private const int MinBuild = 0;
 
-		/// <summary>Listens on 127.0.0.1 at the port (a free one for 0), holding nothing yet; returns the base URL.</summary>
-		public static string Start(int port, string bundlesPath = null)
+		/// <summary>Listens on 127.0.0.1 at the port (a free one for 0), holding what the file holds (nothing without one); returns the base URL.</summary>
+		public static string Start(int port, string bundlesPath = null, string file = null)
 		{
 			Stop();
 			if (port == 0)
@@ -66,9 +74,8 @@ namespace Backend
 			}
 
 			_bundlesPath = bundlesPath ?? Path.Combine(AppContext.BaseDirectory, "Bundles");
-			_players = new List<Player>();
-			_credentials = new Dictionary<string, Player>();
-			_tournaments = new Dictionary<string, Tournament>();
+			_file = file;
+			_held = file != null && File.Exists(file) ? JsonConvert.DeserializeObject<Holdings>(File.ReadAllText(file)) : new Holdings();
 			string url = "http://127.0.0.1:" + port + "/";
 			_listener = new HttpListener();
 			_listener.Prefixes.Add(url);
@@ -121,6 +128,8 @@ namespace Backend
 						answer = Encode(AnswerV2(path.Substring(3), auth, Parse(body)));
 					else if (path == "api/")
 						answer = Encode(AnswerApi(request.QueryString["op"], auth, Parse(body)));
+					if (_file != null)
+						File.WriteAllText(_file, JsonConvert.SerializeObject(_held));
 				}
 				context.Response.StatusCode = answer == null ? 404 : 200;
 			}
@@ -178,8 +187,8 @@ namespace Backend
 					{
 						Tournament current = CurrentTournament(type);
 						int score;
-						current.Scores.TryGetValue(player, out score);
-						current.Scores[player] = score + body.Value<int>("add");
+						current.Scores.TryGetValue(player.Id, out score);
+						current.Scores[player.Id] = score + body.Value<int>("add");
 					}
 					return Ok(Tournaments(player));
 				case "tournament.lb":
@@ -187,7 +196,7 @@ namespace Backend
 				case "tournament.finish":
 					Tournament ended;
 					string id = body.Value<string>("id") ?? "";
-					if (!_tournaments.TryGetValue(id, out ended) || ended.End > Now() / 1000 || !ended.Scores.ContainsKey(player)
+					if (!_held.Tournaments.TryGetValue(id, out ended) || ended.End > Now() / 1000 || !ended.Scores.ContainsKey(player.Id)
 						|| !player.FinishedTournaments.Add(id))
 						return Error(NoTournament, "No tournament to finish");
 					return Ok(TournamentOf(ended, player));
@@ -250,27 +259,27 @@ namespace Backend
 				return Error(OldSave, "The server holds other saves than the ones this one follows");
 
 			player.State = body["state"];
-			player.Date = _lastDate = Math.Max(Now(), _lastDate + 1);
+			player.Date = _held.LastDate = Math.Max(Now(), _held.LastDate + 1);
 			return Ok(new JObject { ["date"] = player.Date });
 		}
 
 		private static Player NewPlayer()
 		{
-			var player = new Player { Id = (_players.Count + 1).ToString(), Token = Guid.NewGuid().ToString("N") };
-			_players.Add(player);
+			var player = new Player { Id = (_held.Players.Count + 1).ToString(), Token = Guid.NewGuid().ToString("N") };
+			_held.Players.Add(player);
 			return Register(player, "Bearer " + player.Token);
 		}
 
 		private static Player Register(Player player, string credentials)
 		{
-			_credentials[credentials] = player;
+			_held.Credentials[credentials] = player.Id;
 			return player;
 		}
 
 		private static Player Find(string credentials)
 		{
-			Player player;
-			return credentials != null && _credentials.TryGetValue(credentials, out player) ? player : null;
+			string id;
+			return credentials != null && _held.Credentials.TryGetValue(credentials, out id) ? _held.Players.Find(x => x.Id == id) : null;
 		}
 
 		// The tournament of the type (0 day, 1 week, 2 month) that runs now.
@@ -282,11 +291,11 @@ namespace Backend
 				: today.AddDays(1 - today.Day);
 			string id = "dwm"[type] + start.ToString("yyyyMMdd");
 			Tournament tournament;
-			if (!_tournaments.TryGetValue(id, out tournament))
+			if (!_held.Tournaments.TryGetValue(id, out tournament))
 			{
 				DateTime end = type == 0 ? start.AddDays(1) : type == 1 ? start.AddDays(7) : start.AddMonths(1);
 				tournament = new Tournament { Id = id, Type = type, End = new DateTimeOffset(end, TimeSpan.Zero).ToUnixTimeSeconds() };
-				_tournaments[id] = tournament;
+				_held.Tournaments[id] = tournament;
 			}
 			return tournament;
 		}
@@ -296,15 +305,15 @@ namespace Backend
 		{
 			for (int type = 0; type < 3; type++)
 				CurrentTournament(type);
-			return new JArray(_tournaments.Values
-				.Where(x => x.End > Now() / 1000 || (x.Scores.ContainsKey(player) && !player.FinishedTournaments.Contains(x.Id)))
+			return new JArray(_held.Tournaments.Values
+				.Where(x => x.End > Now() / 1000 || (x.Scores.ContainsKey(player.Id) && !player.FinishedTournaments.Contains(x.Id)))
 				.Select(x => TournamentOf(x, player)));
 		}
 
 		private static JObject TournamentOf(Tournament tournament, Player player)
 		{
 			int score;
-			tournament.Scores.TryGetValue(player, out score);
+			tournament.Scores.TryGetValue(player.Id, out score);
 			return new JObject
 			{
 				["id"] = tournament.Id, ["type"] = tournament.Type, ["st"] = tournament.End > Now() / 1000 ? 0 : 1,
@@ -316,7 +325,7 @@ namespace Backend
 		{
 			var list = tournament.Scores.OrderByDescending(x => x.Value).Select((x, i) => new JObject
 			{
-				["rank"] = i + 1, ["id"] = x.Key.Id, ["score"] = x.Value, ["name"] = "Player " + x.Key.Id, ["mine"] = x.Key == player
+				["rank"] = i + 1, ["id"] = x.Key, ["score"] = x.Value, ["name"] = "Player " + x.Key, ["mine"] = x.Key == player.Id
 			});
 			return new JObject { ["id"] = tournament.Id, ["type"] = tournament.Type, ["totalCount"] = tournament.Scores.Count, ["list"] = new JArray(list) };
 		}
@@ -372,7 +381,7 @@ namespace Backend
 
 		private static byte[] Encode(JObject answer)
 		{
-			return Encoding.UTF8.GetBytes(answer.ToString(Newtonsoft.Json.Formatting.None));
+			return Encoding.UTF8.GetBytes(answer.ToString(Formatting.None));
 		}
 	}
 }
