@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Diagnostics;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Assets.Scripts.Server;
@@ -9,8 +9,8 @@ using Backend;
 using Facebook.Unity;
 using SimpleJSON;
 using UnityEngine;
-using UnityEngine.UI;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -61,6 +61,14 @@ namespace Game.Tests
 			PlayUntil(() => done);
 		}
 
+		private static int ServerCoins()
+		{
+			JSONClass held = null;
+			MonoSingleton<Server>.Instance.GetSaves((JSONClass x) => held = x);
+			PlayUntil(() => held != null);
+			return held["Progress"]["Coins"].AsInt;
+		}
+
 		[Fact]
 		public void ANewPlayerLogsInAndIsTheSamePlayerOnTheNextStart()
 		{
@@ -104,7 +112,7 @@ namespace Game.Tests
 
 			Assert.InRange(GameServer.Instance.GetServerTime().value, DateTimeUtils.GetCurrentTime() - 5, DateTimeUtils.GetCurrentTime() + 5);
 		}
-	
+
 		[Fact]
 		public void TheBundleListIsReadAndABundleIsDownloadedAndOpened()
 		{
@@ -135,14 +143,6 @@ namespace Game.Tests
 			Assert.All(tournaments, x => Assert.Equal((40, 1, M3Tournaments.M3TournamentStatus.Current), (x.score, x.position, x.status)));
 			Assert.True(tournaments.Single(x => x.m3TourType == M3Tournaments.M3TournamentType.Month).endTime > GameServer.Instance.GetServerTime().value);
 			Assert.All(leaderboards, x => Assert.True(x.list.Single().mine && x.list.Single().score == 40));
-		}
-
-		private static int ServerCoins()
-		{
-			JSONClass held = null;
-			MonoSingleton<Server>.Instance.GetSaves((JSONClass x) => held = x);
-			PlayUntil(() => held != null);
-			return held["Progress"]["Coins"].AsInt;
 		}
 
 		[Fact]
