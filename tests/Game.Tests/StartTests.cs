@@ -1,21 +1,86 @@
+using System;
+using System.Diagnostics;
+using System.Reflection;
+using System.Threading;
+using Assets.Scripts.Core;
+using Assets.Scripts.Quests;
+using Backend;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
 using Xunit;
 
 namespace Game.Tests
 {
-	public class StartTests : Frames
+	// The start as the host plays it: the scenes it fills and its frame loop, against a server stand-in of the test's own.
+	public abstract class Started : Frames, IDisposable
+	{
+		private readonly string _url = GameBackend.Start(0);
+		protected int _exceptions;
+
+		void IDisposable.Dispose()
+		{
+			GameBackend.Stop();
+			Dispose();
+		}
+
+		// A start of the program: a fresh engine and client (as a new process has them), the first scene, frames until the
+		// game has started and the loading screen is gone.
+		protected void Start()
+		{
+			foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController) })
+				type.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			ResourceManager.ClearCache();
+			Program.LoadFirstScene(DataPath);
+			ResourceManager.GetGeneralSettings().serverBaseUrl = _url;
+			Application.logMessageReceived += (text, trace, type) => _exceptions += type == LogType.Exception ? 1 : 0;
+			var clock = Stopwatch.StartNew();
+			while (!(GameController.HasInstance && GameController.Instance.GameStarted && UIMainController.Instance.GetWindow("SceneLoadingScreen").IsWindowCompletelyClosed())
+				&& clock.Elapsed.TotalSeconds < 20)
+			{
+				Player.Step();
+				Thread.Sleep(1);
+			}
+			Assert.True(GameController.Instance.GameStarted);
+		}
+	}
+
+	public class StartTests : Started
 	{
 		[Fact]
-		public void StartSetsTheFrameRateAndLoadsTheMenuScene()
+		public void TheStartReachesTheGardenWithTheHudOpen()
 		{
-			Program.LoadFirstScene(DataPath);
+			Start();
 
-			Play(3);
+			Assert.Equal("GardenScene", SceneManager.GetActiveScene().name);
+			Assert.True(UIMainController.Instance.GetWindow("GameUI").IsWindowVisible());
+			Assert.Equal("q1", QuestSystem.Instance.GetAnyAvailableQuest().Id);
+			Assert.Equal(0, _exceptions);
+		}
 
-			Assert.Equal(60, Application.targetFrameRate);
-			Assert.Equal(0, QualitySettings.vSyncCount);
-			Assert.True(SceneManager.GetSceneByName("MenuScene").isLoaded);
+		[Fact]
+		public void ATapOnTheHeartsButtonOpensTheLivesPopup()
+		{
+			Start();
+
+			Program.Run("tap GameUI/HUD/Top/HeartsButton");
+
+			Assert.True(UIMainController.Instance.GetWindow("LivesPopup").IsWindowVisible());
+			Assert.Contains("open windows [GameUI, LivesPopup]", Program.Summary());
+		}
+
+		[Fact]
+		public void TheSecondStartHasTheFirstsProgress()
+		{
+			Start();
+			string player = AppUtils.GetActualUserId();
+			GameController.Instance.AddCoins(250, true, false);
+			StorageController.Instance.SaveAll(false);
+
+			Start();
+
+			Assert.Equal(player, AppUtils.GetActualUserId());
+			Assert.Equal(250, GameController.Instance.GetCoins());
 		}
 	}
 }
