@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Assets.Scripts.Core;
 using Assets.Scripts.Quests;
 using UnityEngine;
 using UnityEngine.EventSystems;
