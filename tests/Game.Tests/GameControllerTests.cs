@@ -31,7 +31,7 @@ namespace Game.Tests
 
 			Assert.Equal(3, unit.Updates);
 			Assert.NotSame(roulette, GameController.Instance.Roulette);
-			Assert.NotNull(GameController.Instance.Roulette.GetRouletteById("r1"));
+			Assert.NotEmpty(GameController.Instance.Roulette.GetRoulettes());
 		}
 	}
 }

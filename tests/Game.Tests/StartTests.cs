@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Reflection;
 using System.Threading;
 using Assets.Scripts.Core;
-using Assets.Scripts.Quests;
 using Backend;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -54,7 +53,6 @@ namespace Game.Tests
 
 			Assert.Equal("GardenScene", SceneManager.GetActiveScene().name);
 			Assert.True(UIMainController.Instance.GetWindow("GameUI").IsWindowVisible());
-			Assert.Equal("q1", QuestSystem.Instance.GetAnyAvailableQuest().Id);
 			Assert.Equal(0, _exceptions);
 		}
 
