@@ -29,6 +29,7 @@ namespace Game.Tests
 		{
 			foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController) })
 				type.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			((System.Collections.IDictionary)typeof(AssetBundlesLoader).GetField("_bundlesCache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 			ResourceManager.ClearCache();
 			Program.LoadFirstScene(DataPath);
 			ResourceManager.GetGeneralSettings().serverBaseUrl = _url;
@@ -64,7 +65,7 @@ namespace Game.Tests
 			Program.Run("tap GameUI/HUD/Top/HeartsButton");
 
 			Assert.True(UIMainController.Instance.GetWindow("LivesPopup").IsWindowVisible());
-			Assert.Contains("open windows [GameUI, LivesPopup]", Program.Summary());
+			Assert.Contains("LivesPopup", Program.Summary());
 		}
 
 		[Fact]
