@@ -5,7 +5,7 @@
  * colour bottle. Matches, explosions, clears and boosters that reach the cell go through
  * ProcessMatch, ProcessExplode, ProcessClear and ProcessBooster, which hand the hit to the topmost
  * layer that takes it: honey, then a snail, a lock or a block, then the chip (its shell first),
- * and jelly below the chip in every case.
+ * and jelly below the chip in every case. A touch on the cell goes to ControlAssistant.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -140,6 +140,30 @@ namespace Match3Engine
             }
             return false;
         }
+
+        #region Input
+
+        // The slot under the touch: a press starts on a slot, and the touch may move onto a
+        // neighbour before it is released (a swipe).
+        static Slot _touched;
+
+        void OnMouseDown()
+        {
+            _touched = this;
+            ControlAssistant.PressSlot(this);
+        }
+
+        void OnMouseEnter()
+        {
+            _touched = this;
+        }
+
+        void OnMouseUp()
+        {
+            ControlAssistant.ReleaseSlot(_touched);
+        }
+
+        #endregion
 
         #region Layers
 
