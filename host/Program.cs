@@ -75,12 +75,19 @@ public static class Program
 	}
 
 	// A touch pressed on one object and let go on another (the same for a tap): OnMouseDown on the first,
-	// OnMouseUp on it, and when let go where pressed, OnMouseUpAsButton and the pointer click handlers,
-	// the nearest from the object up its parents (a Button's onClick among them).
+	// OnMouseExit on it and OnMouseEnter on the other as the pointer moves there, OnMouseUp on the first,
+	// and when let go where pressed, OnMouseUpAsButton and the pointer click handlers, the nearest from
+	// the object up its parents (a Button's onClick among them).
 	static void Touch(GameObject down, GameObject up)
 	{
 		Debug.Log("[Input] touch " + down.name + (up == down ? string.Empty : " to " + (up ? up.name : "nothing")));
 		Send(down, "OnMouseDown");
+		if (up != down && up != null)
+		{
+			// The pointer moves off the pressed object onto the other one before it is let go.
+			Send(down, "OnMouseExit");
+			Send(up, "OnMouseEnter");
+		}
 		Send(down, "OnMouseUp");
 		if (up != down)
 			return;
