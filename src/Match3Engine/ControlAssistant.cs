@@ -2,6 +2,7 @@
  * The player's input on the field. Taps and swipes on slots arrive through PressSlot/ReleaseSlot
  * (called by the slots' input handlers); while input is locked they are ignored, and while swaps
  * are locked a press only selects. The events tell boosters and level logic what was touched.
+ * A second tap in a row on a bomb or a rainbow sets it off, unless the slot forbids it.
  */
 using System;
 using UnityEngine;
@@ -18,6 +19,7 @@ namespace Match3Engine
         static bool _swapLocked;
         static bool _uiOverlap = true;
         static Slot _pressed;
+        static Slot _tapped;
 
         public static bool IsInputLocked { get { return _inputLocked; } }
         public static bool IsSwapLocked { get { return _swapLocked; } }
@@ -77,8 +79,18 @@ namespace Match3Engine
             {
                 if (OnSelectSlot != null)
                     OnSelectSlot(slot);
+                Chip chip = slot.GetChip();
+                if (_tapped == slot && !_swapLocked && !slot.lockDoubleTap && chip && chip.powerup != Chip.PowerupType.None)
+                {
+                    _tapped = null;
+                    SessionAssistant.EventCount++;
+                    chip.ActivatePowerup();
+                    return;
+                }
+                _tapped = slot;
                 return;
             }
+            _tapped = null;
             if (_swapLocked)
                 return;
             foreach (Side side in Utils.straightSides)
