@@ -1,5 +1,5 @@
 /*
- * What the boosters and bomb pairs do to the field: the hammer crushes what stands in one slot,
+ * What the boosters and bomb pairs do to the field: the hammer crushes what stands in one slot (and is spent),
  * and two bombs swapped together blow up with a map one ring wider than both radii together.
  */
 namespace Match3Engine
@@ -18,11 +18,19 @@ namespace Match3Engine
             if (slot.GetBlock())
             {
                 slot.GetBlock().TryCrush(true);
-                return;
             }
-            Chip chip = slot.GetChip();
-            if (chip != null && !chip.destroing)
+            else
+            {
+                Chip chip = slot.GetChip();
+                if (chip == null || chip.destroing)
+                    return;
                 chip.DestroyChip();
+            }
+            // Spent as the swap booster is: taken from the player's boosters and deselected.
+            if (MonoSingleton<GameController>.Instance.UseBooster(BoosterType.Hammer))
+                SessionAssistant.logic.AnalyticsCollector.OnUseBooster(BoosterType.Hammer);
+            MonoSingleton<GameController>.Instance.DeselectBooster(BoosterType.Hammer);
+            MonoSingleton<HUDController>.Instance.RefreshBoosterButtons();
         }
 
         /// <summary>
