@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's native side (Unity engine, not served by any registry): finds the script
-// methods by name, runs the lifecycle (Awake/OnEnable/Start/Update/OnDisable/OnDestroy), destroys objects.
+// methods by name, runs the lifecycle (Awake/OnEnable/Start/Update/OnGUI/OnDisable/OnDestroy), destroys objects.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,7 +14,7 @@ namespace UnityEngine.StandIn
         private static readonly Dictionary<Type, ScriptInfo> s_Cache = new Dictionary<Type, ScriptInfo>();
         private static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
 
-        public readonly MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy;
+        public readonly MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnGUI, OnDisable, OnDestroy;
         public readonly bool HasLoop;
 
         private ScriptInfo(Type type)
@@ -25,9 +25,10 @@ namespace UnityEngine.StandIn
             Update = FindMethod(type, "Update", 0);
             LateUpdate = FindMethod(type, "LateUpdate", 0);
             FixedUpdate = FindMethod(type, "FixedUpdate", 0);
+            OnGUI = typeof(MonoBehaviour).IsAssignableFrom(type) ? FindMethod(type, "OnGUI", 0) : null;
             OnDisable = FindMethod(type, "OnDisable", 0);
             OnDestroy = FindMethod(type, "OnDestroy", 0);
-            HasLoop = Update != null || LateUpdate != null || FixedUpdate != null;
+            HasLoop = Update != null || LateUpdate != null || FixedUpdate != null || OnGUI != null;
         }
 
         public static ScriptInfo Get(Type type)
@@ -183,7 +184,7 @@ namespace UnityEngine.StandIn
             s_PendingStart.Clear();
         }
 
-        internal enum Loop { Update, LateUpdate, FixedUpdate }
+        internal enum Loop { Update, LateUpdate, FixedUpdate, OnGUI }
 
         internal static void RunLoop(Loop loop)
         {
@@ -192,7 +193,7 @@ namespace UnityEngine.StandIn
             {
                 if (c.m_Destroyed || !c.m_Started || !c.m_EnabledCalled)
                     continue;
-                MethodInfo m = loop == Loop.Update ? c.m_Script.Update : loop == Loop.LateUpdate ? c.m_Script.LateUpdate : c.m_Script.FixedUpdate;
+                MethodInfo m = loop == Loop.Update ? c.m_Script.Update : loop == Loop.LateUpdate ? c.m_Script.LateUpdate : loop == Loop.OnGUI ? c.m_Script.OnGUI : c.m_Script.FixedUpdate;
                 if (m != null)
                     Call(c, m);
             }

@@ -11,7 +11,7 @@ namespace UnityEngine.StandIn
         public static bool QuitRequested { get { return Application.s_QuitRequested; } }
 
         // One frame: time moves by 1/60 s; queued scene loads; Start of new behaviours; FixedUpdate steps;
-        // Update; coroutines; LateUpdate; WaitForEndOfFrame; Invoke calls; Destroy; PlayerPrefs written.
+        // Update; coroutines; LateUpdate; OnGUI; WaitForEndOfFrame; Invoke calls; Destroy; PlayerPrefs written.
         public static void Step()
         {
             Engine.s_InFrame = true;
@@ -39,6 +39,7 @@ namespace UnityEngine.StandIn
                 Coroutines.Resume(CoroutineWait.NextFrame);
                 Engine.RunPendingStarts();
                 Engine.RunLoop(Engine.Loop.LateUpdate);
+                Engine.RunLoop(Engine.Loop.OnGUI);
                 Engine.s_PastEndOfFrame = true;
                 Coroutines.Resume(CoroutineWait.EndOfFrame);
                 Invokes.Run();
@@ -58,8 +59,8 @@ namespace UnityEngine.StandIn
                 Step();
         }
 
-        // Destroys every object (OnDisable/OnDestroy run), forgets scenes, coroutines, Invokes, loaded resources
-        // and the PlayerPrefs held in memory, and sets time back to zero. The paths set below are kept.
+        // Destroys every object (OnDisable/OnDestroy run), forgets scenes, coroutines, Invokes, loaded resources,
+        // input not yet delivered and the PlayerPrefs held in memory, and sets time back to zero. The paths set below are kept.
         public static void Reset()
         {
             Engine.s_InFrame = false;
@@ -71,6 +72,8 @@ namespace UnityEngine.StandIn
             Resources.ClearCache();
             PlayerPrefs.Unload();
             Application.Reset();
+            Input.s_KeyDownFrame.Clear();
+            GuiInput.Clear();
             Object.s_NextInstanceId = 0;
         }
 

@@ -1,4 +1,7 @@
-// Stand-in for UnityEngine's Input, Touch, TouchPhase and KeyCode (Unity engine, not served by any registry): no keyboard, mouse or touch screen is attached, so nothing is ever pressed.
+// Stand-in for UnityEngine's Input, Touch, TouchPhase and KeyCode (Unity engine, not served by any registry): no mouse or touch screen is attached;
+// a key goes down in the frame after the host's input presses it (UnityEngine.StandIn.Keyboard).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public static class Input
@@ -18,7 +21,14 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return false; }
         public static bool GetMouseButtonDown(int button) { return false; }
 
-        public static bool GetKeyDown(KeyCode key) { return false; }
+        // The frame in which each key last went down.
+        internal static readonly Dictionary<KeyCode, int> s_KeyDownFrame = new Dictionary<KeyCode, int>();
+
+        public static bool GetKeyDown(KeyCode key)
+        {
+            int frame;
+            return s_KeyDownFrame.TryGetValue(key, out frame) && frame == Time.frameCount;
+        }
 
         // With no device attached every axis (mouse wheel, sticks) rests at 0.
         public static float GetAxis(string axisName) { return 0f; }
@@ -57,5 +67,17 @@ namespace UnityEngine
         Mouse0 = 323,
         Mouse1 = 324,
         Mouse2 = 325
+    }
+}
+
+namespace UnityEngine.StandIn
+{
+    // The developer's keyboard, pressed by the host between frames.
+    public static class Keyboard
+    {
+        public static void Press(KeyCode key)
+        {
+            Input.s_KeyDownFrame[key] = Time.frameCount + 1;
+        }
     }
 }
