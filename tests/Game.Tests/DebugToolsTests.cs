@@ -1,5 +1,6 @@
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -12,11 +13,19 @@ namespace Game.Tests
 			return (string)typeof(CheatTool).GetField("status", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tool);
 		}
 
+		// The start as the host plays it, until the garden scene is up; the debug components go on it.
+		private void StartToTheGarden()
+		{
+			Program.LoadFirstScene(DataPath);
+			for (int i = 0; i < 1200 && SceneManager.GetActiveScene().name != "GardenScene"; i++)
+				Play(1);
+			Assert.Equal("GardenScene", SceneManager.GetActiveScene().name);
+		}
+
 		[Fact]
 		public void LevelCheatAcceptsANumberAndRefusesText()
 		{
-			Program.LoadFirstScene(DataPath);
-			Play(3);
+			StartToTheGarden();
 			var tool = new GameObject("CheatTool").AddComponent<CheatTool>();
 			Play(1);
 
