@@ -52,7 +52,8 @@ public static class Program
 			Player.Step();
 	}
 
-	// One input line: "wait N", "tap PATH" or "drag PATH PATH", PATH a GameObject path in the loaded scenes.
+	// One input line: "wait N", "tap PATH" or "drag PATH PATH", PATH a GameObject path in the loaded scenes;
+	// or a developer's (Develop).
 	public static void Run(string line)
 	{
 		string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
@@ -63,6 +64,11 @@ public static class Program
 			Play(int.Parse(words[1]));
 			return;
 		}
+		if (Develop(words[0], line.Trim().Substring(words[0].Length).Trim()))
+		{
+			Player.Step();
+			return;
+		}
 		GameObject from = GameObject.Find(words[1]);
 		if (from == null || (words[0] != "tap" && words[0] != "drag"))
 		{
@@ -71,6 +77,43 @@ public static class Program
 		}
 		Touch(from, words[0] == "tap" ? from : GameObject.Find(words[2]));
 		Player.Step();
+	}
+
+	// A developer's line: "key K" (a key pressed), "gui LABEL" (the OnGUI button of that text clicked), "type TEXT"
+	// (typed into an OnGUI text field), "add CLASS" (a component of the game on a new GameObject of the current
+	// scene) or "call CLASS METHOD [ARG]" (a method of that component, as a button wired to it calls it).
+	static bool Develop(string command, string rest)
+	{
+		string[] words = rest.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+		if (command == "key" || command == "gui" || command == "type" || command == "add" || command == "call")
+			Debug.Log("[Input] " + command + " " + rest);
+		switch (command)
+		{
+			case "key":
+				Keyboard.Press((KeyCode)Enum.Parse(typeof(KeyCode), rest));
+				return true;
+			case "gui":
+				GuiInput.Click(rest);
+				return true;
+			case "type":
+				GuiInput.Type(rest);
+				return true;
+			case "add":
+				new GameObject(rest).AddComponent(typeof(MonoSingleton<>).Assembly.GetType(rest, true));
+				return true;
+			case "call":
+				Type type = typeof(MonoSingleton<>).Assembly.GetType(words[0], true);
+				try
+				{
+					type.GetMethod(words[1]).Invoke(UnityEngine.Object.FindObjectOfType(type), words.Length > 2 ? new object[] { words[2] } : null);
+				}
+				catch (System.Reflection.TargetInvocationException e)
+				{
+					Debug.LogException(e.InnerException);
+				}
+				return true;
+		}
+		return false;
 	}
 
 	// A touch pressed on one object and let go on another (the same for a tap): OnMouseDown on the first,
