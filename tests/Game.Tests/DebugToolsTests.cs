@@ -1,7 +1,6 @@
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.StandIn;
 using Xunit;
 
 namespace Game.Tests
@@ -26,17 +25,15 @@ namespace Game.Tests
 		public void LevelCheatAcceptsANumberAndRefusesText()
 		{
 			StartToTheGarden();
-			var tool = new GameObject("CheatTool").AddComponent<CheatTool>();
-			Play(1);
+			Program.Run("add CheatTool");
+			var tool = Object.FindObjectOfType<CheatTool>();
 
-			GuiInput.Type("12");
-			GuiInput.Click("Change");
-			Play(1);
+			Program.Run("type 12");
+			Program.Run("gui Change");
 			Assert.Equal("OK !", Status(tool));
 
-			GuiInput.Type("a");
-			GuiInput.Click("Change");
-			Play(1);
+			Program.Run("type a");
+			Program.Run("gui Change");
 			Assert.Equal("NOT A NUMBER !", Status(tool));
 		}
 	}
