@@ -1,40 +1,83 @@
+using System;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-	public class DebugToolsTests : Frames
+	// The debug components as a developer uses them on the started game, through the host's input lines.
+	public class DebugToolsTests : Started
 	{
-		private static string Status(CheatTool tool)
-		{
-			return (string)typeof(CheatTool).GetField("status", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tool);
-		}
+		private readonly List<string> _logs = new List<string>();
 
-		// The start as the host plays it, until the garden scene is up; the debug components go on it.
-		private void StartToTheGarden()
+		private void StartAndLog()
 		{
-			Program.LoadFirstScene(DataPath);
-			for (int i = 0; i < 1200 && SceneManager.GetActiveScene().name != "GardenScene"; i++)
-				Play(1);
-			Assert.Equal("GardenScene", SceneManager.GetActiveScene().name);
+			Start();
+			Application.logMessageReceived += (text, trace, type) => _logs.Add(text);
 		}
 
 		[Fact]
 		public void LevelCheatAcceptsANumberAndRefusesText()
 		{
-			StartToTheGarden();
+			StartAndLog();
 			Program.Run("add CheatTool");
+			FieldInfo status = typeof(CheatTool).GetField("status", BindingFlags.Instance | BindingFlags.NonPublic);
 			var tool = Object.FindObjectOfType<CheatTool>();
 
 			Program.Run("type 12");
 			Program.Run("gui Change");
-			Assert.Equal("OK !", Status(tool));
+			Assert.Equal("OK !", status.GetValue(tool));
 
 			Program.Run("type a");
 			Program.Run("gui Change");
-			Assert.Equal("NOT A NUMBER !", Status(tool));
+			Assert.Equal("NOT A NUMBER !", status.GetValue(tool));
+		}
+
+		[Fact]
+		public void SaveTestsLogTheSavesTextAndMessagePackOnTheirKeys()
+		{
+			StartAndLog();
+			SavesData saves = GlobalStorageController.Instance.LocalStorage.GetLocalSaves();
+			Program.Run("add TestSave");
+			_logs.Clear();
+
+			foreach (string key in new[] { "K", "L", "J", "H" })
+				Program.Run("key " + key);
+
+			// Each key: "[Input] key K", the text form, then the MessagePack byte count and its Base64.
+			Assert.Equal(12, _logs.Count);
+			Assert.Contains("\"Coins\":" + saves.Progress.Coins, _logs[1]);
+			Assert.Contains("\"Progress\":null", _logs[4]);
+			Assert.Contains("\"name\":\"" + saves.QuestsBlock[0].Name + "\"", _logs[7]);
+			Assert.Contains("\"endtime\":1,\"durationtotal\":2", _logs[10]);
+			foreach (int i in new[] { 2, 5, 8, 11 })
+			{
+				string[] countAndBytes = _logs[i].Split(' ');
+				Assert.Equal(int.Parse(countAndBytes[0]), Convert.FromBase64String(countAndBytes[1]).Length);
+			}
+		}
+
+		[Fact]
+		public void Match3TestCompletesALevelAndFailsOne()
+		{
+			StartAndLog();
+			GameController game = GameController.Instance;
+			int level = game.GetMatch3Level(), coins = game.GetCoins(), hearts = game.GetHearts();
+			Program.Run("add TestMatch3Progres");
+
+			Program.Run("call TestMatch3Progres CompleteLevelMatch3");
+
+			Assert.Equal(level + 1, game.GetMatch3Level());
+			Assert.Equal(coins + 50, game.GetCoins());
+			Assert.Equal("MenuScene", SceneManager.GetActiveScene().name);
+
+			Program.Run("add TestMatch3Progres");
+			Program.Run("call TestMatch3Progres FailLevelMatch3");
+
+			Assert.Equal(hearts - 1, game.GetHearts());
 		}
 	}
 }
