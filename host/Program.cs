@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Assets.Scripts.Core;
 using Assets.Scripts.Quests;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -30,8 +29,8 @@ public static class Program
 		int frames = args.Length > 0 ? int.Parse(args[0]) : DefaultFrames;
 		string dataPath = Path.Combine(AppContext.BaseDirectory, "persistent");
 		Directory.CreateDirectory(dataPath);
-		// The game's server stand-in, at the address of the general settings.
-		Backend.GameBackend.Start(new Uri(ResourceManager.GetGeneralSettings().serverBaseUrl).Port);
+		// The game's server stand-in, at the address of the general settings, keeping what it holds beside the program.
+		Backend.GameBackend.Start(new Uri(ResourceManager.GetGeneralSettings().serverBaseUrl).Port, null, Path.Combine(AppContext.BaseDirectory, "server.json"));
 		LoadFirstScene(dataPath);
 		Play(frames);
 		if (Console.IsInputRedirected)
@@ -56,7 +55,8 @@ public static class Program
 		}
 	}
 
-	// One input line: "wait N", "tap PATH" or "drag PATH PATH", PATH a GameObject path in the loaded scenes.
+	// One input line: "wait N", "tap PATH" or "drag PATH PATH", PATH a GameObject path in the loaded scenes;
+	// or a developer's (Develop).
 	public static void Run(string line)
 	{
 		string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
@@ -65,6 +65,11 @@ public static class Program
 		if (words[0] == "wait")
 		{
 			Play(int.Parse(words[1]));
+			return;
+		}
+		if (Develop(words[0], line.Trim().Substring(words[0].Length).Trim()))
+		{
+			Player.Step();
 			return;
 		}
 		GameObject from = GameObject.Find(words[1]);
@@ -77,13 +82,57 @@ public static class Program
 		Player.Step();
 	}
 
+	// A developer's line: "key K" (a key pressed), "gui LABEL" (the OnGUI button of that text clicked), "type TEXT"
+	// (typed into an OnGUI text field), "add CLASS" (a component of the game on a new GameObject of the current
+	// scene) or "call CLASS METHOD [ARG]" (a method of that component, as a button wired to it calls it).
+	static bool Develop(string command, string rest)
+	{
+		string[] words = rest.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+		if (command == "key" || command == "gui" || command == "type" || command == "add" || command == "call")
+			Debug.Log("[Input] " + command + " " + rest);
+		switch (command)
+		{
+			case "key":
+				Keyboard.Press((KeyCode)Enum.Parse(typeof(KeyCode), rest));
+				return true;
+			case "gui":
+				GuiInput.Click(rest);
+				return true;
+			case "type":
+				GuiInput.Type(rest);
+				return true;
+			case "add":
+				new GameObject(rest).AddComponent(typeof(MonoSingleton<>).Assembly.GetType(rest, true));
+				return true;
+			case "call":
+				Type type = typeof(MonoSingleton<>).Assembly.GetType(words[0], true);
+				try
+				{
+					type.GetMethod(words[1]).Invoke(UnityEngine.Object.FindObjectOfType(type), words.Length > 2 ? new object[] { words[2] } : null);
+				}
+				catch (System.Reflection.TargetInvocationException e)
+				{
+					Debug.LogException(e.InnerException);
+				}
+				return true;
+		}
+		return false;
+	}
+
 	// A touch pressed on one object and let go on another (the same for a tap): OnMouseDown on the first,
-	// OnMouseUp on it, and when let go where pressed, OnMouseUpAsButton and the pointer click handlers,
-	// the nearest from the object up its parents (a Button's onClick among them).
+	// OnMouseExit on it and OnMouseEnter on the other as the pointer moves there, OnMouseUp on the first,
+	// and when let go where pressed, OnMouseUpAsButton and the pointer click handlers, the nearest from
+	// the object up its parents (a Button's onClick among them).
 	static void Touch(GameObject down, GameObject up)
 	{
 		Debug.Log("[Input] touch " + down.name + (up == down ? string.Empty : " to " + (up ? up.name : "nothing")));
 		Send(down, "OnMouseDown");
+		if (up != down && up != null)
+		{
+			// The pointer moves off the pressed object onto the other one before it is let go.
+			Send(down, "OnMouseExit");
+			Send(up, "OnMouseEnter");
+		}
 		Send(down, "OnMouseUp");
 		if (up != down)
 			return;
