@@ -35,12 +35,14 @@ namespace Game.Tests
 			Dispose();
 		}
 
-		// The start, as the host plays it, until the garden is reached and its loading screen is gone.
+		// The start, as the host plays it (as Started does, with the log kept from the first frame), until the garden is
+		// reached and its loading screen is gone.
 		private void StartGame()
 		{
 			ResourceManager.ClearCache();
 			foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController) })
 				type.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			((System.Collections.IDictionary)typeof(AssetBundlesLoader).GetField("_bundlesCache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 			ResourceManager.GetGeneralSettings().serverBaseUrl = _url;
 			Program.LoadFirstScene(DataPath);
 			Application.logMessageReceived += (condition, stackTrace, type) => _log.Add(type + " " + condition);
