@@ -140,6 +140,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheFriendsWindowShowsTheFriends()
+		{
+			FacebookSession();
+			FacebookHolds("me/friends", "2", "3");
+			StartGame();
+
+			// What the HUD's friends button does once its quest is done.
+			SocialController.Instance.FriendsPlatform.TryOpenFrendiesPopUp();
+			Play(3);
+
+			UIFrendiesPopUp friends = Window<UIFrendiesPopUp>("Frendies");
+			Assert.True(friends.IsWindowVisible());
+			Assert.Equal(2, friends.frendiesContainer.GetAllItems().Count);
+		}
+
+		[Fact]
 		public void InvitingFriendsKeepsHowManyWereInvited()
 		{
 			FacebookSession();
