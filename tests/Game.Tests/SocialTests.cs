@@ -156,16 +156,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void InvitingFriendsKeepsHowManyWereInvited()
+		public void InvitingFriendsGivesTheRewardAndKeepsHowManyWereInvited()
 		{
 			FacebookSession();
 			FacebookHolds("me/invitable_friends", "4");
 			StartGame();
+			int hammers = GameController.Instance.GetBoosterCount(BoosterType.Hammer);
 
 			Tap("UIRoot/GameUI/HUD/InviteButton");
 			Tap("UIRoot/InviteFriends/Invite");
 
 			Assert.Equal(1, StorageController.Instance.InvitationHistory.FriendsInvited);
+			Assert.Equal(hammers + 1, GameController.Instance.GetBoosterCount(BoosterType.Hammer));
 			Assert.False(Window<UIBaseWindow>("InviteFriends").IsWindowVisible());
 			Assert.True(Sent("InviteFriendsSent"));
 		}
