@@ -25,6 +25,7 @@ namespace Game.Tests
 
 		void IDisposable.Dispose()
 		{
+			LocalizationUtils.SwitchLanguage("EN", null);
 			GameBackend.Stop();
 			FB.LogOut();
 			GplayServices.Disconnect();
