@@ -349,5 +349,24 @@ namespace Game.Tests
 			Assert.False(Window<UIBaseWindow>("LevelFeedback").IsWindowVisible());
 			Assert.True(Sent("LevelFeedback"));
 		}
+
+		[Fact]
+		public void TheFollowUsReminderRewardsTheFollow()
+		{
+			StartGame();
+			StorageController.Instance.Progress.Match3Level = 8;
+			StorageController.Instance.Progress.LastLevelWithInviteFriends = 8;
+			StorageController.Instance.Progress.LastLevelWithFacebookReminder = 8;
+			StorageController.Instance.SavesData.UF.levelSeed = 9;
+			int coins = GameController.Instance.GetCoins();
+
+			GameController.Instance.CheckForLevelCompletedReminders();
+			Play(5);
+			Tap("UIRoot/FollowUs/Ok");
+
+			Assert.True(StorageController.Instance.Progress.EverClickFollowUs);
+			Assert.Equal(coins + 20, GameController.Instance.GetCoins());
+			Assert.True(Window<UIBaseWindow>("RewardReceived").IsWindowVisible());
+		}
 	}
 }
