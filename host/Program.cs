@@ -41,6 +41,7 @@ public static class Program
 		}
 		Debug.Log("Played " + Time.frameCount + " frames");
 		Console.WriteLine(Summary());
+		Player.Quit();
 		Backend.GameBackend.Stop();
 		return 0;
 	}

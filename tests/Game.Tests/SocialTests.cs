@@ -277,7 +277,7 @@ namespace Game.Tests
 		{
 			StartGame();
 
-			GameController.Instance.OnApplicationQuit();
+			UnityEngine.StandIn.Player.Quit();
 
 			Assert.True(PlayerPrefs.GetInt("AndroidLastNotificationId") >= 3);
 		}

@@ -59,6 +59,20 @@ namespace UnityEngine.StandIn
                 Step();
         }
 
+        // The player quits (the host's run is over, or the game called Application.Quit): OnApplicationQuit on
+        // every active behaviour, then PlayerPrefs written.
+        public static void Quit()
+        {
+            foreach (GameObject go in Engine.AllGameObjects(false))
+                foreach (Component c in go.m_Components.ToArray())
+                {
+                    System.Reflection.MethodInfo quit = c is MonoBehaviour ? ScriptInfo.FindMethod(c.GetType(), "OnApplicationQuit", 0) : null;
+                    if (quit != null && !c.m_Destroyed)
+                        Engine.Call(c, quit);
+                }
+            PlayerPrefs.Flush();
+        }
+
         // Destroys every object (OnDisable/OnDestroy run), forgets scenes, coroutines, Invokes, loaded resources,
         // input not yet delivered and the PlayerPrefs held in memory, and sets time back to zero. The paths set below are kept.
         public static void Reset()
