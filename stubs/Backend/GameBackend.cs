@@ -5,7 +5,8 @@
 // or {"status": "error", "message": ..., "code": n}. It holds the players (found by the credentials of
 // the Authorization header: "Bearer <token>", "Session <session>", "Device <id>", "Facebook <token>"),
 // their saves, tracked events and queued notifications, the tournaments (a day, a week and a month of the
-// calendar, UTC) with each player's score, and lists the folders under Bundles/. Given a file, it keeps what it
+// calendar, UTC) with each player's score, the push-notification rewards that its file gives, and lists the folders
+// under Bundles/. Given a file, it keeps what it
 // holds there from one run to the next.
 using System;
 using System.Collections.Generic;
@@ -46,6 +47,7 @@ namespace Backend
 			public List<Player> Players = new List<Player>();
 			public Dictionary<string, string> Credentials = new Dictionary<string, string>(); // the player id of each
 			public Dictionary<string, Tournament> Tournaments = new Dictionary<string, Tournament>();
+			public JArray PushRewards = new JArray(); // the rewards of push notifications by their token key, as the file gives them
 			public long LastDate;
 		}
 
@@ -153,7 +155,7 @@ namespace Backend
 				case "link.login":
 					return Login(auth, body);
 				case "pnrewards":
-					return Ok(new JArray()); // the server holds no push-notification rewards
+					return Ok(_held.PushRewards);
 			}
 
 			Player player = Find(auth);

@@ -283,16 +283,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void APushRewardTokenShowsThePushRewardButton()
+		public void APushRewardTokenGivesTheRewardTheServerHoldsForIt()
 		{
+			string held = System.IO.Path.Combine(DataPath, "server.json");
+			System.IO.File.WriteAllText(held, "{\"PushRewards\": [{\"key\": \"comeback\", \"rewards\": [{\"type\": 0, \"amount\": 50}]}]}");
+			GameBackend.Start(new Uri(_url).Port, null, held);
 			StartGame();
 			Assert.False(GameObject.Find("UIRoot/GameUI/HUD/PNRewardButton"));
+			int coins = GameController.Instance.GetCoins();
 
 			DevToDev.PushManager.PushReceived(new Dictionary<string, string> { { "reward_token", "comeback" } });
 			Play(3);
+			Tap("UIRoot/GameUI/HUD/PNRewardButton");
 
-			Assert.True(GameController.Instance.PN.IsPNReward());
-			Assert.True(GameObject.Find("UIRoot/GameUI/HUD/PNRewardButton"));
+			Assert.True(Window<UIBaseWindow>("PNReward").IsWindowVisible());
+			Assert.Equal(coins + 50, GameController.Instance.GetCoins());
+			Assert.False(GameController.Instance.PN.IsPNReward());
 		}
 
 		[Fact]
