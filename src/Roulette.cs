@@ -53,7 +53,7 @@ public class Roulette
 
 			foreach(RouletteSectorData sectorData in rs.sectorsSets[i].sectors)
 			{
-				_sectors[i].Add(new RouletteSector(sectorData, 0));
+				_sectors[i].Add(new RouletteSector(sectorData, _sectors[i].Count));
 			}
 		}
 	}
