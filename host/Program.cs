@@ -30,6 +30,8 @@ public static class Program
 		int frames = args.Length > 0 ? int.Parse(args[0]) : DefaultFrames;
 		string dataPath = Path.Combine(AppContext.BaseDirectory, "persistent");
 		Directory.CreateDirectory(dataPath);
+		// The game's server stand-in, at the address of the general settings.
+		Backend.GameBackend.Start(new Uri(ResourceManager.GetGeneralSettings().serverBaseUrl).Port);
 		LoadFirstScene(dataPath);
 		Play(frames);
 		if (Console.IsInputRedirected)
@@ -40,6 +42,7 @@ public static class Program
 		}
 		Debug.Log("Played " + Time.frameCount + " frames");
 		Console.WriteLine(Summary());
+		Backend.GameBackend.Stop();
 		return 0;
 	}
 
