@@ -153,7 +153,7 @@ namespace Backend
 						player.Events.Add(action);
 					return Ok(new JObject { ["session"] = auth.Substring(auth.IndexOf(' ') + 1) });
 				case "track.deposit":
-					return Error(InvalidPurchase, "The purchase can't be validated");
+					return Deposit(body);
 				case "notifications.enqueue":
 					player.Notifications.Add(body);
 					return Ok(new JObject());
@@ -189,7 +189,7 @@ namespace Backend
 				case "state.save":
 					return SaveState(player, body);
 				case "track.deposit":
-					return Error(InvalidPurchase, "The purchase can't be validated");
+					return Deposit(body);
 			}
 
 			return Error(UnknownOp, "Unknown op " + op);
@@ -206,6 +206,23 @@ namespace Backend
 			string session = Guid.NewGuid().ToString("N");
 			Register(player, "Session " + session);
 			return Ok(new JObject { ["id"] = player.Id, ["token"] = player.Token, ["session"] = session, ["ab"] = new JArray() });
+		}
+
+		// A purchase is valid when the store took its payment (the order of its Google Play payload); the store
+		// stand-in answers unpaid, so none is unless a test set the store to paid.
+		private static JObject Deposit(JObject body)
+		{
+			string order = null;
+			try
+			{
+				order = (string)JObject.Parse((string)JObject.Parse((string)body["payload"])["json"])["orderId"];
+			}
+			catch (Exception)
+			{
+			}
+			if (!UnityEngine.Purchasing.UnityPurchasing.IsPaidOrder(order))
+				return Error(InvalidPurchase, "The purchase can't be validated");
+			return Ok(new JObject { ["id"] = body["txn"], ["test"] = false });
 		}
 
 		// Takes the save unless it follows another save than the one the server holds.

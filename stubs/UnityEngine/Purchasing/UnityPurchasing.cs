@@ -1,10 +1,25 @@
 // Stand-in for Unity IAP's UnityPurchasing and its store controller (UnityEngine.Purchasing, not served by any registry): a billing service that answers unpaid. Initialization lists the defined products with no price and none owned; every purchase fails.
+// A test alone may set it to paid (Paid, internal to the tests): the store then takes each payment and hands the purchase on with a Google Play receipt.
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace UnityEngine.Purchasing
 {
     public static class UnityPurchasing
     {
+        internal static bool Paid;
+        private static readonly HashSet<string> s_PaidOrders = new HashSet<string>();
+
+        /// <summary>Whether the store took the payment of this order: what the game's server asks the store.</summary>
+        internal static bool IsPaidOrder(string orderId)
+        {
+            lock (s_PaidOrders)
+                return orderId != null && s_PaidOrders.Contains(orderId);
+        }
+
         /// <summary>Answers the listener at once: OnInitialized with the builder's products, or OnInitializeFailed when there are none.</summary>
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
@@ -31,12 +46,28 @@ namespace UnityEngine.Purchasing
 
             public ProductCollection products { get; private set; }
 
-            /// <summary>No payment can be taken: ends in OnPurchaseFailed.</summary>
+            /// <summary>Unpaid, no payment can be taken: ends in OnPurchaseFailed.</summary>
             public void InitiatePurchase(Product product)
             {
                 bool known = product != null && products.WithID(product.definition.id) != null;
-                _listener.OnPurchaseFailed(product,
-                    known ? PurchaseFailureReason.PurchasingUnavailable : PurchaseFailureReason.ProductUnavailable);
+                if (!Paid || !known)
+                {
+                    _listener.OnPurchaseFailed(product,
+                        known ? PurchaseFailureReason.PurchasingUnavailable : PurchaseFailureReason.ProductUnavailable);
+                    return;
+                }
+                string order = "GPA." + Guid.NewGuid().ToString("N");
+                lock (s_PaidOrders)
+                    s_PaidOrders.Add(order);
+                string purchase = new JObject { ["orderId"] = order, ["productId"] = product.definition.id }.ToString(Formatting.None);
+                product.transactionID = order;
+                product.receipt = new JObject
+                {
+                    ["Store"] = "GooglePlay",
+                    ["TransactionID"] = order,
+                    ["Payload"] = new JObject { ["json"] = purchase, ["signature"] = "" }.ToString(Formatting.None)
+                }.ToString(Formatting.None);
+                _listener.ProcessPurchase(new PurchaseEventArgs(product));
             }
 
             public void InitiatePurchase(string productId)
@@ -47,7 +78,7 @@ namespace UnityEngine.Purchasing
                 InitiatePurchase(product);
             }
 
-            /// <summary>No purchase is ever pending.</summary>
+            /// <summary>A taken payment needs nothing more from the store.</summary>
             public void ConfirmPendingPurchase(Product product)
             {
             }
