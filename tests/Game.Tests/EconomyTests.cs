@@ -1,0 +1,157 @@
+using System;
+using System.Diagnostics;
+using System.Reflection;
+using System.Threading;
+using Assets.Scripts.Core;
+using Backend;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The economy's jobs, each from the start as the host plays it (with its server stand-in) and through its input.
+	public class EconomyTests : Frames, IDisposable
+	{
+		private readonly string _url = GameBackend.Start(0);
+
+		public EconomyTests()
+		{
+			ResourceManager.ClearCache();
+			foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController) })
+				type.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			IapController.IsInit = false;
+			Program.LoadFirstScene(DataPath);
+			ResourceManager.GetGeneralSettings().serverBaseUrl = _url;
+			PlayUntil(() => GameController.HasInstance && Game.GameStarted && IapController.IsInit);
+		}
+
+		void IDisposable.Dispose()
+		{
+			UnityPurchasing.Paid = false;
+			GameBackend.Stop();
+			ResourceManager.ClearCache();
+			Dispose();
+		}
+
+		private static GameController Game => GameController.Instance;
+
+		private static ProgressData Progress => StorageController.Instance.Progress;
+
+		private static void PlayUntil(Func<bool> done)
+		{
+			var clock = Stopwatch.StartNew();
+			while (!done() && clock.Elapsed.TotalSeconds < 20)
+			{
+				Play(1);
+				Thread.Sleep(1);
+			}
+			Assert.True(done());
+		}
+
+		private static void Tap(string path)
+		{
+			Assert.NotNull(GameObject.Find(path));
+			Program.Run("tap " + path);
+			Play(2);
+		}
+
+		private static bool IsOpen(string window) => UIMainController.Instance.GetWindow(window).IsWindowVisible();
+
+		[Fact]
+		public void ACoinPackIsRefusedByTheUnpaidStoreAndGrantedAndTrackedOnceTheStoreIsPaid()
+		{
+			Tap("CoinsButton");
+			Assert.True(IsOpen("BankPopup"));
+
+			Tap("Product(Clone)");
+			Play(30);
+			Assert.Equal(0, Game.GetCoins());
+			Assert.False(StorageController.Instance.IAPHistory.IsDepositor());
+
+			UnityPurchasing.Paid = true;
+			Tap("Product(Clone)");
+			PlayUntil(() => Game.GetCoins() == 1000);
+			Assert.Equal(1, StorageController.Instance.IAPHistory.GetTotalDepositsCount());
+			Assert.Equal("1000", GameObject.Find("CoinsButton/Count").GetComponent<TMPro.TMP_Text>().text);
+		}
+
+		[Fact]
+		public void TheRouletteSpinBoughtInTheSecretChestGivesTheRewardOfItsSector()
+		{
+			Progress.Match3Level = 5;
+			UIMainController.Instance.NotifyActiveWindows(new UIEventsArgs { eventType = UIEventType.RouletteUpdated });
+			UnityPurchasing.Paid = true;
+			Tap("ShopButton");
+			Tap("Chest");
+			Assert.True(IsOpen("Roulette"));
+
+			Tap("Buy");
+			PlayUntil(() => Game.Roulette.IsFreeSpin(Game.Roulette.GetRouletteById("r1")));
+			Game.Roulette.SetCheatCode("s2");
+			Tap("Bubble1");
+			PlayUntil(() => GameObject.Find("GetReward") != null);
+
+			Assert.Equal(60 * 60, Game.GetTimeLeftNotLoseHearts());
+			Assert.True(GameObject.Find("Reward/InfiniteLives").activeSelf);
+			Assert.False(Game.CanSubstractHeart());
+		}
+
+		[Fact]
+		public void TheDailyBonusIsGivenAndShownOnceADay()
+		{
+			ResourceManager.GetGeneralSettings().disableGardenSceneFUE = true; // the tutorial on the window is another job
+			Progress.Match3Level = 11;
+			Game.DailyBonus.TryShowDailyBonusWindow();
+			PlayUntil(() => IsOpen("DailyBonus"));
+			Assert.Equal(50, Game.GetCoins());
+			UIDailyBonusElement today = UIMainController.Instance.GetWindow<UIDailyBonusWindow>("DailyBonus").container.GetAllItems()["0"];
+			Assert.Equal("50", today.rewardsRoot.GetComponentInChildren<UIRewardItem>().textElement.text);
+
+			Tap("DailyBonus/Close");
+			PlayUntil(() => !IsOpen("DailyBonus"));
+			Game.DailyBonus.TryShowDailyBonusWindow();
+			Play(30);
+
+			Assert.False(IsOpen("DailyBonus"));
+			Assert.Equal(50, Game.GetCoins());
+			Assert.Equal(1, Progress.DailyBonusCounter);
+		}
+
+		[Fact]
+		public void AMailReceivedIsCollectedFromItsNotification()
+		{
+			Game.MailSystem.AddMail("Welcome");
+			Tap("MailTemplate(Clone)");
+			Assert.True(IsOpen("MailWindow"));
+
+			Tap("Continue");
+			PlayUntil(() => !IsOpen("MailWindow"));
+
+			Assert.Equal(100, Game.GetCoins());
+			Assert.Empty(Game.MailSystem.GetMailIds());
+			Assert.Null(GameObject.Find("MailTemplate(Clone)"));
+		}
+
+		[Fact]
+		public void CoinsAndLivesAreSpentAndALifeComesBackWithTime()
+		{
+			Game.AddCoins(100);
+			Assert.False(Game.TrySpendCoins(101));
+			Assert.True(Game.TrySpendCoins(60));
+			Assert.True(Game.TrySubstractHeart());
+			Assert.True(Game.TrySubstractHeart());
+			Assert.Equal(40, Game.GetCoins());
+			Assert.Equal(3, Game.GetHearts());
+
+			Play(2);
+			Assert.Equal(3, Game.GetHearts());
+			Progress.NextHeartRecoveryTime = DateTimeUtils.GetCurrentTime() - 1;
+			Play(2);
+
+			Assert.Equal(4, Game.GetHearts());
+			Assert.Equal("4", GameObject.Find("HeartsButton/Count").GetComponent<TMPro.TMP_Text>().text);
+		}
+	}
+}
