@@ -93,7 +93,7 @@ namespace Game.Tests
 			Tap("Bubble1");
 			PlayUntil(() => GameObject.Find("GetReward") != null);
 
-			Assert.Equal(60 * 60, Game.GetTimeLeftNotLoseHearts());
+			Assert.InRange(Game.GetTimeLeftNotLoseHearts(), 60 * 60 - 5, 60 * 60);
 			Assert.True(GameObject.Find("Reward/InfiniteLives").activeSelf);
 			Assert.False(Game.CanSubstractHeart());
 		}
@@ -152,6 +152,29 @@ namespace Game.Tests
 
 			Assert.Equal(4, Game.GetHearts());
 			Assert.Equal("4", GameObject.Find("HeartsButton/Count").GetComponent<TMPro.TMP_Text>().text);
+		}
+
+		[Fact]
+		public void ARewardOfEachKindIsGivenAndShown()
+		{
+			Game.TrySubstractHeart();
+			Game.TrySubstractHeart();
+			foreach (RewardType type in new[] { RewardType.Coins, RewardType.BoosterHammer, RewardType.OneLiveRefill, RewardType.Keys })
+				BaseReward.CreateRewardByType(type, 2).ReceiveReward();
+			Play(2);
+			Assert.Equal(2, Game.GetCoins());
+			Assert.Equal(2, Game.GetBoosterCount(BoosterType.Hammer));
+			Assert.Equal(5, Game.GetHearts());
+			Assert.Equal(2, Game.GetStars());
+			Assert.Equal("2", GameObject.Find("CoinsButton/Count").GetComponent<TMPro.TMP_Text>().text);
+			Assert.Equal("5", GameObject.Find("HeartsButton/Count").GetComponent<TMPro.TMP_Text>().text);
+
+			foreach (BaseReward reward in new BaseReward[] { new InfiniteLivesReward(30), new CustomizationReward("Fountain", "FountainGold"), new AnimalReward("Cat") })
+				reward.ReceiveReward();
+			Play(2);
+			Assert.InRange(Game.GetTimeLeftNotLoseHearts(), 30 * 60 - 5, 30 * 60);
+			Assert.True(Game.Locations.GetBuildingByName("Fountain").SkinOptions["FountainGold"].Purchased);
+			Assert.True(Game.MagicBox.GetPetAnimalByName("Cat").Unlocked);
 		}
 	}
 }
