@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Assets.Scripts.Core;
 using Assets.Scripts.Quests;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -30,8 +29,8 @@ public static class Program
 		int frames = args.Length > 0 ? int.Parse(args[0]) : DefaultFrames;
 		string dataPath = Path.Combine(AppContext.BaseDirectory, "persistent");
 		Directory.CreateDirectory(dataPath);
-		// The game's server stand-in, at the address of the general settings.
-		Backend.GameBackend.Start(new Uri(ResourceManager.GetGeneralSettings().serverBaseUrl).Port);
+		// The game's server stand-in, at the address of the general settings, keeping what it holds beside the program.
+		Backend.GameBackend.Start(new Uri(ResourceManager.GetGeneralSettings().serverBaseUrl).Port, null, Path.Combine(AppContext.BaseDirectory, "server.json"));
 		LoadFirstScene(dataPath);
 		Play(frames);
 		if (Console.IsInputRedirected)
@@ -46,10 +45,14 @@ public static class Program
 		return 0;
 	}
 
+	// Frames, each given a moment of real time, so that the server's answers come in as they would on a device.
 	static void Play(int frames)
 	{
 		for (int i = 0; i < frames && !Player.QuitRequested; i++)
+		{
 			Player.Step();
+			System.Threading.Thread.Sleep(1);
+		}
 	}
 
 	// One input line: "wait N", "tap PATH" or "drag PATH PATH", PATH a GameObject path in the loaded scenes.

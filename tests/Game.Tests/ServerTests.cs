@@ -1,14 +1,16 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Diagnostics;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Assets.Scripts.Server;
 using Backend;
+using Facebook.Unity;
 using SimpleJSON;
 using UnityEngine;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -16,7 +18,7 @@ namespace Game.Tests
 	// The jobs that talk to the game's server, each against its own server stand-in on a free port.
 	public class ServerTests : Frames, IDisposable
 	{
-		private readonly string _url = GameBackend.Start(0, System.IO.Path.Combine(AppContext.BaseDirectory, "Data", "Bundles"));
+		private readonly string _url = GameBackend.Start(0);
 
 		public ServerTests()
 		{
@@ -36,7 +38,7 @@ namespace Game.Tests
 			Player.Reset();
 			Player.SetPersistentDataPath(DataPath);
 			ResourceManager.ClearCache();
-			foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController) })
+			foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController), typeof(UserAccountController) })
 				type.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			ResourceManager.GetGeneralSettings().serverBaseUrl = _url;
 		}
@@ -59,6 +61,14 @@ namespace Game.Tests
 			PlayUntil(() => done);
 		}
 
+		private static int ServerCoins()
+		{
+			JSONClass held = null;
+			MonoSingleton<Server>.Instance.GetSaves((JSONClass x) => held = x);
+			PlayUntil(() => held != null);
+			return held["Progress"]["Coins"].AsInt;
+		}
+
 		[Fact]
 		public void ANewPlayerLogsInAndIsTheSamePlayerOnTheNextStart()
 		{
@@ -76,23 +86,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SavedProgressIsUploadedAndLoadsBackFromTheServerWhenTheLocalFileIsGone()
+		public void ProgressSavedInTheGardenIsUploadedAndLoadsBackFromTheServerWhenTheLocalFileIsGone()
 		{
-			LogIn();
-			var saves = new SavesData { Progress = new ProgressData { Coins = 321, Match3Level = 7 } };
-			GlobalStorageController.Instance.LocalStorage.SaveUserProgress(saves);
-			GameServer.Instance.UploadSave(saves);
-			var account = (GameServerAccount)GameServer.Instance.GetCurrentCredentials();
-			PlayUntil(() => account.IsSynchronized());
+			Program.LoadFirstScene(DataPath);
+			PlayUntil(() => GameController.HasInstance && GameController.Instance.GameStarted);
+			int coins = GameController.Instance.GetCoins() + 321;
+			GameController.Instance.AddCoins(321);
+			PlayUntil(() => ServerCoins() == coins);
 
 			NextStart();
 			System.IO.File.Delete(System.IO.Path.Combine(DataPath, "datamp.json"));
-			LogIn();
+			Program.LoadFirstScene(DataPath);
+			PlayUntil(() => GameController.HasInstance && GameController.Instance.GameStarted);
 
-			NextStart();
-			SavesData loaded = GlobalStorageController.Instance.LocalStorage.GetLocalSaves();
-			Assert.Equal(321, loaded.Progress.Coins);
-			Assert.Equal(7, loaded.Progress.Match3Level);
+			Assert.Equal(coins, GameController.Instance.GetCoins());
 		}
 
 		[Fact]
@@ -105,7 +112,7 @@ namespace Game.Tests
 
 			Assert.InRange(GameServer.Instance.GetServerTime().value, DateTimeUtils.GetCurrentTime() - 5, DateTimeUtils.GetCurrentTime() + 5);
 		}
-	
+
 		[Fact]
 		public void TheBundleListIsReadAndABundleIsDownloadedAndOpened()
 		{
@@ -117,7 +124,7 @@ namespace Game.Tests
 			AssetBundlesLoader.Instance.LoadAssetBundle("settings", false, ok => loaded = ok);
 			PlayUntil(() => loaded);
 
-			Assert.Contains("welcome", AssetBundlesLoader.Instance.GetSettingsXMLAsset("Mail", "Mails").text);
+			Assert.Contains("<mainstory>", AssetBundlesLoader.Instance.GetSettingsXMLAsset(null, "quests").text);
 		}
 
 		[Fact]
@@ -138,14 +145,6 @@ namespace Game.Tests
 			Assert.All(leaderboards, x => Assert.True(x.list.Single().mine && x.list.Single().score == 40));
 		}
 
-		private static int ServerCoins()
-		{
-			JSONClass held = null;
-			MonoSingleton<Server>.Instance.GetSaves((JSONClass x) => held = x);
-			PlayUntil(() => held != null);
-			return held["Progress"]["Coins"].AsInt;
-		}
-
 		[Fact]
 		public void AConflictAtLoginKeepsTheLocalSavesAndUploadsThemWhenThePlayerIsNotOnFacebook()
 		{
@@ -160,6 +159,35 @@ namespace Game.Tests
 
 			PlayUntil(() => ServerCoins() == 10);
 			Assert.Equal(10, GlobalStorageController.Instance.LocalStorage.GetLocalSaves().Progress.Coins);
+		}
+
+		[Fact]
+		public void AtTheStartAFacebookPlayerAskedInTheResolverWindowTakesTheServerSaves()
+		{
+			LogIn();
+			var account = (GameServerAccount)GameServer.Instance.GetCurrentCredentials();
+			GameServer.Instance.UploadSave(new SavesData { Progress = new ProgressData { Coins = 20, Match3Level = 5 } });
+			PlayUntil(() => account.IsSynchronized());
+			GlobalStorageController.Instance.LocalStorage.SaveUserProgress(new SavesData { Progress = new ProgressData { Coins = 10, Match3Level = 3 } });
+
+			NextStart();
+			FB.LogInWithReadPermissions();
+			try
+			{
+				Program.LoadFirstScene(DataPath);
+				UISavesResolver window = null;
+				PlayUntil(() => UIMainController.HasInstance()
+					&& (window = UIMainController.Instance.GetWindow<UISavesResolver>("SavesResolverWindow")).IsWindowVisible());
+				Assert.Equal(("10", "20"), (window.currentCoinsText.text, window.serverCoinsText.text));
+
+				window.transform.Find("Server").GetComponent<Button>().onClick.Invoke();
+				UIMainController.Instance.GetWindow("ResolveConfirmation").transform.Find("Accept").GetComponent<Button>().onClick.Invoke();
+				PlayUntil(() => GlobalStorageController.Instance.LocalStorage.GetLocalSaves().Progress.Coins == 20);
+			}
+			finally
+			{
+				FB.LogOut();
+			}
 		}
 
 		[Fact]
