@@ -1,9 +1,7 @@
 using System;
 using System.Diagnostics;
-using System.Reflection;
 using System.Threading;
 using Assets.Scripts.Core;
-using Backend;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.StandIn;
@@ -11,28 +9,14 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// The economy's jobs, each from the start as the host plays it (with its server stand-in) and through its input.
-	public class EconomyTests : Frames, IDisposable
+	// The economy's jobs, each from the start as the host plays it and through its input.
+	public class EconomyTests : Started
 	{
-		private readonly string _url = GameBackend.Start(0);
-
 		public EconomyTests()
 		{
-			ResourceManager.ClearCache();
-			foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController) })
-				type.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			IapController.IsInit = false;
-			Program.LoadFirstScene(DataPath);
-			ResourceManager.GetGeneralSettings().serverBaseUrl = _url;
-			PlayUntil(() => GameController.HasInstance && Game.GameStarted && IapController.IsInit);
-		}
-
-		void IDisposable.Dispose()
-		{
-			UnityPurchasing.Paid = false;
-			GameBackend.Stop();
-			ResourceManager.ClearCache();
-			Dispose();
+			Start();
+			PlayUntil(() => IapController.IsInit);
 		}
 
 		private static GameController Game => GameController.Instance;
@@ -71,8 +55,15 @@ namespace Game.Tests
 			Assert.False(StorageController.Instance.IAPHistory.IsDepositor());
 
 			UnityPurchasing.Paid = true;
-			Tap("Product(Clone)");
-			PlayUntil(() => Game.GetCoins() == 1000);
+			try
+			{
+				Tap("Product(Clone)");
+				PlayUntil(() => Game.GetCoins() == 1000);
+			}
+			finally
+			{
+				UnityPurchasing.Paid = false;
+			}
 			Assert.Equal(1, StorageController.Instance.IAPHistory.GetTotalDepositsCount());
 			Assert.Equal("1000", GameObject.Find("CoinsButton/Count").GetComponent<TMPro.TMP_Text>().text);
 		}
@@ -82,13 +73,20 @@ namespace Game.Tests
 		{
 			Progress.Match3Level = 5;
 			UIMainController.Instance.NotifyActiveWindows(new UIEventsArgs { eventType = UIEventType.RouletteUpdated });
-			UnityPurchasing.Paid = true;
 			Tap("ShopButton");
 			Tap("Chest");
 			Assert.True(IsOpen("Roulette"));
 
-			Tap("Buy");
-			PlayUntil(() => Game.Roulette.IsFreeSpin(Game.Roulette.GetRouletteById("r1")));
+			UnityPurchasing.Paid = true;
+			try
+			{
+				Tap("Buy");
+				PlayUntil(() => Game.Roulette.IsFreeSpin(Game.Roulette.GetRouletteById("r1")));
+			}
+			finally
+			{
+				UnityPurchasing.Paid = false;
+			}
 			Game.Roulette.SetCheatCode("s2");
 			Tap("Bubble1");
 			PlayUntil(() => GameObject.Find("GetReward") != null);
