@@ -46,6 +46,7 @@ namespace Backend
 			public List<Player> Players = new List<Player>();
 			public Dictionary<string, string> Credentials = new Dictionary<string, string>(); // the player id of each
 			public Dictionary<string, Tournament> Tournaments = new Dictionary<string, Tournament>();
+			public JArray Offers = new JArray(); // the special offers it lists
 			public long LastDate;
 		}
 
@@ -82,6 +83,13 @@ namespace Backend
 			_listener.Start();
 			_listener.BeginGetContext(OnRequest, _listener);
 			return url;
+		}
+
+		/// <summary>Holds a special offer, as the server's admin sets one up; the game lists it from its next start.</summary>
+		public static void HoldOffer(JObject offer)
+		{
+			lock (Lock)
+				_held.Offers.Add(offer);
 		}
 
 		public static void Stop()
@@ -215,7 +223,7 @@ namespace Backend
 				case "bundles":
 					return Ok(BundleVersions());
 				case "offers.list":
-					return Ok(new JObject { ["segments"] = new JArray(), ["list"] = new JArray() });
+					return Ok(new JObject { ["segments"] = new JArray(), ["list"] = _held.Offers });
 				case "events":
 				case "advertising":
 					return Ok(new JArray());

@@ -174,5 +174,31 @@ namespace Game.Tests
 			Assert.True(Game.Locations.GetBuildingByName("Fountain").SkinOptions["FountainGold"].Purchased);
 			Assert.True(Game.MagicBox.GetPetAnimalByName("Cat").Unlocked);
 		}
+
+		[Fact]
+		public void ASpecialOfferOfTheServerIsShownInTheBankAndTaken()
+		{
+			Backend.GameBackend.HoldOffer(Newtonsoft.Json.Linq.JObject.Parse(@"{ ""id"": ""starter"", ""type"": ""$"", ""asset"": ""StarterOffer"",
+				""location"": ""GardenDefault, BankCoins"", ""percent"": 50, ""purchase"": ""one-time"", ""priority"": 1,
+				""rewards"": [ { ""id"": ""Coins"", ""amount"": 3000 } ], ""previousProductKey"": { ""key"": ""coins_pack_2"" },
+				""productKey"": { ""key"": ""offer_starter"", ""android"": ""offer_starter"", ""$android"": ""2.99"" } }"));
+			IapController.IsInit = false;
+			Start();
+			PlayUntil(() => IapController.IsInit && IsOpen("BankPopup"));
+			Assert.Equal("4.99 USD", GameObject.Find("NewBankOffer(Clone)/OldPrice").GetComponent<TMPro.TMP_Text>().text);
+			Assert.Equal("2.99 USD", GameObject.Find("NewBankOffer(Clone)/Buy/Price").GetComponent<TMPro.TMP_Text>().text);
+
+			UnityPurchasing.Paid = true;
+			try
+			{
+				Tap("NewBankOffer(Clone)/Buy");
+				PlayUntil(() => Game.GetCoins() == 3000);
+			}
+			finally
+			{
+				UnityPurchasing.Paid = false;
+			}
+			Assert.Null(GameObject.Find("NewBankOffer(Clone)"));
+		}
 	}
 }
