@@ -200,5 +200,24 @@ namespace Game.Tests
 			}
 			Assert.Null(GameObject.Find("NewBankOffer(Clone)"));
 		}
+
+		[Fact]
+		public void AShopElementIsBoughtWithCoinsOnceConfirmedAndWithoutThemTheBankOpens()
+		{
+			ShopElement skin = Game.MagicBox.GetShopElementByName("FountainGold");
+			Game.MyShop.TryBuyElementByCoins(skin); // as its element in the journal's shop does
+			Assert.True(IsOpen("BankPopup"));
+			Tap("BankPopup/Close");
+
+			Game.AddCoins(150);
+			Game.MyShop.TryBuyElementByCoins(skin);
+			Assert.True(IsOpen("ConfirmPurchasePopUp"));
+			Tap("ConfirmPurchasePopUp/Confirm");
+
+			Assert.False(IsOpen("ConfirmPurchasePopUp"));
+			Assert.Equal(50, Game.GetCoins());
+			Assert.True(skin.Unlocked);
+			Assert.True(Game.Locations.GetBuildingByName("Fountain").SkinOptions["FountainGold"].Purchased);
+		}
 	}
 }
