@@ -118,6 +118,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheDailyBonusGoesOnDayAfterDayAndBackToItsCircleStartAfterAMissedDay()
+		{
+			ResourceManager.GetGeneralSettings().disableGardenSceneFUE = true;
+			Progress.Match3Level = 11;
+			Game.DailyBonus.TryShowDailyBonusWindow();
+			Progress.LastTimeUpdatedDailyBonus -= 24 * 3600;
+			Game.DailyBonus.TryShowDailyBonusWindow();
+			Assert.Equal(2, Progress.DailyBonusCounter);
+			Assert.Equal(1, Game.GetBoosterCount(BoosterType.Hammer));
+
+			Progress.LastTimeUpdatedDailyBonus -= 2 * 24 * 3600;
+			Game.DailyBonus.TryShowDailyBonusWindow();
+
+			Assert.Equal(1, Progress.DailyBonusCounter);
+			Assert.Equal(100, Game.GetCoins());
+		}
+
+		[Fact]
 		public void AMailReceivedIsCollectedFromItsNotification()
 		{
 			Game.MailSystem.AddMail("Welcome");
