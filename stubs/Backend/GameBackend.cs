@@ -5,8 +5,9 @@
 // or {"status": "error", "message": ..., "code": n}. It holds the players (found by the credentials of
 // the Authorization header: "Bearer <token>", "Session <session>", "Device <id>", "Facebook <token>"),
 // their saves, tracked events and queued notifications, the tournaments (a day, a week and a month of the
-// calendar, UTC) with each player's score, and lists the folders under Bundles/. Given a file, it keeps what it
-// holds there from one run to the next.
+// calendar, UTC) with each player's score, the special offers it lists (HoldOffer), and lists the folders under
+// Bundles/. A purchase is valid when the store stand-in took its payment. Given a file, it keeps what it holds
+// there from one run to the next.
 using System;
 using System.Collections.Generic;
 using System.IO;
