@@ -4,7 +4,6 @@ using System.Threading;
 using Assets.Scripts.Core;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using UnityEngine.StandIn;
 using Xunit;
 
 namespace Game.Tests
@@ -101,7 +100,7 @@ namespace Game.Tests
 		{
 			ResourceManager.GetGeneralSettings().disableGardenSceneFUE = true; // the tutorial on the window is another job
 			Progress.Match3Level = 11;
-			Game.DailyBonus.TryShowDailyBonusWindow();
+			Game.DailyBonus.TryShowDailyBonusWindow(); // as the server's time, once checked, asks
 			PlayUntil(() => IsOpen("DailyBonus"));
 			Assert.Equal(50, Game.GetCoins());
 			UIDailyBonusElement today = UIMainController.Instance.GetWindow<UIDailyBonusWindow>("DailyBonus").container.GetAllItems()["0"];
