@@ -5,9 +5,9 @@
 // or {"status": "error", "message": ..., "code": n}. It holds the players (found by the credentials of
 // the Authorization header: "Bearer <token>", "Session <session>", "Device <id>", "Facebook <token>"),
 // their saves, tracked events and queued notifications, the tournaments (a day, a week and a month of the
-// calendar, UTC) with each player's score, the push-notification rewards that its file gives, and lists the folders
-// under Bundles/. Given a file, it keeps what it
-// holds there from one run to the next.
+// calendar, UTC) with each player's score, the special offers it lists (HoldOffer), the push-notification rewards
+// that its file gives, and lists the folders under Bundles/. A purchase is valid when the store stand-in took its
+// payment. Given a file, it keeps what it holds there from one run to the next.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -48,6 +48,7 @@ namespace Backend
 			public Dictionary<string, string> Credentials = new Dictionary<string, string>(); // the player id of each
 			public Dictionary<string, Tournament> Tournaments = new Dictionary<string, Tournament>();
 			public JArray PushRewards = new JArray(); // the rewards of push notifications by their token key, as the file gives them
+			public JArray Offers = new JArray(); // the special offers it lists
 			public long LastDate;
 		}
 
@@ -84,6 +85,13 @@ namespace Backend
 			_listener.Start();
 			_listener.BeginGetContext(OnRequest, _listener);
 			return url;
+		}
+
+		/// <summary>Holds a special offer, as the server's admin sets one up; the game lists it from its next start.</summary>
+		public static void HoldOffer(JObject offer)
+		{
+			lock (Lock)
+				_held.Offers.Add(offer);
 		}
 
 		public static void Stop()
@@ -176,7 +184,7 @@ namespace Backend
 						player.Events.Add(action);
 					return Ok(new JObject { ["session"] = auth.Substring(auth.IndexOf(' ') + 1) });
 				case "track.deposit":
-					return Error(InvalidPurchase, "The purchase can't be validated");
+					return Deposit(body);
 				case "notifications.enqueue":
 					player.Notifications.Add(body);
 					return Ok(new JObject());
@@ -217,7 +225,7 @@ namespace Backend
 				case "bundles":
 					return Ok(BundleVersions());
 				case "offers.list":
-					return Ok(new JObject { ["segments"] = new JArray(), ["list"] = new JArray() });
+					return Ok(new JObject { ["segments"] = new JArray(), ["list"] = _held.Offers });
 				case "events":
 				case "advertising":
 					return Ok(new JArray());
@@ -234,7 +242,7 @@ namespace Backend
 				case "state.save":
 					return SaveState(player, body);
 				case "track.deposit":
-					return Error(InvalidPurchase, "The purchase can't be validated");
+					return Deposit(body);
 			}
 
 			return Error(UnknownOp, "Unknown op " + op);
@@ -251,6 +259,23 @@ namespace Backend
 			string session = Guid.NewGuid().ToString("N");
 			Register(player, "Session " + session);
 			return Ok(new JObject { ["id"] = player.Id, ["token"] = player.Token, ["session"] = session, ["ab"] = new JArray(), ["m3Tournaments"] = Tournaments(player) });
+		}
+
+		// A purchase is valid when the store took its payment (the order of its Google Play payload); the store
+		// stand-in answers unpaid, so none is unless a test set the store to paid.
+		private static JObject Deposit(JObject body)
+		{
+			string order = null;
+			try
+			{
+				order = (string)JObject.Parse((string)JObject.Parse((string)body["payload"])["json"])["orderId"];
+			}
+			catch (Exception)
+			{
+			}
+			if (!UnityEngine.Purchasing.UnityPurchasing.IsPaidOrder(order))
+				return Error(InvalidPurchase, "The purchase can't be validated");
+			return Ok(new JObject { ["id"] = body["txn"], ["test"] = false });
 		}
 
 		// Takes the save unless it follows another save than the one the server holds.

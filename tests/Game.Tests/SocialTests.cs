@@ -293,7 +293,11 @@ namespace Game.Tests
 			int coins = GameController.Instance.GetCoins();
 
 			DevToDev.PushManager.PushReceived(new Dictionary<string, string> { { "reward_token", "comeback" } });
-			Play(3);
+			for (int frame = 0; frame < 60; frame++) // the server's answer with the rewards comes in
+			{
+				Play(1);
+				Thread.Sleep(2);
+			}
 			Tap("UIRoot/GameUI/HUD/PNRewardButton");
 
 			Assert.True(Window<UIBaseWindow>("PNReward").IsWindowVisible());
