@@ -20,7 +20,7 @@ public static class Program
 	{
 		Player.Reset();
 		Player.SetPersistentDataPath(persistentDataPath);
-		SceneManager.sceneLoaded += Scenes.OnSceneLoaded;
+		Player.SceneContent = Scenes.OnSceneLoaded;
 		SceneManager.LoadScene("GameStart");
 	}
 

@@ -1,5 +1,6 @@
 // The stand-in's player loop (stands in for the Unity player, not served by any registry): the host and the
 // tests drive frames with Step/Run, and Reset makes a clean engine (no objects, no scenes, time zero).
+using System;
 using System.IO;
 using UnityEngine.SceneManagement;
 
@@ -7,6 +8,10 @@ namespace UnityEngine.StandIn
 {
     public static class Player
     {
+        // The host's part when a scene loads: puts on it what the scene holds (scenes are not written), before the
+        // scene's events are raised.
+        public static Action<Scene> SceneContent;
+
         // True once the game has called Application.Quit.
         public static bool QuitRequested { get { return Application.s_QuitRequested; } }
 

@@ -158,13 +158,18 @@ namespace UnityEngine.SceneManagement
             SceneData scene = NewScene(name);
             s_Loaded.Add(scene);
             Debug.Log("[Scene] loaded " + name);
+            // What the scene holds (the host's part), in the scene before its events, as Unity has it.
+            SceneData wasActive = s_Active;
+            s_Active = scene;
+            if (Player.SceneContent != null)
+                Raise(() => Player.SceneContent(new Scene(scene)));
             if (mode == LoadSceneMode.Single)
             {
                 Time.s_LevelLoadTime = Time.s_Time;
-                SceneData old = s_Active;
-                s_Active = scene;
-                Raise(() => activeSceneChanged?.Invoke(new Scene(old), new Scene(scene)));
+                Raise(() => activeSceneChanged?.Invoke(new Scene(wasActive), new Scene(scene)));
             }
+            else
+                s_Active = wasActive;
             Raise(() => sceneLoaded?.Invoke(new Scene(scene), mode));
         }
 
