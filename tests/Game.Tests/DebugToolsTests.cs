@@ -37,6 +37,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ServerTestStartsAGameAndTriesFacebookWhichThisMachineCannotReach()
+		{
+			StartAndLog();
+			Program.Run("add TestNewServer");
+			Assert.Equal(SystemInfo.deviceUniqueIdentifier, Object.FindObjectOfType<TestNewServer>().deviceId);
+
+			Program.Run("gui Start game");
+			Program.Run("gui Start with FB");
+			Play(5 * 60 + 10);
+
+			var popup = UIMainController.Instance.GetWindow<UILostConnectionPopup>("LostConnection");
+			Assert.True(popup.IsWindowVisible());
+			Assert.Equal(Language.Get("LostConnectionPopup.CheckConnectionFB", "Predefined"), popup.titleTextElement.text);
+			Assert.DoesNotContain(_logs, l => l.StartsWith("OnFBLogin"));
+			Assert.Equal(0, _exceptions);
+		}
+
+		[Fact]
 		public void SaveTestsLogTheSavesTextAndMessagePackOnTheirKeys()
 		{
 			StartAndLog();
