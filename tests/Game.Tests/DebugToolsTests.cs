@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -96,6 +97,42 @@ namespace Game.Tests
 			Program.Run("call TestMatch3Progres FailLevelMatch3");
 
 			Assert.Equal(hearts - 1, game.GetHearts());
+		}
+
+		[Fact]
+		public void RewardPopupTestAddsAMailAndShowsItsPopupWhichClaimsIt()
+		{
+			StartAndLog();
+			int coins = GameController.Instance.GetCoins();
+			Program.Run("add TestRewardPopup");
+
+			Program.Run("call TestRewardPopup TestAddMail Welcome");
+			Assert.Contains("Welcome", GameController.Instance.MailSystem.GetMailIds());
+
+			Program.Run("call TestRewardPopup Test Welcome");
+			Assert.True(UIMainController.Instance.GetWindow("MailWindow").IsWindowVisible());
+
+			Program.Run("tap GameUI/Popups/MailWindow/Continue");
+			Play(60);
+			Assert.DoesNotContain("Welcome", GameController.Instance.MailSystem.GetMailIds());
+			Assert.Equal(coins + 100, GameController.Instance.GetCoins());
+		}
+
+		[Fact]
+		public void RouletteCheatSteersTheSpinToTheSectorItNames()
+		{
+			StartAndLog();
+			RouletteController roulettes = GameController.Instance.Roulette;
+			Roulette roulette = roulettes.GetRoulettes().First();
+			roulettes.SetCheatCode("S2");
+
+			for (int i = 0; i < 3; i++)
+			{
+				roulettes.AddFreeSpin(roulette.Id);
+				RouletteSector sector;
+				Assert.True(roulettes.Spin(roulette, out sector));
+				Assert.Equal(2, sector.Index);
+			}
 		}
 	}
 }
