@@ -5,9 +5,9 @@
 // or {"status": "error", "message": ..., "code": n}. It holds the players (found by the credentials of
 // the Authorization header: "Bearer <token>", "Session <session>", "Device <id>", "Facebook <token>"),
 // their saves, tracked events and queued notifications, the tournaments (a day, a week and a month of the
-// calendar, UTC) with each player's score, the special offers it lists (HoldOffer), and lists the folders under
-// Bundles/. A purchase is valid when the store stand-in took its payment. Given a file, it keeps what it holds
-// there from one run to the next.
+// calendar, UTC) with each player's score, the special offers it lists (HoldOffer), the push-notification rewards
+// that its file gives, and lists the folders under Bundles/. A purchase is valid when the store stand-in took its
+// payment. Given a file, it keeps what it holds there from one run to the next.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -48,6 +48,7 @@ namespace Backend
 			public Dictionary<string, string> Credentials = new Dictionary<string, string>(); // the player id of each
 			public Dictionary<string, Tournament> Tournaments = new Dictionary<string, Tournament>();
 			public JArray Offers = new JArray(); // the special offers it lists
+			public JArray PushRewards = new JArray(); // the rewards of push notifications by their token key, as the file gives them
 			public long LastDate;
 		}
 
@@ -162,7 +163,7 @@ namespace Backend
 				case "link.login":
 					return Login(auth, body);
 				case "pnrewards":
-					return Ok(new JArray()); // the server holds no push-notification rewards
+					return Ok(_held.PushRewards);
 			}
 
 			Player player = Find(auth);
