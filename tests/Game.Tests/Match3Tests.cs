@@ -1,0 +1,177 @@
+using Assets.Scripts.Core;
+using Match3Engine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+	// Match-3 levels played from the garden through the host's input. The levels' two bottom rows are fixed: swapping the
+	// middle pair (Slot_2x0, Slot_2x1) lines up three red berries, swapping the first pair (Slot_0x0, Slot_1x0) matches nothing.
+	public class Match3Tests : Started
+	{
+		const string Match = "drag Slots/Slot_2x0 Slots/Slot_2x1";
+
+		// The start, the saved level set to the one to play, and the garden's play button, then the level start window's.
+		void Enter(int level)
+		{
+			Start();
+			StorageController.Instance.Progress.Match3Level = level;
+			Program.Run("tap GameUI/HUD/Match3Button");
+			Program.Run("tap TasksForLevelAdvanced/Play");
+			Program.Run("wait 400");
+		}
+
+		static Chip ChipAt(int x, int y)
+		{
+			return FieldAssistant.main.GetSlot(x, y).GetChip();
+		}
+
+		static bool Visible(string window)
+		{
+			return UIMainController.Instance.GetWindow(window).IsWindowVisible();
+		}
+
+		[Fact]
+		public void ThePlayButtonLoadsTheLevel()
+		{
+			Enter(1);
+
+			Assert.Equal("Match3Scene", SceneManager.GetActiveScene().name);
+			Assert.Equal(25, FieldAssistant.main.allSlots.Count);
+			Assert.Equal(20, SessionAssistant.MovesCount);
+			Assert.True(Visible("Match3Window"));
+		}
+
+		[Fact]
+		public void ASwapThatMatchesClearsAndRefillsAndOneThatDoesNotSwapsBack()
+		{
+			Enter(2);
+			Chip left = ChipAt(0, 0);
+
+			Program.Run("drag Slots/Slot_0x0 Slots/Slot_1x0");
+			Program.Run("wait 30");
+			Assert.Same(left, ChipAt(0, 0));
+			Assert.Equal(1, SessionAssistant.MovesCount);
+
+			Program.Run(Match);
+			Program.Run("wait 300");
+			Assert.Equal(0, SessionAssistant.MovesCount);
+			Assert.True(SessionAssistant.logic.Collecting[0].collected >= 3);
+			Assert.All(FieldAssistant.main.allSlots, s => Assert.NotNull(s.GetChip()));
+		}
+
+		[Fact]
+		public void FiveAndFourInARowMakeBombsAndADoubleTapSetsOneOff()
+		{
+			Enter(3);
+
+			Program.Run("drag Slots/Slot_2x2 Slots/Slot_2x1");
+			Program.Run("wait 200");
+			Assert.True(FieldAssistant.main.allBombs.Count >= 2);
+			Chip bomb = FieldAssistant.main.allBombs[0].GetChip();
+			string slot = "Slots/" + bomb.parentSlot.name;
+
+			Program.Run("tap " + slot);
+			Program.Run("tap " + slot);
+			Assert.True(bomb.destroing);
+		}
+
+		[Fact]
+		public void ABombBreaksTheJellyTheBlockTheLockAndTheIceAroundIt()
+		{
+			Enter(4);
+			Slot bomb = FieldAssistant.main.GetSlot(2, 2);
+			Assert.Equal(Chip.PowerupType.Bomb, bomb.GetChip().powerup);
+
+			Program.Run("tap Slots/Slot_2x2");
+			Program.Run("tap Slots/Slot_2x2");
+			Program.Run("wait 200");
+
+			// Broken pieces are destroyed: null as the engine compares them.
+			Assert.True(FieldAssistant.main.GetSlot(0, 2).GetJelly() == null);
+			Assert.True(FieldAssistant.main.GetSlot(2, 1).GetBlock() == null);
+			Assert.True(FieldAssistant.main.GetSlot(3, 2).GetLock() == null);
+			Assert.True(ChipAt(4, 2).shell == null);
+		}
+
+		[Fact]
+		public void AHammerIsBoughtAndUsedOnTheField()
+		{
+			Enter(1);
+			GameController.Instance.AddCoins(500, true, false);
+
+			Program.Run("tap Match3Window/HUD/BoosterPanel/Hammer");
+			Program.Run("tap BuyBooster/Buy");
+			Assert.Equal(1, GameController.Instance.GetBoosterCount(BoosterType.Hammer));
+			Assert.Equal(400, GameController.Instance.GetCoins());
+
+			Program.Run("tap Match3Window/HUD/BoosterPanel/Hammer");
+			Chip chip = ChipAt(2, 2);
+			Program.Run("tap Slots/Slot_2x2");
+			// Struck: breaking, or already gone to the goal (a collected berry leaves its slot at once).
+			Assert.True(chip.destroing || chip.parentSlot == null);
+			Assert.Equal(0, GameController.Instance.GetBoosterCount(BoosterType.Hammer));
+		}
+
+		[Fact]
+		public void TheGoalReachedWinsTheLevelAndItsRewardsAndGoesBackToTheGarden()
+		{
+			Enter(1);
+
+			Program.Run(Match);
+			Program.Run("wait 1200");
+			Assert.True(Visible("LevelComplete"));
+			Assert.Equal(2, GameController.Instance.GetMatch3Level());
+			Assert.Equal(1, GameController.Instance.GetStars());
+			Assert.True(GameController.Instance.GetCoins() >= 20);
+			Assert.Equal(2, new LocalStorage().GetLocalSaves().Progress.Match3Level);
+
+			Program.Run("tap LevelComplete/Continue");
+			Program.Run("wait 60");
+			Assert.Equal("GardenScene", SceneManager.GetActiveScene().name);
+		}
+
+		[Fact]
+		public void OutOfMovesTheLevelIsLostALifeSpentAndTriedAgain()
+		{
+			Enter(2);
+
+			Program.Run(Match);
+			Program.Run("wait 300");
+			Assert.True(Visible("OutOfMoves"));
+
+			Program.Run("tap OutOfMoves/Close");
+			Assert.Equal(4, GameController.Instance.GetHearts());
+			Assert.True(Visible("TryLevelAgain"));
+
+			Program.Run("tap TryLevelAgain/Retry");
+			Assert.Equal(1, SessionAssistant.MovesCount);
+		}
+
+		[Fact]
+		public void OutOfMovesMoreMovesAreBought()
+		{
+			Enter(2);
+			GameController.Instance.AddCoins(500, true, false);
+
+			Program.Run(Match);
+			Program.Run("wait 200");
+			Program.Run("tap OutOfMoves/Play");
+
+			Assert.Equal(5, SessionAssistant.MovesCount);
+			Assert.Equal(400, GameController.Instance.GetCoins());
+			Assert.False(Visible("OutOfMoves"));
+		}
+
+		[Fact]
+		public void OutOfTimeTheTimeLevelIsLost()
+		{
+			Enter(5);
+
+			Program.Run(Match);
+			Program.Run("wait 420");
+
+			Assert.True(Visible("TimeUp"));
+		}
+	}
+}
