@@ -173,5 +173,25 @@ namespace Game.Tests
 
 			Assert.True(Visible("TimeUp"));
 		}
+
+		[Fact]
+		public void PastTheLastLevelTheGardensPopupStartsTheEndlessLevels()
+		{
+			Start();
+			StorageController.Instance.Progress.Match3Level = 6;
+			Program.Run("tap GameUI/HUD/Match3Button");
+			Program.Run("tap GameInfo/Play");
+			Program.Run("wait 200");
+			Assert.Equal(LevelSequenceMod.InfinityMode, LevelLoadController.SequenceMode);
+
+			Program.Run("tap TasksForLevelAdvanced/Play");
+			Program.Run("wait 400");
+			Program.Run(Match);
+			Program.Run("wait 1200");
+
+			Assert.True(Visible("LevelComplete"));
+			Assert.Equal(6, GameController.Instance.GetMatch3Level());
+			Assert.True(GameController.Instance.GetCoins() >= 20);
+		}
 	}
 }
