@@ -178,7 +178,7 @@ namespace Game.Tests
 		public void PastTheLastLevelTheGardensPopupStartsTheEndlessLevels()
 		{
 			Start();
-			StorageController.Instance.Progress.Match3Level = 6;
+			StorageController.Instance.Progress.Match3Level = 7;
 			Program.Run("tap GameUI/HUD/Match3Button");
 			Program.Run("tap GameInfo/Play");
 			Program.Run("wait 200");
@@ -190,8 +190,21 @@ namespace Game.Tests
 			Program.Run("wait 1200");
 
 			Assert.True(Visible("LevelComplete"));
-			Assert.Equal(6, GameController.Instance.GetMatch3Level());
+			Assert.Equal(7, GameController.Instance.GetMatch3Level());
 			Assert.True(GameController.Instance.GetCoins() >= 20);
+		}
+
+		[Fact]
+		public void TheLevelTutorialShowsItsStepAndEndsWithTheSwapItAsksFor()
+		{
+			Enter(6);
+			Assert.True(Visible("Match3FUE"));
+
+			Program.Run(Match);
+			Program.Run("wait 200");
+
+			Assert.False(Visible("Match3FUE"));
+			Assert.True(GameController.Instance.FUE.IsFUEScheduled("level6"));
 		}
 	}
 }
