@@ -65,7 +65,7 @@ namespace Match3Engine
 
         /// <summary>
         /// Ends a press. Releasing on the pressed slot selects it; releasing on a neighbour swaps
-        /// the two chips unless swaps are locked.
+        /// the two chips unless swaps are locked, a wall stands between them or either is held.
         /// </summary>
         public static void ReleaseSlot(Slot slot)
         {
@@ -95,12 +95,19 @@ namespace Match3Engine
                 return;
             foreach (Side side in Utils.straightSides)
             {
-                if (pressed[side] == slot && pressed.GetChip() && slot.GetChip())
+                if (pressed[side] == slot && !pressed.HasWall(side) && Swappable(pressed) && Swappable(slot))
                 {
                     AnimationAssistant.main.SwapTwoItem(pressed.GetChip(), slot.GetChip(), side);
                     return;
                 }
             }
+        }
+
+        // A chip can be swapped unless a lock or ice holds it or its slot is locked.
+        static bool Swappable(Slot slot)
+        {
+            Chip chip = slot.GetChip();
+            return chip && !chip.lockSwap && !slot.locked;
         }
     }
 }
