@@ -206,5 +206,22 @@ namespace Game.Tests
 			Assert.False(Visible("Match3FUE"));
 			Assert.True(GameController.Instance.FUE.IsFUEScheduled("level6"));
 		}
+
+		[Fact]
+		public void NoSwapAcrossAWallNorOfALockedOrIcedChip()
+		{
+			Enter(4);
+			Chip locked = ChipAt(3, 2), iced = ChipAt(4, 2), walled = ChipAt(0, 0);
+
+			Program.Run("drag Slots/Slot_3x2 Slots/Slot_4x2");
+			// Across the wall this swap would line up three.
+			Program.Run("drag Slots/Slot_0x0 Slots/Slot_1x0");
+			Program.Run("wait 30");
+
+			Assert.Same(locked, ChipAt(3, 2));
+			Assert.Same(iced, ChipAt(4, 2));
+			Assert.Same(walled, ChipAt(0, 0));
+			Assert.Equal(20, SessionAssistant.MovesCount);
+		}
 	}
 }
