@@ -178,7 +178,7 @@ namespace Game.Tests
 		public void PastTheLastLevelTheGardensPopupStartsTheEndlessLevels()
 		{
 			Start();
-			StorageController.Instance.Progress.Match3Level = 7;
+			StorageController.Instance.Progress.Match3Level = 8;
 			Program.Run("tap GameUI/HUD/Match3Button");
 			Program.Run("tap GameInfo/Play");
 			Program.Run("wait 200");
@@ -190,7 +190,7 @@ namespace Game.Tests
 			Program.Run("wait 1200");
 
 			Assert.True(Visible("LevelComplete"));
-			Assert.Equal(7, GameController.Instance.GetMatch3Level());
+			Assert.Equal(8, GameController.Instance.GetMatch3Level());
 			Assert.True(GameController.Instance.GetCoins() >= 20);
 		}
 
@@ -222,6 +222,20 @@ namespace Game.Tests
 			Assert.Same(iced, ChipAt(4, 2));
 			Assert.Same(walled, ChipAt(0, 0));
 			Assert.Equal(20, SessionAssistant.MovesCount);
+		}
+
+		[Fact]
+		public void AStarredBerryMatchedCountsForTheStarGoal()
+		{
+			Enter(7);
+			var goals = SessionAssistant.logic.Collecting;
+			Assert.Contains(goals, g => g.id == 2 && g.need == 3);
+			Assert.Contains(goals, g => g.id == 40 && g.need == 1 && g.collected == 0);
+
+			Program.Run(Match);
+			Program.Run("wait 200");
+
+			Assert.Contains(SessionAssistant.logic.Collecting, g => g.id == 40 && g.collected == 1);
 		}
 	}
 }
