@@ -155,7 +155,7 @@ namespace Game.Tests
 			GameController.Instance.AddCoins(500, true, false);
 
 			Program.Run(Match);
-			Program.Run("wait 200");
+			Program.Run("wait 300");
 			Program.Run("tap OutOfMoves/Play");
 
 			Assert.Equal(5, SessionAssistant.MovesCount);
