@@ -134,7 +134,7 @@ namespace Game.Tests
 		[Fact]
 		public void OutOfMovesTheLevelIsLostALifeSpentAndTriedAgain()
 		{
-			Enter(2);
+			Enter(8);
 
 			Program.Run(Match);
 			Program.Run("wait 300");
@@ -178,7 +178,7 @@ namespace Game.Tests
 		public void PastTheLastLevelTheGardensPopupStartsTheEndlessLevels()
 		{
 			Start();
-			StorageController.Instance.Progress.Match3Level = 8;
+			StorageController.Instance.Progress.Match3Level = 9;
 			Program.Run("tap GameUI/HUD/Match3Button");
 			Program.Run("tap GameInfo/Play");
 			Program.Run("wait 200");
@@ -190,7 +190,7 @@ namespace Game.Tests
 			Program.Run("wait 1200");
 
 			Assert.True(Visible("LevelComplete"));
-			Assert.Equal(8, GameController.Instance.GetMatch3Level());
+			Assert.Equal(9, GameController.Instance.GetMatch3Level());
 			Assert.True(GameController.Instance.GetCoins() >= 20);
 		}
 
