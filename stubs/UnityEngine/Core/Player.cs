@@ -88,6 +88,7 @@ namespace UnityEngine.StandIn
             Invokes.Clear();
             SceneManager.Reset();
             Time.Reset();
+            Random.Reset();
             Resources.ClearCache();
             PlayerPrefs.Unload();
             Application.Reset();

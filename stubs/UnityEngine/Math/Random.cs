@@ -3,8 +3,13 @@ namespace UnityEngine
 {
     public static class Random
     {
-        // A fixed starting seed, so that runs repeat exactly (time is virtual as well).
-        private static readonly System.Random _generator = new System.Random(0);
+        // A fixed starting seed, so that runs repeat exactly (time is virtual as well); Player.Reset starts it again.
+        private static System.Random _generator = new System.Random(0);
+
+        internal static void Reset()
+        {
+            _generator = new System.Random(0);
+        }
 
         /// <summary>A float in [0, 1], both ends included.</summary>
         public static float value
