@@ -65,6 +65,7 @@ namespace Game.Tests
 			}
 			Assert.Equal(1, StorageController.Instance.IAPHistory.GetTotalDepositsCount());
 			Assert.Equal("1000", GameObject.Find("CoinsButton/Count").GetComponent<TMPro.TMP_Text>().text);
+			Assert.Equal(0, _exceptions);
 		}
 
 		[Fact]
