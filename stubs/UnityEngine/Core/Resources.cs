@@ -85,14 +85,23 @@ namespace UnityEngine
             return Assets.Read(Path.GetFileName(path), Path.GetExtension(file).ToLowerInvariant(), File.ReadAllBytes(file), type, Load);
         }
 
-        // A prefab file outside Resources (a path under the program's folder), as a scene holds it.
+        // A prefab file outside Resources (a path under the program's folder), as a scene holds it; the other prefabs
+        // it names are those beside it, else assets of Resources.
         internal static GameObject LoadPrefabFile(string file)
         {
             string full = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, file));
             Object asset;
             if (s_Cache.TryGetValue("file|" + full, out asset) && asset)
                 return (GameObject)asset;
-            GameObject prefab = Assets.ReadPrefab(File.ReadAllText(full), Path.GetFileNameWithoutExtension(full), Load);
+            Func<string, Type, Object> findAsset = (name, type) =>
+            {
+                string beside = Path.Combine(Path.GetDirectoryName(full), name + ".prefab");
+                if (!File.Exists(beside) || !(type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
+                    return Load(name, type);
+                GameObject other = LoadPrefabFile(beside);
+                return type == typeof(GameObject) ? other : other.GetComponent(type);
+            };
+            GameObject prefab = Assets.ReadPrefab(File.ReadAllText(full), Path.GetFileNameWithoutExtension(full), findAsset);
             s_Cache["file|" + full] = prefab;
             return prefab;
         }

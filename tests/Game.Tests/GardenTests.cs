@@ -1,0 +1,91 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Assets.Scripts.Quests;
+using Backend;
+using UnityEngine;
+using UnityEngine.StandIn;
+using XMLScriptableObjectTools;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The garden's jobs, each from the start as the host plays it, against a server stand-in on a free port.
+	public class GardenTests : Frames, IDisposable
+	{
+		private readonly string _url = GameBackend.Start(0, Path.Combine(AppContext.BaseDirectory, "Bundles"));
+
+		void IDisposable.Dispose()
+		{
+			GameBackend.Stop();
+			ResourceManager.ClearCache();
+			Dispose();
+		}
+
+		// The program started on this device (again, after a first start), played until the garden's locations are in.
+		private void Start()
+		{
+			Player.Reset();
+			ResourceManager.ClearCache();
+			foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController) })
+				type.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			ResourceManager.GetGeneralSettings().serverBaseUrl = _url;
+			Program.LoadFirstScene(DataPath);
+			PlayUntil(() => GameController.HasInstance && GameController.Instance.GameStarted && GameController.Instance.Locations.IsApplied);
+		}
+
+		private static void PlayUntil(Func<bool> done)
+		{
+			var clock = Stopwatch.StartNew();
+			while (!done() && clock.Elapsed.TotalSeconds < 20)
+			{
+				Play(1);
+				Thread.Sleep(1);
+			}
+			Assert.True(done());
+		}
+
+		// A step of a quest's cutscene, as the first quest of the story runs it.
+		private static T Action<T>(Action<T> set) where T : ScActionBase
+		{
+			var action = ScriptableObject.CreateInstance<T>();
+			action.ParentQuest = QuestSystem.Instance.AllQuests.Values.First();
+			set(action);
+			action.Start();
+			return action;
+		}
+
+		private static bool Shown(string path)
+		{
+			GameObject go = GameObject.Find(path);
+			return go != null && go.activeInHierarchy;
+		}
+
+		[Fact]
+		public void ABuildingIsBuiltAndItsChosenSkinStaysOnTheNextStart()
+		{
+			Start();
+			Assert.True(Shown("Locations/Gazebo/Gazebo_ruined"));
+
+			Action<BuildingBuildAction>(a => { a.BuildingName = "Gazebo"; a.ProgressSkin = "Gazebo_built"; a.ignoreQuestTimer = true; });
+			Assert.True(Shown("Locations/Gazebo/Gazebo_built"));
+			Assert.False(Shown("Locations/Gazebo/Gazebo_ruined"));
+
+			Action<BuildingCustomizeAction>(a => a.BuildingName = "Gazebo");
+			Play(30);
+			Program.Run("tap GameUI/Windows/CustomizeBuilding/Elements/Element(Clone)");
+			Program.Run("tap GameUI/Windows/CustomizeBuilding/Accept");
+			Play(30);
+			Assert.True(Shown("Locations/Gazebo/Gazebo_red"));
+
+			Start();
+			Building gazebo = GameController.Instance.Locations.GetBuildingByName("Gazebo");
+			Assert.Equal(Building.State.Customizeable, gazebo.CurrentState);
+			Assert.True(Shown("Locations/Gazebo/Gazebo_red"));
+			Assert.False(Shown("Locations/Gazebo/Gazebo_built"));
+		}
+	}
+}
