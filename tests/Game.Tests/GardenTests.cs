@@ -87,5 +87,25 @@ namespace Game.Tests
 			Assert.True(Shown("Locations/Gazebo/Gazebo_red"));
 			Assert.False(Shown("Locations/Gazebo/Gazebo_built"));
 		}
+
+		[Fact]
+		public void ACharacterSpawnedFromTheSaveWalksBetweenTheWaypoints()
+		{
+			Start();
+			Action<AddCharacterAction>(a => { a.characterName = "Alice"; a.pointId = "Home"; a.AIEnabled = true; });
+			MonoSingleton<Assets.Scripts.Core.StorageController>.Instance.SaveAll(false);
+
+			Start();
+			var alice = GameController.Instance.Characters.GetCharacterByName("Alice");
+			Assert.Equal(Vector3.zero, alice.transform.position);
+			var nodes = PathfinderManager.Instance.waypointPathfinders[0].Map.Select(n => n.position).ToList();
+			var reached = new System.Collections.Generic.HashSet<Vector3>();
+			for (int i = 0; i < 60 && reached.Count < 2; i++)
+			{
+				Play(30);
+				reached.UnionWith(nodes.Where(n => Vector3.Distance(n, alice.transform.position) < 0.2f && n != Vector3.zero));
+			}
+			Assert.Equal(2, reached.Count);
+		}
 	}
 }
