@@ -1,40 +1,22 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using Assets.Scripts.Quests;
-using Backend;
 using UnityEngine;
-using UnityEngine.StandIn;
 using XMLScriptableObjectTools;
 using Xunit;
 
 namespace Game.Tests
 {
-	// The garden's jobs, each from the start as the host plays it, against a server stand-in on a free port.
-	public class GardenTests : Frames, IDisposable
+	// The garden's jobs, each from the start as the host plays it.
+	public class GardenTests : Started
 	{
-		private readonly string _url = GameBackend.Start(0, Path.Combine(AppContext.BaseDirectory, "Bundles"));
-
-		void IDisposable.Dispose()
+		// The program started, played until the garden's locations are in.
+		private new void Start()
 		{
-			GameBackend.Stop();
-			ResourceManager.ClearCache();
-			Dispose();
-		}
-
-		// The program started on this device (again, after a first start), played until the garden's locations are in.
-		private void Start()
-		{
-			Player.Reset();
-			ResourceManager.ClearCache();
-			foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController) })
-				type.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			ResourceManager.GetGeneralSettings().serverBaseUrl = _url;
-			Program.LoadFirstScene(DataPath);
-			PlayUntil(() => GameController.HasInstance && GameController.Instance.GameStarted && GameController.Instance.Locations.IsApplied);
+			base.Start();
+			PlayUntil(() => GameController.Instance.Locations.IsApplied);
 		}
 
 		private static void PlayUntil(Func<bool> done)
