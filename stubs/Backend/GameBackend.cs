@@ -5,7 +5,8 @@
 // or {"status": "error", "message": ..., "code": n}. It holds the players (found by the credentials of
 // the Authorization header: "Bearer <token>", "Session <session>", "Device <id>", "Facebook <token>"),
 // their saves, tracked events and queued notifications, the tournaments (a day, a week and a month of the
-// calendar, UTC) with each player's score, and lists the folders under Bundles/.
+// calendar, UTC) with each player's score, the daily challenges of Backend/events.json, and lists the folders
+// under Bundles/.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -48,6 +49,7 @@ namespace Backend
 		private static List<Player> _players;
 		private static Dictionary<string, Player> _credentials;
 		private static Dictionary<string, Tournament> _tournaments;
+		private static JArray _events;
 		private static long _lastDate;
 
 		// The lowest build the server accepts (the "versions" answer): every build.
@@ -69,6 +71,9 @@ namespace Backend
 			_players = new List<Player>();
 			_credentials = new Dictionary<string, Player>();
 			_tournaments = new Dictionary<string, Tournament>();
+			// The daily challenges the server runs, as its team sets them.
+			string events = Path.Combine(AppContext.BaseDirectory, "Backend", "events.json");
+			_events = File.Exists(events) ? JArray.Parse(File.ReadAllText(events)) : new JArray();
 			string url = "http://127.0.0.1:" + port + "/";
 			_listener = new HttpListener();
 			_listener.Prefixes.Add(url);
@@ -208,6 +213,7 @@ namespace Backend
 				case "offers.list":
 					return Ok(new JObject { ["segments"] = new JArray(), ["list"] = new JArray() });
 				case "events":
+					return Ok(_events);
 				case "advertising":
 					return Ok(new JArray());
 			}

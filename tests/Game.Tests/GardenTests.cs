@@ -89,5 +89,31 @@ namespace Game.Tests
 			}
 			Assert.Equal(2, reached.Count);
 		}
+
+		[Fact]
+		public void ADailyChallengeIsTakenProgressedAndCompletedWithItsReward()
+		{
+			Start();
+			PlayUntil(() => GameController.Instance.DailyChallenges.GetDailyChallenges().Count == 2);
+			Assert.True(Shown("GameUI/HUD/Notifications/Layout/Challenges"));
+			int coins = GameController.Instance.GetCoins();
+
+			Program.Run("tap GameUI/HUD/Notifications/Layout/Challenges");
+			Assert.Equal(new[] { "dc_garden" }, GameController.Instance.DailyChallenges.GetAvailableDailyChallenges().Keys);
+			Program.Run("tap DailyChallengesPopup/Challenges/Challenge(Clone)/Button");
+			Program.Run("tap ChallengeProgressPopup/Play");
+			DailyChallenge challenge = GameController.Instance.DailyChallenges.GetCurrentPlayingChallenge();
+			Assert.Equal("dc_garden", challenge.Id);
+			Assert.Equal(DailyChallengeState.Progress, challenge.CurrentState);
+
+			// Each level of the challenge won, as the match-3 level's end hands it on.
+			challenge.AddCurrentUnlockCount();
+			Assert.Equal(DailyChallengeState.Progress, challenge.CurrentState);
+			challenge.AddCurrentUnlockCount();
+
+			Assert.Equal(DailyChallengeState.Completed, challenge.CurrentState);
+			Assert.Equal(coins + 150, GameController.Instance.GetCoins());
+			Assert.Empty(GameController.Instance.DailyChallenges.GetAvailableDailyChallenges());
+		}
 	}
 }
