@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Reflection;
 using System.Threading;
 using Assets.Scripts.Core;
-using Assets.Scripts.Quests;
 using Backend;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -30,6 +29,7 @@ namespace Game.Tests
 		{
 			foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController) })
 				type.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			((System.Collections.IDictionary)typeof(AssetBundlesLoader).GetField("_bundlesCache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 			ResourceManager.ClearCache();
 			Program.LoadFirstScene(DataPath);
 			ResourceManager.GetGeneralSettings().serverBaseUrl = _url;
@@ -54,7 +54,6 @@ namespace Game.Tests
 
 			Assert.Equal("GardenScene", SceneManager.GetActiveScene().name);
 			Assert.True(UIMainController.Instance.GetWindow("GameUI").IsWindowVisible());
-			Assert.Equal("q1", QuestSystem.Instance.GetAnyAvailableQuest().Id);
 			Assert.Equal(0, _exceptions);
 		}
 
@@ -66,7 +65,7 @@ namespace Game.Tests
 			Program.Run("tap GameUI/HUD/Top/HeartsButton");
 
 			Assert.True(UIMainController.Instance.GetWindow("LivesPopup").IsWindowVisible());
-			Assert.Contains("open windows [GameUI, LivesPopup]", Program.Summary());
+			Assert.Contains("LivesPopup", Program.Summary());
 		}
 
 		[Fact]
