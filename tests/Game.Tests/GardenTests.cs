@@ -115,5 +115,24 @@ namespace Game.Tests
 			Assert.Equal(coins + 150, GameController.Instance.GetCoins());
 			Assert.Empty(GameController.Instance.DailyChallenges.GetAvailableDailyChallenges());
 		}
+
+		[Fact]
+		public void TheGardenTutorialLeadsToTheDailyChallengesStepByStep()
+		{
+			Start();
+			DailyChallengeSystem challenges = GameController.Instance.DailyChallenges;
+			PlayUntil(() => Shown("GameFUE/Objects/dc_appear(Clone)/Stage0"));
+			Assert.Equal(DailyChallengeSystem.FUEsStep.OnceTheIcon, challenges.GetFUEStep());
+
+			Program.Run("tap GameFUE/Objects/dc_appear(Clone)/Stage0/Circle");
+			Assert.Equal(DailyChallengeSystem.FUEsStep.OpenedDCWindow, challenges.GetFUEStep());
+			Assert.True(UIMainController.Instance.GetWindow("DailyChallengesPopup").IsWindowVisible());
+			PlayUntil(() => Shown("GameFUE/Objects/dc_open(Clone)/Stage0"));
+
+			Program.Run("tap GameFUE/Objects/dc_open(Clone)/Stage0/Circle");
+			Assert.Equal(DailyChallengeSystem.FUEsStep.FirstDCMatch3, challenges.GetFUEStep());
+			Assert.True(UIMainController.Instance.GetWindow("ChallengeProgressPopup").IsWindowVisible());
+			PlayUntil(() => !UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible());
+		}
 	}
 }
