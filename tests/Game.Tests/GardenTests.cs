@@ -134,5 +134,32 @@ namespace Game.Tests
 			Assert.True(UIMainController.Instance.GetWindow("ChallengeProgressPopup").IsWindowVisible());
 			PlayUntil(() => !UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible());
 		}
+
+		[Fact]
+		public void APetIsFedUntilItGivesItsRewardAndWearsItsNewSkinOnTheNextStart()
+		{
+			Start();
+			new AnimalReward("Dog").ReceiveReward();
+			PetAnimal dog = GameController.Instance.MagicBox.GetPetAnimalByName("Dog");
+			int coins = GameController.Instance.GetCoins();
+
+			Program.Run("tap GameUI/CharacterIcons/NeedEat(Clone)");
+			Assert.Equal(PetAnimal.EatState.BetweenEating, dog.CurrentEatState);
+			dog.LastEatTime -= dog.TimeBetweenEating;
+			PlayUntil(() => Shown("GameUI/CharacterIcons/NeedEat(Clone)"));
+			Program.Run("tap GameUI/CharacterIcons/NeedEat(Clone)");
+			Assert.Equal(PetAnimal.EatState.GetReward, dog.CurrentEatState);
+			Program.Run("tap GameUI/CharacterIcons/GetPetReward(Clone)");
+
+			Assert.True(UIMainController.Instance.GetWindow("PetRewardPopup").IsWindowVisible());
+			Assert.Equal(coins + 50, GameController.Instance.GetCoins());
+			Assert.Equal(PetAnimal.EatState.BetweenEating, dog.CurrentEatState);
+
+			new PetSkinReward("Dog", "Dog1").ReceiveReward();
+			MonoSingleton<Assets.Scripts.Core.StorageController>.Instance.SaveAll(false);
+			Start();
+			Assert.True(Shown("Dog/Dog1"));
+			Assert.False(Shown("Dog/Dog0"));
+		}
 	}
 }

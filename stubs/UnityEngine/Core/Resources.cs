@@ -56,7 +56,8 @@ namespace UnityEngine
             s_Cache.Clear();
         }
 
-        // The first file (by ordinal name order) under the root whose name without extension is the path's last part.
+        // The first file (by ordinal name order) under the root whose name without extension is the path's last part,
+        // in any case, as Unity finds it.
         private static string FindFile(string path, Func<string, bool> accept)
         {
             string dir = Path.GetDirectoryName(path) ?? string.Empty;
@@ -64,10 +65,10 @@ namespace UnityEngine
             string folder = Path.Combine(Root, dir);
             if (!Directory.Exists(folder))
                 return null;
-            string[] files = Directory.GetFiles(folder, baseName + ".*");
+            string[] files = Directory.GetFiles(folder, baseName + ".*", new EnumerationOptions { MatchCasing = MatchCasing.CaseInsensitive });
             Array.Sort(files, StringComparer.Ordinal);
             foreach (string file in files)
-                if (Path.GetFileNameWithoutExtension(file) == baseName && accept(Path.GetExtension(file).ToLowerInvariant()))
+                if (string.Equals(Path.GetFileNameWithoutExtension(file), baseName, StringComparison.OrdinalIgnoreCase) && accept(Path.GetExtension(file).ToLowerInvariant()))
                     return file;
             return null;
         }
