@@ -161,5 +161,53 @@ namespace Game.Tests
 			Assert.True(Shown("Dog/Dog1"));
 			Assert.False(Shown("Dog/Dog0"));
 		}
+
+		[Fact]
+		public void ASkinWonIsPutOnInTheWardrobe()
+		{
+			Start();
+			Action<AddCharacterAction>(a => { a.characterName = "Alice"; a.pointId = "Home"; a.AIEnabled = true; });
+			new DressReward("Alice1").ReceiveReward();
+			MonoSingleton<Assets.Scripts.Core.StorageController>.Instance.SaveAll(false);
+			Start();
+
+			Program.Run("tap GameUI/HUD/MagicBoxButton");
+			Assert.True(UIMainController.Instance.GetWindow("MagicBox").IsWindowVisible());
+			// A tap on the won skin, among the wardrobe's skins.
+			var magicBox = UIMainController.Instance.GetWindow<UIMagicBoxWindow>("MagicBox");
+			magicBox.wardrobeContainer.GetAllItems()["Alice1"].LockedObbjectButton.onClick.Invoke();
+			Program.Run("tap ChangeSkin/Accept");
+
+			Assert.Equal("Alice1", GameController.Instance.Characters.GetCharacterByName("Alice").GetCurrentCharacterSkin());
+			Assert.True(Shown("Alice/Alice1"));
+			Assert.False(Shown("Alice/Alice0"));
+		}
+
+		[Fact]
+		public void APlantIsWateredUntilItGivesItsReward()
+		{
+			Start();
+			new BuildingReward("Watermelon").ReceiveReward();
+			MonoSingleton<Assets.Scripts.Core.StorageController>.Instance.SaveAll(false);
+			Start();
+			PlantElement watermelon = GameController.Instance.MagicBox.GetPlantElementByName("Watermelon");
+			int coins = GameController.Instance.GetCoins();
+
+			for (int pour = 1; pour <= watermelon.pourCount; pour++)
+			{
+				PlayUntil(() => Shown("GameUI/PlantationIcons/NeedWater(Clone)"));
+				Program.Run("tap GameUI/PlantationIcons/NeedWater(Clone)");
+				Assert.Equal(pour, watermelon.currentPourCount);
+				watermelon.lastPourTime -= watermelon.timeBetweenPour;
+			}
+			PlayUntil(() => Shown("GameUI/PlantationIcons/GetPlantReward(Clone)"));
+			Program.Run("tap GameUI/PlantationIcons/GetPlantReward(Clone)");
+			// The first reward of a plant is shown by the tutorial, which hands the tap on to the icon.
+			Assert.True(Shown("GameFUE/Objects/dc_plant(Clone)/Stage0"));
+			Program.Run("tap GameFUE");
+
+			Assert.True(UIMainController.Instance.GetWindow("GardenRewardPopUp").IsWindowVisible());
+			Assert.Equal(coins + watermelon.rewardCount, GameController.Instance.GetCoins());
+		}
 	}
 }
