@@ -209,5 +209,25 @@ namespace Game.Tests
 			Assert.True(UIMainController.Instance.GetWindow("GardenRewardPopUp").IsWindowVisible());
 			Assert.Equal(coins + watermelon.rewardCount, GameController.Instance.GetCoins());
 		}
+
+		[Fact]
+		public void AStoryPhotoAFriendAndAPhotoFragmentUnlockedStayInTheJournal()
+		{
+			Start();
+			JournalController journal = GameController.Instance.Journal;
+			Action<UnlockStoryPhotoAction>(a => a.photoId = "story_2");
+			Action<UnlockJournalFriendAction>(a => a.friendId = "friend_1");
+			// The photo level's end, as the match-3 level hands it on.
+			PhotoFragment fragment = journal.GetRandomPhotoFragment();
+			journal.UnlockPhotoFragment(fragment);
+
+			Start();
+			journal = GameController.Instance.Journal;
+			Assert.Equal(new[] { "story_2" }, journal.GetUnlockedStoryPhotos().Select(x => x.Id));
+			Assert.Equal(new[] { "friend_1" }, journal.GetAllJournalFriends().Where(x => x.Unlocked).Select(x => x.Id));
+			HistoricalPhoto photo = journal.GetAllHistoricalPhotos().Single();
+			Assert.Equal(new[] { fragment.Id }, photo.fragments.Where(x => x.Unlocked).Select(x => x.Id));
+			Assert.NotEqual(fragment.Id, journal.GetRandomPhotoFragment().Id);
+		}
 	}
 }
