@@ -125,6 +125,7 @@ public class LocationController
 
     public void UnloadAllLocationBundles()
     {
+        _bundlesController.UnloadAssetsFromScene();
     }
 
     private void UpdateBuildingByProgress()

@@ -229,5 +229,22 @@ namespace Game.Tests
 			Assert.Equal(new[] { fragment.Id }, photo.fragments.Where(x => x.Unlocked).Select(x => x.Id));
 			Assert.NotEqual(fragment.Id, journal.GetRandomPhotoFragment().Id);
 		}
+
+		[Fact]
+		public void TheLocationsBundlesAreLoadedInTheGardenAndUnloadedForAMatch3Level()
+		{
+			Start();
+			AssetBundlesLoader bundles = AssetBundlesLoader.Instance;
+			Assert.True(bundles.IsAssetBundleLoaded("location_1"));
+			PlayUntil(() => bundles.IsAssetBundleLoaded("location_2"));
+			Action<BuildingBuildAction>(a => { a.BuildingName = "Gazebo"; a.ProgressSkin = "Gazebo_built"; a.ignoreQuestTimer = true; });
+			Assert.True(Shown("Locations/Gazebo/Gazebo_built/Worker/Worker(Clone)"));
+
+			SceneLoader.Instance.TryStartMatch3();
+			PlayUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Match3Scene");
+			Assert.False(bundles.IsAssetBundleLoaded("location_1"));
+			Assert.False(bundles.IsAssetBundleLoaded("location_2"));
+			Assert.True(bundles.IsAssetBundleLoaded("location_all"));
+		}
 	}
 }
