@@ -246,5 +246,20 @@ namespace Game.Tests
 			Assert.False(bundles.IsAssetBundleLoaded("location_2"));
 			Assert.True(bundles.IsAssetBundleLoaded("location_all"));
 		}
+
+		[Fact]
+		public void PassersAndAnimalsComeToTheGarden()
+		{
+			Start();
+			CharactersController characters = GameController.Instance.Characters;
+			PlayUntil(() => characters.GetCharacterByName("Neighbor") != null);
+			var gate = PathfinderManager.Instance.waypointPathfinders[0].GetNamedPoint("Gate");
+			Assert.True(Vector3.Distance(gate, characters.GetCharacterByName("Neighbor").transform.position) < 0.5f);
+
+			PlayUntil(() => GameObject.Find("Hedgehog") != null);
+			Vector3 start = GameObject.Find("Hedgehog").transform.position;
+			Play(30);
+			Assert.NotEqual(start, GameObject.Find("Hedgehog").transform.position);
+		}
 	}
 }
