@@ -261,5 +261,26 @@ namespace Game.Tests
 			Play(30);
 			Assert.NotEqual(start, GameObject.Find("Hedgehog").transform.position);
 		}
+
+		[Fact]
+		public void APlayerOfTheTournamentsLevelJoinsThemAndItsLevelScoreRanksIt()
+		{
+			Start();
+			Assert.False(GameController.Instance.IsUserReadyForTournaments());
+			GameController.Instance.CompleteMatch3Level(0, 0);
+			MonoSingleton<Assets.Scripts.Core.StorageController>.Instance.SaveAll(false);
+			Start();
+
+			// The tournament button's tap (the button is shown once the tournaments are next updated).
+			UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").OpenTournamentRating();
+			Assert.True(UIMainController.Instance.GetWindow("TournamentStart1").IsWindowVisible());
+
+			// A level won, as the match-3 level's end hands its points on.
+			GameController.Instance.M3Tournaments.PostScore(40);
+			M3Tournaments.M3TournamentType day = M3Tournaments.M3TournamentType.Day;
+			PlayUntil(() => GameController.Instance.M3Tournaments.GetTournamentByType(day)?.Score == 40);
+			Assert.Equal(1, GameController.Instance.M3Tournaments.GetTournamentByType(day).Position);
+			Assert.Equal(40, GameController.Instance.M3Tournaments.GetActualScoreByType(day));
+		}
 	}
 }
