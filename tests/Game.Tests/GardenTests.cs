@@ -12,11 +12,11 @@ namespace Game.Tests
 	// The garden's jobs, each from the start as the host plays it.
 	public class GardenTests : Started
 	{
-		// The program started, played until the garden's locations are in.
+		// The program started, played until the garden's locations are in and the server's time is known.
 		private new void Start()
 		{
 			base.Start();
-			PlayUntil(() => GameController.Instance.Locations.IsApplied);
+			PlayUntil(() => GameController.Instance.Locations.IsApplied && GameServer.Instance.GetServerTime().status == GameServerTimerStatus.Reliable);
 		}
 
 		private static void PlayUntil(Func<bool> done)
