@@ -1,0 +1,372 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Reflection;
+using System.Threading;
+using Assets.Scripts.Core;
+using Backend;
+using Facebook.Unity;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The jobs of friends, ads, analytics, notifications, settings and feedback, each from the start as the host plays it.
+	public class SocialTests : Frames, IDisposable
+	{
+		private readonly string _url = GameBackend.Start(0);
+		// What the game logged, each line led by its LogType.
+		private readonly List<string> _log = new List<string>();
+
+		public SocialTests()
+		{
+			FB.LogOut();
+		}
+
+		void IDisposable.Dispose()
+		{
+			LocalizationUtils.SwitchLanguage("EN", null);
+			GameBackend.Stop();
+			FB.LogOut();
+			GplayServices.Disconnect();
+			FacebookHolds("me/friends");
+			FacebookHolds("me/invitable_friends");
+			Requests().Clear();
+			ResourceManager.ClearCache();
+			Dispose();
+		}
+
+		// The start, as the host plays it (as Started does, with the log kept from the first frame), until the garden is
+		// reached and its loading screen is gone.
+		private void StartGame()
+		{
+			ResourceManager.ClearCache();
+			foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController) })
+				type.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			((System.Collections.IDictionary)typeof(AssetBundlesLoader).GetField("_bundlesCache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+			ResourceManager.GetGeneralSettings().serverBaseUrl = _url;
+			Program.LoadFirstScene(DataPath);
+			Application.logMessageReceived += (condition, stackTrace, type) => _log.Add(type + " " + condition);
+			PlayUntil(() => GameController.HasInstance && GameController.Instance.GameStarted
+				&& Window<UIBaseWindow>("SceneLoadingScreen").IsWindowCompletelyClosed());
+		}
+
+		private static void PlayUntil(Func<bool> done)
+		{
+			var clock = Stopwatch.StartNew();
+			while (!done() && clock.Elapsed.TotalSeconds < 20)
+			{
+				Play(1);
+				Thread.Sleep(1);
+			}
+			Assert.True(done());
+		}
+
+		// The player's Facebook session on this device, kept from an earlier login.
+		private static void FacebookSession()
+		{
+			FB.LogInWithReadPermissions(new[] { "public_profile", "user_friends" });
+		}
+
+		// What Facebook holds for the local user: its friends (or those it may invite), by id and name.
+		private static void FacebookHolds(string list, params string[] friends)
+		{
+			var held = (Dictionary<string, List<object>>)typeof(FB).GetField("_friends", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			held[list] = new List<object>();
+			foreach (string id in friends)
+				held[list].Add(new Dictionary<string, object>
+				{
+					{ "id", id }, { "name", "Friend " + id },
+					{ "picture", new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "url", "" }, { "is_silhouette", true } } } } }
+				});
+		}
+
+		// A touch on the object at this path, as the host delivers the player's input, and a few frames.
+		private static void Tap(string path)
+		{
+			Assert.NotNull(GameObject.Find(path));
+			Program.Run("tap " + path);
+			Play(3);
+		}
+
+		// Whether the game sent this analytics event (devtodev's log of it).
+		private bool Sent(string eventName)
+		{
+			return _log.Exists(x => x.StartsWith("Log [DevToDev] CustomEvent " + eventName, StringComparison.Ordinal));
+		}
+
+		private static T Window<T>(string nameId) where T : UIBaseWindow
+		{
+			return UIMainController.Instance.GetWindow<T>(nameId);
+		}
+
+		private static Dictionary<string, Dictionary<string, object>> Requests()
+		{
+			return (Dictionary<string, Dictionary<string, object>>)typeof(FB).GetField("_appRequests", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		}
+
+		// An app request that a friend sent to the local user, as Facebook holds it.
+		private static void FacebookRequest(string id, string from, string message, string data)
+		{
+			Requests()[id] = new Dictionary<string, object>
+			{
+				{ "id", id }, { "message", message }, { "data", data },
+				{ "from", new Dictionary<string, object> { { "id", from }, { "name", "Friend " + from } } },
+				{ "to", new List<object> { FB.LocalUserId } }
+			};
+		}
+
+		private static int RequestsToMe()
+		{
+			int count = -1;
+			FB.API("/me/apprequests", HttpMethod.GET, x => count = ((List<object>)x.ResultDictionary["data"]).Count);
+			return count;
+		}
+
+		[Fact]
+		public void AKeptFacebookSessionLogsInAndLoadsTheFriends()
+		{
+			FacebookSession();
+			FacebookHolds("me/friends", "2", "3");
+			FacebookRequest("90", "3", "Come and play with me!", "inv");
+
+			StartGame();
+
+			FacebookSocialPlatform facebook = SocialController.Instance.FriendsPlatform;
+			Assert.True(facebook.IsLoggedIn());
+			Assert.Equal(new[] { "Friend 2", "Friend 3" }, facebook.GetFriends().ConvertAll(x => x.FriendName));
+			Assert.Equal("3", facebook.GetFBInviterId());
+			Assert.True(StorageController.Instance.Progress.EverLoginToFacebook);
+			Assert.DoesNotContain(_log, x => x.StartsWith("Exception", StringComparison.Ordinal));
+		}
+
+		[Fact]
+		public void TheFriendsWindowShowsTheFriends()
+		{
+			FacebookSession();
+			FacebookHolds("me/friends", "2", "3");
+			StartGame();
+
+			// What the HUD's friends button does once its quest is done.
+			SocialController.Instance.FriendsPlatform.TryOpenFrendiesPopUp();
+			Play(3);
+
+			UIFrendiesPopUp friends = Window<UIFrendiesPopUp>("Frendies");
+			Assert.True(friends.IsWindowVisible());
+			Assert.Equal(2, friends.frendiesContainer.GetAllItems().Count);
+		}
+
+		[Fact]
+		public void InvitingFriendsGivesTheRewardAndKeepsHowManyWereInvited()
+		{
+			FacebookSession();
+			FacebookHolds("me/invitable_friends", "4");
+			StartGame();
+			int hammers = GameController.Instance.GetBoosterCount(BoosterType.Hammer);
+
+			Tap("UIRoot/GameUI/HUD/InviteButton");
+			Tap("UIRoot/InviteFriends/Invite");
+
+			Assert.Equal(1, StorageController.Instance.InvitationHistory.FriendsInvited);
+			Assert.Equal(hammers + 1, GameController.Instance.GetBoosterCount(BoosterType.Hammer));
+			Assert.False(Window<UIBaseWindow>("InviteFriends").IsWindowVisible());
+			Assert.True(Sent("InviteFriendsSent"));
+		}
+
+		[Fact]
+		public void AskingFriendsForLivesSendsThemARequest()
+		{
+			FacebookSession();
+			FacebookHolds("me/friends", "2");
+			StartGame();
+
+			Tap("UIRoot/GameUI/HUD/Top/HeartsButton");
+			Tap("UIRoot/LivesPopup/AskLives");
+			Tap("UIRoot/AskLivesPopup/Send");
+
+			Assert.False(Window<UIBaseWindow>("AskLivesPopup").IsWindowVisible());
+			Assert.True(Sent("Ask For Lives Used"));
+		}
+
+		[Fact]
+		public void TheLivesInboxTakesTheGiftsAndAnswersTheRequests()
+		{
+			FacebookSession();
+			FacebookHolds("me/friends", "2", "3");
+			FacebookRequest("91", "2", "Here is a life for you!", "");
+			FacebookRequest("92", "3", "Could you send me a life?", "");
+			StartGame();
+			GameController.Instance.RemoveOneHeart();
+			int hearts = GameController.Instance.GetHearts();
+
+			Window<UILivesInboxPopup>("LivesInboxPopup").OpenWindow();
+			Play(3);
+			Assert.Equal(2, Window<UILivesInboxPopup>("LivesInboxPopup").RequestsContainer.GetAllItems().Count);
+			Tap("UIRoot/LivesInboxPopup/Requests/Process");
+
+			Assert.Equal(hearts + 1, GameController.Instance.GetHearts());
+			Assert.Equal(0, RequestsToMe());
+			Assert.True(Sent("Send Lives Used"));
+		}
+
+		[Fact]
+		public void SharingALevelPostsItAndClosesThePopup()
+		{
+			FacebookSession();
+			StartGame();
+
+			Window<UIPopupWindow>("ShareMotivationPopup").OpenPopup(x => { });
+			Tap("UIRoot/ShareMotivationPopup/Share");
+
+			Assert.False(Window<UIBaseWindow>("ShareMotivationPopup").IsWindowVisible());
+			Assert.True(Sent("ShareMade"));
+		}
+
+		[Fact]
+		public void AnAchievementIsReportedOnceThePlayerSignedIn()
+		{
+			StartGame();
+			Tap("UIRoot/GameUI/HUD/Top/GpButton");
+
+			Achievements.Instance.LevelComleted(20);
+
+			Assert.True(StorageController.Instance.Progress.CompletedAchievements[SocialServices.AchievementIds.CompleteTutorial]);
+		}
+
+		[Fact]
+		public void ARewardedVideoWatchedGivesItsCoins()
+		{
+			StartGame();
+			int coins = GameController.Instance.GetCoins();
+
+			Tap("UIRoot/GameUI/HUD/WatchAd");
+			Tap("UIRoot/RewardedVideo/Yes");
+
+			Assert.Equal(coins + 20, GameController.Instance.GetCoins());
+			Assert.Equal(1, StorageController.Instance.Progress.AdsViews);
+			Assert.True(Window<UIBaseWindow>("RewardReceived").IsWindowVisible());
+		}
+
+		[Fact]
+		public void ALevelUnderTestKeepsTheVariantItWasGiven()
+		{
+			StartGame();
+
+			ABLevelData first = GameController.Instance.AB.GetABLevelData(2);
+			ABLevelData again = GameController.Instance.AB.GetABLevelData(2);
+
+			Assert.Equal("1", first.ABGroupName);
+			Assert.Equal(first.asset.variant, again.asset.variant);
+			Assert.Equal("st002" + (first.asset.variant == 1 ? "a" : "b"), first.asset.asset.name);
+			Assert.Null(GameController.Instance.AB.GetABLevelData(1));
+		}
+
+		[Fact]
+		public void AnalyticsEventsHeldBeforeTheStartAreSentToBothServices()
+		{
+			StartGame();
+
+			int held = _log.FindIndex(x => x.EndsWith("[DevToDev] Initialize ", StringComparison.Ordinal));
+			Assert.True(held > 0);
+			Assert.Equal("Log [DevToDev] CustomEvent Game Started ", _log[held + 1]);
+			Assert.Equal("Log [BackOffice] SendEvent Game Started", _log[held + 2]);
+		}
+
+		[Fact]
+		public void LeavingTheGameSchedulesTheComebackReminders()
+		{
+			StartGame();
+
+			UnityEngine.StandIn.Player.Quit();
+
+			Assert.True(PlayerPrefs.GetInt("AndroidLastNotificationId") >= 3);
+		}
+
+		[Fact]
+		public void APushRewardTokenShowsThePushRewardButton()
+		{
+			StartGame();
+			Assert.False(GameObject.Find("UIRoot/GameUI/HUD/PNRewardButton"));
+
+			DevToDev.PushManager.PushReceived(new Dictionary<string, string> { { "reward_token", "comeback" } });
+			Play(3);
+
+			Assert.True(GameController.Instance.PN.IsPNReward());
+			Assert.True(GameObject.Find("UIRoot/GameUI/HUD/PNRewardButton"));
+		}
+
+		[Fact]
+		public void TheSettingsWindowTurnsMusicAndSoundOffAndChangesTheLanguage()
+		{
+			StartGame();
+			const string settings = "UIRoot/GameUI/Windows/Settings";
+
+			Tap("UIRoot/GameUI/HUD/Top/SettingsButton");
+			Tap(settings + "/Buttons/Music");
+			Tap(settings + "/Buttons/Sound");
+			Tap(settings + "/Buttons/Language");
+			Tap(settings + "/Languages/Grid/RU");
+
+			Assert.False(AudioManager.Instance.IsMusicOn());
+			Assert.False(AudioManager.Instance.IsSoundOn());
+			Assert.Equal(1, PlayerPrefs.GetInt("PlayerPrefs.MuteMusic"));
+			Assert.Equal(LanguageCode.RU, Language.CurrentLanguage());
+			Assert.Equal("RU", Window<UISettingsWindow>("Settings").CurrentLanguage);
+		}
+
+		[Fact]
+		public void TheRateUsReminderLightsTheStarsRatedAndOpensTheStore()
+		{
+			StartGame();
+			StorageController.Instance.Progress.Match3Level = 5;
+			StorageController.Instance.Progress.LastLevelWithInviteFriends = 5;
+			StorageController.Instance.Progress.LastLevelWithFacebookReminder = 5;
+			StorageController.Instance.SavesData.UF.levelSeed = 9;
+
+			GameController.Instance.CheckForLevelCompletedReminders();
+			Play(5);
+			Tap("UIRoot/RateUs/Buttons/4");
+
+			UIRateUsPopUp rateUs = Window<UIRateUsPopUp>("RateUs");
+			Assert.Equal(4, Array.FindAll(rateUs.rateStars, x => x.activeSelf).Length);
+			Tap("UIRoot/RateUs/Buttons/Ok");
+			Assert.True(StorageController.Instance.Progress.EverClickRateUs);
+			Assert.True(Sent("ReateUs"));
+		}
+
+		[Fact]
+		public void TheLevelFeedbackWindowSendsTheStarsGiven()
+		{
+			StartGame();
+			StorageController.Instance.Progress.Match3Level = 5;
+			StorageController.Instance.SavesData.UF.levelSeed = 5;
+
+			GameController.Instance.CheckForLevelCompletedReminders();
+			Play(5);
+			Tap("UIRoot/LevelFeedback/Buttons/3");
+			Play(60);
+
+			Assert.False(Window<UIBaseWindow>("LevelFeedback").IsWindowVisible());
+			Assert.True(Sent("LevelFeedback"));
+		}
+
+		[Fact]
+		public void TheFollowUsReminderRewardsTheFollow()
+		{
+			StartGame();
+			StorageController.Instance.Progress.Match3Level = 8;
+			StorageController.Instance.Progress.LastLevelWithInviteFriends = 8;
+			StorageController.Instance.Progress.LastLevelWithFacebookReminder = 8;
+			StorageController.Instance.SavesData.UF.levelSeed = 9;
+			int coins = GameController.Instance.GetCoins();
+
+			GameController.Instance.CheckForLevelCompletedReminders();
+			Play(5);
+			Tap("UIRoot/FollowUs/Ok");
+
+			Assert.True(StorageController.Instance.Progress.EverClickFollowUs);
+			Assert.Equal(coins + 20, GameController.Instance.GetCoins());
+			Assert.True(Window<UIBaseWindow>("RewardReceived").IsWindowVisible());
+		}
+	}
+}
