@@ -248,13 +248,15 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PassersAndAnimalsComeToTheGarden()
+		public void PassersAndAnimalsComeAndGoThroughTheGarden()
 		{
 			Start();
 			CharactersController characters = GameController.Instance.Characters;
 			PlayUntil(() => characters.GetCharacterByName("Neighbor") != null);
 			var gate = PathfinderManager.Instance.waypointPathfinders[0].GetNamedPoint("Gate");
 			Assert.True(Vector3.Distance(gate, characters.GetCharacterByName("Neighbor").transform.position) < 0.5f);
+			PlayUntil(() => characters.GetCharacterByName("Neighbor") == null);
+			PlayUntil(() => characters.GetCharacterByName("Neighbor") != null);
 
 			PlayUntil(() => GameObject.Find("Hedgehog") != null);
 			Vector3 start = GameObject.Find("Hedgehog").transform.position;
