@@ -284,5 +284,37 @@ namespace Game.Tests
 			Assert.Equal(1, GameController.Instance.M3Tournaments.GetTournamentByType(day).Position);
 			Assert.Equal(40, GameController.Instance.M3Tournaments.GetActualScoreByType(day));
 		}
+
+		[Fact]
+		public void AnEndedTournamentGivesThePlayerItsResultAndReward()
+		{
+			// The server stand-in keeps what it holds in a file, so that its day can end.
+			string held = System.IO.Path.Combine(DataPath, "server.json");
+			int port = new Uri((string)typeof(Started).GetField("_url", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(this)).Port;
+			Backend.GameBackend.Start(port, null, held);
+			Start();
+			// A player past the daily challenges' tutorial, whose steps would come first in the garden's queue.
+			GameController.Instance.DailyChallenges.ChangeFUEStep(DailyChallengeSystem.FUEsStep.Done);
+			GameController.Instance.CompleteMatch3Level(0, 0);
+			GameController.Instance.M3Tournaments.PostScore(40);
+			M3Tournaments.M3TournamentType day = M3Tournaments.M3TournamentType.Day;
+			PlayUntil(() => GameController.Instance.M3Tournaments.GetTournamentByType(day)?.Score == 40);
+			int coins = GameController.Instance.GetCoins();
+
+			Backend.GameBackend.Stop();
+			var server = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(held));
+			foreach (var tournament in server["Tournaments"].Children<Newtonsoft.Json.Linq.JProperty>())
+				if ((int)tournament.Value["Type"] == 0)
+					tournament.Value["End"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 60;
+			System.IO.File.WriteAllText(held, server.ToString());
+			Backend.GameBackend.Start(port, null, held);
+			Start();
+
+			PlayUntil(() => Shown("FinishTournamentPopUp"));
+			Program.Run("tap FinishTournamentPopUp/GetReward");
+			PlayUntil(() => !Shown("FinishTournamentPopUp"));
+			Assert.Equal(coins + 100, GameController.Instance.GetCoins());
+			Assert.Equal(0, _exceptions);
+		}
 	}
 }
