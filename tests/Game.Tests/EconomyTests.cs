@@ -1,0 +1,240 @@
+using System;
+using System.Diagnostics;
+using System.Threading;
+using Assets.Scripts.Core;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The economy's jobs, each from the start as the host plays it and through its input.
+	public class EconomyTests : Started
+	{
+		public EconomyTests()
+		{
+			IapController.IsInit = false;
+			Start();
+			PlayUntil(() => IapController.IsInit);
+		}
+
+		private static GameController Game => GameController.Instance;
+
+		private static ProgressData Progress => StorageController.Instance.Progress;
+
+		private static void PlayUntil(Func<bool> done)
+		{
+			var clock = Stopwatch.StartNew();
+			while (!done() && clock.Elapsed.TotalSeconds < 20)
+			{
+				Play(1);
+				Thread.Sleep(1);
+			}
+			Assert.True(done());
+		}
+
+		private static void Tap(string path)
+		{
+			Assert.NotNull(GameObject.Find(path));
+			Program.Run("tap " + path);
+			Play(2);
+		}
+
+		private static bool IsOpen(string window) => UIMainController.Instance.GetWindow(window).IsWindowVisible();
+
+		[Fact]
+		public void ACoinPackIsRefusedByTheUnpaidStoreAndGrantedAndTrackedOnceTheStoreIsPaid()
+		{
+			Tap("CoinsButton");
+			Assert.True(IsOpen("BankPopup"));
+
+			Tap("Product(Clone)");
+			Play(30);
+			Assert.Equal(0, Game.GetCoins());
+			Assert.False(StorageController.Instance.IAPHistory.IsDepositor());
+
+			UnityPurchasing.Paid = true;
+			try
+			{
+				Tap("Product(Clone)");
+				PlayUntil(() => Game.GetCoins() == 1000);
+			}
+			finally
+			{
+				UnityPurchasing.Paid = false;
+			}
+			Assert.Equal(1, StorageController.Instance.IAPHistory.GetTotalDepositsCount());
+			Assert.Equal("1000", GameObject.Find("CoinsButton/Count").GetComponent<TMPro.TMP_Text>().text);
+		}
+
+		[Fact]
+		public void TheRouletteSpinBoughtInTheSecretChestGivesTheRewardOfItsSector()
+		{
+			Progress.Match3Level = 5;
+			UIMainController.Instance.NotifyActiveWindows(new UIEventsArgs { eventType = UIEventType.RouletteUpdated });
+			Tap("ShopButton");
+			Tap("Chest");
+			Assert.True(IsOpen("Roulette"));
+
+			UnityPurchasing.Paid = true;
+			try
+			{
+				Tap("Buy");
+				PlayUntil(() => Game.Roulette.IsFreeSpin(Game.Roulette.GetRouletteById("r1")));
+			}
+			finally
+			{
+				UnityPurchasing.Paid = false;
+			}
+			Game.Roulette.SetCheatCode("s2");
+			Tap("Bubble1");
+			PlayUntil(() => GameObject.Find("GetReward") != null);
+
+			Assert.InRange(Game.GetTimeLeftNotLoseHearts(), 60 * 60 - 5, 60 * 60);
+			Assert.True(GameObject.Find("Reward/InfiniteLives").activeSelf);
+			Assert.False(Game.CanSubstractHeart());
+		}
+
+		[Fact]
+		public void TheDailyBonusIsGivenAndShownOnceADay()
+		{
+			ResourceManager.GetGeneralSettings().disableGardenSceneFUE = true; // the tutorial on the window is another job
+			Progress.Match3Level = 11;
+			Game.DailyBonus.TryShowDailyBonusWindow(); // as the server's time, once checked, asks
+			PlayUntil(() => IsOpen("DailyBonus"));
+			Assert.Equal(50, Game.GetCoins());
+			UIDailyBonusElement today = UIMainController.Instance.GetWindow<UIDailyBonusWindow>("DailyBonus").container.GetAllItems()["0"];
+			Assert.Equal("50", today.rewardsRoot.GetComponentInChildren<UIRewardItem>().textElement.text);
+
+			Tap("DailyBonus/Close");
+			PlayUntil(() => !IsOpen("DailyBonus"));
+			Game.DailyBonus.TryShowDailyBonusWindow();
+			Play(30);
+
+			Assert.False(IsOpen("DailyBonus"));
+			Assert.Equal(50, Game.GetCoins());
+			Assert.Equal(1, Progress.DailyBonusCounter);
+		}
+
+		[Fact]
+		public void TheDailyBonusGoesOnDayAfterDayAndBackToItsCircleStartAfterAMissedDay()
+		{
+			ResourceManager.GetGeneralSettings().disableGardenSceneFUE = true;
+			Progress.Match3Level = 11;
+			Game.DailyBonus.TryShowDailyBonusWindow();
+			Progress.LastTimeUpdatedDailyBonus -= 24 * 3600;
+			Game.DailyBonus.TryShowDailyBonusWindow();
+			Assert.Equal(2, Progress.DailyBonusCounter);
+			Assert.Equal(1, Game.GetBoosterCount(BoosterType.Hammer));
+
+			Progress.LastTimeUpdatedDailyBonus -= 2 * 24 * 3600;
+			Game.DailyBonus.TryShowDailyBonusWindow();
+
+			Assert.Equal(1, Progress.DailyBonusCounter);
+			Assert.Equal(100, Game.GetCoins());
+		}
+
+		[Fact]
+		public void AMailReceivedIsCollectedFromItsNotification()
+		{
+			Game.MailSystem.AddMail("Welcome");
+			Tap("MailTemplate(Clone)");
+			Assert.True(IsOpen("MailWindow"));
+
+			Tap("Continue");
+			PlayUntil(() => !IsOpen("MailWindow"));
+
+			Assert.Equal(100, Game.GetCoins());
+			Assert.Empty(Game.MailSystem.GetMailIds());
+			Assert.Null(GameObject.Find("MailTemplate(Clone)"));
+		}
+
+		[Fact]
+		public void CoinsAndLivesAreSpentAndALifeComesBackWithTime()
+		{
+			Game.AddCoins(100);
+			Assert.False(Game.TrySpendCoins(101));
+			Assert.True(Game.TrySpendCoins(60));
+			Assert.True(Game.TrySubstractHeart());
+			Assert.True(Game.TrySubstractHeart());
+			Assert.Equal(40, Game.GetCoins());
+			Assert.Equal(3, Game.GetHearts());
+
+			Play(2);
+			Assert.Equal(3, Game.GetHearts());
+			Progress.NextHeartRecoveryTime = DateTimeUtils.GetCurrentTime() - 1;
+			Play(2);
+
+			Assert.Equal(4, Game.GetHearts());
+			Assert.Equal("4", GameObject.Find("HeartsButton/Count").GetComponent<TMPro.TMP_Text>().text);
+		}
+
+		[Fact]
+		public void ARewardOfEachKindIsGivenAndShown()
+		{
+			Game.TrySubstractHeart();
+			Game.TrySubstractHeart();
+			foreach (RewardType type in new[] { RewardType.Coins, RewardType.BoosterHammer, RewardType.OneLiveRefill, RewardType.Keys })
+				BaseReward.CreateRewardByType(type, 2).ReceiveReward();
+			Play(2);
+			Assert.Equal(2, Game.GetCoins());
+			Assert.Equal(2, Game.GetBoosterCount(BoosterType.Hammer));
+			Assert.Equal(5, Game.GetHearts());
+			Assert.Equal(2, Game.GetStars());
+			Assert.Equal("2", GameObject.Find("CoinsButton/Count").GetComponent<TMPro.TMP_Text>().text);
+			Assert.Equal("5", GameObject.Find("HeartsButton/Count").GetComponent<TMPro.TMP_Text>().text);
+
+			foreach (BaseReward reward in new BaseReward[] { new InfiniteLivesReward(30), new CustomizationReward("Fountain", "FountainGold"), new AnimalReward("Cat") })
+				reward.ReceiveReward();
+			Play(2);
+			Assert.InRange(Game.GetTimeLeftNotLoseHearts(), 30 * 60 - 5, 30 * 60);
+			Assert.True(Game.Locations.GetBuildingByName("Fountain").SkinOptions["FountainGold"].Purchased);
+			Assert.True(Game.MagicBox.GetPetAnimalByName("Cat").Unlocked);
+		}
+
+		[Fact]
+		public void ASpecialOfferOfTheServerIsShownInTheBankAndTaken()
+		{
+			Backend.GameBackend.HoldOffer(Newtonsoft.Json.Linq.JObject.Parse(@"{ ""id"": ""starter"", ""type"": ""$"", ""asset"": ""StarterOffer"",
+				""location"": ""GardenDefault, BankCoins"", ""percent"": 50, ""purchase"": ""one-time"", ""priority"": 1,
+				""rewards"": [ { ""id"": ""Coins"", ""amount"": 3000 } ], ""previousProductKey"": { ""key"": ""coins_pack_2"" },
+				""productKey"": { ""key"": ""offer_starter"", ""android"": ""offer_starter"", ""$android"": ""2.99"" } }"));
+			IapController.IsInit = false;
+			Start();
+			PlayUntil(() => IapController.IsInit && IsOpen("BankPopup"));
+			Assert.Equal("4.99 USD", GameObject.Find("NewBankOffer(Clone)/OldPrice").GetComponent<TMPro.TMP_Text>().text);
+			Assert.Equal("2.99 USD", GameObject.Find("NewBankOffer(Clone)/Buy/Price").GetComponent<TMPro.TMP_Text>().text);
+
+			UnityPurchasing.Paid = true;
+			try
+			{
+				Tap("NewBankOffer(Clone)/Buy");
+				PlayUntil(() => Game.GetCoins() == 3000);
+			}
+			finally
+			{
+				UnityPurchasing.Paid = false;
+			}
+			Assert.Null(GameObject.Find("NewBankOffer(Clone)"));
+		}
+
+		[Fact]
+		public void AShopElementIsBoughtWithCoinsOnceConfirmedAndWithoutThemTheBankOpens()
+		{
+			ShopElement skin = Game.MagicBox.GetShopElementByName("FountainGold");
+			Game.MyShop.TryBuyElementByCoins(skin); // as its element in the journal's shop does
+			Assert.True(IsOpen("BankPopup"));
+			Tap("BankPopup/Close");
+
+			Game.AddCoins(150);
+			Game.MyShop.TryBuyElementByCoins(skin);
+			Assert.True(IsOpen("ConfirmPurchasePopUp"));
+			Tap("ConfirmPurchasePopUp/Confirm");
+
+			Assert.False(IsOpen("ConfirmPurchasePopUp"));
+			Assert.Equal(50, Game.GetCoins());
+			Assert.True(skin.Unlocked);
+			Assert.True(Game.Locations.GetBuildingByName("Fountain").SkinOptions["FountainGold"].Purchased);
+		}
+	}
+}
