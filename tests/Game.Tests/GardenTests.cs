@@ -19,6 +19,14 @@ namespace Game.Tests
 			PlayUntil(() => GameController.Instance.Locations.IsApplied && GameServer.Instance.GetServerTime().status == GameServerTimerStatus.Reliable);
 		}
 
+		// A player who has won its first level, to whom the daily challenges open, started again.
+		private void StartPastTheFirstLevel()
+		{
+			Start();
+			GameController.Instance.CompleteMatch3Level(0, 0);
+			Start();
+		}
+
 		private static void PlayUntil(Func<bool> done)
 		{
 			var clock = Stopwatch.StartNew();
@@ -93,7 +101,7 @@ namespace Game.Tests
 		[Fact]
 		public void ADailyChallengeIsTakenProgressedAndCompletedWithItsReward()
 		{
-			Start();
+			StartPastTheFirstLevel();
 			PlayUntil(() => GameController.Instance.DailyChallenges.GetDailyChallenges().Count == 2);
 			Assert.True(Shown("GameUI/HUD/Notifications/Layout/Challenges"));
 			int coins = GameController.Instance.GetCoins();
@@ -119,7 +127,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheGardenTutorialLeadsToTheDailyChallengesStepByStep()
 		{
-			Start();
+			StartPastTheFirstLevel();
 			DailyChallengeSystem challenges = GameController.Instance.DailyChallenges;
 			PlayUntil(() => Shown("GameFUE/Objects/dc_appear(Clone)/Stage0"));
 			Assert.Equal(DailyChallengeSystem.FUEsStep.OnceTheIcon, challenges.GetFUEStep());
