@@ -6,8 +6,9 @@
 // the Authorization header: "Bearer <token>", "Session <session>", "Device <id>", "Facebook <token>"),
 // their saves, tracked events and queued notifications, the tournaments (a day, a week and a month of the
 // calendar, UTC) with each player's score, the special offers it lists (HoldOffer), the push-notification rewards
-// that its file gives, and lists the folders under Bundles/. A purchase is valid when the store stand-in took its
-// payment. Given a file, it keeps what it holds there from one run to the next.
+// that its file gives, the daily challenges of Backend/events.json, and lists the folders under Bundles/. A
+// purchase is valid when the store stand-in took its payment. Given a file, it keeps what it holds there from
+// one run to the next.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -60,6 +61,7 @@ namespace Backend
 		private static string _bundlesPath;
 		private static Holdings _held;
 		private static string _file;
+		private static JArray _events;
 
 		// The lowest build the server accepts (the "versions" answer): every build.
 		private const int MinBuild = 0;
@@ -79,6 +81,9 @@ namespace Backend
 			_bundlesPath = bundlesPath ?? Path.Combine(AppContext.BaseDirectory, "Bundles");
 			_file = file;
 			_held = file != null && File.Exists(file) ? JsonConvert.DeserializeObject<Holdings>(File.ReadAllText(file)) : new Holdings();
+			// The daily challenges the server runs, as its team sets them.
+			string events = Path.Combine(AppContext.BaseDirectory, "Backend", "events.json");
+			_events = File.Exists(events) ? JArray.Parse(File.ReadAllText(events)) : new JArray();
 			string url = "http://127.0.0.1:" + port + "/";
 			_listener = new HttpListener();
 			_listener.Prefixes.Add(url);
@@ -227,6 +232,7 @@ namespace Backend
 				case "offers.list":
 					return Ok(new JObject { ["segments"] = new JArray(), ["list"] = _held.Offers });
 				case "events":
+					return Ok(_events);
 				case "advertising":
 					return Ok(new JArray());
 			}

@@ -12,9 +12,11 @@ namespace Game.Tests
 		const string Match = "drag Slots/Slot_2x0 Slots/Slot_2x1";
 
 		// The start, the saved level set to the one to play, and the garden's play button, then the level start window's.
+		// The tournaments, whose intro the play button opens first from their level on, are the garden tests' part.
 		void Enter(int level)
 		{
 			Start();
+			ResourceManager.GetTournamentSettings().disableTournaments = true;
 			StorageController.Instance.Progress.Match3Level = level;
 			Program.Run("tap GameUI/HUD/Match3Button");
 			Program.Run("tap TasksForLevelAdvanced/Play");
@@ -178,7 +180,9 @@ namespace Game.Tests
 		public void PastTheLastLevelTheGardensPopupStartsTheEndlessLevels()
 		{
 			Start();
+			ResourceManager.GetTournamentSettings().disableTournaments = true;
 			StorageController.Instance.Progress.Match3Level = 9;
+			StorageController.Instance.Progress.InfM3Level = 1; // the endless level drawn and not yet won
 			Program.Run("tap GameUI/HUD/Match3Button");
 			Program.Run("tap GameInfo/Play");
 			Program.Run("wait 200");

@@ -15,7 +15,7 @@ namespace UnityEngine.StandIn
         // True once the game has called Application.Quit.
         public static bool QuitRequested { get { return Application.s_QuitRequested; } }
 
-        // One frame: time moves by 1/60 s; queued scene loads; Start of new behaviours; FixedUpdate steps;
+        // One frame: time moves by 1/60 s; the answers to the requests sent so far; queued scene loads; Start of new behaviours; FixedUpdate steps;
         // Update; coroutines; LateUpdate; OnGUI; WaitForEndOfFrame; Invoke calls; Destroy; PlayerPrefs written.
         public static void Step()
         {
@@ -24,6 +24,7 @@ namespace UnityEngine.StandIn
             try
             {
                 Time.BeginFrame();
+                Networking.WebTransport.AwaitAnswers();
                 SceneManager.ProcessPending();
                 Engine.RunPendingStarts();
                 while (Time.s_FixedTime + Time.s_FixedDeltaTime <= Time.s_Time + 1e-6)

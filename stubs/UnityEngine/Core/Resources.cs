@@ -56,7 +56,8 @@ namespace UnityEngine
             s_Cache.Clear();
         }
 
-        // The first file (by ordinal name order) under the root whose name without extension is the path's last part.
+        // The first file (by ordinal name order) under the root whose name without extension is the path's last part,
+        // in any case, as Unity finds it.
         private static string FindFile(string path, Func<string, bool> accept)
         {
             string dir = Path.GetDirectoryName(path) ?? string.Empty;
@@ -64,10 +65,10 @@ namespace UnityEngine
             string folder = Path.Combine(Root, dir);
             if (!Directory.Exists(folder))
                 return null;
-            string[] files = Directory.GetFiles(folder, baseName + ".*");
+            string[] files = Directory.GetFiles(folder, baseName + ".*", new EnumerationOptions { MatchCasing = MatchCasing.CaseInsensitive });
             Array.Sort(files, StringComparer.Ordinal);
             foreach (string file in files)
-                if (Path.GetFileNameWithoutExtension(file) == baseName && accept(Path.GetExtension(file).ToLowerInvariant()))
+                if (string.Equals(Path.GetFileNameWithoutExtension(file), baseName, StringComparison.OrdinalIgnoreCase) && accept(Path.GetExtension(file).ToLowerInvariant()))
                     return file;
             return null;
         }
@@ -85,14 +86,23 @@ namespace UnityEngine
             return Assets.Read(Path.GetFileName(path), Path.GetExtension(file).ToLowerInvariant(), File.ReadAllBytes(file), type, Load);
         }
 
-        // A prefab file outside Resources (a path under the program's folder), as a scene holds it.
+        // A prefab file outside Resources (a path under the program's folder), as a scene holds it; the other prefabs
+        // it names are those beside it, else assets of Resources.
         internal static GameObject LoadPrefabFile(string file)
         {
             string full = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, file));
             Object asset;
             if (s_Cache.TryGetValue("file|" + full, out asset) && asset)
                 return (GameObject)asset;
-            GameObject prefab = Assets.ReadPrefab(File.ReadAllText(full), Path.GetFileNameWithoutExtension(full), Load);
+            Func<string, Type, Object> findAsset = (name, type) =>
+            {
+                string beside = Path.Combine(Path.GetDirectoryName(full), name + ".prefab");
+                if (!File.Exists(beside) || !(type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
+                    return Load(name, type);
+                GameObject other = LoadPrefabFile(beside);
+                return type == typeof(GameObject) ? other : other.GetComponent(type);
+            };
+            GameObject prefab = Assets.ReadPrefab(File.ReadAllText(full), Path.GetFileNameWithoutExtension(full), findAsset);
             s_Cache["file|" + full] = prefab;
             return prefab;
         }

@@ -29,12 +29,12 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             var handler = downloadHandler;
-            _task = WebTransport.Send(method, url, null, null, 0, CancellationToken.None).ContinueWith(t =>
+            _task = WebTransport.Track(WebTransport.Send(method, url, null, null, 0, CancellationToken.None).ContinueWith(t =>
             {
                 if (handler != null && t.Result.NetworkError == null)
                     handler.ReceiveData(t.Result.Body);
                 return t.Result;
-            }, TaskContinuationOptions.ExecuteSynchronously);
+            }, TaskContinuationOptions.ExecuteSynchronously));
             return new UnityWebRequestAsyncOperation(this);
         }
 

@@ -37,13 +37,13 @@ namespace UnityEngine
         {
             _url = url;
             _abort = new CancellationTokenSource();
-            _task = WebTransport.Send(method, url, postData, headers, 0, _abort.Token);
+            _task = WebTransport.Track(WebTransport.Send(method, url, postData, headers, 0, _abort.Token));
         }
 
         private WWW(string url, Task<WebAnswer> task, CancellationTokenSource abort)
         {
             _url = url;
-            _task = task;
+            _task = WebTransport.Track(task);
             _abort = abort;
         }
 

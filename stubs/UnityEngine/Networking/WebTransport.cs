@@ -43,6 +43,42 @@ namespace UnityEngine.Networking
     internal static class WebTransport
     {
         private static readonly HttpClient Client = new HttpClient { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
+        private static readonly List<Task> InFlight = new List<Task>();
+
+        /// <summary>A request that the game waits on: its answer is in by the next frame (AwaitAnswers).</summary>
+        public static Task<WebAnswer> Track(Task<WebAnswer> request)
+        {
+            lock (InFlight)
+                InFlight.Add(request);
+            return request;
+        }
+
+        /// <summary>
+        /// At the start of a frame: the answers to the requests sent before it come in, as from a server on this
+        /// machine, so that runs repeat frame for frame (a request still unanswered after 10 s is left to come later).
+        /// </summary>
+        internal static void AwaitAnswers()
+        {
+            Task[] requests;
+            lock (InFlight)
+            {
+                requests = InFlight.ToArray();
+                InFlight.Clear();
+            }
+            if (requests.Length == 0)
+                return;
+            try
+            {
+                Task.WaitAll(requests, TimeSpan.FromSeconds(10));
+            }
+            catch (AggregateException)
+            {
+            }
+            lock (InFlight)
+                foreach (Task request in requests)
+                    if (!request.IsCompleted)
+                        InFlight.Add(request);
+        }
 
         public static Task<WebAnswer> Send(string method, string url, byte[] body, IDictionary<string, string> headers,
             int timeoutSeconds, CancellationToken abort)

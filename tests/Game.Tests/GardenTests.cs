@@ -1,0 +1,328 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using Assets.Scripts.Quests;
+using UnityEngine;
+using XMLScriptableObjectTools;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The garden's jobs, each from the start as the host plays it.
+	public class GardenTests : Started
+	{
+		// The program started, played until the garden's locations are in and the server's time is known.
+		private new void Start()
+		{
+			base.Start();
+			PlayUntil(() => GameController.Instance.Locations.IsApplied && GameServer.Instance.GetServerTime().status == GameServerTimerStatus.Reliable);
+		}
+
+		// A player who has won its first level, to whom the daily challenges open, started again.
+		private void StartPastTheFirstLevel()
+		{
+			Start();
+			GameController.Instance.CompleteMatch3Level(0, 0);
+			Start();
+		}
+
+		private static void PlayUntil(Func<bool> done)
+		{
+			var clock = Stopwatch.StartNew();
+			while (!done() && clock.Elapsed.TotalSeconds < 20)
+			{
+				Play(1);
+				Thread.Sleep(1);
+			}
+			Assert.True(done());
+		}
+
+		// A step of a quest's cutscene, as the first quest of the story runs it.
+		private static T Action<T>(Action<T> set) where T : ScActionBase
+		{
+			var action = ScriptableObject.CreateInstance<T>();
+			action.ParentQuest = QuestSystem.Instance.AllQuests.Values.First();
+			set(action);
+			action.Start();
+			return action;
+		}
+
+		private static bool Shown(string path)
+		{
+			GameObject go = GameObject.Find(path);
+			return go != null && go.activeInHierarchy;
+		}
+
+		[Fact]
+		public void ABuildingIsBuiltAndItsChosenSkinStaysOnTheNextStart()
+		{
+			Start();
+			Assert.True(Shown("Locations/Gazebo/Gazebo_ruined"));
+
+			Action<BuildingBuildAction>(a => { a.BuildingName = "Gazebo"; a.ProgressSkin = "Gazebo_built"; a.ignoreQuestTimer = true; });
+			Assert.True(Shown("Locations/Gazebo/Gazebo_built"));
+			Assert.False(Shown("Locations/Gazebo/Gazebo_ruined"));
+
+			Action<BuildingCustomizeAction>(a => a.BuildingName = "Gazebo");
+			Play(30);
+			Program.Run("tap GameUI/Windows/CustomizeBuilding/Elements/Element(Clone)");
+			Program.Run("tap GameUI/Windows/CustomizeBuilding/Accept");
+			Play(30);
+			Assert.True(Shown("Locations/Gazebo/Gazebo_red"));
+
+			Start();
+			Building gazebo = GameController.Instance.Locations.GetBuildingByName("Gazebo");
+			Assert.Equal(Building.State.Customizeable, gazebo.CurrentState);
+			Assert.True(Shown("Locations/Gazebo/Gazebo_red"));
+			Assert.False(Shown("Locations/Gazebo/Gazebo_built"));
+		}
+
+		[Fact]
+		public void ACharacterSpawnedFromTheSaveWalksBetweenTheWaypoints()
+		{
+			Start();
+			Action<AddCharacterAction>(a => { a.characterName = "Alice"; a.pointId = "Home"; a.AIEnabled = true; });
+			MonoSingleton<Assets.Scripts.Core.StorageController>.Instance.SaveAll(false);
+
+			Start();
+			var alice = GameController.Instance.Characters.GetCharacterByName("Alice");
+			Assert.Equal(Vector3.zero, alice.transform.position);
+			var nodes = PathfinderManager.Instance.waypointPathfinders[0].Map.Select(n => n.position).ToList();
+			var reached = new System.Collections.Generic.HashSet<Vector3>();
+			for (int i = 0; i < 60 && reached.Count < 2; i++)
+			{
+				Play(30);
+				reached.UnionWith(nodes.Where(n => Vector3.Distance(n, alice.transform.position) < 0.2f && n != Vector3.zero));
+			}
+			Assert.Equal(2, reached.Count);
+		}
+
+		[Fact]
+		public void ADailyChallengeIsTakenProgressedAndCompletedWithItsReward()
+		{
+			StartPastTheFirstLevel();
+			PlayUntil(() => GameController.Instance.DailyChallenges.GetDailyChallenges().Count == 2);
+			Assert.True(Shown("GameUI/HUD/Notifications/Layout/Challenges"));
+			int coins = GameController.Instance.GetCoins();
+
+			Program.Run("tap GameUI/HUD/Notifications/Layout/Challenges");
+			Assert.Equal(new[] { "dc_garden" }, GameController.Instance.DailyChallenges.GetAvailableDailyChallenges().Keys);
+			Program.Run("tap DailyChallengesPopup/Challenges/Challenge(Clone)/Button");
+			Program.Run("tap ChallengeProgressPopup/Play");
+			DailyChallenge challenge = GameController.Instance.DailyChallenges.GetCurrentPlayingChallenge();
+			Assert.Equal("dc_garden", challenge.Id);
+			Assert.Equal(DailyChallengeState.Progress, challenge.CurrentState);
+
+			// Each level of the challenge won, as the match-3 level's end hands it on.
+			challenge.AddCurrentUnlockCount();
+			Assert.Equal(DailyChallengeState.Progress, challenge.CurrentState);
+			challenge.AddCurrentUnlockCount();
+
+			Assert.Equal(DailyChallengeState.Completed, challenge.CurrentState);
+			Assert.Equal(coins + 150, GameController.Instance.GetCoins());
+			Assert.Empty(GameController.Instance.DailyChallenges.GetAvailableDailyChallenges());
+		}
+
+		[Fact]
+		public void TheGardenTutorialLeadsToTheDailyChallengesStepByStep()
+		{
+			StartPastTheFirstLevel();
+			DailyChallengeSystem challenges = GameController.Instance.DailyChallenges;
+			PlayUntil(() => Shown("GameFUE/Objects/dc_appear(Clone)/Stage0"));
+			Assert.Equal(DailyChallengeSystem.FUEsStep.OnceTheIcon, challenges.GetFUEStep());
+
+			Program.Run("tap GameFUE/Objects/dc_appear(Clone)/Stage0/Circle");
+			Assert.Equal(DailyChallengeSystem.FUEsStep.OpenedDCWindow, challenges.GetFUEStep());
+			Assert.True(UIMainController.Instance.GetWindow("DailyChallengesPopup").IsWindowVisible());
+			PlayUntil(() => Shown("GameFUE/Objects/dc_open(Clone)/Stage0"));
+
+			Program.Run("tap GameFUE/Objects/dc_open(Clone)/Stage0/Circle");
+			Assert.Equal(DailyChallengeSystem.FUEsStep.FirstDCMatch3, challenges.GetFUEStep());
+			Assert.True(UIMainController.Instance.GetWindow("ChallengeProgressPopup").IsWindowVisible());
+			PlayUntil(() => !UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible());
+		}
+
+		[Fact]
+		public void APetIsFedUntilItGivesItsRewardAndWearsItsNewSkinOnTheNextStart()
+		{
+			Start();
+			new AnimalReward("Dog").ReceiveReward();
+			PetAnimal dog = GameController.Instance.MagicBox.GetPetAnimalByName("Dog");
+			int coins = GameController.Instance.GetCoins();
+
+			Program.Run("tap GameUI/CharacterIcons/NeedEat(Clone)");
+			Assert.Equal(PetAnimal.EatState.BetweenEating, dog.CurrentEatState);
+			dog.LastEatTime -= dog.TimeBetweenEating;
+			PlayUntil(() => Shown("GameUI/CharacterIcons/NeedEat(Clone)"));
+			Program.Run("tap GameUI/CharacterIcons/NeedEat(Clone)");
+			Assert.Equal(PetAnimal.EatState.GetReward, dog.CurrentEatState);
+			Program.Run("tap GameUI/CharacterIcons/GetPetReward(Clone)");
+
+			Assert.True(UIMainController.Instance.GetWindow("PetRewardPopup").IsWindowVisible());
+			Assert.Equal(coins + 50, GameController.Instance.GetCoins());
+			Assert.Equal(PetAnimal.EatState.BetweenEating, dog.CurrentEatState);
+
+			new PetSkinReward("Dog", "Dog1").ReceiveReward();
+			MonoSingleton<Assets.Scripts.Core.StorageController>.Instance.SaveAll(false);
+			Start();
+			Assert.True(Shown("Dog/Dog1"));
+			Assert.False(Shown("Dog/Dog0"));
+		}
+
+		[Fact]
+		public void ASkinWonIsPutOnInTheWardrobe()
+		{
+			Start();
+			Action<AddCharacterAction>(a => { a.characterName = "Alice"; a.pointId = "Home"; a.AIEnabled = true; });
+			new DressReward("Alice1").ReceiveReward();
+			MonoSingleton<Assets.Scripts.Core.StorageController>.Instance.SaveAll(false);
+			Start();
+
+			Program.Run("tap GameUI/HUD/MagicBoxButton");
+			Assert.True(UIMainController.Instance.GetWindow("MagicBox").IsWindowVisible());
+			// A tap on the won skin, among the wardrobe's skins.
+			var magicBox = UIMainController.Instance.GetWindow<UIMagicBoxWindow>("MagicBox");
+			magicBox.wardrobeContainer.GetAllItems()["Alice1"].LockedObbjectButton.onClick.Invoke();
+			Program.Run("tap ChangeSkin/Accept");
+
+			Assert.Equal("Alice1", GameController.Instance.Characters.GetCharacterByName("Alice").GetCurrentCharacterSkin());
+			Assert.True(Shown("Alice/Alice1"));
+			Assert.False(Shown("Alice/Alice0"));
+		}
+
+		[Fact]
+		public void APlantIsWateredUntilItGivesItsReward()
+		{
+			Start();
+			new BuildingReward("Watermelon").ReceiveReward();
+			MonoSingleton<Assets.Scripts.Core.StorageController>.Instance.SaveAll(false);
+			Start();
+			PlantElement watermelon = GameController.Instance.MagicBox.GetPlantElementByName("Watermelon");
+			int coins = GameController.Instance.GetCoins();
+
+			for (int pour = 1; pour <= watermelon.pourCount; pour++)
+			{
+				PlayUntil(() => Shown("GameUI/PlantationIcons/NeedWater(Clone)"));
+				Program.Run("tap GameUI/PlantationIcons/NeedWater(Clone)");
+				Assert.Equal(pour, watermelon.currentPourCount);
+				watermelon.lastPourTime -= watermelon.timeBetweenPour;
+			}
+			PlayUntil(() => Shown("GameUI/PlantationIcons/GetPlantReward(Clone)"));
+			Program.Run("tap GameUI/PlantationIcons/GetPlantReward(Clone)");
+			// The first reward of a plant is shown by the tutorial, which hands the tap on to the icon.
+			Assert.True(Shown("GameFUE/Objects/dc_plant(Clone)/Stage0"));
+			Program.Run("tap GameFUE");
+
+			Assert.True(UIMainController.Instance.GetWindow("GardenRewardPopUp").IsWindowVisible());
+			Assert.Equal(coins + watermelon.rewardCount, GameController.Instance.GetCoins());
+		}
+
+		[Fact]
+		public void AStoryPhotoAFriendAndAPhotoFragmentUnlockedStayInTheJournal()
+		{
+			Start();
+			JournalController journal = GameController.Instance.Journal;
+			Action<UnlockStoryPhotoAction>(a => a.photoId = "story_2");
+			Action<UnlockJournalFriendAction>(a => a.friendId = "friend_1");
+			// The photo level's end, as the match-3 level hands it on.
+			PhotoFragment fragment = journal.GetRandomPhotoFragment();
+			journal.UnlockPhotoFragment(fragment);
+
+			Start();
+			journal = GameController.Instance.Journal;
+			Assert.Equal(new[] { "story_2" }, journal.GetUnlockedStoryPhotos().Select(x => x.Id));
+			Assert.Equal(new[] { "friend_1" }, journal.GetAllJournalFriends().Where(x => x.Unlocked).Select(x => x.Id));
+			HistoricalPhoto photo = journal.GetAllHistoricalPhotos().Single();
+			Assert.Equal(new[] { fragment.Id }, photo.fragments.Where(x => x.Unlocked).Select(x => x.Id));
+			Assert.NotEqual(fragment.Id, journal.GetRandomPhotoFragment().Id);
+		}
+
+		[Fact]
+		public void TheLocationsBundlesAreLoadedInTheGardenAndUnloadedForAMatch3Level()
+		{
+			Start();
+			AssetBundlesLoader bundles = AssetBundlesLoader.Instance;
+			Assert.True(bundles.IsAssetBundleLoaded("location_1"));
+			PlayUntil(() => bundles.IsAssetBundleLoaded("location_2"));
+			Action<BuildingBuildAction>(a => { a.BuildingName = "Gazebo"; a.ProgressSkin = "Gazebo_built"; a.ignoreQuestTimer = true; });
+			Assert.True(Shown("Locations/Gazebo/Gazebo_built/Worker/Worker(Clone)"));
+
+			SceneLoader.Instance.TryStartMatch3();
+			PlayUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Match3Scene");
+			Assert.False(bundles.IsAssetBundleLoaded("location_1"));
+			Assert.False(bundles.IsAssetBundleLoaded("location_2"));
+			Assert.True(bundles.IsAssetBundleLoaded("location_all"));
+		}
+
+		[Fact]
+		public void PassersAndAnimalsComeAndGoThroughTheGarden()
+		{
+			Start();
+			CharactersController characters = GameController.Instance.Characters;
+			PlayUntil(() => characters.GetCharacterByName("Neighbor") != null);
+			var gate = PathfinderManager.Instance.waypointPathfinders[0].GetNamedPoint("Gate");
+			Assert.True(Vector3.Distance(gate, characters.GetCharacterByName("Neighbor").transform.position) < 0.5f);
+			PlayUntil(() => characters.GetCharacterByName("Neighbor") == null);
+			PlayUntil(() => characters.GetCharacterByName("Neighbor") != null);
+
+			PlayUntil(() => GameObject.Find("Hedgehog") != null);
+			Vector3 start = GameObject.Find("Hedgehog").transform.position;
+			Play(30);
+			Assert.NotEqual(start, GameObject.Find("Hedgehog").transform.position);
+		}
+
+		[Fact]
+		public void APlayerOfTheTournamentsLevelJoinsThemAndItsLevelScoreRanksIt()
+		{
+			Start();
+			Assert.False(GameController.Instance.IsUserReadyForTournaments());
+			GameController.Instance.CompleteMatch3Level(0, 0);
+			MonoSingleton<Assets.Scripts.Core.StorageController>.Instance.SaveAll(false);
+			Start();
+
+			// The tournament button's tap (the button is shown once the tournaments are next updated).
+			UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").OpenTournamentRating();
+			Assert.True(UIMainController.Instance.GetWindow("TournamentStart1").IsWindowVisible());
+
+			// A level won, as the match-3 level's end hands its points on.
+			GameController.Instance.M3Tournaments.PostScore(40);
+			M3Tournaments.M3TournamentType day = M3Tournaments.M3TournamentType.Day;
+			PlayUntil(() => GameController.Instance.M3Tournaments.GetTournamentByType(day)?.Score == 40);
+			Assert.Equal(1, GameController.Instance.M3Tournaments.GetTournamentByType(day).Position);
+			Assert.Equal(40, GameController.Instance.M3Tournaments.GetActualScoreByType(day));
+		}
+
+		[Fact]
+		public void AnEndedTournamentGivesThePlayerItsResultAndReward()
+		{
+			// The server stand-in keeps what it holds in a file, so that its day can end.
+			string held = System.IO.Path.Combine(DataPath, "server.json");
+			int port = new Uri((string)typeof(Started).GetField("_url", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(this)).Port;
+			Backend.GameBackend.Start(port, null, held);
+			Start();
+			// A player past the daily challenges' tutorial, whose steps would come first in the garden's queue.
+			GameController.Instance.DailyChallenges.ChangeFUEStep(DailyChallengeSystem.FUEsStep.Done);
+			GameController.Instance.CompleteMatch3Level(0, 0);
+			GameController.Instance.M3Tournaments.PostScore(40);
+			M3Tournaments.M3TournamentType day = M3Tournaments.M3TournamentType.Day;
+			PlayUntil(() => GameController.Instance.M3Tournaments.GetTournamentByType(day)?.Score == 40);
+			int coins = GameController.Instance.GetCoins();
+
+			Backend.GameBackend.Stop();
+			var server = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(held));
+			foreach (var tournament in server["Tournaments"].Children<Newtonsoft.Json.Linq.JProperty>())
+				if ((int)tournament.Value["Type"] == 0)
+					tournament.Value["End"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 60;
+			System.IO.File.WriteAllText(held, server.ToString());
+			Backend.GameBackend.Start(port, null, held);
+			Start();
+
+			PlayUntil(() => Shown("FinishTournamentPopUp"));
+			Program.Run("tap FinishTournamentPopUp/GetReward");
+			PlayUntil(() => !Shown("FinishTournamentPopUp"));
+			Assert.Equal(coins + 100, GameController.Instance.GetCoins());
+			Assert.Equal(0, _exceptions);
+		}
+	}
+}
