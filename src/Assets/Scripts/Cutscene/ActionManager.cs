@@ -233,6 +233,11 @@ namespace Assets.Scripts.Cutscene
 		
 		public bool Start()
 		{
+		    if (!Conditions.TrueForAll(x => { x.Update(); return x.GetState(); }))
+		    {
+		        Stop();
+		        return false;
+		    }
 		    if (ActionQueue.Count > 0)
 		    {
 		        IsRunning = true;
