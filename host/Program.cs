@@ -30,6 +30,8 @@ public static class Program
 		int frames = args.Length > 0 ? int.Parse(args[0]) : DefaultFrames;
 		string dataPath = Path.Combine(AppContext.BaseDirectory, "persistent");
 		Directory.CreateDirectory(dataPath);
+		// The game's server stand-in, at the address of the general settings.
+		Backend.GameBackend.Start(new Uri(ResourceManager.GetGeneralSettings().serverBaseUrl).Port);
 		LoadFirstScene(dataPath);
 		Play(frames);
 		if (Console.IsInputRedirected)
@@ -40,13 +42,18 @@ public static class Program
 		}
 		Debug.Log("Played " + Time.frameCount + " frames");
 		Console.WriteLine(Summary());
+		Backend.GameBackend.Stop();
 		return 0;
 	}
 
+	// Frames, each given a moment of real time, so that the server's answers come in as they would on a device.
 	static void Play(int frames)
 	{
 		for (int i = 0; i < frames && !Player.QuitRequested; i++)
+		{
 			Player.Step();
+			System.Threading.Thread.Sleep(1);
+		}
 	}
 
 	// One input line: "wait N", "tap PATH" or "drag PATH PATH", PATH a GameObject path in the loaded scenes.
@@ -55,23 +62,19 @@ public static class Program
 		string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0)
 			return;
-		GameObject from = words.Length > 1 ? GameObject.Find(words[1]) : null;
-		if (words.Length > 1 && from == null)
+		if (words[0] == "wait")
 		{
-			Debug.LogWarning("[Input] no active object " + words[1]);
+			Play(int.Parse(words[1]));
 			return;
 		}
-		switch (words[0])
+		GameObject from = GameObject.Find(words[1]);
+		if (from == null || (words[0] != "tap" && words[0] != "drag"))
 		{
-			case "wait": Play(int.Parse(words[1])); break;
-			case "tap": Touch(from, from); Player.Step(); break;
-			case "drag":
-				GameObject to = GameObject.Find(words[2]);
-				Touch(from, to);
-				Player.Step();
-				break;
-			default: Debug.LogWarning("[Input] unknown " + line); break;
+			Debug.LogWarning("[Input] nothing to do for " + line);
+			return;
 		}
+		Touch(from, words[0] == "tap" ? from : GameObject.Find(words[2]));
+		Player.Step();
 	}
 
 	// A touch pressed on one object and let go on another (the same for a tap): OnMouseDown on the first,

@@ -1,0 +1,191 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Diagnostics;
+using System.Reflection;
+using System.Threading;
+using Assets.Scripts.Server;
+using Backend;
+using SimpleJSON;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The jobs that talk to the game's server, each against its own server stand-in on a free port.
+	public class ServerTests : Frames, IDisposable
+	{
+		private readonly string _url = GameBackend.Start(0, System.IO.Path.Combine(AppContext.BaseDirectory, "Data", "Bundles"));
+
+		public ServerTests()
+		{
+			NextStart();
+		}
+
+		void IDisposable.Dispose()
+		{
+			GameBackend.Stop();
+			ResourceManager.ClearCache();
+			Dispose();
+		}
+
+		// What the program has on its next start on this device: a fresh engine, and the client's statics of the last start gone.
+		private void NextStart()
+		{
+			Player.Reset();
+			Player.SetPersistentDataPath(DataPath);
+			ResourceManager.ClearCache();
+			foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController) })
+				type.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			ResourceManager.GetGeneralSettings().serverBaseUrl = _url;
+		}
+
+		private static void PlayUntil(Func<bool> done)
+		{
+			var clock = Stopwatch.StartNew();
+			while (!done() && clock.Elapsed.TotalSeconds < 10)
+			{
+				Play(1);
+				Thread.Sleep(1);
+			}
+			Assert.True(done());
+		}
+
+		private static void LogIn()
+		{
+			bool done = false;
+			GameServer.Instance.TryLogin(() => done = true);
+			PlayUntil(() => done);
+		}
+
+		[Fact]
+		public void ANewPlayerLogsInAndIsTheSamePlayerOnTheNextStart()
+		{
+			LogIn();
+			string id = GameServer.Instance.GetActualId;
+			string session = GameServer.Instance.GetCurrentSessionId();
+			Assert.True(GameServer.Instance.IsEverLogged());
+			Assert.False(string.IsNullOrEmpty(session));
+
+			NextStart();
+			LogIn();
+
+			Assert.Equal(id, GameServer.Instance.GetActualId);
+			Assert.NotEqual(session, GameServer.Instance.GetCurrentSessionId());
+		}
+
+		[Fact]
+		public void SavedProgressIsUploadedAndLoadsBackFromTheServerWhenTheLocalFileIsGone()
+		{
+			LogIn();
+			var saves = new SavesData { Progress = new ProgressData { Coins = 321, Match3Level = 7 } };
+			GlobalStorageController.Instance.LocalStorage.SaveUserProgress(saves);
+			GameServer.Instance.UploadSave(saves);
+			var account = (GameServerAccount)GameServer.Instance.GetCurrentCredentials();
+			PlayUntil(() => account.IsSynchronized());
+
+			NextStart();
+			System.IO.File.Delete(System.IO.Path.Combine(DataPath, "datamp.json"));
+			LogIn();
+
+			NextStart();
+			SavesData loaded = GlobalStorageController.Instance.LocalStorage.GetLocalSaves();
+			Assert.Equal(321, loaded.Progress.Coins);
+			Assert.Equal(7, loaded.Progress.Match3Level);
+		}
+
+		[Fact]
+		public void TimersReadTheServerTimeOnceTheServerIsChecked()
+		{
+			Assert.Equal(GameServerTimerStatus.NotConnected, GameServer.Instance.GetServerTime().status);
+
+			LogIn();
+			PlayUntil(() => GameServer.Instance.GetServerTime().status == GameServerTimerStatus.Reliable);
+
+			Assert.InRange(GameServer.Instance.GetServerTime().value, DateTimeUtils.GetCurrentTime() - 5, DateTimeUtils.GetCurrentTime() + 5);
+		}
+	
+		[Fact]
+		public void TheBundleListIsReadAndABundleIsDownloadedAndOpened()
+		{
+			bool listed = false, loaded = false;
+			MonoSingleton<Server>.Instance.GetBundleList(() => listed = true);
+			PlayUntil(() => listed);
+			Assert.Contains("settings", AssetBundlesLoader.Instance.GetServerBundleNames());
+
+			AssetBundlesLoader.Instance.LoadAssetBundle("settings", false, ok => loaded = ok);
+			PlayUntil(() => loaded);
+
+			Assert.Contains("welcome", AssetBundlesLoader.Instance.GetSettingsXMLAsset("Mail", "Mails").text);
+		}
+
+		[Fact]
+		public void PostedScoresRankThePlayerInTheTournamentsAndTheirLeaderboards()
+		{
+			LogIn();
+			List<M3Tournaments.M3TournamentDTO> tournaments = null;
+			List<M3Tournaments.M3TournamentLeaderboard> leaderboards = null;
+
+			GameServer.Instance.M3Tournament.PostScoreData(new M3Tournaments.M3PostScoreDTO { add = 40 }, x => tournaments = x);
+			PlayUntil(() => tournaments != null);
+			GameServer.Instance.M3Tournament.GetLeaderboardData(x => leaderboards = x);
+			PlayUntil(() => leaderboards != null);
+
+			Assert.Equal(3, tournaments.Count);
+			Assert.All(tournaments, x => Assert.Equal((40, 1, M3Tournaments.M3TournamentStatus.Current), (x.score, x.position, x.status)));
+			Assert.True(tournaments.Single(x => x.m3TourType == M3Tournaments.M3TournamentType.Month).endTime > GameServer.Instance.GetServerTime().value);
+			Assert.All(leaderboards, x => Assert.True(x.list.Single().mine && x.list.Single().score == 40));
+		}
+
+		private static int ServerCoins()
+		{
+			JSONClass held = null;
+			MonoSingleton<Server>.Instance.GetSaves((JSONClass x) => held = x);
+			PlayUntil(() => held != null);
+			return held["Progress"]["Coins"].AsInt;
+		}
+
+		[Fact]
+		public void AConflictAtLoginKeepsTheLocalSavesAndUploadsThemWhenThePlayerIsNotOnFacebook()
+		{
+			LogIn();
+			var account = (GameServerAccount)GameServer.Instance.GetCurrentCredentials();
+			GameServer.Instance.UploadSave(new SavesData { Progress = new ProgressData { Coins = 20, Match3Level = 5 } });
+			PlayUntil(() => account.IsSynchronized());
+			GlobalStorageController.Instance.LocalStorage.SaveUserProgress(new SavesData { Progress = new ProgressData { Coins = 10, Match3Level = 3 } });
+
+			NextStart();
+			LogIn();
+
+			PlayUntil(() => ServerCoins() == 10);
+			Assert.Equal(10, GlobalStorageController.Instance.LocalStorage.GetLocalSaves().Progress.Coins);
+		}
+
+		[Fact]
+		public void SessionEventsAreKeptWhileTheServerDoesNotAnswerAndSentWhenItAnswersAgain()
+		{
+			LogIn();
+			GameServer.Instance.SessionTracker.AddEvent(GameServerOfflineEventType.SetLevel, null);
+			GameServer.Instance.SessionTracker.SaveSession();
+
+			NextStart();
+			var sending = (System.Collections.IList)typeof(GameServerSessionTracker)
+				.GetField("_sending", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameServer.Instance.SessionTracker);
+			ResourceManager.GetGeneralSettings().serverBaseUrl = "http://127.0.0.1:1/";
+			GameServer.Instance.SessionTracker.OnReadSave();
+			PlayUntil(() => sending.Count == 0);
+			Assert.Equal(2, KeptSessions().Packs[0].List.Count);
+
+			ResourceManager.GetGeneralSettings().serverBaseUrl = _url;
+			GameServer.Instance.SessionTracker.OnReadSave();
+			PlayUntil(() => sending.Count == 0);
+			Assert.Empty(KeptSessions().Packs);
+		}
+
+		private static SessionsDTO KeptSessions()
+		{
+			return SerializationUtils.Deserialize<SessionsDTO>(PlayerPrefs.GetString("GS_Sessions"));
+		}
+	}
+}
