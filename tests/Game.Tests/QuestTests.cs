@@ -1,0 +1,102 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using Assets.Scripts.Quests;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The quests, chapters and cutscenes as the start plays them, through the journal that the HUD opens.
+	public class QuestTests : Started
+	{
+		private static UICharacterDialogueWindow Dialogue
+		{
+			get { return UIMainController.Instance.GetWindow<UICharacterDialogueWindow>("CharacterDialogue"); }
+		}
+
+		private static void PlayUntil(Func<bool> done)
+		{
+			var clock = Stopwatch.StartNew();
+			while (!done() && clock.Elapsed.TotalSeconds < 10)
+			{
+				Player.Step();
+				Thread.Sleep(1);
+			}
+			Assert.True(done());
+		}
+
+		// The first quest, free, started from the journal: its cutscene begins.
+		private void StartTheFirstQuest()
+		{
+			Program.Run("tap GameUI/HUD/JournalButton");
+			Program.Run("tap GameUI/Windows/Journal/Quests/List/Chapter1_Day1_Quest1/Buttons/FinishZero");
+			PlayUntil(() => Dialogue.goAcceptButton.activeInHierarchy);
+		}
+
+		// The start, and the first quest's cutscene played through to its end with a tap on its dialogue line.
+		private void StartAndWatchTheFirstCutscene()
+		{
+			Start();
+			StartTheFirstQuest();
+			Program.Run("tap GameUI/Windows/CharacterDialogue/Accept");
+			PlayUntil(() => Dialogue.IsWindowCompletelyClosed());
+			Program.Run("wait 5");
+		}
+
+		[Fact]
+		public void TheFirstCutsceneShowsTheLineOfItsBranchAndEndsWhenTheLineIsTapped()
+		{
+			Start();
+			StartTheFirstQuest();
+			string line = Language.Get("Chapter1_Day1_Quest1.Welcome", "Dialogues");
+			PlayUntil(() => Dialogue.goAcceptButton.activeInHierarchy && Dialogue.dialogueTextElement.text == line);
+
+			Assert.Equal(Language.Get("CharacterName.Alice", "Dialogues"), Dialogue.characterNameTextElement.text);
+
+			Program.Run("tap GameUI/Windows/CharacterDialogue/Accept");
+			PlayUntil(() => Dialogue.IsWindowCompletelyClosed());
+
+			Assert.True(UIMainController.Instance.GetWindow("GameUI").IsWindowVisible());
+			Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("Chapter1_Day1_Quest1").Status);
+		}
+
+		[Fact]
+		public void TheChapterIsReadAtTheResetAndItsOpenQuestIsShownInTheJournal()
+		{
+			Start();
+
+			Program.Run("tap GameUI/HUD/JournalButton");
+
+			var journal = UIMainController.Instance.GetWindow<UIQuestJournalWindow>("Journal");
+			Assert.True(journal.IsWindowVisible());
+			Assert.Equal("Chapter1", QuestSystem.Instance.CurrentChaperId);
+			Assert.Equal("Day 1", journal.DayNumberText.text);
+			Assert.Equal(new[] { "Look around the garden" }, journal.questsContainer.GetAllAvailableQuests().Select(e => e.questTitle.text));
+		}
+
+		[Fact]
+		public void AQuestStartedFromTheJournalIsPaidRewardedUnlocksTheNextAndIsThereOnTheNextStart()
+		{
+			StartAndWatchTheFirstCutscene();
+			int keys = GameController.Instance.GetStars();
+
+			Program.Run("tap GameUI/HUD/JournalButton");
+			Program.Run("tap GameUI/Windows/Journal/Quests/List/Chapter1_Day1_Quest2/Buttons/Complete/Stars");
+			PlayUntil(() => QuestSystem.Instance.IsQuestCompleted("Chapter1_Day1_Quest2") && !UIMainController.Instance.GetWindow("Journal").IsWindowVisible());
+
+			Assert.Equal(keys - 1, GameController.Instance.GetStars());
+			Assert.True(GameController.Instance.Locations.GetBuildingByName("Fountain").IsBuilt());
+			Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("Chapter1_Day1_Quest3").Status);
+
+			Program.Run("wait 60");
+			Start();
+
+			Assert.True(QuestSystem.Instance.IsQuestCompleted("Chapter1_Day1_Quest2"));
+			Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("Chapter1_Day1_Quest3").Status);
+			Assert.Equal(keys - 1, GameController.Instance.GetStars());
+		}
+	}
+}
