@@ -46,6 +46,15 @@ namespace Game.Tests
 			Program.Run("wait 5");
 		}
 
+		// A quest paid with keys from the journal, and played until its cutscenes are over.
+		private static void PayForQuest(string id)
+		{
+			Program.Run("tap GameUI/HUD/JournalButton");
+			Program.Run("tap GameUI/Windows/Journal/Quests/List/" + id + "/Buttons/Complete/Stars");
+			PlayUntil(() => QuestSystem.Instance.IsQuestCompleted(id) && !UIMainController.Instance.GetWindow("Journal").IsWindowVisible());
+			Program.Run("wait 60");
+		}
+
 		[Fact]
 		public void TheFirstCutsceneShowsTheLineOfItsBranchAndEndsWhenTheLineIsTapped()
 		{
@@ -83,20 +92,41 @@ namespace Game.Tests
 			StartAndWatchTheFirstCutscene();
 			int keys = GameController.Instance.GetStars();
 
-			Program.Run("tap GameUI/HUD/JournalButton");
-			Program.Run("tap GameUI/Windows/Journal/Quests/List/Chapter1_Day1_Quest2/Buttons/Complete/Stars");
-			PlayUntil(() => QuestSystem.Instance.IsQuestCompleted("Chapter1_Day1_Quest2") && !UIMainController.Instance.GetWindow("Journal").IsWindowVisible());
+			PayForQuest("Chapter1_Day1_Quest2");
 
 			Assert.Equal(keys - 1, GameController.Instance.GetStars());
 			Assert.True(GameController.Instance.Locations.GetBuildingByName("Fountain").IsBuilt());
 			Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("Chapter1_Day1_Quest3").Status);
 
-			Program.Run("wait 60");
 			Start();
 
 			Assert.True(QuestSystem.Instance.IsQuestCompleted("Chapter1_Day1_Quest2"));
 			Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("Chapter1_Day1_Quest3").Status);
 			Assert.Equal(keys - 1, GameController.Instance.GetStars());
+		}
+	
+
+		[Fact]
+		public void TheDaysEndAndTheChaptersEndGiveTheirRewardMails()
+		{
+			StartAndWatchTheFirstCutscene();
+			PayForQuest("Chapter1_Day1_Quest2");
+			int coins = GameController.Instance.GetCoins();
+
+			PayForQuest("Chapter1_Day1_Quest3");
+			PlayUntil(() => UIMainController.Instance.GetWindow("MailWindow") != null && UIMainController.Instance.GetWindow("MailWindow").IsWindowVisible());
+			Program.Run("tap GameUI/Popups/MailWindow/Continue");
+
+			Assert.Equal(2, QuestSystem.Instance.GetCurrentChapter().CurrentDayId);
+			Assert.Equal(coins + 50, GameController.Instance.GetCoins());
+
+			// The next day's quest costs the keys that a match-3 level gives.
+			GameController.Instance.TryAddStars(2);
+			PayForQuest("Chapter1_Day2_Quest1");
+			PlayUntil(() => UIMainController.Instance.GetWindow("ChapterRewardPopup") != null && UIMainController.Instance.GetWindow("ChapterRewardPopup").IsWindowVisible());
+
+			Assert.Equal(coins + 250, GameController.Instance.GetCoins());
+			Assert.Equal(0, _exceptions);
 		}
 	}
 }
