@@ -31,7 +31,7 @@ namespace Game.Tests
 		// The first quest, free, started from the journal: its cutscene begins.
 		private void StartTheFirstQuest()
 		{
-			Program.Run("tap GameUI/HUD/JournalButton");
+			OpenJournal();
 			Program.Run("tap GameUI/Windows/Journal/Quests/List/Chapter1_Day1_Quest1/Buttons/FinishZero");
 			PlayUntil(() => Dialogue.goAcceptButton.activeInHierarchy);
 		}
@@ -43,13 +43,24 @@ namespace Game.Tests
 			StartTheFirstQuest();
 			Program.Run("tap GameUI/Windows/CharacterDialogue/Accept");
 			PlayUntil(() => Dialogue.IsWindowCompletelyClosed());
-			Program.Run("wait 5");
+		}
+
+		// The journal, opened from the HUD once no cutscene holds the garden.
+		private static UIQuestJournalWindow OpenJournal()
+		{
+			var journal = UIMainController.Instance.GetWindow<UIQuestJournalWindow>("Journal");
+			PlayUntil(() =>
+			{
+				Program.Run("tap GameUI/HUD/JournalButton");
+				return journal.IsWindowVisible();
+			});
+			return journal;
 		}
 
 		// A quest paid with keys from the journal, and played until its cutscenes are over.
 		private static void PayForQuest(string id)
 		{
-			Program.Run("tap GameUI/HUD/JournalButton");
+			OpenJournal();
 			Program.Run("tap GameUI/Windows/Journal/Quests/List/" + id + "/Buttons/Complete/Stars");
 			PlayUntil(() => QuestSystem.Instance.IsQuestCompleted(id) && !UIMainController.Instance.GetWindow("Journal").IsWindowVisible());
 			Program.Run("wait 60");
@@ -77,10 +88,8 @@ namespace Game.Tests
 		{
 			Start();
 
-			Program.Run("tap GameUI/HUD/JournalButton");
+			var journal = OpenJournal();
 
-			var journal = UIMainController.Instance.GetWindow<UIQuestJournalWindow>("Journal");
-			Assert.True(journal.IsWindowVisible());
 			Assert.Equal("Chapter1", QuestSystem.Instance.CurrentChaperId);
 			Assert.Equal("Day 1", journal.DayNumberText.text);
 			Assert.Equal(new[] { "Look around the garden" }, journal.questsContainer.GetAllAvailableQuests().Select(e => e.questTitle.text));
