@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
+using Assets.Scripts.Core;
 using Assets.Scripts.Quests;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -93,6 +94,20 @@ namespace Game.Tests
 			Assert.Equal("Chapter1", QuestSystem.Instance.CurrentChaperId);
 			Assert.Equal("Day 1", journal.DayNumberText.text);
 			Assert.Equal(new[] { "Look around the garden" }, journal.questsContainer.GetAllAvailableQuests().Select(e => e.questTitle.text));
+		}
+
+		[Fact]
+		public void AnEventPacksQuestJoinsTheJournalOnceItsMatch3LevelIsReached()
+		{
+			Start();
+			var journal = OpenJournal();
+			Assert.DoesNotContain("Event1_Quest1", journal.questsContainer.GetAllAvailableQuests().Select(e => e.GetQuest().Id));
+			Program.Run("tap GameUI/Windows/Journal/Close");
+
+			StorageController.Instance.Progress.Match3Level = 2;
+			OpenJournal();
+
+			Assert.Contains("Event1_Quest1", journal.questsContainer.GetAllAvailableQuests().Select(e => e.GetQuest().Id));
 		}
 
 		[Fact]
