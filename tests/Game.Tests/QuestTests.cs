@@ -30,7 +30,7 @@ namespace Game.Tests
 		}
 
 		// The first quest, free, started from the journal: its cutscene begins.
-		private void StartTheFirstQuest()
+		private static void StartTheFirstQuest()
 		{
 			OpenJournal();
 			Program.Run("tap GameUI/Windows/Journal/Quests/List/Chapter1_Day1_Quest1/Buttons/FinishZero");
@@ -128,7 +128,6 @@ namespace Game.Tests
 			Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("Chapter1_Day1_Quest3").Status);
 			Assert.Equal(keys - 1, GameController.Instance.GetStars());
 		}
-	
 
 		[Fact]
 		public void TheDaysEndAndTheChaptersEndGiveTheirRewardMails()
