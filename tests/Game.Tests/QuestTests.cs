@@ -37,13 +37,15 @@ namespace Game.Tests
 			PlayUntil(() => Dialogue.goAcceptButton.activeInHierarchy);
 		}
 
-		// The start, and the first quest's cutscene played through to its end with a tap on its dialogue line.
+		// The start, and the first quest's cutscene played through to its end with a tap on its dialogue line; then the
+		// keys that match-3 levels give, for the quests that cost them.
 		private void StartAndWatchTheFirstCutscene()
 		{
 			Start();
 			StartTheFirstQuest();
 			Program.Run("tap GameUI/Windows/CharacterDialogue/Accept");
 			PlayUntil(() => Dialogue.IsWindowCompletelyClosed());
+			GameController.Instance.TryAddStars(2);
 		}
 
 		// The journal, opened from the HUD once no cutscene holds the garden.
@@ -143,7 +145,6 @@ namespace Game.Tests
 			Assert.Equal(2, QuestSystem.Instance.GetCurrentChapter().CurrentDayId);
 			Assert.Equal(coins + 50, GameController.Instance.GetCoins());
 
-			// The next day's quest costs the keys that a match-3 level gives.
 			GameController.Instance.TryAddStars(2);
 			PayForQuest("Chapter1_Day2_Quest1");
 			PlayUntil(() => UIMainController.Instance.GetWindow("ChapterRewardPopup") != null && UIMainController.Instance.GetWindow("ChapterRewardPopup").IsWindowVisible());
