@@ -103,8 +103,11 @@ namespace Backend
 		{
 			if (_listener == null)
 				return;
-			_listener.Close();
-			_listener = null;
+			lock (Lock) // once an answer in the making is done
+			{
+				_listener.Close();
+				_listener = null;
+			}
 		}
 
 		private static void OnRequest(IAsyncResult result)
@@ -134,6 +137,8 @@ namespace Backend
 			{
 				lock (Lock)
 				{
+					if (!listener.IsListening)
+						return; // stopped: what it holds is no longer touched
 					if (path.StartsWith("v2-bundles/"))
 					{
 						answer = ZipBundle(Path.GetFileNameWithoutExtension(path));
@@ -144,7 +149,11 @@ namespace Backend
 					else if (path == "api/")
 						answer = Encode(AnswerApi(request.QueryString["op"], auth, Parse(body)));
 					if (_file != null)
-						File.WriteAllText(_file, JsonConvert.SerializeObject(_held));
+					{
+						// Written whole, so that a reader never finds it half written.
+						File.WriteAllText(_file + ".new", JsonConvert.SerializeObject(_held));
+						File.Move(_file + ".new", _file, true);
+					}
 				}
 				context.Response.StatusCode = answer == null ? 404 : 200;
 			}

@@ -1,0 +1,160 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using Assets.Scripts.Core;
+using Assets.Scripts.Quests;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The quests, chapters and cutscenes as the start plays them, through the journal that the HUD opens.
+	public class QuestTests : Started
+	{
+		private static UICharacterDialogueWindow Dialogue
+		{
+			get { return UIMainController.Instance.GetWindow<UICharacterDialogueWindow>("CharacterDialogue"); }
+		}
+
+		private static void PlayUntil(Func<bool> done)
+		{
+			var clock = Stopwatch.StartNew();
+			while (!done() && clock.Elapsed.TotalSeconds < 10)
+			{
+				Player.Step();
+				Thread.Sleep(1);
+			}
+			Assert.True(done());
+		}
+
+		// The first quest, free, started from the journal: its cutscene begins.
+		private static void StartTheFirstQuest()
+		{
+			OpenJournal();
+			Program.Run("tap GameUI/Windows/Journal/Quests/List/Chapter1_Day1_Quest1/Buttons/FinishZero");
+			PlayUntil(() => Dialogue.goAcceptButton.activeInHierarchy);
+		}
+
+		// The start, and the first quest's cutscene played through to its end with a tap on its dialogue line; then the
+		// keys that match-3 levels give, for the quests that cost them.
+		private void StartAndWatchTheFirstCutscene()
+		{
+			Start();
+			StartTheFirstQuest();
+			Program.Run("tap GameUI/Windows/CharacterDialogue/Accept");
+			PlayUntil(() => Dialogue.IsWindowCompletelyClosed());
+			GameController.Instance.TryAddStars(2);
+		}
+
+		// The journal, opened from the HUD once no cutscene holds the garden; the shop's tutorial that it shows the
+		// first time tapped through.
+		private static UIQuestJournalWindow OpenJournal()
+		{
+			var journal = UIMainController.Instance.GetWindow<UIQuestJournalWindow>("Journal");
+			PlayUntil(() =>
+			{
+				Program.Run("tap GameUI/HUD/JournalButton");
+				return journal.IsWindowVisible();
+			});
+			for (int stage = 0; stage < 3 && UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible(); stage++)
+				Program.Run("tap GameFUE");
+			PlayUntil(() => !UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible());
+			return journal;
+		}
+
+		// A quest paid with keys from the journal, and played until its cutscenes are over.
+		private static void PayForQuest(string id)
+		{
+			OpenJournal();
+			Program.Run("tap GameUI/Windows/Journal/Quests/List/" + id + "/Buttons/Complete/Stars");
+			PlayUntil(() => QuestSystem.Instance.IsQuestCompleted(id) && !UIMainController.Instance.GetWindow("Journal").IsWindowVisible());
+			Program.Run("wait 60");
+		}
+
+		[Fact]
+		public void TheFirstCutsceneShowsTheLineOfItsBranchAndEndsWhenTheLineIsTapped()
+		{
+			Start();
+			StartTheFirstQuest();
+			string line = Language.Get("Chapter1_Day1_Quest1.Welcome", "Dialogues");
+			PlayUntil(() => Dialogue.goAcceptButton.activeInHierarchy && Dialogue.dialogueTextElement.text == line);
+
+			Assert.Equal(Language.Get("CharacterName.Alice", "Dialogues"), Dialogue.characterNameTextElement.text);
+
+			Program.Run("tap GameUI/Windows/CharacterDialogue/Accept");
+			PlayUntil(() => Dialogue.IsWindowCompletelyClosed());
+
+			Assert.True(UIMainController.Instance.GetWindow("GameUI").IsWindowVisible());
+			Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("Chapter1_Day1_Quest1").Status);
+		}
+
+		[Fact]
+		public void TheChapterIsReadAtTheResetAndItsOpenQuestIsShownInTheJournal()
+		{
+			Start();
+
+			var journal = OpenJournal();
+
+			Assert.Equal("Chapter1", QuestSystem.Instance.CurrentChaperId);
+			Assert.Equal("Day 1", journal.DayNumberText.text);
+			Assert.Equal(new[] { "Look around the garden" }, journal.questsContainer.GetAllAvailableQuests().Select(e => e.questTitle.text));
+		}
+
+		[Fact]
+		public void AnEventPacksQuestJoinsTheJournalOnceItsMatch3LevelIsReached()
+		{
+			Start();
+			var journal = OpenJournal();
+			Assert.DoesNotContain("Event1_Quest1", journal.questsContainer.GetAllAvailableQuests().Select(e => e.GetQuest().Id));
+			Program.Run("tap GameUI/Windows/Journal/Close");
+
+			StorageController.Instance.Progress.Match3Level = 2;
+			OpenJournal();
+
+			Assert.Contains("Event1_Quest1", journal.questsContainer.GetAllAvailableQuests().Select(e => e.GetQuest().Id));
+		}
+
+		[Fact]
+		public void AQuestStartedFromTheJournalIsPaidRewardedUnlocksTheNextAndIsThereOnTheNextStart()
+		{
+			StartAndWatchTheFirstCutscene();
+			int keys = GameController.Instance.GetStars();
+
+			PayForQuest("Chapter1_Day1_Quest2");
+
+			Assert.Equal(keys - 1, GameController.Instance.GetStars());
+			Assert.True(GameController.Instance.Locations.GetBuildingByName("Fountain").IsBuilt());
+			Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("Chapter1_Day1_Quest3").Status);
+
+			Start();
+
+			Assert.True(QuestSystem.Instance.IsQuestCompleted("Chapter1_Day1_Quest2"));
+			Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("Chapter1_Day1_Quest3").Status);
+			Assert.Equal(keys - 1, GameController.Instance.GetStars());
+		}
+
+		[Fact]
+		public void TheDaysEndAndTheChaptersEndGiveTheirRewardMails()
+		{
+			StartAndWatchTheFirstCutscene();
+			PayForQuest("Chapter1_Day1_Quest2");
+			int coins = GameController.Instance.GetCoins();
+
+			PayForQuest("Chapter1_Day1_Quest3");
+			PlayUntil(() => UIMainController.Instance.GetWindow("MailWindow") != null && UIMainController.Instance.GetWindow("MailWindow").IsWindowVisible());
+			Program.Run("tap GameUI/Popups/MailWindow/Continue");
+
+			Assert.Equal(2, QuestSystem.Instance.GetCurrentChapter().CurrentDayId);
+			Assert.Equal(coins + 50, GameController.Instance.GetCoins());
+
+			GameController.Instance.TryAddStars(2);
+			PayForQuest("Chapter1_Day2_Quest1");
+			PlayUntil(() => UIMainController.Instance.GetWindow("ChapterRewardPopup") != null && UIMainController.Instance.GetWindow("ChapterRewardPopup").IsWindowVisible());
+
+			Assert.Equal(coins + 250, GameController.Instance.GetCoins());
+			Assert.Equal(0, _exceptions);
+		}
+	}
+}
