@@ -1,6 +1,4 @@
 using System;
-using System.Diagnostics;
-using System.Threading;
 using Assets.Scripts.Core;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -21,17 +19,6 @@ namespace Game.Tests
 		private static GameController Game => GameController.Instance;
 
 		private static ProgressData Progress => StorageController.Instance.Progress;
-
-		private static void PlayUntil(Func<bool> done)
-		{
-			var clock = Stopwatch.StartNew();
-			while (!done() && clock.Elapsed.TotalSeconds < 20)
-			{
-				Play(1);
-				Thread.Sleep(1);
-			}
-			Assert.True(done());
-		}
 
 		private static void Tap(string path)
 		{

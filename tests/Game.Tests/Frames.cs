@@ -24,6 +24,15 @@ namespace Game.Tests
 			Player.Run(frames);
 		}
 
+		// Frames until the condition holds (for at most 20 s of the machine's time).
+		protected static void PlayUntil(Func<bool> done)
+		{
+			var clock = System.Diagnostics.Stopwatch.StartNew();
+			while (!done() && clock.Elapsed.TotalSeconds < 20)
+				Player.Step();
+			Assert.True(done());
+		}
+
 		public void Dispose()
 		{
 			Player.Reset();

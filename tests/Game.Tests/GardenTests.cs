@@ -1,7 +1,5 @@
 using System;
-using System.Diagnostics;
 using System.Linq;
-using System.Threading;
 using Assets.Scripts.Quests;
 using UnityEngine;
 using XMLScriptableObjectTools;
@@ -25,17 +23,6 @@ namespace Game.Tests
 			Start();
 			GameController.Instance.CompleteMatch3Level(0, 0);
 			Start();
-		}
-
-		private static void PlayUntil(Func<bool> done)
-		{
-			var clock = Stopwatch.StartNew();
-			while (!done() && clock.Elapsed.TotalSeconds < 20)
-			{
-				Play(1);
-				Thread.Sleep(1);
-			}
-			Assert.True(done());
 		}
 
 		// A step of a quest's cutscene, as the first quest of the story runs it.

@@ -1,7 +1,5 @@
 using System;
-using System.Diagnostics;
 using System.Linq;
-using System.Threading;
 using Assets.Scripts.Core;
 using Assets.Scripts.Quests;
 using UnityEngine;
@@ -16,17 +14,6 @@ namespace Game.Tests
 		private static UICharacterDialogueWindow Dialogue
 		{
 			get { return UIMainController.Instance.GetWindow<UICharacterDialogueWindow>("CharacterDialogue"); }
-		}
-
-		private static void PlayUntil(Func<bool> done)
-		{
-			var clock = Stopwatch.StartNew();
-			while (!done() && clock.Elapsed.TotalSeconds < 10)
-			{
-				Player.Step();
-				Thread.Sleep(1);
-			}
-			Assert.True(done());
 		}
 
 		// The first quest, free, started from the journal: its cutscene begins.

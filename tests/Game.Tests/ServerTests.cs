@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using Assets.Scripts.Server;
 using Backend;
 using Facebook.Unity;
@@ -41,17 +39,6 @@ namespace Game.Tests
 			foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController), typeof(UserAccountController) })
 				type.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			ResourceManager.GetGeneralSettings().serverBaseUrl = _url;
-		}
-
-		private static void PlayUntil(Func<bool> done)
-		{
-			var clock = Stopwatch.StartNew();
-			while (!done() && clock.Elapsed.TotalSeconds < 10)
-			{
-				Play(1);
-				Thread.Sleep(1);
-			}
-			Assert.True(done());
 		}
 
 		private static void LogIn()

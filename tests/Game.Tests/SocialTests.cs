@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Reflection;
-using System.Threading;
 using Assets.Scripts.Core;
 using Backend;
 using Facebook.Unity;
@@ -49,17 +48,6 @@ namespace Game.Tests
 			Application.logMessageReceived += (condition, stackTrace, type) => _log.Add(type + " " + condition);
 			PlayUntil(() => GameController.HasInstance && GameController.Instance.GameStarted
 				&& Window<UIBaseWindow>("SceneLoadingScreen").IsWindowCompletelyClosed());
-		}
-
-		private static void PlayUntil(Func<bool> done)
-		{
-			var clock = Stopwatch.StartNew();
-			while (!done() && clock.Elapsed.TotalSeconds < 20)
-			{
-				Play(1);
-				Thread.Sleep(1);
-			}
-			Assert.True(done());
 		}
 
 		// The player's Facebook session on this device, kept from an earlier login.
@@ -293,11 +281,7 @@ namespace Game.Tests
 			int coins = GameController.Instance.GetCoins();
 
 			DevToDev.PushManager.PushReceived(new Dictionary<string, string> { { "reward_token", "comeback" } });
-			for (int frame = 0; frame < 60; frame++) // the server's answer with the rewards comes in
-			{
-				Play(1);
-				Thread.Sleep(2);
-			}
+			Play(3); // the server's answer with the rewards comes in
 			Tap("UIRoot/GameUI/HUD/PNRewardButton");
 
 			Assert.True(Window<UIBaseWindow>("PNReward").IsWindowVisible());

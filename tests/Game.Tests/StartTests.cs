@@ -1,7 +1,5 @@
 using System;
-using System.Diagnostics;
 using System.Reflection;
-using System.Threading;
 using Assets.Scripts.Core;
 using Backend;
 using UnityEngine;
@@ -34,14 +32,8 @@ namespace Game.Tests
 			Program.LoadFirstScene(DataPath);
 			ResourceManager.GetGeneralSettings().serverBaseUrl = _url;
 			Application.logMessageReceived += (text, trace, type) => _exceptions += type == LogType.Exception ? 1 : 0;
-			var clock = Stopwatch.StartNew();
-			while (!(GameController.HasInstance && GameController.Instance.GameStarted && UIMainController.Instance.GetWindow("SceneLoadingScreen").IsWindowCompletelyClosed())
-				&& clock.Elapsed.TotalSeconds < 20)
-			{
-				Player.Step();
-				Thread.Sleep(1);
-			}
-			Assert.True(GameController.Instance.GameStarted);
+			PlayUntil(() => GameController.HasInstance && GameController.Instance.GameStarted
+				&& UIMainController.Instance.GetWindow("SceneLoadingScreen").IsWindowCompletelyClosed());
 		}
 	}
 
