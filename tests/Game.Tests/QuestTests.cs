@@ -75,6 +75,9 @@ namespace Game.Tests
 
 			Assert.True(UIMainController.Instance.GetWindow("GameUI").IsWindowVisible());
 			Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("Chapter1_Day1_Quest1").Status);
+			// Then Alice, added at Home, walks to the Gate (the waypoint node at (6, 0, 0)).
+			PlayUntil(() => GameController.Instance.Characters.GetCharacterByName("Alice") != null
+				&& Vector3.Distance(new Vector3(6, 0, 0), GameController.Instance.Characters.GetCharacterByName("Alice").transform.position) < 0.2f);
 		}
 
 		[Fact]
