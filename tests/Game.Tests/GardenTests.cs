@@ -285,7 +285,7 @@ namespace Game.Tests
 		{
 			// The server stand-in keeps what it holds in a file, so that its day can end.
 			string held = System.IO.Path.Combine(DataPath, "server.json");
-			int port = new Uri((string)typeof(Started).GetField("_url", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(this)).Port;
+			int port = new Uri(_url).Port;
 			Backend.GameBackend.Start(port, null, held);
 			Start();
 			// A player past the daily challenges' tutorial, whose steps would come first in the garden's queue.

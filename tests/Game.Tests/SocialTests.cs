@@ -11,43 +11,22 @@ using Xunit;
 namespace Game.Tests
 {
 	// The jobs of friends, ads, analytics, notifications, settings and feedback, each from the start as the host plays it.
-	public class SocialTests : Frames, IDisposable
+	public class SocialTests : Started
 	{
-		private readonly string _url = GameBackend.Start(0);
-		// What the game logged, each line led by its LogType.
-		private readonly List<string> _log = new List<string>();
-
 		public SocialTests()
 		{
 			FB.LogOut();
 		}
 
-		void IDisposable.Dispose()
+		protected override void TearDown()
 		{
 			LocalizationUtils.SwitchLanguage("EN", null);
-			GameBackend.Stop();
 			FB.LogOut();
 			GplayServices.Disconnect();
 			FacebookHolds("me/friends");
 			FacebookHolds("me/invitable_friends");
 			Requests().Clear();
 			ResourceManager.ClearCache();
-			Dispose();
-		}
-
-		// The start, as the host plays it (as Started does, with the log kept from the first frame), until the garden is
-		// reached and its loading screen is gone.
-		private void StartGame()
-		{
-			ResourceManager.ClearCache();
-			foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController) })
-				type.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			((System.Collections.IDictionary)typeof(AssetBundlesLoader).GetField("_bundlesCache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-			ResourceManager.GetGeneralSettings().serverBaseUrl = _url;
-			Program.LoadFirstScene(DataPath);
-			Application.logMessageReceived += (condition, stackTrace, type) => _log.Add(type + " " + condition);
-			PlayUntil(() => GameController.HasInstance && GameController.Instance.GameStarted
-				&& Window<UIBaseWindow>("SceneLoadingScreen").IsWindowCompletelyClosed());
 		}
 
 		// The player's Facebook session on this device, kept from an earlier login.
@@ -118,7 +97,7 @@ namespace Game.Tests
 			FacebookHolds("me/friends", "2", "3");
 			FacebookRequest("90", "3", "Come and play with me!", "inv");
 
-			StartGame();
+			Start();
 
 			FacebookSocialPlatform facebook = SocialController.Instance.FriendsPlatform;
 			Assert.True(facebook.IsLoggedIn());
@@ -133,7 +112,7 @@ namespace Game.Tests
 		{
 			FacebookSession();
 			FacebookHolds("me/friends", "2", "3");
-			StartGame();
+			Start();
 
 			// What the HUD's friends button does once its quest is done.
 			SocialController.Instance.FriendsPlatform.TryOpenFrendiesPopUp();
@@ -149,7 +128,7 @@ namespace Game.Tests
 		{
 			FacebookSession();
 			FacebookHolds("me/invitable_friends", "4");
-			StartGame();
+			Start();
 			int hammers = GameController.Instance.GetBoosterCount(BoosterType.Hammer);
 
 			Tap("UIRoot/GameUI/HUD/InviteButton");
@@ -166,7 +145,7 @@ namespace Game.Tests
 		{
 			FacebookSession();
 			FacebookHolds("me/friends", "2");
-			StartGame();
+			Start();
 
 			Tap("UIRoot/GameUI/HUD/Top/HeartsButton");
 			Tap("UIRoot/LivesPopup/AskLives");
@@ -183,7 +162,7 @@ namespace Game.Tests
 			FacebookHolds("me/friends", "2", "3");
 			FacebookRequest("91", "2", "Here is a life for you!", "");
 			FacebookRequest("92", "3", "Could you send me a life?", "");
-			StartGame();
+			Start();
 			GameController.Instance.RemoveOneHeart();
 			int hearts = GameController.Instance.GetHearts();
 
@@ -201,7 +180,7 @@ namespace Game.Tests
 		public void SharingALevelPostsItAndClosesThePopup()
 		{
 			FacebookSession();
-			StartGame();
+			Start();
 
 			Window<UIPopupWindow>("ShareMotivationPopup").OpenPopup(x => { });
 			Tap("UIRoot/ShareMotivationPopup/Share");
@@ -213,7 +192,7 @@ namespace Game.Tests
 		[Fact]
 		public void AnAchievementIsReportedOnceThePlayerSignedIn()
 		{
-			StartGame();
+			Start();
 			Tap("UIRoot/GameUI/HUD/Top/GpButton");
 
 			Achievements.Instance.LevelComleted(20);
@@ -224,7 +203,7 @@ namespace Game.Tests
 		[Fact]
 		public void ARewardedVideoWatchedGivesItsCoins()
 		{
-			StartGame();
+			Start();
 			int coins = GameController.Instance.GetCoins();
 
 			Tap("UIRoot/GameUI/HUD/WatchAd");
@@ -238,7 +217,7 @@ namespace Game.Tests
 		[Fact]
 		public void ALevelUnderTestKeepsTheVariantItWasGiven()
 		{
-			StartGame();
+			Start();
 
 			ABLevelData first = GameController.Instance.AB.GetABLevelData(2);
 			ABLevelData again = GameController.Instance.AB.GetABLevelData(2);
@@ -252,7 +231,7 @@ namespace Game.Tests
 		[Fact]
 		public void AnalyticsEventsHeldBeforeTheStartAreSentToBothServices()
 		{
-			StartGame();
+			Start();
 
 			int held = _log.FindIndex(x => x.EndsWith("[DevToDev] Initialize ", StringComparison.Ordinal));
 			Assert.True(held > 0);
@@ -263,7 +242,7 @@ namespace Game.Tests
 		[Fact]
 		public void LeavingTheGameSchedulesTheComebackReminders()
 		{
-			StartGame();
+			Start();
 
 			UnityEngine.StandIn.Player.Quit();
 
@@ -276,7 +255,7 @@ namespace Game.Tests
 			string held = System.IO.Path.Combine(DataPath, "server.json");
 			System.IO.File.WriteAllText(held, "{\"PushRewards\": [{\"key\": \"comeback\", \"rewards\": [{\"type\": 0, \"amount\": 50}]}]}");
 			GameBackend.Start(new Uri(_url).Port, null, held);
-			StartGame();
+			Start();
 			Assert.False(GameObject.Find("UIRoot/GameUI/HUD/PNRewardButton"));
 			int coins = GameController.Instance.GetCoins();
 
@@ -292,7 +271,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheSettingsWindowTurnsMusicAndSoundOffAndChangesTheLanguage()
 		{
-			StartGame();
+			Start();
 			const string settings = "UIRoot/GameUI/Windows/Settings";
 
 			Tap("UIRoot/GameUI/HUD/Top/SettingsButton");
@@ -311,7 +290,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheRateUsReminderLightsTheStarsRatedAndOpensTheStore()
 		{
-			StartGame();
+			Start();
 			StorageController.Instance.Progress.Match3Level = 5;
 			StorageController.Instance.Progress.LastLevelWithInviteFriends = 5;
 			StorageController.Instance.Progress.LastLevelWithFacebookReminder = 5;
@@ -331,7 +310,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheLevelFeedbackWindowSendsTheStarsGiven()
 		{
-			StartGame();
+			Start();
 			StorageController.Instance.Progress.Match3Level = 5;
 			StorageController.Instance.SavesData.UF.levelSeed = 5;
 
@@ -347,7 +326,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheFollowUsReminderRewardsTheFollow()
 		{
-			StartGame();
+			Start();
 			StorageController.Instance.Progress.Match3Level = 8;
 			StorageController.Instance.Progress.LastLevelWithInviteFriends = 8;
 			StorageController.Instance.Progress.LastLevelWithFacebookReminder = 8;

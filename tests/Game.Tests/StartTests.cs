@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Assets.Scripts.Core;
 using Backend;
@@ -12,13 +14,25 @@ namespace Game.Tests
 	// The start as the host plays it: the scenes it fills and its frame loop, against a server stand-in of the test's own.
 	public abstract class Started : Frames, IDisposable
 	{
-		private readonly string _url = GameBackend.Start(0);
-		protected int _exceptions;
+		protected readonly string _url = GameBackend.Start(0);
+		// What the game logged, each line led by its LogType.
+		protected readonly List<string> _log = new List<string>();
+
+		protected int _exceptions
+		{
+			get { return _log.Count(x => x.StartsWith("Exception ", StringComparison.Ordinal)); }
+		}
 
 		void IDisposable.Dispose()
 		{
+			TearDown();
 			GameBackend.Stop();
 			Dispose();
+		}
+
+		// What a test class puts back after each test, before the server stops.
+		protected virtual void TearDown()
+		{
 		}
 
 		// A start of the program: a fresh engine and client (as a new process has them), the first scene, frames until the
@@ -31,7 +45,7 @@ namespace Game.Tests
 			ResourceManager.ClearCache();
 			Program.LoadFirstScene(DataPath);
 			ResourceManager.GetGeneralSettings().serverBaseUrl = _url;
-			Application.logMessageReceived += (text, trace, type) => _exceptions += type == LogType.Exception ? 1 : 0;
+			Application.logMessageReceived += (text, trace, type) => _log.Add(type + " " + text);
 			PlayUntil(() => GameController.HasInstance && GameController.Instance.GameStarted
 				&& UIMainController.Instance.GetWindow("SceneLoadingScreen").IsWindowCompletelyClosed());
 		}
