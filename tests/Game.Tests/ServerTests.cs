@@ -132,16 +132,21 @@ namespace Game.Tests
 			Assert.All(leaderboards, x => Assert.True(x.list.Single().mine && x.list.Single().score == 40));
 		}
 
-		[Fact]
-		public void AConflictAtLoginKeepsTheLocalSavesAndUploadsThemWhenThePlayerIsNotOnFacebook()
+		// The server holds saves of 20 coins, this device 10 of an older progress; then the next start.
+		private void ConflictingSaves()
 		{
 			LogIn();
 			var account = (GameServerAccount)GameServer.Instance.GetCurrentCredentials();
 			GameServer.Instance.UploadSave(new SavesData { Progress = new ProgressData { Coins = 20, Match3Level = 5 } });
 			PlayUntil(() => account.IsSynchronized());
 			GlobalStorageController.Instance.LocalStorage.SaveUserProgress(new SavesData { Progress = new ProgressData { Coins = 10, Match3Level = 3 } });
-
 			NextStart();
+		}
+
+		[Fact]
+		public void AConflictAtLoginKeepsTheLocalSavesAndUploadsThemWhenThePlayerIsNotOnFacebook()
+		{
+			ConflictingSaves();
 			LogIn();
 
 			PlayUntil(() => ServerCoins() == 10);
@@ -151,13 +156,7 @@ namespace Game.Tests
 		[Fact]
 		public void AtTheStartAFacebookPlayerAskedInTheResolverWindowTakesTheServerSaves()
 		{
-			LogIn();
-			var account = (GameServerAccount)GameServer.Instance.GetCurrentCredentials();
-			GameServer.Instance.UploadSave(new SavesData { Progress = new ProgressData { Coins = 20, Match3Level = 5 } });
-			PlayUntil(() => account.IsSynchronized());
-			GlobalStorageController.Instance.LocalStorage.SaveUserProgress(new SavesData { Progress = new ProgressData { Coins = 10, Match3Level = 3 } });
-
-			NextStart();
+			ConflictingSaves();
 			FB.LogInWithReadPermissions();
 			try
 			{

@@ -18,10 +18,10 @@ namespace UnityEngine.StandIn
         internal static readonly string[] TextExtensions = { ".txt", ".json", ".xml", ".bytes", ".csv", ".html", ".htm", ".yaml", ".yml" };
         private static readonly Dictionary<string, Type> s_ComponentTypes = new Dictionary<string, Type>();
 
-        // Whether a file with this extension can give an asset of the type.
+        // Whether a file with this extension can give an asset of the type (a component is found on its GameObject).
         internal static bool Accepts(Type type, string ext)
         {
-            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            if (type == typeof(GameObject))
                 return ext == ".prefab";
             if (typeof(ScriptableObject).IsAssignableFrom(type))
                 return ext == ".json" || ext == ".asset";
@@ -34,7 +34,7 @@ namespace UnityEngine.StandIn
         internal static Object Placeholder(Type type, string name)
         {
             if (type.IsAbstract || type == typeof(Object) || typeof(TextAsset).IsAssignableFrom(type) || type == typeof(GameObject)
-                || typeof(Component).IsAssignableFrom(type) || typeof(ScriptableObject).IsAssignableFrom(type))
+                || typeof(ScriptableObject).IsAssignableFrom(type))
                 return null;
             Object placeholder = (Object)Cloner.CreateInstance(type);
             placeholder.name = name;
@@ -45,10 +45,7 @@ namespace UnityEngine.StandIn
         internal static Object Read(string name, string ext, byte[] data, Type type, Func<string, Type, Object> findAsset)
         {
             if (ext == ".prefab")
-            {
-                GameObject prefab = ReadPrefab(System.Text.Encoding.UTF8.GetString(data), name, findAsset);
-                return typeof(Component).IsAssignableFrom(type) ? prefab.GetComponent(type) : prefab;
-            }
+                return ReadPrefab(System.Text.Encoding.UTF8.GetString(data), name, findAsset);
             if (typeof(ScriptableObject).IsAssignableFrom(type))
                 return ReadScriptableObject(System.Text.Encoding.UTF8.GetString(data), type, name, findAsset);
             return new TextAsset(data, name);
