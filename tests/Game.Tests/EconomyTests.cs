@@ -83,40 +83,50 @@ namespace Game.Tests
 			Assert.False(Game.CanSubstractHeart());
 		}
 
+		// The player comes back to the garden (a new start) the days given after the last daily bonus, past match-3 level 11
+		// and the tutorials on the way.
+		private void ComeBack(int days)
+		{
+			Progress.Match3Level = 11;
+			Game.DailyChallenges.ChangeFUEStep(DailyChallengeSystem.FUEsStep.Done);
+			Progress.LastTimeUpdatedDailyBonus -= days * 24 * 3600;
+			StorageController.Instance.SaveAll(false);
+			Start();
+		}
+
 		[Fact]
 		public void TheDailyBonusIsGivenAndShownOnceADay()
 		{
-			ResourceManager.GetGeneralSettings().disableGardenSceneFUE = true; // the tutorial on the window is another job
-			Progress.Match3Level = 11;
-			Game.DailyBonus.TryShowDailyBonusWindow(); // as the server's time, once checked, asks
+			ComeBack(0);
 			PlayUntil(() => IsOpen("DailyBonus"));
 			Assert.Equal(50, Game.GetCoins());
 			UIDailyBonusElement today = UIMainController.Instance.GetWindow<UIDailyBonusWindow>("DailyBonus").container.GetAllItems()["0"];
 			Assert.Equal("50", today.rewardsRoot.GetComponentInChildren<UIRewardItem>().textElement.text);
+			Assert.True(GameObject.Find("GameFUE/Objects/dc_daily_bonus(Clone)/Stage0").activeInHierarchy); // its tutorial, tapped through
+			for (int stage = 0; stage < 4; stage++)
+				Tap("GameFUE");
+			Assert.False(IsOpen("GameFUE"));
 
 			Tap("DailyBonus/Close");
 			PlayUntil(() => !IsOpen("DailyBonus"));
-			Game.DailyBonus.TryShowDailyBonusWindow();
+			ComeBack(0);
 			Play(30);
 
 			Assert.False(IsOpen("DailyBonus"));
 			Assert.Equal(50, Game.GetCoins());
 			Assert.Equal(1, Progress.DailyBonusCounter);
+			Assert.Equal(0, _exceptions);
 		}
 
 		[Fact]
 		public void TheDailyBonusGoesOnDayAfterDayAndBackToItsCircleStartAfterAMissedDay()
 		{
-			ResourceManager.GetGeneralSettings().disableGardenSceneFUE = true;
-			Progress.Match3Level = 11;
-			Game.DailyBonus.TryShowDailyBonusWindow();
-			Progress.LastTimeUpdatedDailyBonus -= 24 * 3600;
-			Game.DailyBonus.TryShowDailyBonusWindow();
+			ComeBack(0);
+			ComeBack(1);
 			Assert.Equal(2, Progress.DailyBonusCounter);
 			Assert.Equal(1, Game.GetBoosterCount(BoosterType.Hammer));
 
-			Progress.LastTimeUpdatedDailyBonus -= 2 * 24 * 3600;
-			Game.DailyBonus.TryShowDailyBonusWindow();
+			ComeBack(2);
 
 			Assert.Equal(1, Progress.DailyBonusCounter);
 			Assert.Equal(100, Game.GetCoins());
