@@ -219,19 +219,26 @@ namespace Game.Tests
 		[Fact]
 		public void AShopElementIsBoughtWithCoinsOnceConfirmedAndWithoutThemTheBankOpens()
 		{
-			ShopElement skin = Game.MagicBox.GetShopElementByName("FountainGold");
-			Game.MyShop.TryBuyElementByCoins(skin); // as its element in the journal's shop does
+			PlayUntil(() =>
+			{
+				Program.Run("tap GameUI/HUD/JournalButton");
+				return IsOpen("Journal");
+			});
+			for (int stage = 0; stage < 3; stage++) // the shop's tutorial, which opens the shop tab
+				Tap("GameFUE");
+			const string element = "Journal/Shop/ShopElement(Clone)/Coins";
+			Tap(element);
 			Assert.True(IsOpen("BankPopup"));
 			Tap("BankPopup/Close");
 
 			Game.AddCoins(150);
-			Game.MyShop.TryBuyElementByCoins(skin);
+			Tap(element);
 			Assert.True(IsOpen("ConfirmPurchasePopUp"));
 			Tap("ConfirmPurchasePopUp/Confirm");
 
 			Assert.False(IsOpen("ConfirmPurchasePopUp"));
 			Assert.Equal(50, Game.GetCoins());
-			Assert.True(skin.Unlocked);
+			Assert.True(Game.MagicBox.GetShopElementByName("FountainGold").Unlocked);
 			Assert.True(Game.Locations.GetBuildingByName("Fountain").SkinOptions["FountainGold"].Purchased);
 		}
 	}
