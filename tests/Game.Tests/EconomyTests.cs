@@ -182,12 +182,16 @@ namespace Game.Tests
 			Assert.Equal("2", GameObject.Find("CoinsButton/Count").GetComponent<TMPro.TMP_Text>().text);
 			Assert.Equal("5", GameObject.Find("HeartsButton/Count").GetComponent<TMPro.TMP_Text>().text);
 
-			foreach (BaseReward reward in new BaseReward[] { new InfiniteLivesReward(30), new CustomizationReward("Fountain", "FountainGold"), new AnimalReward("Cat") })
+			foreach (BaseReward reward in new BaseReward[] { new InfiniteLivesReward(30), new CustomizationReward("Fountain", "FountainGold"), new BuildingReward("Watermelon"), new AnimalReward("Cat") })
 				reward.ReceiveReward();
 			Play(2);
 			Assert.InRange(Game.GetTimeLeftNotLoseHearts(), 30 * 60 - 5, 30 * 60);
 			Assert.True(Game.Locations.GetBuildingByName("Fountain").SkinOptions["FountainGold"].Purchased);
-			Assert.True(Game.MagicBox.GetPetAnimalByName("Cat").Unlocked);
+			UIMagicBoxWindow magicBox = UIMainController.Instance.GetWindow<UIMagicBoxWindow>("MagicBox");
+			PlayUntil(() => IsOpen("MagicBox") && magicBox.IsPetsTabOpened); // the pet and the plant shown unlocked in the magic box
+			Assert.False(magicBox.petsContainer.GetAllItems()["Cat"].LockedSprite.activeSelf);
+			Assert.False(magicBox.gardenContainer.GetAllItems()["Watermelon"].LockedSprite.activeSelf);
+			Assert.True(GameObject.Find("Cat/CatDefault").activeInHierarchy); // and the pet in the garden
 		}
 
 		[Fact]
