@@ -1,7 +1,8 @@
 /*
  * Holds the interface's windows by nameId. Windows get here through LoadWindowByPrefab (which
  * UIBaseWindow and UIScenePreloader use to spawn them) or AddWindow, and leave through
- * RemoveWindow. NotifyActiveWindows hands a UI event to every registered window that is active.
+ * RemoveWindow, which destroys them (a scene's preloader removes its windows as the scene goes).
+ * NotifyActiveWindows hands a UI event to every registered window that is active.
  *
  * The window queue is the order in which visible windows were opened: a window joins it when it
  * starts opening and leaves when it is closed, so the window under the top one becomes the top
@@ -134,6 +135,7 @@ public class UIMainController : MonoSingleton<UIMainController>
         }
 
         _windowsQueue.Remove(window);
+        Destroy(window.gameObject);
     }
 
     public bool HasWindow(string nameId)

@@ -131,6 +131,9 @@ namespace Game.Tests
 			Program.Run("tap LevelComplete/Continue");
 			Program.Run("wait 60");
 			Assert.Equal("GardenScene", SceneManager.GetActiveScene().name);
+			// The match-3 windows went with their scene, and the garden's booster shop is still there.
+			Assert.DoesNotContain("LevelComplete", Program.Summary());
+			Assert.True(UIMainController.Instance.HasWindow("BuyBooster"));
 		}
 
 		[Fact]
