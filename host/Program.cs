@@ -20,6 +20,7 @@ public static class Program
 	{
 		Player.Reset();
 		Player.SetPersistentDataPath(persistentDataPath);
+		Player.SetBuildScenes(Scenes.Build);
 		Player.SceneContent = Scenes.OnSceneLoaded;
 		SceneManager.LoadScene("GameStart");
 	}

@@ -91,12 +91,14 @@ namespace Game.Tests
 
 			Assert.Equal(level + 1, game.GetMatch3Level());
 			Assert.Equal(coins + 50, game.GetCoins());
-			Assert.Equal("MenuScene", SceneManager.GetActiveScene().name);
+			Assert.Equal("GardenScene", SceneManager.GetActiveScene().name);
 
 			Program.Run("add TestMatch3Progres");
 			Program.Run("call TestMatch3Progres FailLevelMatch3");
 
 			Assert.Equal(hearts - 1, game.GetHearts());
+			Assert.Single(Object.FindObjectsOfType<UIMainController>());
+			Assert.Equal(0, _exceptions);
 		}
 
 		[Fact]

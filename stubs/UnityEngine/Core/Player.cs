@@ -98,6 +98,13 @@ namespace UnityEngine.StandIn
             Object.s_NextInstanceId = 0;
         }
 
+        // The build's scene list (Unity's build settings), which numbers the scenes; one that is not in it gets the
+        // next number as it first loads. Reset forgets it.
+        public static void SetBuildScenes(params string[] names)
+        {
+            SceneManager.SetBuildScenes(names);
+        }
+
         public static void SetPersistentDataPath(string path)
         {
             PlayerPrefs.Flush();

@@ -79,6 +79,12 @@ namespace UnityEngine.SceneManagement
             return buildIndex >= 0 && buildIndex < s_BuildScenes.Count ? s_BuildScenes[buildIndex] : "Scene" + buildIndex;
         }
 
+        internal static void SetBuildScenes(string[] names)
+        {
+            s_BuildScenes.Clear();
+            s_BuildScenes.AddRange(names);
+        }
+
         private static PendingLoad Queue(string name, LoadSceneMode mode, bool async)
         {
             if (!s_BuildScenes.Contains(name))
