@@ -277,8 +277,8 @@ namespace Match3Engine {
         /// <summary>
         /// A tutorial starts only when settings hold an entry for the loaded level and match-3
         /// type, tutorials are not disabled, the entry yields a mechanic and its key is non-empty.
-        /// The controller component is added as soon as the entry exists, even if the tutorial then
-        /// does not start.
+        /// The controller component (a time level's own on a time level) is added as soon as the
+        /// entry exists, even if the tutorial then does not start.
         /// </summary>
         void StartFUE()
         {
@@ -286,7 +286,7 @@ namespace Match3Engine {
             FUEItem fueItem = fueSettings.GetFUE(LevelLoadController.LoadedLevelNum, LevelLoadController.Match3Type, string.Empty);
             if(fueItem != null && !fueSettings.disableFUE)
             {
-                FUEController fueController = base.gameObject.AddComponent<FUEController>();
+                FUEController fueController = logic.IsTimerSession ? base.gameObject.AddComponent<TimeLevelFUEController>() : base.gameObject.AddComponent<FUEController>();
                 FUEMechanic mechanic = fueItem.GetMechanic(LevelLoadController.Match3Type, string.Empty, LevelLoadController.LoadedLevelNum);
                 string key = fueItem.key;
                 if (mechanic && !String.IsNullOrEmpty(key)) {

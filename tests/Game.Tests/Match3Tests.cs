@@ -215,6 +215,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheTimeLevelsTutorialRunsOnItsOwnController()
+		{
+			Enter(5);
+			Assert.IsType<TimeLevelFUEController>(Match3Engine.FUEController.fueInProgress);
+
+			Program.Run(Match);
+			Program.Run("wait 200");
+
+			Assert.True(GameController.Instance.FUE.IsFUEScheduled("level5"));
+		}
+
+		[Fact]
 		public void NoSwapAcrossAWallNorOfALockedOrIcedChip()
 		{
 			Enter(4);
