@@ -256,5 +256,40 @@ namespace Game.Tests
 
 			Assert.Contains(SessionAssistant.logic.Collecting, g => g.id == 40 && g.collected == 1);
 		}
+
+		// The garden's daily challenge of levels 1 and 2: the first won, the second lost.
+		[Fact]
+		public void ADailyChallengesSequenceOfLevelsIsPlayedFromTheGardenToItsEnd()
+		{
+			Start();
+			GameController.Instance.CompleteMatch3Level(0, 0);
+			Start();
+			PlayUntil(() => GameController.Instance.DailyChallenges.GetDailyChallenges().Count == 2);
+			Program.Run("tap GameUI/HUD/Notifications/Layout/Challenges");
+			Program.Run("tap DailyChallengesPopup/Challenges/Challenge(Clone)/Button");
+			Program.Run("tap ChallengeProgressPopup/Play");
+			Program.Run("wait 200");
+			Program.Run("tap TasksForLevelAdvanced/Play");
+			Program.Run("wait 400");
+
+			Program.Run(Match);
+			Program.Run("wait 1200");
+			Assert.True(Visible("SeqLevelComplete"));
+
+			Program.Run("tap SeqLevelComplete/Continue");
+			Program.Run("wait 200");
+			Program.Run("tap TasksForLevelAdvanced/Play");
+			Program.Run("wait 400");
+			Assert.Equal(2, LevelLoadController.LoadedLevelNum);
+			Program.Run(Match);
+			Program.Run("wait 400");
+			Assert.True(Visible("SeqLevelOutOfMoves"));
+
+			Program.Run("tap SeqLevelOutOfMoves/Close");
+			Program.Run("wait 200");
+			Assert.Equal("GardenScene", SceneManager.GetActiveScene().name);
+			Assert.Equal(4, GameController.Instance.GetHearts());
+			Assert.Equal(0, _exceptions);
+		}
 	}
 }
