@@ -131,6 +131,9 @@ namespace Game.Tests
 			Program.Run("tap LevelComplete/Continue");
 			Program.Run("wait 60");
 			Assert.Equal("GardenScene", SceneManager.GetActiveScene().name);
+			// The match-3 windows went with their scene, and the garden's booster shop is still there.
+			Assert.DoesNotContain("LevelComplete", Program.Summary());
+			Assert.True(UIMainController.Instance.HasWindow("BuyBooster"));
 		}
 
 		[Fact]
@@ -212,6 +215,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheTimeLevelsTutorialRunsOnItsOwnController()
+		{
+			Enter(5);
+			Assert.IsType<TimeLevelFUEController>(Match3Engine.FUEController.fueInProgress);
+
+			Program.Run(Match);
+			Program.Run("wait 200");
+
+			Assert.True(GameController.Instance.FUE.IsFUEScheduled("level5"));
+		}
+
+		[Fact]
 		public void NoSwapAcrossAWallNorOfALockedOrIcedChip()
 		{
 			Enter(4);
@@ -240,6 +255,41 @@ namespace Game.Tests
 			Program.Run("wait 200");
 
 			Assert.Contains(SessionAssistant.logic.Collecting, g => g.id == 40 && g.collected == 1);
+		}
+
+		// The garden's daily challenge of levels 1 and 2: the first won, the second lost.
+		[Fact]
+		public void ADailyChallengesSequenceOfLevelsIsPlayedFromTheGardenToItsEnd()
+		{
+			Start();
+			GameController.Instance.CompleteMatch3Level(0, 0);
+			Start();
+			PlayUntil(() => GameController.Instance.DailyChallenges.GetDailyChallenges().Count == 2);
+			Program.Run("tap GameUI/HUD/Notifications/Layout/Challenges");
+			Program.Run("tap DailyChallengesPopup/Challenges/Challenge(Clone)/Button");
+			Program.Run("tap ChallengeProgressPopup/Play");
+			Program.Run("wait 200");
+			Program.Run("tap TasksForLevelAdvanced/Play");
+			Program.Run("wait 400");
+
+			Program.Run(Match);
+			Program.Run("wait 1200");
+			Assert.True(Visible("SeqLevelComplete"));
+
+			Program.Run("tap SeqLevelComplete/Continue");
+			Program.Run("wait 200");
+			Program.Run("tap TasksForLevelAdvanced/Play");
+			Program.Run("wait 400");
+			Assert.Equal(2, LevelLoadController.LoadedLevelNum);
+			Program.Run(Match);
+			Program.Run("wait 400");
+			Assert.True(Visible("SeqLevelOutOfMoves"));
+
+			Program.Run("tap SeqLevelOutOfMoves/Close");
+			Program.Run("wait 200");
+			Assert.Equal("GardenScene", SceneManager.GetActiveScene().name);
+			Assert.Equal(4, GameController.Instance.GetHearts());
+			Assert.Equal(0, _exceptions);
 		}
 	}
 }
