@@ -53,7 +53,9 @@ namespace Match3Engine
             foreach (SlotGravity g in sorted)
             {
                 Slot s = g.slot;
-                bool lit = s.GetComponent<SlotGenerator>() != null;
+                // A slot that is not a source has its generator destroyed, at the end of the frame.
+                SlotGenerator generator = s.GetComponent<SlotGenerator>();
+                bool lit = generator != null && generator.auto;
                 if (!lit && s.topSlot != null && !s.topWall)
                 {
                     SlotGravity above = s.topSlot.GetComponent<SlotGravity>();

@@ -7,7 +7,7 @@ namespace Game.Tests
 {
 	// Match-3 levels played from the garden through the host's input. The levels' two bottom rows are fixed: swapping the
 	// middle pair (Slot_2x0, Slot_2x1) lines up three red berries, swapping the first pair (Slot_0x0, Slot_1x0) matches nothing.
-	public class Match3Tests : Started
+	public partial class Match3Tests : Started
 	{
 		const string Match = "drag Slots/Slot_2x0 Slots/Slot_2x1";
 
@@ -18,6 +18,8 @@ namespace Game.Tests
 			Start();
 			ResourceManager.GetTournamentSettings().disableTournaments = true;
 			StorageController.Instance.Progress.Match3Level = level;
+			// The levels past the playable ones (from 101) hold one piece kind each.
+			ResourceManager.GetGameSettings().playableLevelsLimit = System.Math.Max(level, ResourceManager.GetGameSettings().playableLevelsLimit);
 			Program.Run("tap GameUI/HUD/Match3Button");
 			Program.Run("tap TasksForLevelAdvanced/Play");
 			Program.Run("wait 400");

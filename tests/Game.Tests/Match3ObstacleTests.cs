@@ -1,0 +1,29 @@
+using Match3Engine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The cell obstacles and goals, each on its level from 101 on, with the same fixed bottom rows as the other levels:
+	// the swap of Slot_2x0 and Slot_2x1 lines up three red berries on the second row (Slot_0x1 to Slot_2x1).
+	public partial class Match3Tests
+	{
+		static Slot SlotAt(int x, int y)
+		{
+			return FieldAssistant.main.GetSlot(x, y);
+		}
+
+		[Fact]
+		public void WaterHoldsNoChipAndTheSlotUnderItIsFilledFromTheSide()
+		{
+			Enter(101);
+			Assert.True(SlotAt(1, 2).GetObstacle() != null);
+
+			Program.Run(Match);
+			Program.Run("wait 300");
+
+			Assert.Null(SlotAt(1, 2).GetChip());
+			Assert.NotNull(ChipAt(1, 1));
+			Assert.Equal(3, SessionAssistant.logic.Collecting[0].collected);
+		}
+	}
+}
