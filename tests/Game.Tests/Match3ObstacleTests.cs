@@ -25,5 +25,27 @@ namespace Game.Tests
 			Assert.NotNull(ChipAt(1, 1));
 			Assert.Equal(3, SessionAssistant.logic.Collecting[0].collected);
 		}
+
+		[Fact]
+		public void ABombTakesOneLayerOfAStoneAndASecondBreaksIt()
+		{
+			Enter(102);
+			var stone = (Stone)SlotAt(1, 2).GetBlock();
+			Assert.Equal(2, stone.level);
+
+			Program.Run("tap Slots/Slot_2x2");
+			Program.Run("tap Slots/Slot_2x2");
+			Program.Run("wait 100");
+			Assert.Equal(1, stone.level);
+			Assert.Equal(1, ((Stone)SlotAt(3, 2).GetBlock()).level);
+
+			Program.Run("tap Slots/Slot_1x3");
+			Program.Run("tap Slots/Slot_1x3");
+			Program.Run("wait 100");
+			Assert.True(stone == null);
+			Assert.True(SlotAt(1, 2).GetBlock() == null);
+			Assert.NotNull(ChipAt(1, 2));
+			Assert.Equal(0, _exceptions);
+		}
 	}
 }

@@ -98,6 +98,8 @@ namespace UnityEngine
         private AnimationClip m_Clip;
         private bool m_PlayAutomatically = true;
         private readonly List<AnimationState> m_States = new List<AnimationState>();
+        // The clips that the asset lists, by their names: each joins the states when first asked for.
+        [SerializeField] private AnimationClip[] m_Animations;
 
         // The default clip, played by Play().
         public AnimationClip clip
@@ -130,6 +132,12 @@ namespace UnityEngine
                 foreach (AnimationState state in m_States)
                     if (state.name == name)
                         return state;
+                foreach (AnimationClip listed in m_Animations ?? new AnimationClip[0])
+                    if (listed != null && listed.name == name)
+                    {
+                        m_States.Add(new AnimationState(listed, name));
+                        return m_States[m_States.Count - 1];
+                    }
                 return null;
             }
         }

@@ -134,6 +134,12 @@ namespace UnityEngine.StandIn
             return property;
         }
 
+        // An engine object is filled field by field, even one that is a collection too (Animation, Transform).
+        protected override JsonContract CreateContract(Type objectType)
+        {
+            return typeof(Object).IsAssignableFrom(objectType) ? CreateObjectContract(objectType) : base.CreateContract(objectType);
+        }
+
         protected override JsonObjectContract CreateObjectContract(Type objectType)
         {
             JsonObjectContract contract = base.CreateObjectContract(objectType);
