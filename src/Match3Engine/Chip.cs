@@ -62,7 +62,7 @@ namespace Match3Engine
         public bool lockGravity;
         public bool lockReplace;
         /// <summary>
-        /// A match beside the chip reaches what holds it (a lock cracks).
+        /// A match beside the chip breaks it, or cracks the lock that holds it.
         /// </summary>
         public bool friable;
         /// <summary>

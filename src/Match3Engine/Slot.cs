@@ -268,7 +268,7 @@ namespace Match3Engine
 
         /// <summary>
         /// A match beside this cell reaches honey, a lock (of a friable chip), a block, the chip's
-        /// shell and pieces that listen for it (a cat, a mole).
+        /// shell, else a friable chip (it breaks), and pieces that listen for it (a cat, a mole).
         /// </summary>
         public void ProcessMatchNear(int nearId)
         {
@@ -294,6 +294,10 @@ namespace Match3Engine
             if (chip.shell != null)
             {
                 chip.shell.ProcessMatchNear(nearId);
+            }
+            else if (chip.friable)
+            {
+                chip.DestroyChip();
             }
             if (chip.onMatchNear != null)
             {

@@ -47,5 +47,28 @@ namespace Game.Tests
 			Assert.NotNull(ChipAt(1, 2));
 			Assert.Equal(0, _exceptions);
 		}
+
+		[Fact]
+		public void AMatchBesideMudTakesItsCoinsUnlocksLockedMudAndUncoversABomb()
+		{
+			Enter(103);
+			var locked = SlotAt(2, 2).GetChip().GetComponent<Ground>();
+			Assert.Equal(1, locked.LockPower);
+			Assert.Contains(SessionAssistant.logic.Collecting, g => g.id == 12 && g.need == 2);
+			Chip covered = ChipAt(0, 2);
+			Assert.IsType<Soil>(covered.shell);
+
+			Program.Run(Match);
+			Program.Run("wait 300");
+
+			Assert.Contains(SessionAssistant.logic.Collecting, g => g.id == 12 && g.collected == 1);
+			Assert.Equal(0, locked.LockPower);
+			Assert.True(locked != null);
+			Assert.NotNull(SlotAt(3, 2).GetChip().GetComponent<Ground>());
+			// The bomb under the soil is freed, not set off.
+			Assert.Null(covered.shell);
+			Assert.False(covered.destroing);
+			Assert.Equal(0, _exceptions);
+		}
 	}
 }
