@@ -70,5 +70,21 @@ namespace Game.Tests
 			Assert.False(covered.destroing);
 			Assert.Equal(0, _exceptions);
 		}
+
+		[Fact]
+		public void AWallAboveAMatchKeepsOffItsHitAndTheChipsOverIt()
+		{
+			Enter(104);
+			Chip open = ChipAt(0, 2), walled = ChipAt(1, 2);
+			Assert.True(SlotAt(1, 1).topWall && SlotAt(1, 2).bottomWall);
+
+			Program.Run(Match);
+			Program.Run("wait 300");
+
+			Assert.Null(open.shell);
+			Assert.Same(walled, ChipAt(1, 2));
+			Assert.NotNull(walled.shell);
+			Assert.NotNull(ChipAt(1, 1));
+		}
 	}
 }
