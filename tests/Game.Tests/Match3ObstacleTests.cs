@@ -86,5 +86,19 @@ namespace Game.Tests
 			Assert.NotNull(walled.shell);
 			Assert.NotNull(ChipAt(1, 1));
 		}
+
+		[Fact]
+		public void JamThatReachesACollectorIsCollectedForTheGoal()
+		{
+			Enter(105);
+			Assert.Equal("Juice", ChipAt(1, 2).chipType);
+			Assert.Contains(SessionAssistant.logic.Collecting, g => g.id == 8 && g.need == 1 && g.collected == 0);
+
+			Program.Run(Match);
+			Program.Run("wait 300");
+
+			Assert.Contains(SessionAssistant.logic.Collecting, g => g.id == 8 && g.collected == 1);
+			Assert.Empty(FieldAssistant.main.allJuices);
+		}
 	}
 }
