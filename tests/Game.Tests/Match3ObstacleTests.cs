@@ -100,5 +100,26 @@ namespace Game.Tests
 			Assert.Contains(SessionAssistant.logic.Collecting, g => g.id == 8 && g.collected == 1);
 			Assert.Empty(FieldAssistant.main.allJuices);
 		}
+
+		[Fact]
+		public void ABlastOnAGardenBoxSendsOutAShovelThatIsCollectedForTheGoal()
+		{
+			Enter(106);
+			Assert.IsType<GardenBox>(SlotAt(1, 2).GetBlock());
+
+			Program.Run("tap Slots/Slot_2x2");
+			Program.Run("tap Slots/Slot_2x2");
+			Program.Run("wait 200");
+			Assert.True(SlotAt(1, 2).GetBlock() == null);
+			Assert.Single(FieldAssistant.main.allShovels);
+
+			GameController.Instance.AddBooster(BoosterType.Hammer, 1);
+			Program.Run("tap Match3Window/HUD/BoosterPanel/Hammer");
+			Program.Run("tap Slots/" + FieldAssistant.main.allShovels[0].GetChip().parentSlot.name);
+			Program.Run("wait 100");
+
+			Assert.Contains(SessionAssistant.logic.Collecting, g => g.id == 51 && g.collected == 1);
+			Assert.Equal(0, _exceptions);
+		}
 	}
 }
