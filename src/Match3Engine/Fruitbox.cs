@@ -136,11 +136,11 @@ namespace Match3Engine
             {
                 if (id == 6)
                 {
-                    usedSlots[pair] = FieldAssistant.main.GetNewNut(pair.x, pair.y, pos[counter++].position);
+                    usedSlots[pair] = FieldAssistant.main.GetNewNut(pair.x, pair.y, pos[counter++].position, 0, 0, false);
                 }
                 else
                 {
-                    usedSlots[pair] = FieldAssistant.main.GetNewBerry(pair.x, pair.y, pos[counter++].position, chipId);
+                    usedSlots[pair] = FieldAssistant.main.GetNewBerry(pair.x, pair.y, pos[counter++].position, chipId, 0, 0, true);
                 }
 
 

@@ -121,5 +121,23 @@ namespace Game.Tests
 			Assert.Contains(SessionAssistant.logic.Collecting, g => g.id == 51 && g.collected == 1);
 			Assert.Equal(0, _exceptions);
 		}
+
+		[Fact]
+		public void AMatchBesideAFruitBoxSendsOutItsBerriesAndTheBoxFillsAgain()
+		{
+			Enter(107);
+			var box = (Fruitbox)SlotAt(1, 2).GetBlock();
+
+			Program.Run(Match);
+			Program.Run("wait 300");
+
+			// The level makes no red berries: those on the field but the one under the box are the box's five, less any matched
+			// (three at most).
+			int red = FieldAssistant.main.allSlots.FindAll(s => s != SlotAt(1, 2) && s.GetChip() != null && s.GetChip().id == 0).Count;
+			Assert.True(red >= 2, red + " red berries");
+			Assert.Same(box, SlotAt(1, 2).GetBlock());
+			Assert.Equal(3, box.level);
+			Assert.Equal(0, _exceptions);
+		}
 	}
 }
