@@ -139,5 +139,28 @@ namespace Game.Tests
 			Assert.Equal(3, box.level);
 			Assert.Equal(0, _exceptions);
 		}
+
+		[Fact]
+		public void AMatchBesideBlocksBreaksThemTheFullOnesChipShowsTheWideOneFreesItsCellsTheColouredOneCounts()
+		{
+			Enter(108);
+			Assert.IsType<ColorBlock>(SlotAt(0, 2).GetBlock());
+			Chip inside = ChipAt(1, 2), under = ChipAt(3, 2);
+			Assert.False(inside.artRoot.activeSelf);
+			Assert.Same(SlotAt(2, 2).GetBlock(), SlotAt(3, 2).GetBlock());
+			Assert.True(under.lockSwap);
+
+			Program.Run(Match);
+			Program.Run("wait 300");
+
+			Assert.True(SlotAt(0, 2).GetBlock() == null);
+			Assert.Contains(SessionAssistant.logic.Collecting, g => g.id == 17 && g.collected == 1);
+			Assert.True(SlotAt(1, 2).GetBlock() == null);
+			Assert.True(inside.artRoot.activeSelf);
+			Assert.False(inside.lockSwap);
+			Assert.True(SlotAt(3, 2).GetBlock() == null);
+			Assert.False(under.lockSwap);
+			Assert.Equal(0, _exceptions);
+		}
 	}
 }
