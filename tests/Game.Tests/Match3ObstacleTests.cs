@@ -162,5 +162,18 @@ namespace Game.Tests
 			Assert.False(under.lockSwap);
 			Assert.Equal(0, _exceptions);
 		}
+
+		[Fact]
+		public void AMatchBesideACapOpensItAndAddsItsMoves()
+		{
+			Enter(109);
+			Assert.Equal(5, ChipAt(1, 2).GetComponent<Cap>().MovesCount);
+
+			Program.Run(Match);
+			Program.Run("wait 300");
+
+			Assert.Equal(24, SessionAssistant.MovesCount);
+			Assert.Equal(0, FieldAssistant.main.GetCachedItemsCount(typeof(Cap)));
+		}
 	}
 }
