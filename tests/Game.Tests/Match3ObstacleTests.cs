@@ -175,5 +175,21 @@ namespace Game.Tests
 			Assert.Equal(24, SessionAssistant.MovesCount);
 			Assert.Equal(0, FieldAssistant.main.GetCachedItemsCount(typeof(Cap)));
 		}
+
+		[Fact]
+		public void AMatchBesideHoneyClearsItForTheHoneyGoal()
+		{
+			Enter(110);
+			Assert.True(SlotAt(0, 2).locked);
+			Assert.Contains(SessionAssistant.logic.Collecting, g => g.id == 16 && g.need == 2);
+
+			Program.Run(Match);
+			Program.Run("wait 300");
+
+			Assert.Contains(SessionAssistant.logic.Collecting, g => g.id == 16 && g.collected == 2);
+			Assert.Null(SlotAt(0, 2).GetHoney());
+			Assert.False(SlotAt(0, 2).locked);
+			Assert.Equal(0, _exceptions);
+		}
 	}
 }
