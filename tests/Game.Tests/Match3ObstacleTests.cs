@@ -191,5 +191,21 @@ namespace Game.Tests
 			Assert.False(SlotAt(0, 2).locked);
 			Assert.Equal(0, _exceptions);
 		}
+
+		[Fact]
+		public void EachMatchBesideABottleLetsOneLadybugOutForTheGoal()
+		{
+			Enter(111);
+			var bottle = (Bottle)SlotAt(1, 2).GetBlock();
+			Assert.Equal(2, bottle.level);
+
+			Program.Run(Match);
+			Program.Run("wait 300");
+
+			Assert.Equal(1, bottle.level);
+			Assert.Same(bottle, SlotAt(1, 2).GetBlock());
+			Assert.Contains(SessionAssistant.logic.Collecting, g => g.id == 13 && g.collected == 1);
+			Assert.Equal(0, _exceptions);
+		}
 	}
 }
