@@ -207,5 +207,21 @@ namespace Game.Tests
 			Assert.Contains(SessionAssistant.logic.Collecting, g => g.id == 13 && g.collected == 1);
 			Assert.Equal(0, _exceptions);
 		}
+
+		[Fact]
+		public void MatchedBerriesOfItsColourFillABottleThatCountsForTheGoalAndGoes()
+		{
+			Enter(112);
+			var bottle = SlotAt(4, 2).GetColorBottle();
+			Assert.Equal(0, bottle.TargetColor);
+
+			Program.Run(Match);
+			Program.Run("wait 300");
+
+			Assert.Contains(SessionAssistant.logic.Collecting, g => g.id == 29 && g.collected == 1);
+			Assert.True(bottle.destroyed);
+			Assert.True(SlotAt(4, 2).GetBlock() == null);
+			Assert.Equal(0, _exceptions);
+		}
 	}
 }
