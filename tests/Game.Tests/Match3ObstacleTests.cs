@@ -223,5 +223,30 @@ namespace Game.Tests
 			Assert.True(SlotAt(4, 2).GetBlock() == null);
 			Assert.Equal(0, _exceptions);
 		}
+
+		[Fact]
+		public void ABubbleBottleHitThriceBlowsABubbleThatIsCollectedForTheGoal()
+		{
+			Enter(113);
+			Assert.IsType<BubbleBottle>(SlotAt(2, 2).GetBlock());
+
+			// Three small bombs round the bottle, set off one after another.
+			foreach (string bomb in new[] { "Slots/Slot_2x3", "Slots/Slot_1x2", "Slots/Slot_3x2" })
+			{
+				Program.Run("tap " + bomb);
+				Program.Run("tap " + bomb);
+				Program.Run("wait 100");
+			}
+			Chip bubble = ChipAt(2, 3);
+			Assert.Equal("Bubble", bubble.chipType);
+
+			GameController.Instance.AddBooster(BoosterType.Hammer, 1);
+			Program.Run("tap Match3Window/HUD/BoosterPanel/Hammer");
+			Program.Run("tap Slots/" + bubble.parentSlot.name);
+			Program.Run("wait 100");
+
+			Assert.Contains(SessionAssistant.logic.Collecting, g => g.id == 54 && g.collected == 1);
+			Assert.Equal(0, _exceptions);
+		}
 	}
 }
