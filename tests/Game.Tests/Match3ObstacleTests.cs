@@ -248,5 +248,18 @@ namespace Game.Tests
 			Assert.Contains(SessionAssistant.logic.Collecting, g => g.id == 54 && g.collected == 1);
 			Assert.Equal(0, _exceptions);
 		}
+
+		[Fact]
+		public void AMoveThatClearsNoHoneyLetsItSpreadToANeighbourAndTheGoalGrows()
+		{
+			Enter(114);
+
+			Program.Run(Match);
+			Program.Run("wait 300");
+
+			Assert.Equal(2, FieldAssistant.main.GetCachedItemsCount(typeof(Honey)));
+			Assert.Contains(new[] { SlotAt(3, 3), SlotAt(4, 2), SlotAt(4, 4) }, s => s.GetHoney() != null);
+			Assert.Contains(SessionAssistant.logic.Collecting, g => g.id == 16 && g.need == 2);
+		}
 	}
 }
