@@ -37,8 +37,9 @@ namespace Match3Engine
         }
 
         /// <summary>
-        /// A slot is lit when it has a chip generator, or when the slot above it is lit, lets
-        /// chips through and no wall lies between them. Every other slot is shaded.
+        /// A slot is lit when it is a chip source (its generator runs by itself), or when the slot
+        /// above it is lit, lets chips through and no wall lies between them. Every other slot is
+        /// shaded.
         /// </summary>
         public static void Reshading()
         {
