@@ -37,8 +37,9 @@ namespace Match3Engine
         }
 
         /// <summary>
-        /// A slot is lit when it has a chip generator, or when the slot above it is lit, lets
-        /// chips through and no wall lies between them. Every other slot is shaded.
+        /// A slot is lit when it is a chip source (its generator runs by itself), or when the slot
+        /// above it is lit, lets chips through and no wall lies between them. Every other slot is
+        /// shaded.
         /// </summary>
         public static void Reshading()
         {
@@ -53,7 +54,9 @@ namespace Match3Engine
             foreach (SlotGravity g in sorted)
             {
                 Slot s = g.slot;
-                bool lit = s.GetComponent<SlotGenerator>() != null;
+                // A slot that is not a source has its generator destroyed, at the end of the frame.
+                SlotGenerator generator = s.GetComponent<SlotGenerator>();
+                bool lit = generator != null && generator.auto;
                 if (!lit && s.topSlot != null && !s.topWall)
                 {
                     SlotGravity above = s.topSlot.GetComponent<SlotGravity>();
