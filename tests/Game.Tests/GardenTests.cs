@@ -263,13 +263,12 @@ namespace Game.Tests
 		public void APlayerOfTheTournamentsLevelJoinsThemAndItsLevelScoreRanksIt()
 		{
 			Start();
-			Assert.False(GameController.Instance.IsUserReadyForTournaments());
+			Assert.False(Shown("GameUI/HUD/TournamentButton"));
 			GameController.Instance.CompleteMatch3Level(0, 0);
 			MonoSingleton<Assets.Scripts.Core.StorageController>.Instance.SaveAll(false);
 			Start();
 
-			// The tournament button's tap (the button is shown once the tournaments are next updated).
-			UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").OpenTournamentRating();
+			Program.Run("tap GameUI/HUD/TournamentButton");
 			Assert.True(UIMainController.Instance.GetWindow("TournamentStart1").IsWindowVisible());
 
 			// A level won, as the match-3 level's end hands its points on.
