@@ -179,6 +179,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void APetsSkinIsChangedInTheWardrobe()
+		{
+			Start();
+			new AnimalReward("Dog").ReceiveReward();
+			new PetSkinReward("Dog", "Dog1").ReceiveReward();
+			Assert.True(Shown("Dog/Dog1"));
+
+			Program.Run("tap GameUI/HUD/MagicBoxButton");
+			Program.Run("tap MagicBox/Tabs/Pets");
+			Program.Run("tap MagicBox/Pets/Elements/Pet(Clone)/SkinsButton");
+			Assert.True(UIMainController.Instance.GetWindow("SkinCustomizePopUp").IsWindowVisible());
+			Program.Run("tap SkinCustomizePopUp/Next");
+			Program.Run("tap SkinCustomizePopUp/Apply");
+
+			Assert.Equal("Dog0", GameController.Instance.Characters.GetCharacterByName("Dog").GetCurrentCharacterSkin());
+			Assert.True(Shown("Dog/Dog0"));
+			Assert.False(Shown("Dog/Dog1"));
+		}
+
+		[Fact]
 		public void APlantIsWateredUntilItGivesItsReward()
 		{
 			Start();
