@@ -117,21 +117,29 @@ public static class Program
 		return false;
 	}
 
-	// A touch pressed on one object and let go on another (the same for a tap): OnMouseDown on the first,
-	// OnMouseExit on it and OnMouseEnter on the other as the pointer moves there, OnMouseUp on the first,
+	// A touch (the mouse's left button at the object's screen point) pressed on one object and let go on another
+	// (the same for a tap): OnMouseDown on the first, OnMouseExit on it and OnMouseEnter on the other as the
+	// pointer moves there, OnMouseUp on the first,
 	// and when let go where pressed, OnMouseUpAsButton and the pointer click handlers, the nearest from
 	// the object up its parents (a Button's onClick among them).
 	static void Touch(GameObject down, GameObject up)
 	{
 		Debug.Log("[Input] touch " + down.name + (up == down ? string.Empty : " to " + (up ? up.name : "nothing")));
+		Mouse.Hold(ScreenPoint(down));
 		Send(down, "OnMouseDown");
 		if (up != down && up != null)
 		{
-			// The pointer moves off the pressed object onto the other one before it is let go.
+			// The pointer is held on the pressed object for a frame, then moves onto the other one and rests
+			// there for two frames before it is let go.
+			Player.Step();
 			Send(down, "OnMouseExit");
 			Send(up, "OnMouseEnter");
+			Mouse.Hold(ScreenPoint(up));
+			Player.Step();
+			Player.Step();
 		}
 		Send(down, "OnMouseUp");
+		Mouse.Release();
 		if (up != down)
 			return;
 		Send(down, "OnMouseUpAsButton");
@@ -143,6 +151,13 @@ public static class Program
 			if (handlers.Length > 0)
 				break;
 		}
+	}
+
+	// Where the object stands on the screen, as the scene's camera sees it.
+	static Vector2 ScreenPoint(GameObject go)
+	{
+		Camera camera = UnityEngine.Object.FindObjectOfType<Camera>();
+		return camera != null ? (Vector2)camera.WorldToScreenPoint(go.transform.position) : Vector2.zero;
 	}
 
 	static void Send(GameObject go, string message)

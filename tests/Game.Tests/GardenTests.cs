@@ -263,6 +263,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ADragAcrossTheGardenMovesTheCamera()
+		{
+			Start();
+			Transform camera = GameController.Instance.GetMainCamera().transform;
+			Program.Run("drag Locations/Gazebo Locations/WatermelonBed");
+			Play(60);
+			// The garden follows the finger: the camera goes the other way, by the distance dragged.
+			Assert.Equal(-4f, camera.position.x, 1);
+		}
+
+		[Fact]
 		public void PassersAndAnimalsComeAndGoThroughTheGarden()
 		{
 			Start();

@@ -150,7 +150,8 @@ namespace UnityEngine.StandIn
                 else
                     rest.Add(p.Name, p.Value);
             }
-            JsonUtility.FromJsonOverwrite(rest.ToString(), component);
+            if (rest.Count > 0)
+                JsonUtility.FromJsonOverwrite(rest.ToString(), component);
         }
 
         private static Object FindInPrefab(GameObject root, string path, Type type)

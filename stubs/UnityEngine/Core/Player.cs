@@ -94,6 +94,7 @@ namespace UnityEngine.StandIn
             PlayerPrefs.Unload();
             Application.Reset();
             Input.s_KeyDownFrame.Clear();
+            Mouse.Release();
             GuiInput.Clear();
             Object.s_NextInstanceId = 0;
         }

@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine's Input, Touch, TouchPhase and KeyCode (Unity engine, not served by any registry): no mouse or touch screen is attached;
-// a key goes down in the frame after the host's input presses it (UnityEngine.StandIn.Keyboard).
+// Stand-in for UnityEngine's Input, Touch, TouchPhase and KeyCode (Unity engine, not served by any registry): no touch screen is attached;
+// the mouse's left button is held and moved by the host's input (UnityEngine.StandIn.Mouse), and a key goes down in the frame
+// after the host's input presses it (UnityEngine.StandIn.Keyboard).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -16,9 +17,12 @@ namespace UnityEngine
             return NoTouches[index];
         }
 
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        internal static Vector3 s_MousePosition;
+        internal static bool s_MouseHeld;
 
-        public static bool GetMouseButton(int button) { return false; }
+        public static Vector3 mousePosition { get { return s_MousePosition; } }
+
+        public static bool GetMouseButton(int button) { return button == 0 && s_MouseHeld; }
         public static bool GetMouseButtonDown(int button) { return false; }
 
         // The frame in which each key last went down.
@@ -72,6 +76,21 @@ namespace UnityEngine
 
 namespace UnityEngine.StandIn
 {
+    // The player's finger as the left mouse button, held at a screen point, moved and lifted by the host between frames.
+    public static class Mouse
+    {
+        public static void Hold(Vector2 position)
+        {
+            Input.s_MousePosition = position;
+            Input.s_MouseHeld = true;
+        }
+
+        public static void Release()
+        {
+            Input.s_MouseHeld = false;
+        }
+    }
+
     // The developer's keyboard, pressed by the host between frames.
     public static class Keyboard
     {

@@ -1,14 +1,15 @@
-// Stand-in for UnityEngine's AnimationCurve and Keyframe (Unity engine, not served by any registry): keys with tangents, evaluated by Hermite interpolation.
+// Stand-in for UnityEngine's AnimationCurve and Keyframe (Unity engine, not served by any registry): keys with tangents, evaluated by Hermite interpolation;
+// an asset gives the keys as "m_Keys": [{"m_Time": t, "m_Value": v}, ...], in time order.
 using System;
 
 namespace UnityEngine
 {
     public struct Keyframe
     {
-        private float m_Time;
-        private float m_Value;
-        private float m_InTangent;
-        private float m_OutTangent;
+        [SerializeField] private float m_Time;
+        [SerializeField] private float m_Value;
+        [SerializeField] private float m_InTangent;
+        [SerializeField] private float m_OutTangent;
 
         public Keyframe(float time, float value) : this(time, value, 0f, 0f)
         {
@@ -31,7 +32,7 @@ namespace UnityEngine
     [Serializable]
     public class AnimationCurve
     {
-        private Keyframe[] m_Keys;
+        [SerializeField] private Keyframe[] m_Keys;
 
         public AnimationCurve()
         {
