@@ -263,6 +263,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheNextLocationsBundlesAreLoadedAndThePassedOnesUnloadedAsTheChapterEnds()
+		{
+			Start();
+			AssetBundlesLoader bundles = AssetBundlesLoader.Instance;
+			PlayUntil(() => bundles.IsAssetBundleLoaded("location_2"));
+			Assert.True(bundles.IsAssetBundleLoaded("location_1"));
+
+			// The chapter's last day ended, as its last quest hands it on.
+			QuestSystem.Instance.NextChapter();
+			PlayUntil(() => GameController.Instance.Locations.IsApplied && !bundles.IsAssetBundleLoaded("location_1"));
+			Assert.True(bundles.IsAssetBundleLoaded("location_2"));
+			Assert.Equal(new[] { "location_2", "location_2_3_4_5_6_7" }, GameController.Instance.Locations.GetLoadedBundlesByLocationIndex().OrderBy(x => x));
+			Assert.Equal(0, _exceptions);
+		}
+
+		[Fact]
 		public void ADragAcrossTheGardenMovesTheCamera()
 		{
 			Start();
