@@ -119,9 +119,8 @@ public static class Program
 
 	// A touch (the mouse's left button at the object's screen point) pressed on one object and let go on another
 	// (the same for a tap): OnMouseDown on the first, OnMouseExit on it and OnMouseEnter on the other as the
-	// pointer moves there, OnMouseUp on the first,
-	// and when let go where pressed, OnMouseUpAsButton and the pointer click handlers, the nearest from
-	// the object up its parents (a Button's onClick among them).
+	// pointer moves there, OnMouseUp on the first, and when let go where pressed, OnMouseUpAsButton and the
+	// pointer click handlers, the nearest from the object up its parents (a Button's onClick among them).
 	static void Touch(GameObject down, GameObject up)
 	{
 		Debug.Log("[Input] touch " + down.name + (up == down ? string.Empty : " to " + (up ? up.name : "nothing")));

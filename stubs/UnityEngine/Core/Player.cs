@@ -95,6 +95,7 @@ namespace UnityEngine.StandIn
             Application.Reset();
             Input.s_KeyDownFrame.Clear();
             Mouse.Release();
+            Input.s_MousePosition = Vector3.zero;
             GuiInput.Clear();
             Object.s_NextInstanceId = 0;
         }
