@@ -179,6 +179,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void APetsSkinIsChangedInTheWardrobe()
+		{
+			Start();
+			new AnimalReward("Dog").ReceiveReward();
+			new PetSkinReward("Dog", "Dog1").ReceiveReward();
+			Assert.True(Shown("Dog/Dog1"));
+
+			Program.Run("tap GameUI/HUD/MagicBoxButton");
+			Program.Run("tap MagicBox/Tabs/Pets");
+			Program.Run("tap MagicBox/Pets/Elements/Pet(Clone)/SkinsButton");
+			Assert.True(UIMainController.Instance.GetWindow("SkinCustomizePopUp").IsWindowVisible());
+			Program.Run("tap SkinCustomizePopUp/Next");
+			Program.Run("tap SkinCustomizePopUp/Apply");
+
+			Assert.Equal("Dog0", GameController.Instance.Characters.GetCharacterByName("Dog").GetCurrentCharacterSkin());
+			Assert.True(Shown("Dog/Dog0"));
+			Assert.False(Shown("Dog/Dog1"));
+		}
+
+		[Fact]
 		public void APlantIsWateredUntilItGivesItsReward()
 		{
 			Start();
@@ -243,6 +263,33 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheNextLocationsBundlesAreLoadedAndThePassedOnesUnloadedAsTheChapterEnds()
+		{
+			Start();
+			AssetBundlesLoader bundles = AssetBundlesLoader.Instance;
+			PlayUntil(() => bundles.IsAssetBundleLoaded("location_2"));
+			Assert.True(bundles.IsAssetBundleLoaded("location_1"));
+
+			// The chapter's last day ended, as its last quest hands it on.
+			QuestSystem.Instance.NextChapter();
+			PlayUntil(() => GameController.Instance.Locations.IsApplied && !bundles.IsAssetBundleLoaded("location_1"));
+			Assert.True(bundles.IsAssetBundleLoaded("location_2"));
+			Assert.Equal(new[] { "location_2", "location_2_3_4_5_6_7" }, GameController.Instance.Locations.GetLoadedBundlesByLocationIndex().OrderBy(x => x));
+			Assert.Equal(0, _exceptions);
+		}
+
+		[Fact]
+		public void ADragAcrossTheGardenMovesTheCamera()
+		{
+			Start();
+			Transform camera = GameController.Instance.GetMainCamera().transform;
+			Program.Run("drag Locations/Gazebo Locations/WatermelonBed");
+			Play(60);
+			// The garden follows the finger: the camera goes the other way, by the distance dragged.
+			Assert.Equal(-4f, camera.position.x, 1);
+		}
+
+		[Fact]
 		public void PassersAndAnimalsComeAndGoThroughTheGarden()
 		{
 			Start();
@@ -263,13 +310,12 @@ namespace Game.Tests
 		public void APlayerOfTheTournamentsLevelJoinsThemAndItsLevelScoreRanksIt()
 		{
 			Start();
-			Assert.False(GameController.Instance.IsUserReadyForTournaments());
+			Assert.False(Shown("GameUI/HUD/TournamentButton"));
 			GameController.Instance.CompleteMatch3Level(0, 0);
 			MonoSingleton<Assets.Scripts.Core.StorageController>.Instance.SaveAll(false);
 			Start();
 
-			// The tournament button's tap (the button is shown once the tournaments are next updated).
-			UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").OpenTournamentRating();
+			Program.Run("tap GameUI/HUD/TournamentButton");
 			Assert.True(UIMainController.Instance.GetWindow("TournamentStart1").IsWindowVisible());
 
 			// A level won, as the match-3 level's end hands its points on.

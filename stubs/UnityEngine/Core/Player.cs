@@ -94,6 +94,8 @@ namespace UnityEngine.StandIn
             PlayerPrefs.Unload();
             Application.Reset();
             Input.s_KeyDownFrame.Clear();
+            Mouse.Release();
+            Input.s_MousePosition = Vector3.zero;
             GuiInput.Clear();
             Object.s_NextInstanceId = 0;
         }
