@@ -3,7 +3,8 @@
  * crawls to a neighbouring cell, hides in its shell and sleeps, each state deciding the next one
  * when a move of the player is over (FinishMove). While it sits on a cell it locks that cell
  * (gravity off, no swaps). slotsWithSnails holds the cells snails sit on or are crawling to;
- * blockedSlots the cells whose gravity was already off when a snail took them.
+ * blockedSlots the cells whose gravity was already off when a snail took them. A snail that a hit drives
+ * off the field counts for the snail goal.
  */
 using System.Collections.Generic;
 using Match3Engine.StatebleItem;
@@ -64,6 +65,11 @@ namespace Match3Engine
                 if (_slot.GetSnail() == this)
                 {
                     _slot.SetSnail(null);
+                }
+                // A hit snail leaves its cell before it is destroyed: it goes to the snail goal.
+                else if (SessionAssistant.logic != null)
+                {
+                    SessionAssistant.logic.Collect(new CollectItemData { id = 50, item = transform, bornPos = transform.position, simple = true });
                 }
             }
             if (FieldAssistant.main)

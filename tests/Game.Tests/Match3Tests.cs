@@ -1,3 +1,4 @@
+using System;
 using Assets.Scripts.Core;
 using Match3Engine;
 using UnityEngine.SceneManagement;
@@ -7,32 +8,37 @@ namespace Game.Tests
 {
 	// Match-3 levels played from the garden through the host's input. The levels' two bottom rows are fixed: swapping the
 	// middle pair (Slot_2x0, Slot_2x1) lines up three red berries, swapping the first pair (Slot_0x0, Slot_1x0) matches nothing.
-	public class Match3Tests : Started
+	public abstract class Match3Started : Started
 	{
-		const string Match = "drag Slots/Slot_2x0 Slots/Slot_2x1";
+		protected const string Match = "drag Slots/Slot_2x0 Slots/Slot_2x1";
 
 		// The start, the saved level set to the one to play, and the garden's play button, then the level start window's.
 		// The tournaments, whose intro the play button opens first from their level on, are the garden tests' part.
-		void Enter(int level)
+		protected void Enter(int level)
 		{
 			Start();
 			ResourceManager.GetTournamentSettings().disableTournaments = true;
+			// A level past the playable ones (the test levels from 201 on) is played as one of them.
+			ResourceManager.GetGameSettings().playableLevelsLimit = Math.Max(level, ResourceManager.GetGameSettings().playableLevelsLimit);
 			StorageController.Instance.Progress.Match3Level = level;
 			Program.Run("tap GameUI/HUD/Match3Button");
 			Program.Run("tap TasksForLevelAdvanced/Play");
 			Program.Run("wait 400");
 		}
 
-		static Chip ChipAt(int x, int y)
+		protected static Chip ChipAt(int x, int y)
 		{
 			return FieldAssistant.main.GetSlot(x, y).GetChip();
 		}
 
-		static bool Visible(string window)
+		protected static bool Visible(string window)
 		{
 			return UIMainController.Instance.GetWindow(window).IsWindowVisible();
 		}
+	}
 
+	public class Match3Tests : Match3Started
+	{
 		[Fact]
 		public void ThePlayButtonLoadsTheLevel()
 		{

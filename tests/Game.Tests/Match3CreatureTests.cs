@@ -1,0 +1,44 @@
+using Match3Engine;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The moving pieces and their goals on match-3 levels 201 on, played from the garden through the host's input.
+	public class Match3CreatureTests : Match3Started
+	{
+		static void SetOff(string slot)
+		{
+			Program.Run("tap Slots/" + slot);
+			Program.Run("tap Slots/" + slot);
+			Program.Run("wait 100");
+		}
+
+		static int Collected(int goal)
+		{
+			return System.Array.Find(SessionAssistant.logic.Collecting, g => g.id == goal).collected;
+		}
+
+		// Level 201: a snail at 6x2 between two bombs; the move that column 3 lines up (3x2 with 3x3) is the second match.
+		[Fact]
+		public void ASnailHitTwiceHidesThenLeavesTheFieldForTheSnailGoal()
+		{
+			Enter(201);
+			Snail snail = Object.FindObjectOfType<Snail>();
+			Assert.Same(snail, FieldAssistant.main.GetSlot(6, 2).GetSnail());
+
+			SetOff("Slot_6x1");
+			Program.Run(Match);
+			Program.Run("wait 300");
+			Assert.True(snail != null);
+			Assert.Equal(0, Collected(50));
+
+			SetOff("Slot_6x3");
+			Program.Run("drag Slots/Slot_3x2 Slots/Slot_3x3");
+			Program.Run("wait 300");
+			Assert.True(snail == null);
+			Assert.Equal(1, Collected(50));
+			Assert.True(FieldAssistant.main.GetSlot(6, 2).gravity);
+		}
+	}
+}
