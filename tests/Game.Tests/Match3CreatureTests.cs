@@ -40,5 +40,20 @@ namespace Game.Tests
 			Assert.Equal(1, Collected(50));
 			Assert.True(FieldAssistant.main.GetSlot(6, 2).gravity);
 		}
+
+		// Level 202: a turtle in red's shell at 3x1, going right, beside the red berries that the match lines up.
+		[Fact]
+		public void ATurtleStepsOnAMatchOfItsColourAndAtTheEdgeGoesToTheTurtleGoal()
+		{
+			Enter(202);
+			Turtle turtle = Object.FindObjectOfType<Turtle>();
+			Assert.Same(turtle, FieldAssistant.main.GetSlot(3, 1).GetBlock());
+
+			Program.Run(Match);
+			Program.Run("wait 300");
+
+			Assert.True(turtle == null);
+			Assert.Equal(1, Collected(52));
+		}
 	}
 }
