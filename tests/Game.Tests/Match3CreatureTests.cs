@@ -55,5 +55,23 @@ namespace Game.Tests
 			Assert.True(turtle == null);
 			Assert.Equal(1, Collected(52));
 		}
+
+		// Level 203: a roller for red at 4x2, facing up, that three red berries charge.
+		[Fact]
+		public void ARollerChargedByItsColourRollsOffClearingItsWay()
+		{
+			Enter(203);
+			Roller roller = Object.FindObjectOfType<Roller>();
+			Assert.Same(roller, FieldAssistant.main.GetSlot(4, 2).GetBlock());
+			Chip above = ChipAt(4, 3);
+
+			Program.Run(Match);
+			Program.Run("wait 300");
+
+			Assert.True(roller == null);
+			Assert.True(above.destroing || above.parentSlot == null);
+			Assert.Null(FieldAssistant.main.GetSlot(4, 2).GetBlock());
+			Assert.Equal(0, _exceptions);
+		}
 	}
 }
