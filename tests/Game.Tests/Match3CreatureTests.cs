@@ -73,5 +73,20 @@ namespace Game.Tests
 			Assert.Null(FieldAssistant.main.GetSlot(4, 2).GetBlock());
 			Assert.Equal(0, _exceptions);
 		}
+
+		// Level 204: column 0 has no cells above 0x1, the portal out; the portal in is at the foot of column 4, 4x0.
+		[Fact]
+		public void APortalHandsTheChipAtItsEntryToItsExitOnceTheExitIsEmpty()
+		{
+			Enter(204);
+			Chip entering = ChipAt(4, 0);
+			Assert.NotNull(FieldAssistant.main.GetSlot(0, 1).GetPortal());
+
+			Program.Run(Match);
+			Program.Run("wait 300");
+
+			Assert.Same(entering, ChipAt(0, 1));
+			Assert.NotNull(ChipAt(4, 0));
+		}
 	}
 }
