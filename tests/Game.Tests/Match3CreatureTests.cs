@@ -88,5 +88,20 @@ namespace Game.Tests
 			Assert.Same(entering, ChipAt(0, 1));
 			Assert.NotNull(ChipAt(4, 0));
 		}
+
+		// Level 205: a red lizard's hole at 2x0, where the match's red berry stands.
+		[Fact]
+		public void ALizardComesOutOfItsHoleAndMatchedGoesToTheLizardGoal()
+		{
+			Enter(205);
+			Lizard lizard = ChipAt(2, 0).GetComponent<Lizard>();
+			Assert.NotNull(lizard);
+
+			Program.Run(Match);
+			Program.Run("wait 300");
+
+			Assert.Null(lizard.GetChip().parentSlot);
+			Assert.Equal(1, Collected(15));
+		}
 	}
 }
