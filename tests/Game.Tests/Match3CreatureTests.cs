@@ -1,3 +1,4 @@
+using System.Linq;
 using Match3Engine;
 using UnityEngine;
 using Xunit;
@@ -102,6 +103,23 @@ namespace Game.Tests
 
 			Assert.Null(lizard.GetChip().parentSlot);
 			Assert.Equal(1, Collected(15));
+		}
+
+		// Level 206: a photo under the jelly of 0x1 and 1x1, where the match lines up its red berries.
+		[Fact]
+		public void APhotoFreedOfItsJellyGoesToThePhotoGoalAndTheWinUnlocksAFragment()
+		{
+			Enter(206);
+			Photo photo = Object.FindObjectOfType<Photo>();
+			Assert.Equal(2, photo.Slots.Count);
+
+			Program.Run(Match);
+			Program.Run("wait 1200");
+
+			Assert.True(photo == null);
+			Assert.Equal(1, Collected(11));
+			Assert.True(Visible("LevelComplete"));
+			Assert.Single(GameController.Instance.Journal.GetAllHistoricalPhotos().First().GetUnlockedFragments());
 		}
 	}
 }
