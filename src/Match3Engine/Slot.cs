@@ -236,6 +236,12 @@ namespace Match3Engine
                     if (near != null && !HasWall(side))
                     {
                         near.ProcessMatchNear(matchedId);
+                        // A fruits basket beside the match takes the match's fruits.
+                        BasketPart part = near.GetBlock() as BasketPart;
+                        if (part != null && solution != null)
+                        {
+                            part.MatchNear(solution);
+                        }
                     }
                 }
             }

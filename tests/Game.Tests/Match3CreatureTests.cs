@@ -121,5 +121,19 @@ namespace Game.Tests
 			Assert.True(Visible("LevelComplete"));
 			Assert.Single(GameController.Instance.Journal.GetAllHistoricalPhotos().First().GetUnlockedFragments());
 		}
+
+		// Level 207: a basket for three red berries on 3x1 to 4x2, beside the match's red berries.
+		[Fact]
+		public void ABasketFilledByTheMatchBesideItGoesToTheBasketGoal()
+		{
+			Enter(207);
+			Assert.IsType<BasketPart>(FieldAssistant.main.GetSlot(3, 1).GetBlock());
+
+			Program.Run(Match);
+			Program.Run("wait 300");
+
+			Assert.Equal(1, Collected(53));
+			Assert.Null(FieldAssistant.main.GetSlot(4, 2).GetBlock());
+		}
 	}
 }
