@@ -135,5 +135,21 @@ namespace Game.Tests
 			Assert.Equal(1, Collected(53));
 			Assert.Null(FieldAssistant.main.GetSlot(4, 2).GetBlock());
 		}
+
+		// Level 208: a red corn cob at 3x1, beside the match's red berries.
+		[Fact]
+		public void ACornCobBesideAMatchBurstsAndItsDebrisBreaksBerriesOfItsColour()
+		{
+			Enter(208);
+			Bombcorn cob = ChipAt(3, 1).GetComponent<Bombcorn>();
+			Assert.NotNull(cob);
+
+			Program.Run(Match);
+			Program.Run("wait 300");
+
+			Assert.Null(cob.GetChip().parentSlot);
+			// The match's three red berries and the red ones that the debris broke.
+			Assert.True(Collected(0) > 3);
+		}
 	}
 }
