@@ -151,5 +151,20 @@ namespace Game.Tests
 			// The match's three red berries and the red ones that the debris broke.
 			Assert.True(Collected(0) > 3);
 		}
+
+		// Level 209: a nut at 4x2 beside a bomb at 3x2; the level keeps one nut on the field.
+		[Fact]
+		public void ANutBrokenByABlastGoesToTheNutGoalAndANewOneFalls()
+		{
+			Enter(209);
+			Chip nut = ChipAt(4, 2);
+			Assert.Equal("Nut", nut.chipType);
+
+			SetOff("Slot_3x2");
+			Program.Run("wait 200");
+
+			Assert.Equal(1, Collected(6));
+			Assert.Single(FieldAssistant.main.allNuts);
+		}
 	}
 }
