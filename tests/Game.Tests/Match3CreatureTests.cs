@@ -166,5 +166,16 @@ namespace Game.Tests
 			Assert.Equal(1, Collected(6));
 			Assert.Single(FieldAssistant.main.allNuts);
 		}
+
+		// Level 210: two star goals, red (40) and yellow (41), whose starred berries the level puts on the field.
+		[Fact]
+		public void TheStarGoalsPutTheirStarredBerriesOnTheField()
+		{
+			Enter(210);
+
+			var stars = FieldAssistant.main.allSlots.Select(s => s.GetChip()).Where(c => c != null && c.GetComponent<BerryWithStar>() != null);
+			Assert.Equal(new[] { 0, 1 }, stars.Select(c => c.id).OrderBy(id => id));
+			Assert.Equal(new[] { 41, 40 }, SessionAssistant.logic.Collecting.Select(g => g.id));
+		}
 	}
 }
