@@ -177,5 +177,26 @@ namespace Game.Tests
 			Assert.Equal(new[] { 0, 1 }, stars.Select(c => c.id).OrderBy(id => id));
 			Assert.Equal(new[] { 41, 40 }, SessionAssistant.logic.Collecting.Select(g => g.id));
 		}
+
+		// Level 211: a lizard's hole at 4x3, under the top row; each move the lizard climbs a cell.
+		[Fact]
+		public void ALizardThatClimbsToTheTopRunsAwayAndIsBoughtBack()
+		{
+			Enter(211);
+			GameController.Instance.AddCoins(500, true, false);
+			Chip lizard = ChipAt(4, 3);
+			Assert.NotNull(lizard.GetComponent<Lizard>());
+
+			Program.Run(Match);
+			Program.Run("wait 300");
+			Assert.Same(lizard, ChipAt(4, 4));
+			Assert.True(Visible("LizardRunAway"));
+
+			Program.Run("tap LizardRunAway/Play");
+			Program.Run("wait 100");
+			Assert.Equal(400, GameController.Instance.GetCoins());
+			Assert.False(Visible("LizardRunAway"));
+			Assert.True(lizard.parentSlot.slot.y < 4);
+		}
 	}
 }
