@@ -80,6 +80,8 @@ namespace Match3Engine
 
         public void Initialize(Match3Level.CellData cellData)
         {
+            // Among the slots, it moves with the field when the field is put in place.
+            transform.SetParent(_slot.transform.parent);
             transform.position = _slot.transform.position;
             _slot.SetSnail(this);
             if (!slotsWithSnails.Contains(_slot))

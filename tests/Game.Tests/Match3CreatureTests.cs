@@ -42,6 +42,26 @@ namespace Game.Tests
 			Assert.True(FieldAssistant.main.GetSlot(6, 2).gravity);
 		}
 
+		[Fact]
+		public void ASnailLeftAloneCrawlsToANeighbouringCellAfterTwoMoves()
+		{
+			Enter(201);
+			Snail snail = Object.FindObjectOfType<Snail>();
+			Slot start = FieldAssistant.main.GetSlot(6, 2);
+
+			Program.Run(Match);
+			Program.Run("wait 300");
+			Assert.Same(start, snail.GetSlot());
+			Program.Run("drag Slots/Slot_3x2 Slots/Slot_3x3");
+			Program.Run("wait 300");
+
+			Assert.NotSame(start, snail.GetSlot());
+			Assert.Equal(1, Mathf.Abs(snail.GetSlot().x - 6) + Mathf.Abs(snail.GetSlot().y - 2));
+			Assert.Equal(snail.GetSlot().transform.position, snail.transform.position);
+			Assert.True(snail.GetSlot().locked);
+			Assert.False(start.locked);
+		}
+
 		// Level 202: a turtle in red's shell at 3x1, going right, beside the red berries that the match lines up.
 		[Fact]
 		public void ATurtleStepsOnAMatchOfItsColourAndAtTheEdgeGoesToTheTurtleGoal()
