@@ -57,7 +57,7 @@ namespace Game.Tests
 
 			Assert.NotSame(start, snail.GetSlot());
 			Assert.Equal(1, Mathf.Abs(snail.GetSlot().x - 6) + Mathf.Abs(snail.GetSlot().y - 2));
-			Assert.Equal(snail.GetSlot().transform.position, snail.transform.position);
+			Assert.True(snail.GetSlot().transform.position == snail.transform.position);
 			Assert.True(snail.GetSlot().locked);
 			Assert.False(start.locked);
 		}
