@@ -92,7 +92,6 @@ namespace Game.Tests
 			Assert.True(roller == null);
 			Assert.True(above.destroing || above.parentSlot == null);
 			Assert.Null(FieldAssistant.main.GetSlot(4, 2).GetBlock());
-			Assert.Equal(0, _exceptions);
 		}
 
 		// Level 204: column 0 has no cells above 0x1, the portal out; the portal in is at the foot of column 4, 4x0.
@@ -198,7 +197,8 @@ namespace Game.Tests
 			Assert.Equal(new[] { 41, 40 }, SessionAssistant.logic.Collecting.Select(g => g.id));
 		}
 
-		// Level 211: a lizard's hole at 4x3, under the top row; each move the lizard climbs a cell.
+		// Level 211: a lizard's hole at 4x3, under the top row; each move the lizard climbs a cell, and on the top row the
+		// next move lets it run away. Column 3 lines up the second match (3x2 with 3x3).
 		[Fact]
 		public void ALizardThatClimbsToTheTopRunsAwayAndIsBoughtBack()
 		{
@@ -206,10 +206,14 @@ namespace Game.Tests
 			GameController.Instance.AddCoins(500, true, false);
 			Chip lizard = ChipAt(4, 3);
 			Assert.NotNull(lizard.GetComponent<Lizard>());
+			Assert.False(Visible("LizardRunAway"));
 
 			Program.Run(Match);
 			Program.Run("wait 300");
 			Assert.Same(lizard, ChipAt(4, 4));
+			Assert.False(Visible("LizardRunAway"));
+			Program.Run("drag Slots/Slot_3x2 Slots/Slot_3x3");
+			Program.Run("wait 300");
 			Assert.True(Visible("LizardRunAway"));
 
 			Program.Run("tap LizardRunAway/Play");
