@@ -123,15 +123,16 @@ namespace Match3Engine
         }
 
         /// <summary>
-        /// Gathers the matched chips into the cell (x, y), then puts a bomb of the given radius
-        /// there. destroyChips are destroyed on arrival; chips only in allChips stay.
+        /// Gathers the matched chips (destroyChips) into the cell (x, y), then hits the cells of
+        /// allChips as a plain match does (their layers, their chips and the cells beside them) and
+        /// puts a bomb of the given radius there.
         /// </summary>
         public void CollapseChipsToBomb(int radius, int x, int y, List<Chip> destroyChips, List<Chip> allChips, SessionAssistant.Solution solution)
         {
-            StartCoroutine(CollapseRoutine(radius, x, y, new List<Chip>(destroyChips)));
+            StartCoroutine(CollapseRoutine(radius, x, y, new List<Chip>(destroyChips), new List<Chip>(allChips), solution));
         }
 
-        IEnumerator CollapseRoutine(int radius, int x, int y, List<Chip> chips)
+        IEnumerator CollapseRoutine(int radius, int x, int y, List<Chip> chips, List<Chip> allChips, SessionAssistant.Solution solution)
         {
             SessionAssistant.main.animate++;
             Slot target = FieldAssistant.main.GetSlot(x, y);
@@ -146,10 +147,10 @@ namespace Match3Engine
                         chips[i].transform.position = Vector3.Lerp(from[i], to, t / collapseDuration);
                 yield return null;
             }
-            foreach (Chip c in chips)
+            foreach (Chip c in allChips)
             {
-                if (c != null && !c.destroing)
-                    c.DestroyChip();
+                if (c != null && !c.destroing && c.parentSlot != null)
+                    c.parentSlot.slot.ProcessMatch(true, true, solution);
             }
             SessionAssistant.main.animate--;
             FieldAssistant.main.AddPowerup(x, y, radius);

@@ -20,7 +20,8 @@ namespace Game.Tests
 			return System.Array.Find(SessionAssistant.logic.Collecting, g => g.id == goal).collected;
 		}
 
-		// Level 201: a snail at 6x2 between two bombs; the move that column 3 lines up (3x2 with 3x3) is the second match.
+		// Level 201: a snail at 6x2 between two bombs, in a column of its own; column 4, also on its own, lines up the second
+		// match (4x2 with 4x3).
 		[Fact]
 		public void ASnailHitTwiceHidesThenLeavesTheFieldForTheSnailGoal()
 		{
@@ -35,7 +36,7 @@ namespace Game.Tests
 			Assert.Equal(0, Collected(50));
 
 			SetOff("Slot_6x3");
-			Program.Run("drag Slots/Slot_3x2 Slots/Slot_3x3");
+			Program.Run("drag Slots/Slot_4x2 Slots/Slot_4x3");
 			Program.Run("wait 300");
 			Assert.True(snail == null);
 			Assert.Equal(1, Collected(50));
@@ -52,7 +53,7 @@ namespace Game.Tests
 			Program.Run(Match);
 			Program.Run("wait 300");
 			Assert.Same(start, snail.GetSlot());
-			Program.Run("drag Slots/Slot_3x2 Slots/Slot_3x3");
+			Program.Run("drag Slots/Slot_4x2 Slots/Slot_4x3");
 			Program.Run("wait 300");
 
 			Assert.NotSame(start, snail.GetSlot());
@@ -62,39 +63,42 @@ namespace Game.Tests
 			Assert.False(start.locked);
 		}
 
-		// Level 202: a turtle in red's shell at 3x1, going right, beside the red berries that the match lines up.
+		// Level 202: a turtle in red's shell at 3x2, going right, above the four red berries that the match lines up on row 1
+		// (a match of four, which gathers into a bomb).
 		[Fact]
 		public void ATurtleStepsOnAMatchOfItsColourAndAtTheEdgeGoesToTheTurtleGoal()
 		{
 			Enter(202);
 			Turtle turtle = Object.FindObjectOfType<Turtle>();
-			Assert.Same(turtle, FieldAssistant.main.GetSlot(3, 1).GetBlock());
+			Assert.Same(turtle, FieldAssistant.main.GetSlot(3, 2).GetBlock());
 
 			Program.Run(Match);
 			Program.Run("wait 300");
 
 			Assert.True(turtle == null);
 			Assert.Equal(1, Collected(52));
+			Assert.NotEmpty(FieldAssistant.main.allBombs);
 		}
 
-		// Level 203: a roller for red at 4x2, facing up, that three red berries charge.
+		// Level 203: a roller for red at 4x2, facing down, that three red berries charge.
 		[Fact]
 		public void ARollerChargedByItsColourRollsOffClearingItsWay()
 		{
 			Enter(203);
 			Roller roller = Object.FindObjectOfType<Roller>();
 			Assert.Same(roller, FieldAssistant.main.GetSlot(4, 2).GetBlock());
-			Chip above = ChipAt(4, 3);
+			Chip bottom = ChipAt(4, 0);
 
 			Program.Run(Match);
 			Program.Run("wait 300");
 
 			Assert.True(roller == null);
-			Assert.True(above.destroing || above.parentSlot == null);
+			Assert.NotSame(bottom, ChipAt(4, 0));
 			Assert.Null(FieldAssistant.main.GetSlot(4, 2).GetBlock());
 		}
 
-		// Level 204: column 0 has no cells above 0x1, the portal out; the portal in is at the foot of column 4, 4x0.
+		// Level 204: column 0 has no cells above 0x1, the portal out; the portal in is at the foot of column 4, 4x0, under a
+		// berry of a colour that nothing matches.
 		[Fact]
 		public void APortalHandsTheChipAtItsEntryToItsExitOnceTheExitIsEmpty()
 		{
@@ -103,9 +107,9 @@ namespace Game.Tests
 			Assert.NotNull(FieldAssistant.main.GetSlot(0, 1).GetPortal());
 
 			Program.Run(Match);
-			Program.Run("wait 300");
 
-			Assert.Same(entering, ChipAt(0, 1));
+			PlayUntil(() => ChipAt(0, 1) == entering);
+			Program.Run("wait 120");
 			Assert.NotNull(ChipAt(4, 0));
 		}
 
@@ -155,7 +159,8 @@ namespace Game.Tests
 			Assert.Null(FieldAssistant.main.GetSlot(4, 2).GetBlock());
 		}
 
-		// Level 208: a red corn cob at 3x1, beside the match's red berries.
+		// Level 208: a red corn cob at 3x1, beside the match's red berries, and two more red berries at 0x0 and 4x0; no other
+		// berry is red.
 		[Fact]
 		public void ACornCobBesideAMatchBurstsAndItsDebrisBreaksBerriesOfItsColour()
 		{
@@ -167,8 +172,8 @@ namespace Game.Tests
 			Program.Run("wait 300");
 
 			Assert.Null(cob.GetChip().parentSlot);
-			// The match's three red berries and the red ones that the debris broke.
-			Assert.True(Collected(0) > 3);
+			// The match's three red berries and the two that the debris broke.
+			Assert.Equal(5, Collected(0));
 		}
 
 		// Level 209: a nut at 4x2 beside a bomb at 3x2; the level keeps one nut on the field.
@@ -186,7 +191,8 @@ namespace Game.Tests
 			Assert.Single(FieldAssistant.main.allNuts);
 		}
 
-		// Level 210: two star goals, red (40) and yellow (41), whose starred berries the level puts on the field.
+		// Level 210: two star goals, red (40) and yellow (41), whose starred berries the level puts on the field; its other
+		// berries are neither red nor yellow.
 		[Fact]
 		public void TheStarGoalsPutTheirStarredBerriesOnTheField()
 		{
@@ -197,22 +203,22 @@ namespace Game.Tests
 			Assert.Equal(new[] { 41, 40 }, SessionAssistant.logic.Collecting.Select(g => g.id));
 		}
 
-		// Level 211: a lizard's hole at 4x3, under the top row; each move the lizard climbs a cell, and on the top row the
-		// next move lets it run away. Column 3 lines up the second match (3x2 with 3x3).
+		// Level 211: a lizard's hole at 6x3, under the top row, in a column of its own; each move the lizard climbs a cell, and
+		// on the top row the next move lets it run away. Column 4, also on its own, lines up the second match (4x2 with 4x3).
 		[Fact]
 		public void ALizardThatClimbsToTheTopRunsAwayAndIsBoughtBack()
 		{
 			Enter(211);
 			GameController.Instance.AddCoins(500, true, false);
-			Chip lizard = ChipAt(4, 3);
+			Chip lizard = ChipAt(6, 3);
 			Assert.NotNull(lizard.GetComponent<Lizard>());
 			Assert.False(Visible("LizardRunAway"));
 
 			Program.Run(Match);
 			Program.Run("wait 300");
-			Assert.Same(lizard, ChipAt(4, 4));
+			Assert.Same(lizard, ChipAt(6, 4));
 			Assert.False(Visible("LizardRunAway"));
-			Program.Run("drag Slots/Slot_3x2 Slots/Slot_3x3");
+			Program.Run("drag Slots/Slot_4x2 Slots/Slot_4x3");
 			Program.Run("wait 300");
 			Assert.True(Visible("LizardRunAway"));
 
