@@ -5,7 +5,7 @@ namespace Game.Tests
 {
 	// The cell obstacles and goals, each on its level from 101 on, with the same fixed bottom rows as the other levels:
 	// the swap of Slot_2x0 and Slot_2x1 lines up three red berries on the second row (Slot_0x1 to Slot_2x1).
-	public partial class Match3Tests
+	public class Match3ObstacleTests : Match3Started
 	{
 		static Slot SlotAt(int x, int y)
 		{
