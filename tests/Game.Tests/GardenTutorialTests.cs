@@ -1,0 +1,56 @@
+using Assets.Scripts.Core;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The garden tutorial's steps, each where the player reaches it from the start.
+	public class GardenTutorialTests : Started
+	{
+		private static ProgressData Progress => StorageController.Instance.Progress;
+
+		private static bool Shown(string step, int stage = 0)
+		{
+			GameObject go = GameObject.Find($"GameFUE/Objects/{step}(Clone)/Stage{stage}");
+			return go != null && go.activeInHierarchy;
+		}
+
+		private static bool TutorialOpen => UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible();
+
+		// The player taps the tutorial's text until the step closes.
+		private static void TapThrough()
+		{
+			for (int i = 0; i < 5 && TutorialOpen; i++)
+			{
+				Program.Run("tap GameFUE");
+				Play(40);
+			}
+			Assert.False(TutorialOpen);
+		}
+
+		// A started player with the progress that set gives, past the daily challenges' steps, started again.
+		private void StartWith(System.Action<ProgressData> set)
+		{
+			Start();
+			set(Progress);
+			StorageController.Instance.DCHistory.FUEStep = (int)DailyChallengeSystem.FUEsStep.Done;
+			StorageController.Instance.SaveAll(false);
+			Start();
+		}
+
+		[Fact]
+		public void TheDailyBonusStepExplainsTheBonusAndTheInfiniteLivesItGave()
+		{
+			StartWith(p => { p.Match3Level = 11; p.DailyBonusCounter = 3; });
+			PlayUntil(() => Shown("dc_daily_bonus"));
+			Assert.True(UIMainController.Instance.GetWindow("DailyBonus").IsWindowVisible());
+			TapThrough();
+			Assert.True(FueUtils.CheckFUEFlags(Progress.FUE, ProgressData.FUEFlags.DailyBonus, ProgressData.FUEFlags.None));
+
+			Program.Run("tap DailyBonus/Close");
+			PlayUntil(() => Shown("infinite_lives"));
+			TapThrough();
+			Assert.True(FueUtils.CheckFUEFlags(Progress.FUE, ProgressData.FUEFlags.InfiniteLives, ProgressData.FUEFlags.None));
+		}
+	}
+}
