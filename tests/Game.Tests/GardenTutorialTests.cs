@@ -52,5 +52,21 @@ namespace Game.Tests
 			TapThrough();
 			Assert.True(FueUtils.CheckFUEFlags(Progress.FUE, ProgressData.FUEFlags.InfiniteLives, ProgressData.FUEFlags.None));
 		}
+
+		[Fact]
+		public void TheOutOfMovesStepExplainsTheLostLevelsWindow()
+		{
+			StartWith(p => p.Match3Level = 8);
+			ResourceManager.GetTournamentSettings().disableTournaments = true;
+			Program.Run("tap GameUI/HUD/Match3Button");
+			Program.Run("tap TasksForLevelAdvanced/Play");
+			Program.Run("wait 400");
+			Program.Run("drag Slots/Slot_2x0 Slots/Slot_2x1");
+			PlayUntil(() => Shown("dc_out_of_moves"));
+			Assert.True(UIMainController.Instance.GetWindow("OutOfMoves").IsWindowVisible());
+			TapThrough();
+			Assert.True(FueUtils.CheckFUEFlags(Progress.FUE, ProgressData.FUEFlags.OutOfMoves, ProgressData.FUEFlags.None));
+			Assert.True(UIMainController.Instance.GetWindow("OutOfMoves").IsWindowVisible());
+		}
 	}
 }
