@@ -112,25 +112,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheGardenTutorialLeadsToTheDailyChallengesStepByStep()
-		{
-			StartPastTheFirstLevel();
-			DailyChallengeSystem challenges = GameController.Instance.DailyChallenges;
-			PlayUntil(() => Shown("GameFUE/Objects/dc_appear(Clone)/Stage0"));
-			Assert.Equal(DailyChallengeSystem.FUEsStep.OnceTheIcon, challenges.GetFUEStep());
-
-			Program.Run("tap GameFUE/Objects/dc_appear(Clone)/Stage0/Circle");
-			Assert.Equal(DailyChallengeSystem.FUEsStep.OpenedDCWindow, challenges.GetFUEStep());
-			Assert.True(UIMainController.Instance.GetWindow("DailyChallengesPopup").IsWindowVisible());
-			PlayUntil(() => Shown("GameFUE/Objects/dc_open(Clone)/Stage0"));
-
-			Program.Run("tap GameFUE/Objects/dc_open(Clone)/Stage0/Circle");
-			Assert.Equal(DailyChallengeSystem.FUEsStep.FirstDCMatch3, challenges.GetFUEStep());
-			Assert.True(UIMainController.Instance.GetWindow("ChallengeProgressPopup").IsWindowVisible());
-			PlayUntil(() => !UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible());
-		}
-
-		[Fact]
 		public void APetIsFedUntilItGivesItsRewardAndWearsItsNewSkinOnTheNextStart()
 		{
 			Start();

@@ -68,5 +68,35 @@ namespace Game.Tests
 			Assert.True(FueUtils.CheckFUEFlags(Progress.FUE, ProgressData.FUEFlags.OutOfMoves, ProgressData.FUEFlags.None));
 			Assert.True(UIMainController.Instance.GetWindow("OutOfMoves").IsWindowVisible());
 		}
+
+		[Fact]
+		public void TheDailyChallengesStepsLeadFromTheirIconToTheChallengesLevel()
+		{
+			Start();
+			GameController.Instance.CompleteMatch3Level(0, 0);
+			Start();
+			DailyChallengeSystem challenges = GameController.Instance.DailyChallenges;
+			PlayUntil(() => Shown("dc_appear"));
+			Assert.Equal(DailyChallengeSystem.FUEsStep.OnceTheIcon, challenges.GetFUEStep());
+
+			Program.Run("tap GameFUE/Objects/dc_appear(Clone)/Stage0/Circle");
+			Assert.Equal(DailyChallengeSystem.FUEsStep.OpenedDCWindow, challenges.GetFUEStep());
+			Assert.True(UIMainController.Instance.GetWindow("DailyChallengesPopup").IsWindowVisible());
+			PlayUntil(() => Shown("dc_open"));
+
+			Program.Run("tap GameFUE/Objects/dc_open(Clone)/Stage0/Circle");
+			Assert.Equal(DailyChallengeSystem.FUEsStep.FirstDCMatch3, challenges.GetFUEStep());
+			Assert.True(UIMainController.Instance.GetWindow("ChallengeProgressPopup").IsWindowVisible());
+			PlayUntil(() => !TutorialOpen);
+
+			Program.Run("tap ChallengeProgressPopup/Play");
+			PlayUntil(() => UIMainController.Instance.GetWindow("TasksForLevelAdvanced").IsWindowVisible());
+			Program.Run("tap TasksForLevelAdvanced/Play");
+			PlayUntil(() => Shown("dc_enter_match3"));
+			Assert.Equal("Match3Scene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+			Program.Run("tap GameFUE/Objects/dc_enter_match3(Clone)/Stage0/Circle");
+			Assert.Equal(DailyChallengeSystem.FUEsStep.PreWin, challenges.GetFUEStep());
+			PlayUntil(() => !TutorialOpen);
+		}
 	}
 }
