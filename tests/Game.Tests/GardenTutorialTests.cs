@@ -98,5 +98,24 @@ namespace Game.Tests
 			Assert.Equal(DailyChallengeSystem.FUEsStep.PreWin, challenges.GetFUEStep());
 			PlayUntil(() => !TutorialOpen);
 		}
+
+		[Fact]
+		public void TheDogWonInAChallengeIsShownAndThenHowToFeedIt()
+		{
+			Start();
+			GameController.Instance.DailyChallenges.ChangeFUEStep(DailyChallengeSystem.FUEsStep.PreWin);
+			// The challenge's reward, as its last level won hands it on.
+			new AnimalReward("Dog").ReceiveReward();
+			PlayUntil(() => UIMainController.Instance.GetWindow("MagicBox").IsWindowVisible());
+			Play(90);
+			Program.Run("tap MagicBox/Close");
+
+			PlayUntil(() => Shown("dc_dog_win"));
+			Program.Run("tap GameFUE/Objects/dc_dog_win(Clone)/Stage0/Button");
+			PlayUntil(() => Shown("dc_dog_feed"));
+			Assert.Equal(DailyChallengeSystem.FUEsStep.Done, GameController.Instance.DailyChallenges.GetFUEStep());
+			Program.Run("tap GameFUE/Objects/dc_dog_feed(Clone)/Stage0/Button");
+			PlayUntil(() => !TutorialOpen);
+		}
 	}
 }
