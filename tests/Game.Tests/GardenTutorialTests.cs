@@ -7,6 +7,20 @@ namespace Game.Tests
 	// The garden tutorial's steps, each where the player reaches it from the start.
 	public class GardenTutorialTests : Started
 	{
+		protected override void TearDown()
+		{
+			Facebook.Unity.FB.LogOut();
+			FacebookFriends().Clear();
+		}
+
+		// The local Facebook user's friends, as the Facebook stand-in holds them.
+		private static System.Collections.Generic.List<object> FacebookFriends()
+		{
+			var held = (System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<object>>)typeof(Facebook.Unity.FB)
+				.GetField("_friends", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+			return held["me/friends"];
+		}
+
 		private static ProgressData Progress => StorageController.Instance.Progress;
 
 		private static bool Shown(string step, int stage = 0)
@@ -116,6 +130,33 @@ namespace Game.Tests
 			Assert.Equal(DailyChallengeSystem.FUEsStep.Done, GameController.Instance.DailyChallenges.GetFUEStep());
 			Program.Run("tap GameFUE/Objects/dc_dog_feed(Clone)/Stage0/Button");
 			PlayUntil(() => !TutorialOpen);
+		}
+
+		[Fact]
+		public void TheFriendsStepsOpenTheFriendsWindowAndWaitForTheInvitations()
+		{
+			Facebook.Unity.FB.LogInWithReadPermissions(new[] { "public_profile", "user_friends" });
+			FacebookFriends().Add(new System.Collections.Generic.Dictionary<string, object> { { "id", "2" }, { "name", "Friend 2" },
+				{ "picture", new System.Collections.Generic.Dictionary<string, object> { { "data", new System.Collections.Generic.Dictionary<string, object> { { "url", "" }, { "is_silhouette", true } } } } } });
+			// A player who has done the quest after which the friends show.
+			StartWith(p => Assets.Scripts.Quests.QuestSystem.Instance.GetQuestByName(ResourceManager.GetGameSettings().frendiesShowCondition).Complete());
+			PlayUntil(() => Shown("dc_frendies"));
+			Assert.True(GameObject.Find("GameUI/HUD/Top/FrendiesButton").activeInHierarchy);
+
+			Program.Run("tap GameFUE");
+			Assert.True(UIMainController.Instance.GetWindow("Frendies").IsWindowVisible());
+			PlayUntil(() => Shown("dc_frendies_part2"));
+			Program.Run("tap GameFUE");
+			Program.Run("tap GameFUE");
+			Assert.True(Shown("dc_frendies_part2", 2));
+
+			// The friends window's invitation, sent: the step waits for its windows to close.
+			Program.Run("tap Plus(Clone)");
+			Assert.True(UIMainController.Instance.GetWindow("InviteFriends").IsWindowVisible());
+			Program.Run("tap InviteFriends/Close");
+			PlayUntil(() => Shown("dc_frendies_part2", 3));
+			TapThrough();
+			Assert.True(FueUtils.CheckFUEFlags(Progress.FUE, ProgressData.FUEFlags.FrendiesPart1 | ProgressData.FUEFlags.FrendiesPart2, ProgressData.FUEFlags.None));
 		}
 	}
 }
