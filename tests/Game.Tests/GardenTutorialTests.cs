@@ -158,5 +158,22 @@ namespace Game.Tests
 			TapThrough();
 			Assert.True(FueUtils.CheckFUEFlags(Progress.FUE, ProgressData.FUEFlags.FrendiesPart1 | ProgressData.FUEFlags.FrendiesPart2, ProgressData.FUEFlags.None));
 		}
+
+		[Fact]
+		public void TheLevelCompletedStepShowsTheTournamentsPointsOfALevelWon()
+		{
+			// A player of the tournaments, past their intro, at the endless levels.
+			StartWith(p => { p.Match3Level = 9; p.InfM3Level = 1; p.AddFUEFlags(ProgressData.FUEFlags.TournamentLevelCompleted | ProgressData.FUEFlags.TournamentStarted); });
+			Program.Run("tap GameUI/HUD/Match3Button");
+			Program.Run("tap GameInfo/Play");
+			Program.Run("wait 200");
+			Program.Run("tap TasksForLevelAdvanced/Play");
+			Program.Run("wait 400");
+			Program.Run("drag Slots/Slot_2x0 Slots/Slot_2x1");
+			PlayUntil(() => Shown("dc_level_completed"));
+			Assert.True(UIMainController.Instance.GetWindow("LevelComplete").IsWindowVisible());
+			TapThrough();
+			Assert.True(FueUtils.CheckFUEFlags(Progress.FUE, ProgressData.FUEFlags.CompletedLevelWindow, ProgressData.FUEFlags.None));
+		}
 	}
 }
