@@ -175,5 +175,36 @@ namespace Game.Tests
 			TapThrough();
 			Assert.True(FueUtils.CheckFUEFlags(Progress.FUE, ProgressData.FUEFlags.CompletedLevelWindow, ProgressData.FUEFlags.None));
 		}
+
+		[Fact]
+		public void TheRouletteStepLeadsThroughTheBanksChestToTheGiftSpin()
+		{
+			// A player of the roulette's level, back from a level lost.
+			StartWith(p => p.Match3Level = 5);
+			ResourceManager.GetTournamentSettings().disableTournaments = true;
+			Program.Run("tap GameUI/HUD/Match3Button");
+			Program.Run("tap TasksForLevelAdvanced/Play");
+			Program.Run("wait 400");
+			Program.Run("drag Slots/Slot_2x0 Slots/Slot_2x1");
+			Program.Run("wait 420");
+			Program.Run("tap TimeUp/Close");
+			Program.Run("tap TryLevelAgain/Close");
+			PlayUntil(() => Shown("roulette_spin"));
+			Program.Run("tap GameFUE");
+			Assert.True(UIMainController.Instance.GetWindow("BankPopup").IsWindowVisible());
+			Program.Run("tap GameFUE");
+			Assert.True(UIMainController.Instance.GetWindow("Roulette").IsWindowVisible());
+			Program.Run("tap GameFUE");
+			RouletteController roulette = GameController.Instance.Roulette;
+			Assert.True(roulette.IsFreeSpin(roulette.GetRouletteById("r1")));
+
+			// The gift spin, spun and its reward taken: the step ends with the roulette's window.
+			Program.Run("tap Bubble1");
+			PlayUntil(() => GameObject.Find("Roulette/GetReward") != null);
+			Program.Run("tap Roulette/GetReward");
+			PlayUntil(() => Shown("roulette_spin", 4));
+			TapThrough();
+			Assert.Equal(1, StorageController.Instance.SavesData.Roulette.SpinsUsed("r1"));
+		}
 	}
 }
