@@ -1,3 +1,4 @@
+using System.Linq;
 using Assets.Scripts.Core;
 using UnityEngine;
 using Xunit;
@@ -205,6 +206,42 @@ namespace Game.Tests
 			PlayUntil(() => Shown("roulette_spin", 4));
 			TapThrough();
 			Assert.Equal(1, StorageController.Instance.SavesData.Roulette.SpinsUsed("r1"));
+		}
+
+		[Fact]
+		public void TheSkinWonInAChallengeIsPutOnAndThenTheChestIsShown()
+		{
+			Start();
+			var alice = ScriptableObject.CreateInstance<XMLScriptableObjectTools.AddCharacterAction>();
+			alice.ParentQuest = Assets.Scripts.Quests.QuestSystem.Instance.AllQuests.Values.First();
+			alice.characterName = "Alice";
+			alice.pointId = "Home";
+			alice.Start();
+			DailyChallengeSystem challenges = GameController.Instance.DailyChallenges;
+			challenges.ChangeFUEStep(DailyChallengeSystem.FUEsStep.PreWin);
+			Program.Run("tap GameUI/HUD/Match3Button");
+			Program.Run("tap TasksForLevelAdvanced/Play");
+			Program.Run("wait 400");
+			// The challenge's reward, as its last level won hands it on; the level won, back to the garden.
+			new DressReward("Alice1").ReceiveReward();
+			Program.Run("drag Slots/Slot_2x0 Slots/Slot_2x1");
+			Program.Run("wait 1200");
+			Program.Run("tap LevelComplete/Continue");
+
+			PlayUntil(() => Shown("dc_win"));
+			Assert.True(UIMainController.Instance.GetWindow("MagicBox").IsWindowVisible());
+			Assert.Equal(DailyChallengeSystem.FUEsStep.ChestFue, challenges.GetFUEStep());
+			Program.Run("tap GameFUE");
+			Program.Run("tap GameFUE/Objects/dc_win(Clone)/Stage1/Circle");
+			Assert.True(UIMainController.Instance.GetWindow("ChangeSkin").IsWindowVisible());
+			PlayUntil(() => !TutorialOpen);
+			Program.Run("tap ChangeSkin/Accept");
+			Program.Run("tap MagicBox/Close");
+
+			PlayUntil(() => Shown("dc_chest"));
+			Program.Run("tap GameFUE/Objects/dc_chest(Clone)/Stage0/Circle");
+			Assert.Equal(DailyChallengeSystem.FUEsStep.ClosedChestPopUp, challenges.GetFUEStep());
+			PlayUntil(() => !TutorialOpen);
 		}
 	}
 }
