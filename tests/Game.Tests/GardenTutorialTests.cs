@@ -243,5 +243,26 @@ namespace Game.Tests
 			Assert.Equal(DailyChallengeSystem.FUEsStep.ClosedChestPopUp, challenges.GetFUEStep());
 			PlayUntil(() => !TutorialOpen);
 		}
+
+		[Fact]
+		public void TheHistoryPhotosStepScheduledByALevelWonOpensTheJournalsPhotos()
+		{
+			StartWith(p => p.Match3Level = 3);
+			StorageController.Instance.SavesData.MagicBoxBlock.AddFUEShopFlag(MagicBoxBlock.FUEsShopStep.FirstEnable);
+			// The level won, as the match-3 level's end hands it on; then back in the garden.
+			GameController.Instance.CompleteMatch3Level(0, 0);
+			Assert.True(GameController.Instance.FUE.IsFUEScheduled("history_photos"));
+			StorageController.Instance.SaveAll(false);
+			Start();
+
+			PlayUntil(() => Shown("history_photos"));
+			var journal = UIMainController.Instance.GetWindow<UIQuestJournalWindow>("Journal");
+			Assert.True(journal.IsWindowVisible());
+			Program.Run("tap GameFUE/Objects/history_photos(Clone)/Stage0/Tab");
+			Assert.True(GameObject.Find("GameUI/Windows/Journal/Tabs/HistoricalPhotos").GetComponent<UnityEngine.UI.Toggle>().isOn);
+			Program.Run("tap GameFUE/Objects/history_photos(Clone)/Stage1/Close");
+			Assert.False(TutorialOpen);
+			Assert.False(GameController.Instance.FUE.IsFUEScheduled("history_photos"));
+		}
 	}
 }
