@@ -264,5 +264,22 @@ namespace Game.Tests
 			Assert.False(TutorialOpen);
 			Assert.False(GameController.Instance.FUE.IsFUEScheduled("history_photos"));
 		}
+
+		[Fact]
+		public void TheBoosterUnlockedByALevelWonIsShownAndSelectedInTheNextLevelsWindow()
+		{
+			StartWith(p => p.Match3Level = 2);
+			ResourceManager.GetTournamentSettings().disableTournaments = true;
+			// The level won, as the match-3 level's end hands it on.
+			GameController.Instance.CompleteMatch3Level(0, 0);
+			Assert.Equal(1, GameController.Instance.GetBoosterCount(BoosterType.TwoBombs));
+
+			Program.Run("tap GameUI/HUD/Match3Button");
+			Assert.True(Shown("unlock_booster_twobombs"));
+			Program.Run("tap GameFUE/Objects/unlock_booster_twobombs(Clone)/Stage0/Circle");
+			PlayUntil(() => !TutorialOpen);
+			Assert.True(GameController.Instance.IsBoosterSelected(BoosterType.TwoBombs));
+			Assert.False(GameController.Instance.FUE.IsFUEScheduled("unlock_booster_twobombs"));
+		}
 	}
 }
