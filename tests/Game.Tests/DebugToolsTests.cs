@@ -38,7 +38,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ServerTestStartsAGameAndTriesFacebookWhichThisMachineCannotReach()
+		public void ServerTestStartsAGameAndLogsInWithFacebook()
 		{
 			StartAndLog();
 			Program.Run("add TestNewServer");
@@ -46,12 +46,9 @@ namespace Game.Tests
 
 			Program.Run("gui Start game");
 			Program.Run("gui Start with FB");
-			Play(5 * 60 + 10);
+			PlayUntil(() => _logs.Contains("OnFBLogin: True"));
 
-			var popup = UIMainController.Instance.GetWindow<UILostConnectionPopup>("LostConnection");
-			Assert.True(popup.IsWindowVisible());
-			Assert.Equal(Language.Get("LostConnectionPopup.CheckConnectionFB", "Predefined"), popup.titleTextElement.text);
-			Assert.DoesNotContain(_logs, l => l.StartsWith("OnFBLogin"));
+			Assert.True(Facebook.Unity.FB.IsLoggedIn);
 			Assert.Equal(0, _exceptions);
 		}
 

@@ -36,8 +36,8 @@ namespace UnityEngine.Networking
     }
 
     /// <summary>
-    /// Sends requests. Only loopback hosts (the game's server stand-in on 127.0.0.1) are contacted;
-    /// any other host is unreachable here and fails the way Unity reports an unresolved host.
+    /// Sends requests. Only loopback hosts (the game's server stand-in on 127.0.0.1) are contacted, and Facebook's
+    /// site answers from its stand-in; any other host is unreachable here and fails the way Unity reports an unresolved host.
     /// file:// URLs and absolute paths are read from disk.
     /// </summary>
     internal static class WebTransport
@@ -104,6 +104,14 @@ namespace UnityEngine.Networking
             if (uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps)
             {
                 response.NetworkError = "Unsupported Protocol";
+                return response;
+            }
+
+            // Facebook's site is its stand-in (stubs/Facebook), on this machine: each of its pages is an empty one.
+            if (uri.Host == "facebook.com" || uri.Host.EndsWith(".facebook.com", StringComparison.OrdinalIgnoreCase))
+            {
+                response.Code = 200;
+                response.Reason = "OK";
                 return response;
             }
 
