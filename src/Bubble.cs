@@ -367,11 +367,11 @@ public class Bubble : ChipBehaviour
     public override void OnPoolEnter()
     {
         base.OnPoolEnter();
-        FieldAssistant.main.allBubbles.Add(this);
+        FieldAssistant.main.allBubbles.Remove(this);
     }
     public override void OnPoolExit()
     {
         base.OnPoolExit();
-        FieldAssistant.main.allBubbles.Remove(this);
+        FieldAssistant.main.allBubbles.Add(this);
     }
 }

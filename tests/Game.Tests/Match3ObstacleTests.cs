@@ -239,6 +239,7 @@ namespace Game.Tests
 			}
 			Chip bubble = ChipAt(2, 3);
 			Assert.Equal("Bubble", bubble.chipType);
+			Assert.Contains(bubble.GetComponent<Bubble>(), FieldAssistant.main.allBubbles); // where a rainbow looks for it
 
 			GameController.Instance.AddBooster(BoosterType.Hammer, 1);
 			Program.Run("tap Match3Window/HUD/BoosterPanel/Hammer");
