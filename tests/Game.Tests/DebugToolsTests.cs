@@ -12,18 +12,16 @@ namespace Game.Tests
 	// The debug components as a developer uses them on the started game, through the host's input lines.
 	public class DebugToolsTests : Started
 	{
-		private readonly List<string> _logs = new List<string>();
-
-		private void StartAndLog()
+		// What the game logged, the texts alone.
+		private List<string> _logs
 		{
-			Start();
-			Application.logMessageReceived += (text, trace, type) => _logs.Add(text);
+			get { return _log.ConvertAll(x => x.Substring(x.IndexOf(' ') + 1)); }
 		}
 
 		[Fact]
 		public void LevelCheatAcceptsANumberAndRefusesText()
 		{
-			StartAndLog();
+			Start();
 			Program.Run("add CheatTool");
 			FieldInfo status = typeof(CheatTool).GetField("status", BindingFlags.Instance | BindingFlags.NonPublic);
 			var tool = Object.FindObjectOfType<CheatTool>();
@@ -40,7 +38,7 @@ namespace Game.Tests
 		[Fact]
 		public void ServerTestStartsAGameAndLogsInWithFacebook()
 		{
-			StartAndLog();
+			Start();
 			Program.Run("add TestNewServer");
 			Assert.Equal(SystemInfo.deviceUniqueIdentifier, Object.FindObjectOfType<TestNewServer>().deviceId);
 
@@ -55,10 +53,10 @@ namespace Game.Tests
 		[Fact]
 		public void SaveTestsLogTheSavesTextAndMessagePackOnTheirKeys()
 		{
-			StartAndLog();
+			Start();
 			SavesData saves = GlobalStorageController.Instance.LocalStorage.GetLocalSaves();
 			Program.Run("add TestSave");
-			_logs.Clear();
+			_log.Clear();
 
 			foreach (string key in new[] { "K", "L", "J", "H" })
 				Program.Run("key " + key);
@@ -79,7 +77,7 @@ namespace Game.Tests
 		[Fact]
 		public void Match3TestCompletesALevelAndFailsOne()
 		{
-			StartAndLog();
+			Start();
 			GameController game = GameController.Instance;
 			int level = game.GetMatch3Level(), coins = game.GetCoins(), hearts = game.GetHearts();
 			Program.Run("add TestMatch3Progres");
@@ -101,7 +99,7 @@ namespace Game.Tests
 		[Fact]
 		public void RewardPopupTestAddsAMailAndShowsItsPopupWhichClaimsIt()
 		{
-			StartAndLog();
+			Start();
 			int coins = GameController.Instance.GetCoins();
 			Program.Run("add TestRewardPopup");
 
@@ -109,7 +107,7 @@ namespace Game.Tests
 			Assert.Contains("Welcome", GameController.Instance.MailSystem.GetMailIds());
 
 			Program.Run("call TestRewardPopup Test Welcome");
-			Assert.True(UIMainController.Instance.GetWindow("MailWindow").IsWindowVisible());
+			Assert.True(Visible("MailWindow"));
 
 			Program.Run("tap GameUI/Popups/MailWindow/Continue");
 			Play(60);
@@ -120,7 +118,7 @@ namespace Game.Tests
 		[Fact]
 		public void RouletteCheatSteersTheSpinToTheSectorItNames()
 		{
-			StartAndLog();
+			Start();
 			RouletteController roulettes = GameController.Instance.Roulette;
 			Roulette roulette = roulettes.GetRoulettes().First();
 			roulettes.SetCheatCode("S2");

@@ -20,20 +20,11 @@ namespace Game.Tests
 
 		private static ProgressData Progress => StorageController.Instance.Progress;
 
-		private static void Tap(string path)
-		{
-			Assert.NotNull(GameObject.Find(path));
-			Program.Run("tap " + path);
-			Play(2);
-		}
-
-		private static bool IsOpen(string window) => UIMainController.Instance.GetWindow(window).IsWindowVisible();
-
 		[Fact]
 		public void ACoinPackIsRefusedByTheUnpaidStoreAndGrantedAndTrackedOnceTheStoreIsPaid()
 		{
 			Tap("CoinsButton");
-			Assert.True(IsOpen("BankPopup"));
+			Assert.True(Visible("BankPopup"));
 
 			Tap("Product(Clone)");
 			Play(30);
@@ -62,7 +53,7 @@ namespace Game.Tests
 			UIMainController.Instance.NotifyActiveWindows(new UIEventsArgs { eventType = UIEventType.RouletteUpdated });
 			Tap("ShopButton");
 			Tap("Chest");
-			Assert.True(IsOpen("Roulette"));
+			Assert.True(Visible("Roulette"));
 
 			UnityPurchasing.Paid = true;
 			try
@@ -98,21 +89,21 @@ namespace Game.Tests
 		public void TheDailyBonusIsGivenAndShownOnceADay()
 		{
 			ComeBack(0);
-			PlayUntil(() => IsOpen("DailyBonus"));
+			PlayUntil(() => Visible("DailyBonus"));
 			Assert.Equal(50, Game.GetCoins());
 			UIDailyBonusElement today = UIMainController.Instance.GetWindow<UIDailyBonusWindow>("DailyBonus").container.GetAllItems()["0"];
 			Assert.Equal("50", today.rewardsRoot.GetComponentInChildren<UIRewardItem>().textElement.text);
 			Assert.True(GameObject.Find("GameFUE/Objects/dc_daily_bonus(Clone)/Stage0").activeInHierarchy); // its tutorial, tapped through
 			for (int stage = 0; stage < 4; stage++)
 				Tap("GameFUE");
-			Assert.False(IsOpen("GameFUE"));
+			Assert.False(Visible("GameFUE"));
 
 			Tap("DailyBonus/Close");
-			PlayUntil(() => !IsOpen("DailyBonus"));
+			PlayUntil(() => !Visible("DailyBonus"));
 			ComeBack(0);
 			Play(30);
 
-			Assert.False(IsOpen("DailyBonus"));
+			Assert.False(Visible("DailyBonus"));
 			Assert.Equal(50, Game.GetCoins());
 			Assert.Equal(1, Progress.DailyBonusCounter);
 			Assert.Equal(0, _exceptions);
@@ -137,10 +128,10 @@ namespace Game.Tests
 		{
 			Game.MailSystem.AddMail("Welcome");
 			Tap("MailTemplate(Clone)");
-			Assert.True(IsOpen("MailWindow"));
+			Assert.True(Visible("MailWindow"));
 
 			Tap("Continue");
-			PlayUntil(() => !IsOpen("MailWindow"));
+			PlayUntil(() => !Visible("MailWindow"));
 
 			Assert.Equal(100, Game.GetCoins());
 			Assert.Empty(Game.MailSystem.GetMailIds());
@@ -188,7 +179,7 @@ namespace Game.Tests
 			Assert.InRange(Game.GetTimeLeftNotLoseHearts(), 30 * 60 - 5, 30 * 60);
 			Assert.True(Game.Locations.GetBuildingByName("Fountain").SkinOptions["FountainGold"].Purchased);
 			UIMagicBoxWindow magicBox = UIMainController.Instance.GetWindow<UIMagicBoxWindow>("MagicBox");
-			PlayUntil(() => IsOpen("MagicBox") && magicBox.IsPetsTabOpened); // the pet and the plant shown unlocked in the magic box
+			PlayUntil(() => Visible("MagicBox") && magicBox.IsPetsTabOpened); // the pet and the plant shown unlocked in the magic box
 			Assert.False(magicBox.petsContainer.GetAllItems()["Cat"].LockedSprite.activeSelf);
 			Assert.False(magicBox.gardenContainer.GetAllItems()["Watermelon"].LockedSprite.activeSelf);
 			Assert.True(GameObject.Find("Cat/CatDefault").activeInHierarchy); // and the pet in the garden
@@ -203,7 +194,7 @@ namespace Game.Tests
 				""productKey"": { ""key"": ""offer_starter"", ""android"": ""offer_starter"", ""$android"": ""2.99"" } }"));
 			IapController.IsInit = false;
 			Start();
-			PlayUntil(() => IapController.IsInit && IsOpen("BankPopup"));
+			PlayUntil(() => IapController.IsInit && Visible("BankPopup"));
 			Assert.Equal("4.99 USD", GameObject.Find("NewBankOffer(Clone)/OldPrice").GetComponent<TMPro.TMP_Text>().text);
 			Assert.Equal("2.99 USD", GameObject.Find("NewBankOffer(Clone)/Buy/Price").GetComponent<TMPro.TMP_Text>().text);
 
@@ -226,21 +217,21 @@ namespace Game.Tests
 			PlayUntil(() =>
 			{
 				Program.Run("tap GameUI/HUD/JournalButton");
-				return IsOpen("Journal");
+				return Visible("Journal");
 			});
 			for (int stage = 0; stage < 3; stage++) // the shop's tutorial, which opens the shop tab
 				Tap("GameFUE");
 			const string element = "Journal/Shop/ShopElement(Clone)/Coins";
 			Tap(element);
-			Assert.True(IsOpen("BankPopup"));
+			Assert.True(Visible("BankPopup"));
 			Tap("BankPopup/Close");
 
 			Game.AddCoins(150);
 			Tap(element);
-			Assert.True(IsOpen("ConfirmPurchasePopUp"));
+			Assert.True(Visible("ConfirmPurchasePopUp"));
 			Tap("ConfirmPurchasePopUp/Confirm");
 
-			Assert.False(IsOpen("ConfirmPurchasePopUp"));
+			Assert.False(Visible("ConfirmPurchasePopUp"));
 			Assert.Equal(50, Game.GetCoins());
 			Assert.True(Game.MagicBox.GetShopElementByName("FountainGold").Unlocked);
 			Assert.True(Game.Locations.GetBuildingByName("Fountain").SkinOptions["FountainGold"].Purchased);

@@ -35,11 +35,6 @@ namespace Game.Tests
 			return action;
 		}
 
-		private static bool Shown(string path)
-		{
-			GameObject go = GameObject.Find(path);
-			return go != null && go.activeInHierarchy;
-		}
 
 		[Fact]
 		public void ABuildingIsBuiltAndItsChosenSkinStaysOnTheNextStart()
@@ -127,7 +122,7 @@ namespace Game.Tests
 			Assert.Equal(PetAnimal.EatState.GetReward, dog.CurrentEatState);
 			Program.Run("tap GameUI/CharacterIcons/GetPetReward(Clone)");
 
-			Assert.True(UIMainController.Instance.GetWindow("PetRewardPopup").IsWindowVisible());
+			Assert.True(Visible("PetRewardPopup"));
 			Assert.Equal(coins + 50, GameController.Instance.GetCoins());
 			Assert.Equal(PetAnimal.EatState.BetweenEating, dog.CurrentEatState);
 
@@ -148,7 +143,7 @@ namespace Game.Tests
 			Start();
 
 			Program.Run("tap GameUI/HUD/MagicBoxButton");
-			Assert.True(UIMainController.Instance.GetWindow("MagicBox").IsWindowVisible());
+			Assert.True(Visible("MagicBox"));
 			// A tap on the won skin, among the wardrobe's skins.
 			var magicBox = UIMainController.Instance.GetWindow<UIMagicBoxWindow>("MagicBox");
 			magicBox.wardrobeContainer.GetAllItems()["Alice1"].LockedObbjectButton.onClick.Invoke();
@@ -170,7 +165,7 @@ namespace Game.Tests
 			Program.Run("tap GameUI/HUD/MagicBoxButton");
 			Program.Run("tap MagicBox/Tabs/Pets");
 			Program.Run("tap MagicBox/Pets/Elements/Pet(Clone)/SkinsButton");
-			Assert.True(UIMainController.Instance.GetWindow("SkinCustomizePopUp").IsWindowVisible());
+			Assert.True(Visible("SkinCustomizePopUp"));
 			Program.Run("tap SkinCustomizePopUp/Next");
 			Program.Run("tap SkinCustomizePopUp/Apply");
 
@@ -202,7 +197,7 @@ namespace Game.Tests
 			Assert.True(Shown("GameFUE/Objects/dc_plant(Clone)/Stage0"));
 			Program.Run("tap GameFUE");
 
-			Assert.True(UIMainController.Instance.GetWindow("GardenRewardPopUp").IsWindowVisible());
+			Assert.True(Visible("GardenRewardPopUp"));
 			Assert.Equal(coins + watermelon.rewardCount, GameController.Instance.GetCoins());
 		}
 
@@ -297,7 +292,7 @@ namespace Game.Tests
 			Start();
 
 			Program.Run("tap GameUI/HUD/TournamentButton");
-			Assert.True(UIMainController.Instance.GetWindow("TournamentStart1").IsWindowVisible());
+			Assert.True(Visible("TournamentStart1"));
 
 			// A level won, as the match-3 level's end hands its points on.
 			GameController.Instance.M3Tournaments.PostScore(40);

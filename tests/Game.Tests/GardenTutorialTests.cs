@@ -26,11 +26,10 @@ namespace Game.Tests
 
 		private static bool Shown(string step, int stage = 0)
 		{
-			GameObject go = GameObject.Find($"GameFUE/Objects/{step}(Clone)/Stage{stage}");
-			return go != null && go.activeInHierarchy;
+			return Started.Shown($"GameFUE/Objects/{step}(Clone)/Stage{stage}");
 		}
 
-		private static bool TutorialOpen => UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible();
+		private static bool TutorialOpen => Visible("GameFUE");
 
 		// The player taps the tutorial's text until the step closes.
 		private static void TapThrough()
@@ -58,7 +57,7 @@ namespace Game.Tests
 		{
 			StartWith(p => { p.Match3Level = 11; p.DailyBonusCounter = 3; });
 			PlayUntil(() => Shown("dc_daily_bonus"));
-			Assert.True(UIMainController.Instance.GetWindow("DailyBonus").IsWindowVisible());
+			Assert.True(Visible("DailyBonus"));
 			TapThrough();
 			Assert.True(FueUtils.CheckFUEFlags(Progress.FUE, ProgressData.FUEFlags.DailyBonus, ProgressData.FUEFlags.None));
 
@@ -78,10 +77,10 @@ namespace Game.Tests
 			Program.Run("wait 400");
 			Program.Run("drag Slots/Slot_2x0 Slots/Slot_2x1");
 			PlayUntil(() => Shown("dc_out_of_moves"));
-			Assert.True(UIMainController.Instance.GetWindow("OutOfMoves").IsWindowVisible());
+			Assert.True(Visible("OutOfMoves"));
 			TapThrough();
 			Assert.True(FueUtils.CheckFUEFlags(Progress.FUE, ProgressData.FUEFlags.OutOfMoves, ProgressData.FUEFlags.None));
-			Assert.True(UIMainController.Instance.GetWindow("OutOfMoves").IsWindowVisible());
+			Assert.True(Visible("OutOfMoves"));
 		}
 
 		[Fact]
@@ -96,16 +95,16 @@ namespace Game.Tests
 
 			Program.Run("tap GameFUE/Objects/dc_appear(Clone)/Stage0/Circle");
 			Assert.Equal(DailyChallengeSystem.FUEsStep.OpenedDCWindow, challenges.GetFUEStep());
-			Assert.True(UIMainController.Instance.GetWindow("DailyChallengesPopup").IsWindowVisible());
+			Assert.True(Visible("DailyChallengesPopup"));
 			PlayUntil(() => Shown("dc_open"));
 
 			Program.Run("tap GameFUE/Objects/dc_open(Clone)/Stage0/Circle");
 			Assert.Equal(DailyChallengeSystem.FUEsStep.FirstDCMatch3, challenges.GetFUEStep());
-			Assert.True(UIMainController.Instance.GetWindow("ChallengeProgressPopup").IsWindowVisible());
+			Assert.True(Visible("ChallengeProgressPopup"));
 			PlayUntil(() => !TutorialOpen);
 
 			Program.Run("tap ChallengeProgressPopup/Play");
-			PlayUntil(() => UIMainController.Instance.GetWindow("TasksForLevelAdvanced").IsWindowVisible());
+			PlayUntil(() => Visible("TasksForLevelAdvanced"));
 			Program.Run("tap TasksForLevelAdvanced/Play");
 			PlayUntil(() => Shown("dc_enter_match3"));
 			Assert.Equal("Match3Scene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
@@ -121,7 +120,7 @@ namespace Game.Tests
 			GameController.Instance.DailyChallenges.ChangeFUEStep(DailyChallengeSystem.FUEsStep.PreWin);
 			// The challenge's reward, as its last level won hands it on.
 			new AnimalReward("Dog").ReceiveReward();
-			PlayUntil(() => UIMainController.Instance.GetWindow("MagicBox").IsWindowVisible());
+			PlayUntil(() => Visible("MagicBox"));
 			Play(90);
 			Program.Run("tap MagicBox/Close");
 
@@ -145,7 +144,7 @@ namespace Game.Tests
 			Assert.True(GameObject.Find("GameUI/HUD/Top/FrendiesButton").activeInHierarchy);
 
 			Program.Run("tap GameFUE");
-			Assert.True(UIMainController.Instance.GetWindow("Frendies").IsWindowVisible());
+			Assert.True(Visible("Frendies"));
 			PlayUntil(() => Shown("dc_frendies_part2"));
 			Program.Run("tap GameFUE");
 			Program.Run("tap GameFUE");
@@ -153,7 +152,7 @@ namespace Game.Tests
 
 			// The friends window's invitation, sent: the step waits for its windows to close.
 			Program.Run("tap Plus(Clone)");
-			Assert.True(UIMainController.Instance.GetWindow("InviteFriends").IsWindowVisible());
+			Assert.True(Visible("InviteFriends"));
 			Program.Run("tap InviteFriends/Close");
 			PlayUntil(() => Shown("dc_frendies_part2", 3));
 			TapThrough();
@@ -172,7 +171,7 @@ namespace Game.Tests
 			Program.Run("wait 400");
 			Program.Run("drag Slots/Slot_2x0 Slots/Slot_2x1");
 			PlayUntil(() => Shown("dc_level_completed"));
-			Assert.True(UIMainController.Instance.GetWindow("LevelComplete").IsWindowVisible());
+			Assert.True(Visible("LevelComplete"));
 			TapThrough();
 			Assert.True(FueUtils.CheckFUEFlags(Progress.FUE, ProgressData.FUEFlags.CompletedLevelWindow, ProgressData.FUEFlags.None));
 		}
@@ -192,9 +191,9 @@ namespace Game.Tests
 			Program.Run("tap TryLevelAgain/Close");
 			PlayUntil(() => Shown("roulette_spin"));
 			Program.Run("tap GameFUE");
-			Assert.True(UIMainController.Instance.GetWindow("BankPopup").IsWindowVisible());
+			Assert.True(Visible("BankPopup"));
 			Program.Run("tap GameFUE");
-			Assert.True(UIMainController.Instance.GetWindow("Roulette").IsWindowVisible());
+			Assert.True(Visible("Roulette"));
 			Program.Run("tap GameFUE");
 			RouletteController roulette = GameController.Instance.Roulette;
 			Assert.True(roulette.IsFreeSpin(roulette.GetRouletteById("r1")));
@@ -229,11 +228,11 @@ namespace Game.Tests
 			Program.Run("tap LevelComplete/Continue");
 
 			PlayUntil(() => Shown("dc_win"));
-			Assert.True(UIMainController.Instance.GetWindow("MagicBox").IsWindowVisible());
+			Assert.True(Visible("MagicBox"));
 			Assert.Equal(DailyChallengeSystem.FUEsStep.ChestFue, challenges.GetFUEStep());
 			Program.Run("tap GameFUE");
 			Program.Run("tap GameFUE/Objects/dc_win(Clone)/Stage1/Circle");
-			Assert.True(UIMainController.Instance.GetWindow("ChangeSkin").IsWindowVisible());
+			Assert.True(Visible("ChangeSkin"));
 			PlayUntil(() => !TutorialOpen);
 			Program.Run("tap ChangeSkin/Accept");
 			Program.Run("tap MagicBox/Close");

@@ -30,11 +30,6 @@ namespace Game.Tests
 		{
 			return FieldAssistant.main.GetSlot(x, y).GetChip();
 		}
-
-		protected static bool Visible(string window)
-		{
-			return UIMainController.Instance.GetWindow(window).IsWindowVisible();
-		}
 	}
 
 	public class Match3Tests : Match3Started

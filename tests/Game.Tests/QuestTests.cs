@@ -45,9 +45,9 @@ namespace Game.Tests
 				Program.Run("tap GameUI/HUD/JournalButton");
 				return journal.IsWindowVisible();
 			});
-			for (int stage = 0; stage < 3 && UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible(); stage++)
+			for (int stage = 0; stage < 3 && Visible("GameFUE"); stage++)
 				Program.Run("tap GameFUE");
-			PlayUntil(() => !UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible());
+			PlayUntil(() => !Visible("GameFUE"));
 			return journal;
 		}
 
@@ -56,7 +56,7 @@ namespace Game.Tests
 		{
 			OpenJournal();
 			Program.Run("tap GameUI/Windows/Journal/Quests/List/" + id + "/Buttons/Complete/Stars");
-			PlayUntil(() => QuestSystem.Instance.IsQuestCompleted(id) && !UIMainController.Instance.GetWindow("Journal").IsWindowVisible());
+			PlayUntil(() => QuestSystem.Instance.IsQuestCompleted(id) && !Visible("Journal"));
 			Program.Run("wait 60");
 		}
 
@@ -73,7 +73,7 @@ namespace Game.Tests
 			Program.Run("tap GameUI/Windows/CharacterDialogue/Accept");
 			PlayUntil(() => Dialogue.IsWindowCompletelyClosed());
 
-			Assert.True(UIMainController.Instance.GetWindow("GameUI").IsWindowVisible());
+			Assert.True(Visible("GameUI"));
 			Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("Chapter1_Day1_Quest1").Status);
 			// Then Alice, added at Home, walks to the Gate (the waypoint node at (6, 0, 0)).
 			PlayUntil(() => GameController.Instance.Characters.GetCharacterByName("Alice") != null
@@ -133,7 +133,7 @@ namespace Game.Tests
 			int coins = GameController.Instance.GetCoins();
 
 			PayForQuest("Chapter1_Day1_Quest3");
-			PlayUntil(() => UIMainController.Instance.GetWindow("MailWindow") != null && UIMainController.Instance.GetWindow("MailWindow").IsWindowVisible());
+			PlayUntil(() => UIMainController.Instance.GetWindow("MailWindow") != null && Visible("MailWindow"));
 			Program.Run("tap GameUI/Popups/MailWindow/Continue");
 
 			Assert.Equal(2, QuestSystem.Instance.GetCurrentChapter().CurrentDayId);
@@ -141,7 +141,7 @@ namespace Game.Tests
 
 			GameController.Instance.TryAddStars(2);
 			PayForQuest("Chapter1_Day2_Quest1");
-			PlayUntil(() => UIMainController.Instance.GetWindow("ChapterRewardPopup") != null && UIMainController.Instance.GetWindow("ChapterRewardPopup").IsWindowVisible());
+			PlayUntil(() => UIMainController.Instance.GetWindow("ChapterRewardPopup") != null && Visible("ChapterRewardPopup"));
 
 			Assert.Equal(coins + 250, GameController.Instance.GetCoins());
 			Assert.Equal(0, _exceptions);

@@ -48,14 +48,6 @@ namespace Game.Tests
 				});
 		}
 
-		// A touch on the object at this path, as the host delivers the player's input, and a few frames.
-		private static void Tap(string path)
-		{
-			Assert.NotNull(GameObject.Find(path));
-			Program.Run("tap " + path);
-			Play(3);
-		}
-
 		// Whether the game sent this analytics event (devtodev's log of it).
 		private bool Sent(string eventName)
 		{
@@ -136,7 +128,7 @@ namespace Game.Tests
 
 			Assert.Equal(1, StorageController.Instance.InvitationHistory.FriendsInvited);
 			Assert.Equal(hammers + 1, GameController.Instance.GetBoosterCount(BoosterType.Hammer));
-			Assert.False(Window<UIBaseWindow>("InviteFriends").IsWindowVisible());
+			Assert.False(Visible("InviteFriends"));
 			Assert.True(Sent("InviteFriendsSent"));
 		}
 
@@ -151,7 +143,7 @@ namespace Game.Tests
 			Tap("UIRoot/LivesPopup/AskLives");
 			Tap("UIRoot/AskLivesPopup/Send");
 
-			Assert.False(Window<UIBaseWindow>("AskLivesPopup").IsWindowVisible());
+			Assert.False(Visible("AskLivesPopup"));
 			Assert.True(Sent("Ask For Lives Used"));
 		}
 
@@ -185,7 +177,7 @@ namespace Game.Tests
 			Window<UIPopupWindow>("ShareMotivationPopup").OpenPopup(x => { });
 			Tap("UIRoot/ShareMotivationPopup/Share");
 
-			Assert.False(Window<UIBaseWindow>("ShareMotivationPopup").IsWindowVisible());
+			Assert.False(Visible("ShareMotivationPopup"));
 			Assert.True(Sent("ShareMade"));
 		}
 
@@ -211,7 +203,7 @@ namespace Game.Tests
 
 			Assert.Equal(coins + 20, GameController.Instance.GetCoins());
 			Assert.Equal(1, StorageController.Instance.Progress.AdsViews);
-			Assert.True(Window<UIBaseWindow>("RewardReceived").IsWindowVisible());
+			Assert.True(Visible("RewardReceived"));
 		}
 
 		[Fact]
@@ -263,7 +255,7 @@ namespace Game.Tests
 			Play(3); // the server's answer with the rewards comes in
 			Tap("UIRoot/GameUI/HUD/PNRewardButton");
 
-			Assert.True(Window<UIBaseWindow>("PNReward").IsWindowVisible());
+			Assert.True(Visible("PNReward"));
 			Assert.Equal(coins + 50, GameController.Instance.GetCoins());
 			Assert.False(GameController.Instance.PN.IsPNReward());
 		}
@@ -319,7 +311,7 @@ namespace Game.Tests
 			Tap("UIRoot/LevelFeedback/Buttons/3");
 			Play(60);
 
-			Assert.False(Window<UIBaseWindow>("LevelFeedback").IsWindowVisible());
+			Assert.False(Visible("LevelFeedback"));
 			Assert.True(Sent("LevelFeedback"));
 		}
 
@@ -339,7 +331,7 @@ namespace Game.Tests
 
 			Assert.True(StorageController.Instance.Progress.EverClickFollowUs);
 			Assert.Equal(coins + 20, GameController.Instance.GetCoins());
-			Assert.True(Window<UIBaseWindow>("RewardReceived").IsWindowVisible());
+			Assert.True(Visible("RewardReceived"));
 		}
 	}
 }

@@ -35,6 +35,27 @@ namespace Game.Tests
 		{
 		}
 
+		// Whether the interface's window of this name is open on the screen.
+		protected static bool Visible(string window)
+		{
+			return UIMainController.Instance.GetWindow(window).IsWindowVisible();
+		}
+
+		// Whether the object at this path is there and shown.
+		protected static bool Shown(string path)
+		{
+			GameObject go = GameObject.Find(path);
+			return go != null && go.activeInHierarchy;
+		}
+
+		// A touch on the object at this path, as the host delivers the player's input, and a few frames.
+		protected static void Tap(string path)
+		{
+			Assert.NotNull(GameObject.Find(path));
+			Program.Run("tap " + path);
+			Play(3);
+		}
+
 		// A start of the program: a fresh engine and client (as a new process has them), the first scene, frames until the
 		// game has started and the loading screen is gone.
 		protected void Start()
@@ -59,7 +80,7 @@ namespace Game.Tests
 			Start();
 
 			Assert.Equal("GardenScene", SceneManager.GetActiveScene().name);
-			Assert.True(UIMainController.Instance.GetWindow("GameUI").IsWindowVisible());
+			Assert.True(Visible("GameUI"));
 			Assert.Equal(0, _exceptions);
 		}
 
@@ -70,7 +91,7 @@ namespace Game.Tests
 
 			Program.Run("tap GameUI/HUD/Top/HeartsButton");
 
-			Assert.True(UIMainController.Instance.GetWindow("LivesPopup").IsWindowVisible());
+			Assert.True(Visible("LivesPopup"));
 			Assert.Contains("LivesPopup", Program.Summary());
 		}
 
