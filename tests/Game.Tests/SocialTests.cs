@@ -207,6 +207,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ARewardedVideoWatchedFromTheJournalGivesTheJournalsReward()
+		{
+			Start();
+			int coins = GameController.Instance.GetCoins();
+			PlayUntil(() =>
+			{
+				Program.Run("tap GameUI/HUD/JournalButton");
+				return Visible("Journal");
+			});
+
+			Tap("Journal/Ads");
+			Tap("UIRoot/RewardedVideo/Yes");
+
+			Assert.Equal(coins + 20, GameController.Instance.GetCoins());
+			Assert.Equal(1, StorageController.Instance.AdsHistory.GetDayViews(AdLocation.Journal, 1440));
+			Assert.True(Visible("RewardReceived"));
+		}
+
+		[Fact]
 		public void ALevelUnderTestKeepsTheVariantItWasGiven()
 		{
 			Start();
