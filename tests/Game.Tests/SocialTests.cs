@@ -198,6 +198,7 @@ namespace Game.Tests
 			Start();
 			int coins = GameController.Instance.GetCoins();
 
+			Assert.Equal("Watch a video", GameObject.Find("UIRoot/GameUI/HUD/WatchAd/Text").GetComponent<TMPro.TMP_Text>().text);
 			Tap("UIRoot/GameUI/HUD/WatchAd");
 			Tap("UIRoot/RewardedVideo/Yes");
 
