@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's AndroidJavaObject and AndroidJavaClass (Unity engine, not served by any registry): the game runs on no Android device, so there is no Java side; every call answers the default value.
+// Stand-in for UnityEngine's AndroidJavaObject and AndroidJavaClass (Unity engine, not served by any registry): the game runs on no Android device, so there is no Java side; every call answers the default value, and one that asks for a Java object gets such an object, with no Java side either.
 namespace UnityEngine
 {
     public class AndroidJavaObject
@@ -13,22 +13,27 @@ namespace UnityEngine
 
         public ReturnType Call<ReturnType>(string methodName, params object[] args)
         {
-            return default(ReturnType);
+            return Answer<ReturnType>();
         }
 
         public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
         {
-            return default(ReturnType);
+            return Answer<ReturnType>();
         }
 
         public FieldType Get<FieldType>(string fieldName)
         {
-            return default(FieldType);
+            return Answer<FieldType>();
         }
 
         public FieldType GetStatic<FieldType>(string fieldName)
         {
-            return default(FieldType);
+            return Answer<FieldType>();
+        }
+
+        private static T Answer<T>()
+        {
+            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("java.lang.Object") : default(T);
         }
     }
 
