@@ -198,11 +198,31 @@ namespace Game.Tests
 			Start();
 			int coins = GameController.Instance.GetCoins();
 
+			Assert.Equal("Watch a video", GameObject.Find("UIRoot/GameUI/HUD/WatchAd/Text").GetComponent<TMPro.TMP_Text>().text);
 			Tap("UIRoot/GameUI/HUD/WatchAd");
 			Tap("UIRoot/RewardedVideo/Yes");
 
 			Assert.Equal(coins + 20, GameController.Instance.GetCoins());
 			Assert.Equal(1, StorageController.Instance.Progress.AdsViews);
+			Assert.True(Visible("RewardReceived"));
+		}
+
+		[Fact]
+		public void ARewardedVideoWatchedFromTheJournalGivesTheJournalsReward()
+		{
+			Start();
+			int coins = GameController.Instance.GetCoins();
+			PlayUntil(() =>
+			{
+				Program.Run("tap GameUI/HUD/JournalButton");
+				return Visible("Journal");
+			});
+
+			Tap("Journal/Ads");
+			Tap("UIRoot/RewardedVideo/Yes");
+
+			Assert.Equal(coins + 20, GameController.Instance.GetCoins());
+			Assert.Equal(1, StorageController.Instance.AdsHistory.GetDayViews(AdLocation.Journal, 1440));
 			Assert.True(Visible("RewardReceived"));
 		}
 
