@@ -1,4 +1,4 @@
-// Stand-in for the Facebook SDK's (Facebook.Unity) AccessToken: part of a plain stand-in of a sign-in service; FB's login sets it, logout clears it.
+// Stand-in for the Facebook SDK's (Facebook.Unity) AccessToken: part of a plain stand-in of a sign-in service; FB's login sets it, its Init takes up the login kept on the device, logout clears it.
 using System;
 using System.Collections.Generic;
 

@@ -1,10 +1,13 @@
 // Stand-in for the Facebook SDK's FB class (Facebook.Unity): a plain stand-in of a sign-in service, no network.
-// Init completes at once; a login signs in one fixed local user with a generated token valid for a day;
+// Init completes at once and finds the login kept on the device; a login signs in one fixed local user with the
+// user's token, valid for a day, kept as the SDK keeps it between starts (a file in the player's data folder) until logout;
 // graph requests, app requests and shares are answered at once from what the stand-in holds: the app requests
 // sent are kept, listed under me/apprequests when they are sent to the local user, and deleted by id.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace Facebook.Unity
@@ -24,6 +27,11 @@ namespace Facebook.Unity
         };
         private static int _lastId;
 
+        private static string LoginFile
+        {
+            get { return Path.Combine(Application.persistentDataPath, "FacebookLogin.json"); }
+        }
+
         public static bool IsInitialized { get; private set; }
 
         public static bool IsLoggedIn
@@ -33,6 +41,9 @@ namespace Facebook.Unity
 
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
         {
+            AccessToken.CurrentAccessToken = File.Exists(LoginFile)
+                ? JsonConvert.DeserializeObject<AccessToken>(File.ReadAllText(LoginFile))
+                : null;
             IsInitialized = true;
             if (onInitComplete != null)
             {
@@ -61,6 +72,7 @@ namespace Facebook.Unity
         public static void LogOut()
         {
             AccessToken.CurrentAccessToken = null;
+            File.Delete(LoginFile);
         }
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
@@ -137,8 +149,9 @@ namespace Facebook.Unity
                 granted.AddRange(permissions.Where(x => !granted.Contains(x)));
             }
 
-            var token = new AccessToken("local-token-" + NewId(), LocalUserId, DateTime.UtcNow.AddDays(1), granted);
+            var token = new AccessToken("local-token-" + LocalUserId, LocalUserId, DateTime.UtcNow.AddDays(1), granted);
             AccessToken.CurrentAccessToken = token;
+            File.WriteAllText(LoginFile, JsonConvert.SerializeObject(token));
             Answer(callback, LocalResult.Success(new Dictionary<string, object>
             {
                 { "access_token", token.TokenString },

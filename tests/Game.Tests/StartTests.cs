@@ -60,8 +60,10 @@ namespace Game.Tests
 		// game has started and the loading screen is gone.
 		protected void Start()
 		{
-			foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController) })
+			foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController), typeof(UserAccountController) })
 				type.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			typeof(Facebook.Unity.FB).GetProperty("IsInitialized").SetValue(null, false);
+			Facebook.Unity.AccessToken.CurrentAccessToken = null;
 			((System.Collections.IDictionary)typeof(AssetBundlesLoader).GetField("_bundlesCache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 			ResourceManager.ClearCache();
 			Program.LoadFirstScene(DataPath);
