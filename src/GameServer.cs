@@ -118,6 +118,12 @@ public class GameServer
 	/// </summary>
 	public void TryLogin(Action callback)
 	{
+		Login(callback, GlobalStorageController.Instance.SavesResolver.ResolveSavesOnStart);
+	}
+
+	// A login whose saves the resolver resolves in the given way: at the start, or on the map.
+	private void Login(Action callback, Action<Action<SavesResolverNew.ResolveResult>> resolveSaves)
+	{
 		GameServerAccount account = GetAccount();
 		GameServerAuthType authType = account.IsAuthorized(GameServerAuthType.Facebook)
 			? GameServerAuthType.Facebook
@@ -133,20 +139,22 @@ public class GameServer
 		var request = new GameServerPostRequest<string, LoginResponseDTO>();
 		request.path = ConstantsNetwork.LINK_LOGIN;
 		request.postData = json.ToString();
-		request.callback = x => OnLogin(x, callback);
+		request.callback = x => OnLogin(x, callback, resolveSaves);
 
 		_api.Post(request, account, authType);
 	}
 
 	/// <summary>
-	/// Called when the player's social login changes: logs in again so the account follows it.
+	/// Called when the player's social login changes: logs in again so the account follows it, and resolves
+	/// the saves as on the map, where the server's saves chosen reload the garden.
 	/// </summary>
 	public void UpdateAccountData()
 	{
-		TryLogin(null);
+		Login(null, GlobalStorageController.Instance.SavesResolver.ResolveSaveOnMap);
 	}
 
-	private void OnLogin(GameServerResponse<LoginResponseDTO> response, Action callback)
+	private void OnLogin(GameServerResponse<LoginResponseDTO> response, Action callback,
+		Action<Action<SavesResolverNew.ResolveResult>> resolveSaves)
 	{
 		SetOnline(response.status != GameServerResponseStatus.WWWError);
 
@@ -162,8 +170,8 @@ public class GameServer
 			_eventHandler.OnM3TournamentDataReceived(data.m3Tournaments);
 			CheckServer();
 
-			// The player's saves are resolved against the server's before the start goes on.
-			GlobalStorageController.Instance.SavesResolver.ResolveSavesOnStart(x =>
+			// The player's saves are resolved against the server's before the start, or the garden, goes on.
+			resolveSaves(x =>
 			{
 				if (callback != null)
 					callback();

@@ -100,6 +100,39 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheServersSavesChosenAfterAFacebookLoginInTheGardenAreTheGardensAndTheNextStarts()
+		{
+			// Another device, with an id of its own, whose player logs in to Facebook and keeps level 5 and 20 coins on the server.
+			GlobalStorageController.Instance.LocalStorage.SaveFakeDeviceId("another-device");
+			PlayerPrefs.Save();
+			FacebookSession();
+			Start();
+			StorageController.Instance.Progress.Match3Level = 5;
+			GameController.Instance.AddCoins(20 - GameController.Instance.GetCoins(), true, false);
+			StorageController.Instance.SaveAll(false);
+			Play(10);
+			// This device: a new player, who logs in to Facebook from the garden's settings and takes the server's saves.
+			UnityEngine.StandIn.Player.Reset();
+			foreach (string file in System.IO.Directory.GetFiles(DataPath))
+				System.IO.File.Delete(file);
+			Start();
+
+			Tap("UIRoot/GameUI/HUD/Top/SettingsButton");
+			Tap("UIRoot/GameUI/Windows/Settings/Buttons/Facebook");
+			Tap("UIRoot/FacebookSignIn/Login");
+			PlayUntil(() => Visible("SavesResolverWindow"));
+			Tap("UIRoot/SavesResolverWindow/Server");
+			Tap("UIRoot/ResolveConfirmation/Accept");
+			PlayUntil(() => GameController.Instance.GetCoins() == 20);
+			Assert.Equal(5, StorageController.Instance.Progress.Match3Level);
+
+			Start();
+			Assert.True(SocialController.Instance.FriendsPlatform.IsLoggedIn());
+			Assert.Equal((20, 5), (GameController.Instance.GetCoins(), StorageController.Instance.Progress.Match3Level));
+			Assert.Equal(0, _exceptions);
+		}
+
+		[Fact]
 		public void TheFriendsWindowShowsTheFriends()
 		{
 			FacebookSession();
