@@ -1,3 +1,4 @@
+using Assets.Scripts.Core;
 using UnityEngine;
 
 
@@ -21,6 +22,11 @@ public class CheatTool : MonoBehaviour
                 return;
             }
 
+            StorageController.Instance.Progress.Match3Level = levelNumber;
+            UIMainController.Instance.NotifyActiveWindows(new UIEventsArgs()
+            {
+                eventType = UIEventType.Match3LevelUpdated
+            });
             status = "OK !";
         }
     }

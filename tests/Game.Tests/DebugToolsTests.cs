@@ -19,20 +19,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void LevelCheatAcceptsANumberAndRefusesText()
+		public void LevelCheatSetsTheLevelToANumberAndRefusesText()
 		{
 			Start();
 			Program.Run("add CheatTool");
 			FieldInfo status = typeof(CheatTool).GetField("status", BindingFlags.Instance | BindingFlags.NonPublic);
 			var tool = Object.FindObjectOfType<CheatTool>();
 
-			Program.Run("type 12");
+			Program.Run("type 3");
 			Program.Run("gui Change");
 			Assert.Equal("OK !", status.GetValue(tool));
+			Assert.Equal(3, GameController.Instance.GetMatch3Level());
 
 			Program.Run("type a");
 			Program.Run("gui Change");
 			Assert.Equal("NOT A NUMBER !", status.GetValue(tool));
+			Assert.Equal(3, GameController.Instance.GetMatch3Level());
 		}
 
 		[Fact]
