@@ -55,7 +55,7 @@ public static class Program
 	}
 
 	// One input line: "wait N", "tap PATH" or "drag PATH PATH", PATH a GameObject path in the loaded scenes;
-	// or a developer's (Develop).
+	// or a developer's (Develop), or a value for a UI control (Fill).
 	public static void Run(string line)
 	{
 		string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
@@ -66,7 +66,8 @@ public static class Program
 			Play(int.Parse(words[1]));
 			return;
 		}
-		if (Develop(words[0], line.Trim().Substring(words[0].Length).Trim()))
+		string rest = line.Trim().Substring(words[0].Length).Trim();
+		if (Develop(words[0], rest) || Fill(words[0], rest))
 		{
 			Player.Step();
 			return;
@@ -116,6 +117,26 @@ public static class Program
 				return true;
 		}
 		return false;
+	}
+
+	// A UI control at a path given a value: "text PATH TEXT" (typed into the input field there, as a player types it) or
+	// "pick PATH N" (the dropdown's entry of index N chosen, or the slider moved to N).
+	static bool Fill(string command, string rest)
+	{
+		if (command != "text" && command != "pick")
+			return false;
+		Debug.Log("[Input] " + command + " " + rest);
+		string[] words = rest.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+		GameObject go = GameObject.Find(words[0]);
+		if (go == null)
+			Debug.LogWarning("[Input] nothing at " + words[0]);
+		else if (command == "text")
+			go.GetComponent<TMPro.TMP_InputField>().text = words.Length > 1 ? words[1] : string.Empty;
+		else if (go.GetComponent<UnityEngine.UI.Dropdown>() != null)
+			go.GetComponent<UnityEngine.UI.Dropdown>().value = int.Parse(words[1]);
+		else
+			go.GetComponent<UnityEngine.UI.Slider>().value = float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture);
+		return true;
 	}
 
 	// A touch (the mouse's left button at the object's screen point) pressed on one object and let go on another
