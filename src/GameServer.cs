@@ -1,6 +1,6 @@
 /*
  * The game's client of its game server (v2 API). It keeps the player's server account (id and token
- * kept in PlayerPrefs, the session got at login), logs in, checks the server periodically (new
+ * kept in the local storage's keychain, the session got at login), logs in, checks the server periodically (new
  * Facebook payments, messages, tournaments and the server time), uploads saves, records session
  * events and sends tracking events and purchase checks. Requests go through GameServerAPI; a
  * GameServerUpdater on its own GameObject drives the periodic check and runs the requests.
@@ -11,9 +11,6 @@ using UnityEngine;
 
 public class GameServer
 {
-	private const string ACCOUNT_ID_KEY = "GS_AccountId";
-	private const string ACCOUNT_TOKEN_KEY = "GS_AccountToken";
-
 	private static GameServer _instance;
 
 	private readonly GameServerUpdater _updater;
@@ -55,8 +52,8 @@ public class GameServer
 
 		SessionTracker = new GameServerSessionTracker();
 
-		string id = PlayerPrefs.GetString(ACCOUNT_ID_KEY, string.Empty);
-		string token = PlayerPrefs.GetString(ACCOUNT_TOKEN_KEY, string.Empty);
+		string id = GlobalStorageController.Instance.LocalStorage.GetGameId();
+		string token = GlobalStorageController.Instance.LocalStorage.GetGameToken();
 		if (!string.IsNullOrEmpty(id))
 			_account = new GameServerAccount(id, token);
 
@@ -93,7 +90,7 @@ public class GameServer
 
 	public bool IsEverLogged()
 	{
-		return !string.IsNullOrEmpty(PlayerPrefs.GetString(ACCOUNT_ID_KEY, string.Empty));
+		return !string.IsNullOrEmpty(GlobalStorageController.Instance.LocalStorage.GetGameId());
 	}
 
 	public IGameServerCredentials GetCurrentCredentials()
@@ -154,8 +151,8 @@ public class GameServer
 		if (data != null && !string.IsNullOrEmpty(data.id))
 		{
 			_account = new GameServerAccount(data);
-			PlayerPrefs.SetString(ACCOUNT_ID_KEY, data.id);
-			PlayerPrefs.SetString(ACCOUNT_TOKEN_KEY, data.token ?? string.Empty);
+			GlobalStorageController.Instance.LocalStorage.SaveGameId(data.id);
+			GlobalStorageController.Instance.LocalStorage.SaveGameToken(data.token ?? string.Empty);
 			PlayerPrefs.Save();
 
 			SessionTracker.OnSessionStarted(_account.Session);
