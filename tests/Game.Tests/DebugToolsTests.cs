@@ -37,6 +37,26 @@ namespace Game.Tests
 			Assert.Equal(3, GameController.Instance.GetMatch3Level());
 		}
 
+		// The developer panel on the interface's root: switched off by the shipped settings, working in DebugMode.
+		[Fact]
+		public void ThePanelShowsInDebugModeAndAddsCoinsAndSetsTheLevel()
+		{
+			Start();
+			Assert.False(Shown("UIRoot/GameSpeedControl"));
+
+			Start(debugMode: true);
+			int coins = GameController.Instance.GetCoins();
+			Program.Run("text GameSpeedControl/Coins/Input 500");
+			Tap("GameSpeedControl/Coins/Apply");
+			Program.Run("text GameSpeedControl/Level/Input 3");
+			Tap("GameSpeedControl/Level/Apply");
+
+			Assert.Equal(coins + 500, GameController.Instance.GetCoins());
+			Assert.Equal(3, GameController.Instance.GetMatch3Level());
+			Assert.Equal(string.Empty, GameObject.Find("GameSpeedControl/Coins/Input").GetComponent<TMPro.TMP_InputField>().text);
+			Assert.Equal(0, _exceptions);
+		}
+
 		[Fact]
 		public void ServerTestStartsAGameAndLogsInWithFacebook()
 		{

@@ -57,8 +57,8 @@ namespace Game.Tests
 		}
 
 		// A start of the program: a fresh engine and client (as a new process has them), the first scene, frames until the
-		// game has started and the loading screen is gone.
-		protected void Start()
+		// game has started and the loading screen is gone; with debugMode, the general settings' DebugMode set, as a developer sets it.
+		protected void Start(bool debugMode = false)
 		{
 			foreach (Type type in new[] { typeof(GameServer), typeof(GlobalStorageController) })
 				type.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
@@ -66,6 +66,7 @@ namespace Game.Tests
 			ResourceManager.ClearCache();
 			Program.LoadFirstScene(DataPath);
 			ResourceManager.GetGeneralSettings().serverBaseUrl = _url;
+			ResourceManager.GetGeneralSettings().DebugMode = debugMode;
 			Application.logMessageReceived += (text, trace, type) => _log.Add(type + " " + text);
 			PlayUntil(() => GameController.HasInstance && GameController.Instance.GameStarted
 				&& UIMainController.Instance.GetWindow("SceneLoadingScreen").IsWindowCompletelyClosed());

@@ -17,7 +17,7 @@ namespace Assets.Scripts.Quests
     {
         public Dictionary<string, Chapter> Chapters = new Dictionary<string, Chapter>(); // Chapters of the game
         public Dictionary<string, EventPack> EventPacks = new Dictionary<string, EventPack>(); // Event packs
-        public Dictionary<string, Quest> AllQuests; // All quests from all chapters
+        public Dictionary<string, Quest> AllQuests = new Dictionary<string, Quest>(); // All quests from all chapters
         public Dictionary<string, QuestGroup> AllQuestGroups; // All questgroups from all chapters
         public string CurrentChaperId; // Active chapter id
         private EventPack[] eventPacksUnlockedNow;
