@@ -11,7 +11,7 @@ namespace Game.Tests
 	public class GardenTests : Started
 	{
 		// The program started, played until the garden's locations are in and the server's time is known.
-		private new void Start()
+		private void Start()
 		{
 			base.Start();
 			PlayUntil(() => GameController.Instance.Locations.IsApplied && GameServer.Instance.GetServerTime().status == GameServerTimerStatus.Reliable);
