@@ -19,20 +19,42 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void LevelCheatAcceptsANumberAndRefusesText()
+		public void LevelCheatSetsTheLevelToANumberAndRefusesText()
 		{
 			Start();
 			Program.Run("add CheatTool");
 			FieldInfo status = typeof(CheatTool).GetField("status", BindingFlags.Instance | BindingFlags.NonPublic);
 			var tool = Object.FindObjectOfType<CheatTool>();
 
-			Program.Run("type 12");
+			Program.Run("type 3");
 			Program.Run("gui Change");
 			Assert.Equal("OK !", status.GetValue(tool));
+			Assert.Equal(3, GameController.Instance.GetMatch3Level());
 
 			Program.Run("type a");
 			Program.Run("gui Change");
 			Assert.Equal("NOT A NUMBER !", status.GetValue(tool));
+			Assert.Equal(3, GameController.Instance.GetMatch3Level());
+		}
+
+		// The developer panel on the interface's root: switched off by the shipped settings, working in DebugMode.
+		[Fact]
+		public void ThePanelShowsInDebugModeAndAddsCoinsAndSetsTheLevel()
+		{
+			Start();
+			Assert.False(Shown("UIRoot/GameSpeedControl"));
+
+			Start(debugMode: true);
+			int coins = GameController.Instance.GetCoins();
+			Program.Run("text GameSpeedControl/Coins/Input 500");
+			Tap("GameSpeedControl/Coins/Apply");
+			Program.Run("text GameSpeedControl/Level/Input 3");
+			Tap("GameSpeedControl/Level/Apply");
+
+			Assert.Equal(coins + 500, GameController.Instance.GetCoins());
+			Assert.Equal(3, GameController.Instance.GetMatch3Level());
+			Assert.Equal(string.Empty, GameObject.Find("GameSpeedControl/Coins/Input").GetComponent<TMPro.TMP_InputField>().text);
+			Assert.Equal(0, _exceptions);
 		}
 
 		[Fact]
