@@ -242,6 +242,8 @@ namespace Game.Tests
 		public void TheNextLocationsBundlesAreLoadedAndThePassedOnesUnloadedAsTheChapterEnds()
 		{
 			Start();
+			// The training ended, in the first chapter's location.
+			QuestSystem.Instance.NextChapter();
 			AssetBundlesLoader bundles = AssetBundlesLoader.Instance;
 			PlayUntil(() => bundles.IsAssetBundleLoaded("location_2"));
 			Assert.True(bundles.IsAssetBundleLoaded("location_1"));

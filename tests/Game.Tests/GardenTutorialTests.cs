@@ -211,6 +211,8 @@ namespace Game.Tests
 		public void TheSkinWonInAChallengeIsPutOnAndThenTheChestIsShown()
 		{
 			Start();
+			// A player past the training, whose journal would open first after a level won.
+			Assets.Scripts.Quests.QuestSystem.Instance.NextChapter();
 			var alice = ScriptableObject.CreateInstance<XMLScriptableObjectTools.AddCharacterAction>();
 			alice.ParentQuest = Assets.Scripts.Quests.QuestSystem.Instance.AllQuests.Values.First();
 			alice.characterName = "Alice";

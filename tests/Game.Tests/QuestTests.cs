@@ -24,11 +24,19 @@ namespace Game.Tests
 			PlayUntil(() => Dialogue.goAcceptButton.activeInHierarchy);
 		}
 
-		// The start, and the first quest's cutscene played through to its end with a tap on its dialogue line; then the
-		// keys that match-3 levels give, for the quests that cost them.
-		private void StartAndWatchTheFirstCutscene()
+		// The start, and the training's quest paid with the key that a level won gives: the first chapter begins.
+		private void StartPastTheTraining()
 		{
 			Start();
+			GameController.Instance.TryAddStars(1);
+			PayForQuest("training_Day1_Quest1");
+		}
+
+		// The start past the training, and the first quest's cutscene played through to its end with a tap on its
+		// dialogue line; then the keys that match-3 levels give, for the quests that cost them.
+		private void StartAndWatchTheFirstCutscene()
+		{
+			StartPastTheTraining();
 			StartTheFirstQuest();
 			Program.Run("tap GameUI/Windows/CharacterDialogue/Accept");
 			PlayUntil(() => Dialogue.IsWindowCompletelyClosed());
@@ -63,7 +71,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheFirstCutsceneShowsTheLineOfItsBranchAndEndsWhenTheLineIsTapped()
 		{
-			Start();
+			StartPastTheTraining();
 			StartTheFirstQuest();
 			string line = Language.Get("Chapter1_Day1_Quest1.Welcome", "Dialogues");
 			PlayUntil(() => Dialogue.goAcceptButton.activeInHierarchy && Dialogue.dialogueTextElement.text == line);
@@ -87,9 +95,29 @@ namespace Game.Tests
 
 			var journal = OpenJournal();
 
-			Assert.Equal("Chapter1", QuestSystem.Instance.CurrentChaperId);
+			Assert.Equal("training", QuestSystem.Instance.CurrentChaperId);
 			Assert.Equal("Day 1", journal.DayNumberText.text);
-			Assert.Equal(new[] { "Look around the garden" }, journal.questsContainer.GetAllAvailableQuests().Select(e => e.questTitle.text));
+			Assert.Equal(new[] { "Pull the weeds" }, journal.questsContainer.GetAllAvailableQuests().Select(e => e.questTitle.text));
+		}
+
+		[Fact]
+		public void ANewPlayersTrainingPointsAtTheMatch3ButtonThenWithAKeyWonAtTheJournalWhoseQuestLeadsToTheFirstChapter()
+		{
+			Start();
+			Assert.True(Shown("GameUI/HUD/Match3Button/FueArrow"));
+			Assert.False(Shown("GameUI/HUD/JournalButton/FueArrow"));
+
+			// The first level won, as the match-3 level's end hands it on (its key), past the daily challenges' steps that
+			// it brings; then back in the garden.
+			GameController.Instance.CompleteMatch3Level(1, 0);
+			StorageController.Instance.DCHistory.FUEStep = (int)DailyChallengeSystem.FUEsStep.Done;
+			StorageController.Instance.SaveAll(false);
+			Start();
+			Assert.False(Shown("GameUI/HUD/Match3Button/FueArrow"));
+			Assert.True(Shown("GameUI/HUD/JournalButton/FueArrow"));
+
+			PayForQuest("training_Day1_Quest1");
+			Assert.Equal("Chapter1", QuestSystem.Instance.CurrentChaperId);
 		}
 
 		[Fact]
