@@ -121,6 +121,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AQuestWithTooFewKeysOpensTheNotEnoughKeysWindowInTheJournalsPlace()
+		{
+			Start();
+			OpenJournal();
+
+			Program.Run("tap GameUI/Windows/Journal/Quests/List/training_Day1_Quest1/Buttons/Complete/Stars");
+
+			Assert.True(Visible("NotEnoughKeys"));
+			Assert.False(Visible("Journal"));
+			Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("training_Day1_Quest1").Status);
+			Program.Run("tap GameUI/Windows/NotEnoughKeys/Close");
+			Assert.False(Visible("NotEnoughKeys"));
+		}
+
+		[Fact]
 		public void AnEventPacksQuestJoinsTheJournalOnceItsMatch3LevelIsReached()
 		{
 			Start();
