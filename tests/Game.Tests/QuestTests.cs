@@ -159,6 +159,8 @@ namespace Game.Tests
 
 			Assert.Equal(keys - 1, GameController.Instance.GetStars());
 			Assert.True(GameController.Instance.Locations.GetBuildingByName("Fountain").IsBuilt());
+			Assert.True(Shown("Locations/Fountain/FountainRepaired"));
+			Assert.False(Shown("Locations/Fountain/FountainBroken"));
 			Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("Chapter1_Day1_Quest3").Status);
 
 			Start();
@@ -166,6 +168,7 @@ namespace Game.Tests
 			Assert.True(QuestSystem.Instance.IsQuestCompleted("Chapter1_Day1_Quest2"));
 			Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("Chapter1_Day1_Quest3").Status);
 			Assert.Equal(keys - 1, GameController.Instance.GetStars());
+			Assert.True(Shown("Locations/Fountain/FountainRepaired"));
 		}
 
 		[Fact]
