@@ -305,6 +305,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void APlayerWhoDoesNotWantTheTournamentsLevelClosesItsStartWindow()
+		{
+			Start();
+			GameController.Instance.CompleteMatch3Level(0, 0);
+			MonoSingleton<Assets.Scripts.Core.StorageController>.Instance.SaveAll(false);
+			Start();
+			Program.Run("tap GameUI/HUD/Match3Button");
+			Assert.True(Visible("TournamentStart1"));
+
+			Program.Run("tap TournamentStart1/Close");
+
+			Assert.False(Visible("TournamentStart1"));
+			Assert.Equal("GardenScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+			Assert.False(Visible("TasksForLevelAdvanced"));
+		}
+
+		[Fact]
 		public void AnEndedTournamentGivesThePlayerItsResultAndReward()
 		{
 			// The server stand-in keeps what it holds in a file, so that its day can end.
