@@ -242,6 +242,8 @@ namespace Game.Tests
 		public void TheNextLocationsBundlesAreLoadedAndThePassedOnesUnloadedAsTheChapterEnds()
 		{
 			Start();
+			// The training ended, in the first chapter's location.
+			QuestSystem.Instance.NextChapter();
 			AssetBundlesLoader bundles = AssetBundlesLoader.Instance;
 			PlayUntil(() => bundles.IsAssetBundleLoaded("location_2"));
 			Assert.True(bundles.IsAssetBundleLoaded("location_1"));
@@ -300,6 +302,23 @@ namespace Game.Tests
 			PlayUntil(() => GameController.Instance.M3Tournaments.GetTournamentByType(day)?.Score == 40);
 			Assert.Equal(1, GameController.Instance.M3Tournaments.GetTournamentByType(day).Position);
 			Assert.Equal(40, GameController.Instance.M3Tournaments.GetActualScoreByType(day));
+		}
+
+		[Fact]
+		public void APlayerWhoDoesNotWantTheTournamentsLevelClosesItsStartWindow()
+		{
+			Start();
+			GameController.Instance.CompleteMatch3Level(0, 0);
+			MonoSingleton<Assets.Scripts.Core.StorageController>.Instance.SaveAll(false);
+			Start();
+			Program.Run("tap GameUI/HUD/Match3Button");
+			Assert.True(Visible("TournamentStart1"));
+
+			Program.Run("tap TournamentStart1/Close");
+
+			Assert.False(Visible("TournamentStart1"));
+			Assert.Equal("GardenScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+			Assert.False(Visible("TasksForLevelAdvanced"));
 		}
 
 		[Fact]
