@@ -147,7 +147,7 @@ public static class Program
 		{
 			IPointerClickHandler[] handlers = t.GetComponents<IPointerClickHandler>();
 			foreach (IPointerClickHandler handler in handlers)
-				handler.OnPointerClick(new PointerEventData(null) { position = Vector2.zero });
+				Logged(() => handler.OnPointerClick(new PointerEventData(null) { position = Vector2.zero }));
 			if (handlers.Length > 0)
 				break;
 		}
@@ -163,7 +163,20 @@ public static class Program
 	static void Send(GameObject go, string message)
 	{
 		foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
-			mb.GetType().GetMethod(message, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(mb, null);
+			Logged(() => mb.GetType().GetMethod(message, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(mb, null));
+	}
+
+	// A handler of the touch: an exception it throws is logged and the touch goes on, as Unity's player does.
+	static void Logged(Action handler)
+	{
+		try
+		{
+			handler();
+		}
+		catch (Exception e)
+		{
+			Debug.LogException((e as System.Reflection.TargetInvocationException)?.InnerException ?? e);
+		}
 	}
 
 	// Player id, coins, lives, the level reached, the current quest and the open windows.

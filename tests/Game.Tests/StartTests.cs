@@ -96,6 +96,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ATapWhoseHandlerThrowsIsLoggedAndPlayGoesOn()
+		{
+			Start();
+			new GameObject("Broken").AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => throw new InvalidOperationException("broken"));
+
+			Program.Run("tap Broken");
+			Program.Run("tap GameUI/HUD/Top/HeartsButton");
+
+			Assert.Equal(1, _exceptions);
+			Assert.True(Visible("LivesPopup"));
+		}
+
+		[Fact]
 		public void TheSecondStartHasTheFirstsProgress()
 		{
 			Start();
