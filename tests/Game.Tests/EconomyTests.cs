@@ -47,6 +47,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ALivesRefillIsBoughtInTheMoreLivesWindowAndSentToTheBankWithTooFewCoins()
+		{
+			Game.LoseMatch3Level();
+			Tap("GameUI/HUD/Top/HeartsButton");
+			Assert.True(Visible("GetMoreLives"));
+			Assert.Matches("^[0-3][0-9]:[0-5][0-9]$", GameObject.Find("GetMoreLives/Timer").GetComponent<TMPro.TMP_Text>().text);
+
+			Tap("GetMoreLives/Buy");
+			Assert.True(Visible("BankPopup"));
+			Assert.Equal(4, Game.GetHearts());
+
+			Tap("BankPopup/Close");
+			Game.AddCoins(ResourceManager.GetGameSettings().oneHeartPrice, true, false);
+			Tap("GetMoreLives/Buy");
+			Assert.Equal(5, Game.GetHearts());
+			Assert.Equal(0, Game.GetCoins());
+			Assert.False(Visible("GetMoreLives"));
+			Assert.Equal(0, _exceptions);
+		}
+
+		[Fact]
 		public void TheRouletteSpinBoughtInTheSecretChestGivesTheRewardOfItsSector()
 		{
 			Progress.Match3Level = 5;
