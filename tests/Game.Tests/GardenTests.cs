@@ -303,6 +303,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheTournamentsFirstLevelWonFromItsStartWindowLetsThePlayButtonOpenLevelTwo()
+		{
+			StartPastTheFirstLevel();
+			Program.Run("tap GameUI/HUD/Match3Button");
+			Program.Run("tap TournamentStart1/Start");
+			Program.Run("wait 400");
+			Assert.Equal(50001, Match3Engine.LevelLoadController.LoadedLevelNum);
+
+			Program.Run("drag Slots/Slot_4x0 Slots/Slot_4x1");
+			PlayUntil(() => Visible("LevelComplete"));
+			Program.Run("tap LevelComplete/Continue");
+			PlayUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "GardenScene");
+			Program.Run("tap GameUI/HUD/Match3Button");
+			Program.Run("tap TasksForLevelAdvanced/Play");
+			Program.Run("wait 400");
+
+			Assert.Equal(2, Match3Engine.LevelLoadController.LoadedLevelNum);
+			Assert.Equal(2, GameController.Instance.GetMatch3Level());
+			Assert.Equal(0, _exceptions);
+		}
+
+		[Fact]
 		public void AnEndedTournamentGivesThePlayerItsResultAndReward()
 		{
 			// The server stand-in keeps what it holds in a file, so that its day can end.
