@@ -130,6 +130,14 @@ namespace Game.Tests
 				Assert.True(roulettes.Spin(roulette, out sector));
 				Assert.Equal(2, sector.Index);
 			}
+
+			// An item of the roulette's items: the sector whose reward names it, and the pet it gives.
+			roulettes.SetCheatCode("i0");
+			roulettes.AddFreeSpin(roulette.Id);
+			RouletteSector itemSector;
+			Assert.True(roulettes.Spin(roulette, out itemSector));
+			Assert.Equal("PetCat", itemSector.GetRewardList().GetRewardByType<RouletteItemReward>().ItemId);
+			Assert.NotNull(GameController.Instance.Characters.GetCharacterByName("Cat"));
 		}
 	}
 }
