@@ -244,6 +244,8 @@ namespace Game.Tests
 		public void ARewardedVideoWatchedFromTheJournalGivesTheJournalsReward()
 		{
 			Start();
+			// The training, where the journal shows no ads, ended.
+			Assets.Scripts.Quests.QuestSystem.Instance.NextChapter();
 			int coins = GameController.Instance.GetCoins();
 			PlayUntil(() =>
 			{
