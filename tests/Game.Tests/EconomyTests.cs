@@ -185,8 +185,8 @@ namespace Game.Tests
 			Assert.True(GameObject.Find("Cat/CatDefault").activeInHierarchy); // and the pet in the garden
 		}
 
-		[Fact]
-		public void ASpecialOfferOfTheServerIsShownInTheBankAndTaken()
+		// The server holds the starter offer (in the garden and the bank), and the game starts again: the bank opens on it.
+		private void StartWithAHeldOffer()
 		{
 			Backend.GameBackend.HoldOffer(Newtonsoft.Json.Linq.JObject.Parse(@"{ ""id"": ""starter"", ""type"": ""$"", ""asset"": ""StarterOffer"",
 				""location"": ""GardenDefault, BankCoins"", ""percent"": 50, ""purchase"": ""one-time"", ""priority"": 1,
@@ -195,6 +195,27 @@ namespace Game.Tests
 			IapController.IsInit = false;
 			Start();
 			PlayUntil(() => IapController.IsInit && Visible("BankPopup"));
+		}
+
+		[Fact]
+		public void AHeldOfferSeenInTheBankStaysOnTheHudsNotificationsAndOpensTheBankAgain()
+		{
+			StartWithAHeldOffer();
+			Assert.Equal("Starter pack", GameObject.Find("NewBankOffer(Clone)/Title").GetComponent<TMPro.TMP_Text>().text);
+
+			Tap("BankPopup/Close");
+			Assert.False(Visible("BankPopup"));
+			Assert.Equal("50%", GameObject.Find("Notifications/Layout/Sale/SaleNotification(Clone)/Percent").GetComponent<TMPro.TMP_Text>().text);
+
+			Tap("SaleNotification(Clone)");
+			Assert.True(Visible("BankPopup"));
+			Assert.Equal(0, _exceptions);
+		}
+
+		[Fact]
+		public void ASpecialOfferOfTheServerIsShownInTheBankAndTaken()
+		{
+			StartWithAHeldOffer();
 			Assert.Equal("4.99 USD", GameObject.Find("NewBankOffer(Clone)/OldPrice").GetComponent<TMPro.TMP_Text>().text);
 			Assert.Equal("2.99 USD", GameObject.Find("NewBankOffer(Clone)/Buy/Price").GetComponent<TMPro.TMP_Text>().text);
 
