@@ -126,6 +126,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AQuestBoughtWithCoinsCostsItsPriceAndWithTooFewTheBankOpens()
+		{
+			StartAndWatchTheFirstCutscene();
+			const string money = "GameUI/Windows/Journal/Quests/List/Chapter1_Day1_Quest2/Buttons/Complete/Money";
+			GameController.Instance.AddCoins(99);
+			OpenJournal();
+			Assert.Equal("100", GameObject.Find(money + "/Price").GetComponent<TMPro.TMP_Text>().text);
+			Program.Run("tap " + money);
+			Assert.True(Visible("BankPopup"));
+			Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("Chapter1_Day1_Quest2").Status);
+			Program.Run("tap BankPopup/Close");
+
+			GameController.Instance.AddCoins(51);
+			Program.Run("tap " + money);
+			PlayUntil(() => QuestSystem.Instance.IsQuestCompleted("Chapter1_Day1_Quest2"));
+
+			Assert.Equal(50, GameController.Instance.GetCoins());
+			Assert.Equal(0, _exceptions);
+		}
+
+		[Fact]
 		public void TheDaysEndAndTheChaptersEndGiveTheirRewardMails()
 		{
 			StartAndWatchTheFirstCutscene();
