@@ -15,6 +15,10 @@ public static class Program
 {
 	public const int DefaultFrames = 600;
 
+	// The clock of the host's own run: it plays its frames at the player's pace, 60 a second, as Unity does (the
+	// tests' runs have none and keep their own pace).
+	static System.Diagnostics.Stopwatch _clock;
+
 	// A clean player whose first scene, GameStart, loads on the next frame.
 	public static void LoadFirstScene(string persistentDataPath)
 	{
@@ -33,12 +37,16 @@ public static class Program
 		// The game's server stand-in, at the address of the general settings, keeping what it holds beside the program.
 		Backend.GameBackend.Start(new Uri(ResourceManager.GetGeneralSettings().serverBaseUrl).Port, null, Path.Combine(AppContext.BaseDirectory, "server.json"));
 		LoadFirstScene(dataPath);
+		_clock = System.Diagnostics.Stopwatch.StartNew();
 		Play(frames);
 		if (Console.IsInputRedirected)
 		{
 			string line;
 			while ((line = Console.In.ReadLine()) != null && !Player.QuitRequested)
+			{
 				Run(line);
+				Pace();
+			}
 		}
 		Debug.Log("Played " + Time.frameCount + " frames");
 		Console.WriteLine(Summary());
@@ -51,7 +59,20 @@ public static class Program
 	static void Play(int frames)
 	{
 		for (int i = 0; i < frames && !Player.QuitRequested; i++)
+		{
 			Player.Step();
+			Pace();
+		}
+	}
+
+	// Waits, in the host's own run, until the clock reaches the time that the frames played so far stand for.
+	static void Pace()
+	{
+		if (_clock == null)
+			return;
+		TimeSpan ahead = TimeSpan.FromSeconds(Time.realtimeSinceStartup) - _clock.Elapsed;
+		if (ahead > TimeSpan.Zero)
+			System.Threading.Thread.Sleep(ahead);
 	}
 
 	// One input line: "wait N", "tap PATH" or "drag PATH PATH", PATH a GameObject path in the loaded scenes;
@@ -71,14 +92,34 @@ public static class Program
 			Player.Step();
 			return;
 		}
-		GameObject from = GameObject.Find(words[1]);
+		GameObject from = Find(words[1]);
 		if (from == null || (words[0] != "tap" && words[0] != "drag"))
 		{
 			Debug.LogWarning("[Input] nothing to do for " + line);
 			return;
 		}
-		Touch(from, words[0] == "tap" ? from : GameObject.Find(words[2]));
+		Touch(from, words[0] == "tap" ? from : Find(words[2]));
 		Player.Step();
+	}
+
+	// The active GameObject at the path, as GameObject.Find finds it; a name followed by [N] is the N-th active one of
+	// that name among its siblings (Product(Clone)[2] the second), the first without.
+	static GameObject Find(string path)
+	{
+		string[] parts = path.Split('/');
+		int i = Array.FindIndex(parts, part => part.EndsWith("]"));
+		if (i < 0)
+			return GameObject.Find(path);
+		string first = string.Join("/", parts, 0, i + 1);
+		Transform t = GameObject.Find(first.Substring(0, first.LastIndexOf('[')))?.transform.parent;
+		for (; t != null && i < parts.Length; i++)
+		{
+			int open = parts[i].LastIndexOf('[');
+			string name = open < 0 ? parts[i] : parts[i].Substring(0, open);
+			int n = open < 0 ? 1 : int.Parse(parts[i].Substring(open + 1, parts[i].Length - open - 2));
+			t = t.Cast<Transform>().Where(child => child.name == name && child.gameObject.activeSelf).Skip(n - 1).FirstOrDefault();
+		}
+		return t?.gameObject;
 	}
 
 	// A developer's line: "key K" (a key pressed), "gui LABEL" (the OnGUI button of that text clicked), "type TEXT"
