@@ -30,6 +30,61 @@ namespace Game.Tests
 		{
 			return FieldAssistant.main.GetSlot(x, y).GetChip();
 		}
+
+		// The player's next move, then the frames until the field rests: a bomb on the field set off by a double tap, else
+		// the swap that lines up the most plain chips of a kind (of the first goal's kind among equals), dragged.
+		protected static void PlayAMove()
+		{
+			Bomb bomb = FieldAssistant.main.allBombs.Find(b => FieldAssistant.main.IsChipFree(b.GetChip().parentSlot.slot));
+			if (bomb != null)
+			{
+				string tap = "tap Slots/" + bomb.GetChip().parentSlot.name;
+				Program.Run(tap);
+				Program.Run(tap);
+				Play(300);
+				return;
+			}
+			int goal = SessionAssistant.logic.Collecting[0].id, width = FieldAssistant.fieldWidth, height = FieldAssistant.fieldHeight;
+			var ids = new int[width, height];
+			for (int x = 0; x < width; x++)
+				for (int y = 0; y < height; y++)
+					ids[x, y] = ChipAt(x, y) != null && ChipAt(x, y).powerup == Chip.PowerupType.None ? ChipAt(x, y).id : -1;
+			string best = null;
+			int bestScore = 0;
+			for (int x = 0; x < width; x++)
+				for (int y = 0; y < height; y++)
+					foreach (var (x2, y2) in new[] { (x + 1, y), (x, y + 1) })
+					{
+						if (x2 >= width || y2 >= height || ids[x, y] < 0 || ids[x2, y2] < 0)
+							continue;
+						(ids[x, y], ids[x2, y2]) = (ids[x2, y2], ids[x, y]);
+						int score = Math.Max(Lined(ids, x, y, goal), Lined(ids, x2, y2, goal));
+						(ids[x, y], ids[x2, y2]) = (ids[x2, y2], ids[x, y]);
+						if (score > bestScore)
+						{
+							bestScore = score;
+							best = $"drag Slots/Slot_{x}x{y} Slots/Slot_{x2}x{y2}";
+						}
+					}
+			Assert.NotNull(best);
+			Program.Run(best);
+			Play(300);
+		}
+
+		// The longest row or column of three or more that the chip at x, y stands in, counted twice, and one more for the goal's
+		// kind; 0 when it stands in none.
+		private static int Lined(int[,] ids, int x, int y, int goal)
+		{
+			int Run(int dx, int dy)
+			{
+				int n = 0;
+				for (int i = x + dx, j = y + dy; i >= 0 && j >= 0 && i < ids.GetLength(0) && j < ids.GetLength(1) && ids[i, j] == ids[x, y]; i += dx, j += dy)
+					n++;
+				return n;
+			}
+			int longest = 1 + Math.Max(Run(-1, 0) + Run(1, 0), Run(0, -1) + Run(0, 1));
+			return longest < 3 ? 0 : longest * 2 + (ids[x, y] == goal ? 1 : 0);
+		}
 	}
 
 	public class Match3Tests : Match3Started
@@ -54,11 +109,11 @@ namespace Game.Tests
 			Program.Run("drag Slots/Slot_0x0 Slots/Slot_1x0");
 			Program.Run("wait 30");
 			Assert.Same(left, ChipAt(0, 0));
-			Assert.Equal(1, SessionAssistant.MovesCount);
+			Assert.Equal(20, SessionAssistant.MovesCount);
 
 			Program.Run(Match);
 			Program.Run("wait 300");
-			Assert.Equal(0, SessionAssistant.MovesCount);
+			Assert.Equal(19, SessionAssistant.MovesCount);
 			Assert.True(SessionAssistant.logic.Collecting[0].collected >= 3);
 			Assert.All(FieldAssistant.main.allSlots, s => Assert.NotNull(s.GetChip()));
 		}
@@ -157,7 +212,7 @@ namespace Game.Tests
 		[Fact]
 		public void OutOfMovesMoreMovesAreBought()
 		{
-			Enter(2);
+			Enter(8);
 			GameController.Instance.AddCoins(500, true, false);
 
 			Program.Run(Match);
@@ -167,6 +222,22 @@ namespace Game.Tests
 			Assert.Equal(5, SessionAssistant.MovesCount);
 			Assert.Equal(400, GameController.Instance.GetCoins());
 			Assert.False(Visible("OutOfMoves"));
+		}
+
+		[Fact]
+		public void TheSecondLevelIsWonByPlay()
+		{
+			Enter(2);
+
+			while (SessionAssistant.logic.Collecting[0].collected < SessionAssistant.logic.Collecting[0].need)
+				PlayAMove();
+			// A level with a star asks for a share first.
+			PlayUntil(() => Visible("ShareMotivationPopup"));
+			Program.Run("tap ShareMotivationPopup/Close");
+
+			Assert.True(Visible("LevelComplete"));
+			Assert.Equal(3, GameController.Instance.GetMatch3Level());
+			Assert.Equal(0, _exceptions);
 		}
 
 		[Fact]
@@ -258,7 +329,7 @@ namespace Game.Tests
 			Assert.Contains(SessionAssistant.logic.Collecting, g => g.id == 40 && g.collected == 1);
 		}
 
-		// The garden's daily challenge of levels 1 and 2: the first won, the second lost.
+		// The garden's daily challenge of levels 1 and 2: the first won, the second lost on its last move.
 		[Fact]
 		public void ADailyChallengesSequenceOfLevelsIsPlayedFromTheGardenToItsEnd()
 		{
@@ -282,6 +353,7 @@ namespace Game.Tests
 			Program.Run("tap TasksForLevelAdvanced/Play");
 			Program.Run("wait 400");
 			Assert.Equal(2, LevelLoadController.LoadedLevelNum);
+			SessionAssistant.MovesCount = 1;
 			Program.Run(Match);
 			Program.Run("wait 400");
 			Assert.True(Visible("SeqLevelOutOfMoves"));
