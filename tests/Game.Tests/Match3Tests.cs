@@ -241,6 +241,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheFilledEnergyBarMakesARainbowChip()
+		{
+			Enter(3);
+
+			while (FieldAssistant.main.allRainbows.Count == 0 && SessionAssistant.MovesCount > 0)
+				PlayAMove();
+
+			Assert.NotEmpty(FieldAssistant.main.allRainbows);
+			Assert.Equal(0, _exceptions);
+		}
+
+		[Fact]
 		public void OutOfTimeTheTimeLevelIsLost()
 		{
 			Enter(5);
