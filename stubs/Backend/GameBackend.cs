@@ -6,11 +6,12 @@
 // the Authorization header: "Bearer <token>", "Session <session>", "Device <id>", "Facebook <token>"),
 // their saves, tracked events and queued notifications, the tournaments (a day, a week and a month of the
 // calendar, UTC) with each player's score, the special offers it lists (HoldOffer), the push-notification rewards
-// that its file gives, the daily challenges of Backend/events.json, and lists the folders under Bundles/. A
+// that its file gives, the daily challenges of Backend/events.json (through the server's day), and lists the folders under Bundles/. A
 // purchase is valid when the store stand-in took its payment. Given a file, it keeps what it holds there from
 // one run to the next.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -241,7 +242,7 @@ namespace Backend
 				case "offers.list":
 					return Ok(new JObject { ["segments"] = new JArray(), ["list"] = _held.Offers });
 				case "events":
-					return Ok(_events);
+					return Ok(Challenges());
 				case "advertising":
 					return Ok(new JArray());
 			}
@@ -340,6 +341,19 @@ namespace Backend
 				_held.Tournaments[id] = tournament;
 			}
 			return tournament;
+		}
+
+		// The daily challenges of its content; one with no dates runs through the server's day (UTC), to the next day's start.
+		private static JArray Challenges()
+		{
+			DateTime today = DateTime.UtcNow.Date;
+			var challenges = (JArray)_events.DeepClone();
+			foreach (JObject challenge in challenges.Where(x => x["end"] == null))
+			{
+				challenge["start"] = today.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+				challenge["end"] = today.AddDays(1).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+			}
+			return challenges;
 		}
 
 		// The player's tournaments: those that run now, and those that ended with a score of the player's not yet finished.
