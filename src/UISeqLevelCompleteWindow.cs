@@ -86,6 +86,7 @@ public class UISeqLevelCompleteWindow : UIBaseWindow
 
     public void ButtonCloseAction()
     {
+        GameController.Instance.DailyChallenges.GetCurrentPlayingChallenge().SubstractCurrentUnlockCount();
         SessionAssistant.main.EndSession();
         CloseWindow();
 

@@ -345,20 +345,7 @@ namespace Game.Tests
 		[Fact]
 		public void ADailyChallengesSequenceOfLevelsIsPlayedFromTheGardenToItsEnd()
 		{
-			Start();
-			GameController.Instance.CompleteMatch3Level(0, 0);
-			Start();
-			PlayUntil(() => GameController.Instance.DailyChallenges.GetDailyChallenges().Count == 2);
-			Program.Run("tap GameUI/HUD/Notifications/Layout/Challenges");
-			Program.Run("tap DailyChallengesPopup/Challenges/Challenge(Clone)/Button");
-			Program.Run("tap ChallengeProgressPopup/Play");
-			Program.Run("wait 200");
-			Program.Run("tap TasksForLevelAdvanced/Play");
-			Program.Run("wait 400");
-
-			Program.Run(Match);
-			Program.Run("wait 1200");
-			Assert.True(Visible("SeqLevelComplete"));
+			WinTheGardenChallengesFirstLevel();
 
 			Program.Run("tap SeqLevelComplete/Continue");
 			Program.Run("wait 200");
@@ -375,6 +362,40 @@ namespace Game.Tests
 			Assert.Equal("GardenScene", SceneManager.GetActiveScene().name);
 			Assert.Equal(4, GameController.Instance.GetHearts());
 			Assert.Equal(0, _exceptions);
+		}
+
+		// Closed after a level won, the sequence is given up: it is tried again from its first level.
+		[Fact]
+		public void ADailyChallengesSequenceClosedAfterALevelWonStartsAgain()
+		{
+			WinTheGardenChallengesFirstLevel();
+
+			Program.Run("tap SeqLevelComplete/Close");
+			Program.Run("wait 200");
+			Assert.True(Visible("TrySequenceAgain"));
+			Assert.Equal(0, GameController.Instance.DailyChallenges.GetCurrentPlayingChallenge().GetCurrentMatch3UnlockCount());
+
+			Program.Run("tap TrySequenceAgain/Retry");
+			Assert.Equal(1, LevelLoadController.CurrSequenceNum);
+		}
+
+		// A player of level 2 plays the garden's daily challenge from its icon and wins its first level.
+		private void WinTheGardenChallengesFirstLevel()
+		{
+			Start();
+			GameController.Instance.CompleteMatch3Level(0, 0);
+			Start();
+			PlayUntil(() => GameController.Instance.DailyChallenges.GetDailyChallenges().Count == 2);
+			Program.Run("tap GameUI/HUD/Notifications/Layout/Challenges");
+			Program.Run("tap DailyChallengesPopup/Challenges/Challenge(Clone)/Button");
+			Program.Run("tap ChallengeProgressPopup/Play");
+			Program.Run("wait 200");
+			Program.Run("tap TasksForLevelAdvanced/Play");
+			Program.Run("wait 400");
+
+			Program.Run(Match);
+			Program.Run("wait 1200");
+			Assert.True(Visible("SeqLevelComplete"));
 		}
 	}
 }
