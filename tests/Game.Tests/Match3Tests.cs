@@ -237,6 +237,13 @@ namespace Game.Tests
 
 			Assert.True(Visible("LevelComplete"));
 			Assert.Equal(3, GameController.Instance.GetMatch3Level());
+
+			// Level 3 unlocks the two bombs.
+			Program.Run("tap LevelComplete/Continue");
+			Assert.True(Visible("BoosterUnlocked"));
+			Program.Run("tap BoosterUnlocked/Continue");
+			Program.Run("wait 60");
+			Assert.Equal("GardenScene", SceneManager.GetActiveScene().name);
 			Assert.Equal(0, _exceptions);
 		}
 
