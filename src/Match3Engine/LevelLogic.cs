@@ -566,6 +566,10 @@ namespace Match3Engine
 
         public virtual void CollectEnergy(int energy, ChipBehaviour chipBeh = null)
         {
+            if (MonoSingleton<GameController>.Instance.IsUserReadyForTournaments())
+            {
+                this.AddTournamentPoints(Mathf.RoundToInt((float)energy * this._tPointsMultiplier), chipBeh.transform.position, MonoSingleton<HUDController>.Instance.GetEnergyBar().IsX3ScoreActive);
+            }
             if (this.IsComplete)
             {
                 int num = 1;
@@ -1472,7 +1476,12 @@ namespace Match3Engine
         public void AddTournamentPoints(int points, Vector3 startPos, bool x3)
         {
             this._tournamentPoints += points;
-            UIMainController.Instance.GetWindow<UIMatch3Window>("Match3Window").PlayTournamentPointsAnim(points, startPos, x3);
+            UIMatch3Window window = UIMainController.Instance.GetWindow<UIMatch3Window>("Match3Window");
+            window.PlayTournamentPointsAnim(points, startPos, x3);
+            if (x3)
+            {
+                window.ProcessX3TPoints(points, 0.5f);
+            }
         }
     }
 }

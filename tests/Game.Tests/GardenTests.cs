@@ -303,6 +303,35 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AWonLevelsPointsReachTheDayTournament()
+		{
+			Start();
+			Assets.Scripts.Core.StorageController.Instance.Progress.Match3Level = 4;
+			Assets.Scripts.Core.StorageController.Instance.Progress.AddFUEFlags(ProgressData.FUEFlags.TournamentLevelCompleted | ProgressData.FUEFlags.TournamentStarted);
+			GameController.Instance.AddCoins(500, true, false);
+			Program.Run("tap GameUI/HUD/Match3Button");
+			Program.Run("tap TasksForLevelAdvanced/Play");
+			Program.Run("wait 400");
+
+			// The level's bomb set off by a double tap, then the last yellow berry struck by a hammer.
+			Program.Run("tap Slots/Slot_2x2");
+			Program.Run("tap Slots/Slot_2x2");
+			Program.Run("wait 300");
+			Assert.Equal(2, Match3Engine.SessionAssistant.logic.TournamentPoints);
+			Program.Run("tap Match3Window/HUD/BoosterPanel/Hammer");
+			Program.Run("tap BuyBooster/Buy");
+			Program.Run("tap Match3Window/HUD/BoosterPanel/Hammer");
+			Program.Run("tap Slots/Slot_2x3");
+			PlayUntil(() => Visible("LevelComplete"));
+
+			int points = Match3Engine.SessionAssistant.logic.TournamentPoints;
+			M3Tournaments.M3TournamentType day = M3Tournaments.M3TournamentType.Day;
+			PlayUntil(() => GameController.Instance.M3Tournaments.GetTournamentByType(day)?.Score == points);
+			Assert.True(points > 2);
+			Assert.Equal(0, _exceptions);
+		}
+
+		[Fact]
 		public void AnEndedTournamentGivesThePlayerItsResultAndReward()
 		{
 			// The server stand-in keeps what it holds in a file, so that its day can end.
@@ -331,6 +360,10 @@ namespace Game.Tests
 			Program.Run("tap FinishTournamentPopUp/GetReward");
 			PlayUntil(() => !Shown("FinishTournamentPopUp"));
 			Assert.Equal(coins + 100, GameController.Instance.GetCoins());
+			PlayUntil(() => Visible("TournamentReward"));
+			Play(120);
+			Program.Run("tap TournamentReward/Continue");
+			Assert.False(Visible("TournamentReward"));
 			Assert.Equal(0, _exceptions);
 		}
 	}
