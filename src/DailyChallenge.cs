@@ -229,13 +229,14 @@ public class DailyChallenge
     public void CheckGotReward()
     {
         if (GetCurrentMatch3UnlockCount() >= Match3LevelListLength() &&
-            CurrentState == DailyChallengeState.Completed)
+            CurrentState != DailyChallengeState.Completed)
         {
             if (Reward == null)
                 return;
 
             if (Reward.IsReceivableFromDCh())
             {
+                CurrentState = DailyChallengeState.Completed;
                 TakeReward();
             }                
         }

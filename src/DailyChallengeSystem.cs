@@ -60,6 +60,7 @@ public class DailyChallengeSystem : IGameUnit
 
     public void LoadDailyChallengesFromServer()
     {
+        GameController.Instance.OnLocationAssetsLoad -= LoadFromServerByEvent;
         GameController.Instance.OnLocationAssetsLoad += LoadFromServerByEvent;
     }
 

@@ -104,6 +104,16 @@ namespace Game.Tests
 			Assert.Equal(DailyChallengeState.Completed, challenge.CurrentState);
 			Assert.Equal(coins + 150, GameController.Instance.GetCoins());
 			Assert.Empty(GameController.Instance.DailyChallenges.GetAvailableDailyChallenges());
+
+			// Paid once: neither the next start nor a return to the garden pays it again.
+			MonoSingleton<Assets.Scripts.Core.StorageController>.Instance.SaveAll(false);
+			Start();
+			PlayUntil(() => GameController.Instance.DailyChallenges.GetDailyChallenges().Count == 2);
+			Program.Run("add TestMatch3Progres");
+			Program.Run("call TestMatch3Progres FailLevelMatch3");
+			PlayUntil(() => GameController.Instance.Locations.IsApplied);
+			Play(120);
+			Assert.Equal(coins + 150, GameController.Instance.GetCoins());
 		}
 
 		[Fact]
@@ -199,6 +209,14 @@ namespace Game.Tests
 
 			Assert.True(Visible("GardenRewardPopUp"));
 			Assert.Equal(coins + watermelon.rewardCount, GameController.Instance.GetCoins());
+
+			// The harvest collected, its popup closed: the next start pays it no more.
+			Program.Run("tap GardenRewardPopUp/Continue");
+			PlayUntil(() => !Visible("GardenRewardPopUp"));
+			Start();
+			Play(300);
+			Assert.Equal(coins + watermelon.rewardCount, GameController.Instance.GetCoins());
+			Assert.Equal(0, _exceptions);
 		}
 
 		[Fact]
