@@ -84,7 +84,7 @@ namespace Game.Tests
 		public void ADailyChallengeIsTakenProgressedAndCompletedWithItsReward()
 		{
 			StartPastTheFirstLevel();
-			PlayUntil(() => GameController.Instance.DailyChallenges.GetDailyChallenges().Count == 2);
+			PlayUntil(() => GameController.Instance.DailyChallenges.GetDailyChallenges().Count == 4);
 			Assert.True(Shown("GameUI/HUD/Notifications/Layout/Challenges"));
 			int coins = GameController.Instance.GetCoins();
 
@@ -108,7 +108,7 @@ namespace Game.Tests
 			// Paid once: neither the next start nor a return to the garden pays it again.
 			MonoSingleton<Assets.Scripts.Core.StorageController>.Instance.SaveAll(false);
 			Start();
-			PlayUntil(() => GameController.Instance.DailyChallenges.GetDailyChallenges().Count == 2);
+			PlayUntil(() => GameController.Instance.DailyChallenges.GetDailyChallenges().Count == 4);
 			Program.Run("add TestMatch3Progres");
 			Program.Run("call TestMatch3Progres FailLevelMatch3");
 			PlayUntil(() => GameController.Instance.Locations.IsApplied);

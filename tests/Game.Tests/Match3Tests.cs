@@ -265,7 +265,7 @@ namespace Game.Tests
 			Start();
 			GameController.Instance.CompleteMatch3Level(0, 0);
 			Start();
-			PlayUntil(() => GameController.Instance.DailyChallenges.GetDailyChallenges().Count == 2);
+			PlayUntil(() => GameController.Instance.DailyChallenges.GetDailyChallenges().Count == 4);
 			Program.Run("tap GameUI/HUD/Notifications/Layout/Challenges");
 			Program.Run("tap DailyChallengesPopup/Challenges/Challenge(Clone)/Button");
 			Program.Run("tap ChallengeProgressPopup/Play");
