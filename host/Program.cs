@@ -54,7 +54,7 @@ public static class Program
 			Player.Step();
 	}
 
-	// One input line: "wait N", "tap PATH" or "drag PATH PATH", PATH a GameObject path in the loaded scenes;
+	// One input line: "wait N", "tap PATH", "hold PATH" or "drag PATH PATH", PATH a GameObject path in the loaded scenes;
 	// or a developer's (Develop).
 	public static void Run(string line)
 	{
@@ -72,6 +72,11 @@ public static class Program
 			return;
 		}
 		GameObject from = GameObject.Find(words[1]);
+		if (from != null && words[0] == "hold")
+		{
+			Hold(from);
+			return;
+		}
 		if (from == null || (words[0] != "tap" && words[0] != "drag"))
 		{
 			Debug.LogWarning("[Input] nothing to do for " + line);
@@ -151,6 +156,19 @@ public static class Program
 			if (handlers.Length > 0)
 				break;
 		}
+	}
+
+	// A long press: the mouse's left button held at the object's screen point for a second (OnMouseDown, the frames,
+	// OnMouseUp), as a finger rests on it.
+	static void Hold(GameObject go)
+	{
+		Debug.Log("[Input] hold " + go.name);
+		Mouse.Hold(ScreenPoint(go));
+		Send(go, "OnMouseDown");
+		Play(60);
+		Send(go, "OnMouseUp");
+		Mouse.Release();
+		Player.Step();
 	}
 
 	// Where the object stands on the screen, as the scene's camera sees it.

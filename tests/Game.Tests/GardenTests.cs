@@ -58,6 +58,11 @@ namespace Game.Tests
 			Assert.Equal(Building.State.Customizeable, gazebo.CurrentState);
 			Assert.True(Shown("Locations/Gazebo/Gazebo_red"));
 			Assert.False(Shown("Locations/Gazebo/Gazebo_built"));
+
+			// A long press on the customized building opens its customization again.
+			Program.Run("hold Locations/Gazebo");
+			Assert.True(Shown("GameUI/Windows/CustomizeBuilding"));
+			Assert.Equal(0, _exceptions);
 		}
 
 		[Fact]

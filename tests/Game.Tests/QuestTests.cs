@@ -126,6 +126,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheSecondDaysGazeboQuestBuildsTheGazeboAndOpensItsCustomization()
+		{
+			StartAndWatchTheFirstCutscene();
+			PayForQuest("Chapter1_Day1_Quest2");
+			PayForQuest("Chapter1_Day1_Quest3");
+			PlayUntil(() => UIMainController.Instance.GetWindow("MailWindow") != null && Visible("MailWindow"));
+			Program.Run("tap GameUI/Popups/MailWindow/Continue");
+			GameController.Instance.TryAddStars(1);
+
+			PayForQuest("Chapter1_Day2_Quest2");
+			Assert.True(Shown("Locations/Gazebo/Gazebo_white"));
+			Program.Run("tap GameUI/Windows/CustomizeBuilding/Accept");
+			PlayUntil(() => !Shown("GameUI/Windows/CustomizeBuilding"));
+			Assert.Equal(Building.State.Customizeable, GameController.Instance.Locations.GetBuildingByName("Gazebo").CurrentState);
+			Assert.Equal(0, _exceptions);
+		}
+
+		[Fact]
 		public void TheDaysEndAndTheChaptersEndGiveTheirRewardMails()
 		{
 			StartAndWatchTheFirstCutscene();
