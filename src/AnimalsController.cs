@@ -197,7 +197,6 @@ public class AnimalsController : MonoSingleton<AnimalsController>
     /// </summary>
     public void Initialize()
     {
-        _instance = CreateInstance(false);
         _isPaused = false;
         _spamFromQuest = false;
         if (_animalsdataBase == null)

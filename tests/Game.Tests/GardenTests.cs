@@ -306,6 +306,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheHedgehogTheBirdAndTheBatComeBackAfterALevel()
+		{
+			// The second chapter's garden, whose bundles hold the hedgehog.
+			Start();
+			QuestSystem.Instance.NextChapter();
+			PlayUntil(() => GameObject.Find("Hedgehog") != null);
+			Program.Run("tap GameUI/HUD/Match3Button");
+			Program.Run("tap TasksForLevelAdvanced/Play");
+			Program.Run("wait 400");
+			Program.Run("drag Slots/Slot_2x0 Slots/Slot_2x1");
+			PlayUntil(() => Visible("LevelComplete"));
+			Program.Run("tap LevelComplete/Continue");
+
+			PlayUntil(() => GameObject.Find("Hedgehog") != null && GameObject.Find("Bird") != null && GameObject.Find("Bat") != null);
+			Assert.Single(UnityEngine.Object.FindObjectsOfType<AnimalsController>());
+			Assert.Equal(0, _exceptions);
+		}
+
+		[Fact]
 		public void APlayerOfTheTournamentsLevelJoinsThemAndItsLevelScoreRanksIt()
 		{
 			Start();
