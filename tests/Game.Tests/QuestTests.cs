@@ -126,7 +126,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheSecondDaysGazeboQuestBuildsTheGazeboAndOpensItsCustomization()
+		public void TheQuestsCutscenesBuildTheGazeboAndFillTheJournal()
 		{
 			StartAndWatchTheFirstCutscene();
 			PayForQuest("Chapter1_Day1_Quest2");
@@ -139,7 +139,12 @@ namespace Game.Tests
 			Assert.True(Shown("Locations/Gazebo/Gazebo_white"));
 			Program.Run("tap GameUI/Windows/CustomizeBuilding/Accept");
 			PlayUntil(() => !Shown("GameUI/Windows/CustomizeBuilding"));
+			Play(120);
 			Assert.Equal(Building.State.Customizeable, GameController.Instance.Locations.GetBuildingByName("Gazebo").CurrentState);
+			// The story photos and friends that the cutscenes met on the way.
+			JournalController journal = GameController.Instance.Journal;
+			Assert.Equal(new[] { "story_1", "story_2" }, journal.GetUnlockedStoryPhotos().Select(x => x.Id).OrderBy(x => x));
+			Assert.Equal(new[] { "friend_1", "friend_2" }, journal.GetAllJournalFriends().Where(x => x.Unlocked).Select(x => x.Id).OrderBy(x => x));
 			Assert.Equal(0, _exceptions);
 		}
 
