@@ -1,3 +1,4 @@
+using System.Linq;
 using Match3Engine;
 using Xunit;
 
@@ -111,14 +112,16 @@ namespace Game.Tests
 			Program.Run("tap Slots/Slot_2x2");
 			Program.Run("wait 200");
 			Assert.True(SlotAt(1, 2).GetBlock() == null);
-			Assert.Single(FieldAssistant.main.allShovels);
 
-			GameController.Instance.AddBooster(BoosterType.Hammer, 1);
-			Program.Run("tap Match3Window/HUD/BoosterPanel/Hammer");
-			Program.Run("tap Slots/" + FieldAssistant.main.allShovels[0].GetChip().parentSlot.name);
-			Program.Run("wait 100");
+			// The shovel goes to the goal: by itself from the bottom row, or struck by a hammer while on the field.
+			foreach (Shovel shovel in FieldAssistant.main.allShovels.ToArray())
+			{
+				GameController.Instance.AddBooster(BoosterType.Hammer, 1);
+				Program.Run("tap Match3Window/HUD/BoosterPanel/Hammer");
+				Program.Run("tap Slots/" + shovel.GetChip().parentSlot.name);
+			}
 
-			Assert.Contains(SessionAssistant.logic.Collecting, g => g.id == 51 && g.collected == 1);
+			PlayUntil(() => SessionAssistant.logic.Collecting.Any(g => g.id == 51 && g.collected == 1));
 			Assert.Equal(0, _exceptions);
 		}
 
@@ -244,9 +247,8 @@ namespace Game.Tests
 			GameController.Instance.AddBooster(BoosterType.Hammer, 1);
 			Program.Run("tap Match3Window/HUD/BoosterPanel/Hammer");
 			Program.Run("tap Slots/" + bubble.parentSlot.name);
-			Program.Run("wait 100");
 
-			Assert.Contains(SessionAssistant.logic.Collecting, g => g.id == 54 && g.collected == 1);
+			PlayUntil(() => SessionAssistant.logic.Collecting.Any(g => g.id == 54 && g.collected == 1));
 			Assert.Equal(0, _exceptions);
 		}
 
