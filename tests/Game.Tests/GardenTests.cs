@@ -58,6 +58,11 @@ namespace Game.Tests
 			Assert.Equal(Building.State.Customizeable, gazebo.CurrentState);
 			Assert.True(Shown("Locations/Gazebo/Gazebo_red"));
 			Assert.False(Shown("Locations/Gazebo/Gazebo_built"));
+
+			// A long press on the customized building opens its customization again.
+			Program.Run("hold Locations/Gazebo");
+			Assert.True(Shown("GameUI/Windows/CustomizeBuilding"));
+			Assert.Equal(0, _exceptions);
 		}
 
 		[Fact]
@@ -84,7 +89,7 @@ namespace Game.Tests
 		public void ADailyChallengeIsTakenProgressedAndCompletedWithItsReward()
 		{
 			StartPastTheFirstLevel();
-			PlayUntil(() => GameController.Instance.DailyChallenges.GetDailyChallenges().Count == 2);
+			PlayUntil(() => GameController.Instance.DailyChallenges.GetDailyChallenges().Count == 4);
 			Assert.True(Shown("GameUI/HUD/Notifications/Layout/Challenges"));
 			int coins = GameController.Instance.GetCoins();
 
@@ -104,6 +109,16 @@ namespace Game.Tests
 			Assert.Equal(DailyChallengeState.Completed, challenge.CurrentState);
 			Assert.Equal(coins + 150, GameController.Instance.GetCoins());
 			Assert.Empty(GameController.Instance.DailyChallenges.GetAvailableDailyChallenges());
+
+			// Paid once: neither the next start nor a return to the garden pays it again.
+			MonoSingleton<Assets.Scripts.Core.StorageController>.Instance.SaveAll(false);
+			Start();
+			PlayUntil(() => GameController.Instance.DailyChallenges.GetDailyChallenges().Count == 4);
+			Program.Run("add TestMatch3Progres");
+			Program.Run("call TestMatch3Progres FailLevelMatch3");
+			PlayUntil(() => GameController.Instance.Locations.IsApplied);
+			Play(120);
+			Assert.Equal(coins + 150, GameController.Instance.GetCoins());
 		}
 
 		[Fact]
@@ -199,6 +214,14 @@ namespace Game.Tests
 
 			Assert.True(Visible("GardenRewardPopUp"));
 			Assert.Equal(coins + watermelon.rewardCount, GameController.Instance.GetCoins());
+
+			// The harvest collected, its popup closed: the next start pays it no more.
+			Program.Run("tap GardenRewardPopUp/Continue");
+			PlayUntil(() => !Visible("GardenRewardPopUp"));
+			Start();
+			Play(300);
+			Assert.Equal(coins + watermelon.rewardCount, GameController.Instance.GetCoins());
+			Assert.Equal(0, _exceptions);
 		}
 
 		[Fact]
@@ -285,6 +308,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheHedgehogTheBirdAndTheBatComeBackAfterALevel()
+		{
+			// The second chapter's garden (past the training and the first), whose bundles hold the hedgehog.
+			Start();
+			QuestSystem.Instance.NextChapter();
+			QuestSystem.Instance.NextChapter();
+			PlayUntil(() => GameObject.Find("Hedgehog") != null);
+			Program.Run("tap GameUI/HUD/Match3Button");
+			Program.Run("tap TasksForLevelAdvanced/Play");
+			Program.Run("wait 400");
+			Program.Run("drag Slots/Slot_2x0 Slots/Slot_2x1");
+			PlayUntil(() => Visible("LevelComplete"));
+			Program.Run("tap LevelComplete/Continue");
+
+			PlayUntil(() => GameObject.Find("Hedgehog") != null && GameObject.Find("Bird") != null && GameObject.Find("Bat") != null);
+			Assert.Single(UnityEngine.Object.FindObjectsOfType<AnimalsController>());
+			Assert.Equal(0, _exceptions);
+		}
+
+		[Fact]
 		public void APlayerOfTheTournamentsLevelJoinsThemAndItsLevelScoreRanksIt()
 		{
 			Start();
@@ -341,6 +384,43 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AWonLevelsPointsReachTheDayTournament()
+		{
+			Start();
+			Assets.Scripts.Core.StorageController.Instance.Progress.Match3Level = 4;
+			Assets.Scripts.Core.StorageController.Instance.Progress.AddFUEFlags(ProgressData.FUEFlags.TournamentLevelCompleted | ProgressData.FUEFlags.TournamentStarted);
+			Program.Run("tap GameUI/HUD/Match3Button");
+			Program.Run("tap TasksForLevelAdvanced/Play");
+			Program.Run("wait 400");
+
+			// The level's bomb set off by a double tap.
+			Program.Run("tap Slots/Slot_2x2");
+			Program.Run("tap Slots/Slot_2x2");
+			Program.Run("wait 300");
+			Assert.Equal(2, Match3Engine.SessionAssistant.logic.TournamentPoints);
+			// The goals' last berries, each struck by a hammer, win the level.
+			for (int i = 0; i < 6 && !Visible("LevelComplete"); i++)
+			{
+				var goal = Match3Engine.SessionAssistant.logic.Collecting.FirstOrDefault(g => g.collectedNow < g.need);
+				if (goal != null)
+				{
+					Match3Engine.Slot slot = Match3Engine.FieldAssistant.main.allSlots.First(x => x.GetChip() && x.GetChip().id == goal.id);
+					GameController.Instance.AddBooster(BoosterType.Hammer, 1);
+					Program.Run("tap Match3Window/HUD/BoosterPanel/Hammer");
+					Program.Run("tap Slots/" + slot.name);
+				}
+				Program.Run("wait 200");
+			}
+			PlayUntil(() => Visible("LevelComplete"));
+
+			int points = Match3Engine.SessionAssistant.logic.TournamentPoints;
+			M3Tournaments.M3TournamentType day = M3Tournaments.M3TournamentType.Day;
+			PlayUntil(() => GameController.Instance.M3Tournaments.GetTournamentByType(day)?.Score == points);
+			Assert.True(points >= 2);
+			Assert.Equal(0, _exceptions);
+		}
+
+		[Fact]
 		public void AnEndedTournamentGivesThePlayerItsResultAndReward()
 		{
 			// The server stand-in keeps what it holds in a file, so that its day can end.
@@ -369,6 +449,10 @@ namespace Game.Tests
 			Program.Run("tap FinishTournamentPopUp/GetReward");
 			PlayUntil(() => !Shown("FinishTournamentPopUp"));
 			Assert.Equal(coins + 100, GameController.Instance.GetCoins());
+			PlayUntil(() => Visible("TournamentReward"));
+			Play(120);
+			Program.Run("tap TournamentReward/Continue");
+			Assert.False(Visible("TournamentReward"));
 			Assert.Equal(0, _exceptions);
 		}
 	}
