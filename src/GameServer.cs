@@ -273,11 +273,13 @@ public class GameServer
 	#region Saves
 
 	/// <summary>
-	/// Uploads the saves; while an upload is in progress only the latest later saves wait for it.
+	/// Uploads the saves, unless they are being resolved against the server's (the resolver uploads those it keeps);
+	/// while an upload is in progress only the latest later saves wait for it.
 	/// </summary>
 	public void UploadSave(SavesData savesData)
 	{
-		if (savesData == null || _account == null || !_account.IsAuthorized(GameServerAuthType.Session))
+		if (savesData == null || _account == null || !_account.IsAuthorized(GameServerAuthType.Session)
+			|| GlobalStorageController.Instance.SavesResolver.CurrentResolveStatus != SavesResolverNew.ResolveStatus.Resolved)
 			return;
 
 		var upload = new SaveUploadDTO();

@@ -133,6 +133,30 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AChallengesPetSharedWithAFacebookLoginLeavesTheSavesUploadedWithNoResolverWindow()
+		{
+			// A player of level 3, past the challenges' tutorial, wins the dog's challenge (one level) and shares the dog.
+			Start();
+			StorageController.Instance.Progress.Match3Level = 3;
+			StorageController.Instance.DCHistory.FUEStep = (int)DailyChallengeSystem.FUEsStep.Done;
+			StorageController.Instance.SaveAll(false);
+			Start();
+			PlayUntil(() => GameController.Instance.DailyChallenges.GetDailyChallenges().Count == 4);
+			foreach (string line in new[] { "tap GameUI/HUD/Notifications/Layout/Challenges", "tap DailyChallengesPopup/Challenges/Challenge(Clone)[2]/Button",
+				"tap ChallengeProgressPopup/Play", "wait 200", "tap TasksForLevelAdvanced/Play", "wait 400", "drag Slots/Slot_2x0 Slots/Slot_2x1", "wait 1200" })
+				Program.Run(line);
+			Assert.Equal("dc_dog", GameController.Instance.DailyChallenges.GetCurrentPlayingChallenge().Id);
+
+			// The login's saves resolved while the garden loads and saves: the resolver's upload is taken.
+			Program.Run("tap SequenceComplete/Share");
+			Play(600);
+
+			Assert.True(SocialController.Instance.FriendsPlatform.IsLoggedIn());
+			Assert.DoesNotContain(_log, x => x.StartsWith("Log MISMATCH", StringComparison.Ordinal));
+			Assert.False(Visible("SavesResolverWindow"));
+		}
+
+		[Fact]
 		public void TheFriendsWindowShowsTheFriends()
 		{
 			FacebookSession();
