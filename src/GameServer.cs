@@ -115,7 +115,18 @@ public class GameServer
 	/// </summary>
 	public void TryLogin(Action callback)
 	{
-		Login(callback, GlobalStorageController.Instance.SavesResolver.ResolveSavesOnStart);
+		// The resolver's window opens over the garden that the start has gone on to: the server's saves chosen
+		// there reload the garden with them, as on the map, before the running game saves its own over them.
+		Login(callback, resolved => GlobalStorageController.Instance.SavesResolver.ResolveSavesOnStart(x =>
+		{
+			if (x == SavesResolverNew.ResolveResult.GetServerSaves && MonoSingleton<GameController>.HasInstance
+				&& MonoSingleton<GameController>.Instance.GameStarted)
+			{
+				MonoSingleton<SceneLoader>.Instance.LoadGarden();
+				MonoSingleton<GameController>.Instance.Reset();
+			}
+			resolved(x);
+		}));
 	}
 
 	// A login whose saves the resolver resolves in the given way: at the start, or on the map.
