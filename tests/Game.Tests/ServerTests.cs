@@ -154,7 +154,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AtTheStartAFacebookPlayerAskedInTheResolverWindowTakesTheServerSaves()
+		public void TheServersSavesChosenInTheResolverWindowAtAFacebookPlayersStartAreTheGardensAndTheNextStarts()
 		{
 			ConflictingSaves();
 			FB.LogInWithReadPermissions();
@@ -162,13 +162,20 @@ namespace Game.Tests
 			{
 				Program.LoadFirstScene(DataPath);
 				UISavesResolver window = null;
-				PlayUntil(() => UIMainController.HasInstance()
+				PlayUntil(() => GameController.HasInstance && GameController.Instance.GameStarted
 					&& (window = UIMainController.Instance.GetWindow<UISavesResolver>("SavesResolverWindow")).IsWindowVisible());
 				Assert.Equal(("10", "20"), (window.currentCoinsText.text, window.serverCoinsText.text));
 
 				window.transform.Find("Server").GetComponent<Button>().onClick.Invoke();
 				UIMainController.Instance.GetWindow("ResolveConfirmation").transform.Find("Accept").GetComponent<Button>().onClick.Invoke();
-				PlayUntil(() => GlobalStorageController.Instance.LocalStorage.GetLocalSaves().Progress.Coins == 20);
+				PlayUntil(() => GameController.Instance.GameStarted && GameController.Instance.GetCoins() == 20);
+				Assert.Equal(5, Assets.Scripts.Core.StorageController.Instance.Progress.Match3Level);
+
+				NextStart();
+				Program.LoadFirstScene(DataPath);
+				PlayUntil(() => GameController.HasInstance && GameController.Instance.GameStarted);
+				Assert.Equal((20, 5), (GameController.Instance.GetCoins(), Assets.Scripts.Core.StorageController.Instance.Progress.Match3Level));
+				Assert.Equal(20, ServerCoins());
 			}
 			finally
 			{
