@@ -160,6 +160,8 @@ namespace Game.Tests
 			Assert.True(roulettes.Spin(roulette, out itemSector));
 			Assert.Equal("PetCat", itemSector.GetRewardList().GetRewardByType<RouletteItemReward>().ItemId);
 			Assert.NotNull(GameController.Instance.Characters.GetCharacterByName("Cat"));
+			Play(2);
+			Assert.StartsWith("CatTo", GameObject.Find("Cat").GetComponent<MainCharacterAI>().currentActionName); // the cat walks its idle
 		}
 	}
 }
