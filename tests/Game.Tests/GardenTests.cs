@@ -25,6 +25,16 @@ namespace Game.Tests
 			Start();
 		}
 
+		// The second chapter's garden, in location 2, whose bundles hold the animals: the training ended, and the
+		// first chapter's last day, whose gate quest hands the chapter on.
+		private void StartInTheSecondChapter()
+		{
+			Start();
+			QuestSystem.Instance.NextChapter();
+			QuestSystem.Instance.GetCurrentChapter().NextDay();
+			QuestSystem.Instance.GetQuestByName("Chapter1_Day2_Quest1").Complete();
+		}
+
 		// A step of a quest's cutscene, as the first quest of the story runs it.
 		private static T Action<T>(Action<T> set) where T : ScActionBase
 		{
@@ -293,7 +303,7 @@ namespace Game.Tests
 		[Fact]
 		public void PassersAndAnimalsComeAndGoThroughTheGarden()
 		{
-			Start();
+			StartInTheSecondChapter();
 			CharactersController characters = GameController.Instance.Characters;
 			PlayUntil(() => characters.GetCharacterByName("Neighbor") != null);
 			var gate = PathfinderManager.Instance.waypointPathfinders[0].GetNamedPoint("Gate");
@@ -310,10 +320,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheHedgehogTheBirdAndTheBatComeBackAfterALevel()
 		{
-			// The second chapter's garden (past the training and the first), whose bundles hold the hedgehog.
-			Start();
-			QuestSystem.Instance.NextChapter();
-			QuestSystem.Instance.NextChapter();
+			StartInTheSecondChapter();
 			PlayUntil(() => GameObject.Find("Hedgehog") != null);
 			Program.Run("tap GameUI/HUD/Match3Button");
 			Program.Run("tap TasksForLevelAdvanced/Play");

@@ -36,7 +36,7 @@ namespace Game.Tests
 
 			Program.Run("tap Slots/Slot_2x2");
 			Program.Run("tap Slots/Slot_2x2");
-			Program.Run("wait 100");
+			PlayUntil(() => stone.level < 2); // the blast, before a match of the refill beside the stone
 			Assert.Equal(1, stone.level);
 			Assert.Equal(1, ((Stone)SlotAt(3, 2).GetBlock()).level);
 

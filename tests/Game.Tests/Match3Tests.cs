@@ -251,6 +251,7 @@ namespace Game.Tests
 		public void TheFilledEnergyBarMakesARainbowChip()
 		{
 			Enter(3);
+			SessionAssistant.logic.Collecting[0].need = 1000; // the level goes on: a bomb set off after its goal gives coins, not energy
 
 			while (FieldAssistant.main.allRainbows.Count == 0 && SessionAssistant.MovesCount > 0)
 				PlayAMove();
