@@ -37,14 +37,16 @@ namespace Game.Tests
 			Assert.Equal(3, GameController.Instance.GetMatch3Level());
 		}
 
-		// The developer panel on the interface's root: switched off by the shipped settings, working in DebugMode.
+		// The developer panel in the settings window: switched off by the shipped settings, working in DebugMode.
 		[Fact]
 		public void ThePanelShowsInDebugModeAndAddsCoinsAndSetsTheLevel()
 		{
 			Start();
-			Assert.False(Shown("UIRoot/GameSpeedControl"));
+			Tap("GameUI/HUD/Top/SettingsButton");
+			Assert.False(Shown("Settings/GameSpeedControl"));
 
 			Start(debugMode: true);
+			Tap("GameUI/HUD/Top/SettingsButton");
 			int coins = GameController.Instance.GetCoins();
 			Program.Run("text GameSpeedControl/Coins/Input 500");
 			Tap("GameSpeedControl/Coins/Apply");
