@@ -107,8 +107,9 @@ public class UIQuestsContainer : MonoBehaviour
 		}
 
 		// Rows are moved to the last sibling as they are added, so the ads element is pushed back
-		// to the end afterwards.
+		// to the end afterwards, and shown with its label as the journal's ads allow.
 		_adsElement.transform.SetAsLastSibling();
+		_adsElement.UpdateElement();
 	}
 
 	void InstantiateUIQuestElement(string key)
