@@ -110,6 +110,16 @@ namespace Game.Tests
 			Assert.Equal(coins + 150, GameController.Instance.GetCoins());
 			Assert.Empty(GameController.Instance.DailyChallenges.GetAvailableDailyChallenges());
 
+			// Back in the garden from its level, no list read before it stands open to start the completed challenge again.
+			PlayUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Match3Scene");
+			Program.Run("add TestMatch3Progres");
+			Program.Run("call TestMatch3Progres FailLevelMatch3");
+			PlayUntil(() => GameController.Instance.Locations.IsApplied);
+			Assert.False(Visible("DailyChallengesPopup"));
+			Program.Run("tap DailyChallengesPopup/Challenges/Challenge(Clone)/Button");
+			Program.Run("tap ChallengeProgressPopup/Play");
+			Assert.Equal(DailyChallengeState.Completed, challenge.CurrentState);
+
 			// Paid once: neither the next start nor a return to the garden pays it again.
 			MonoSingleton<Assets.Scripts.Core.StorageController>.Instance.SaveAll(false);
 			Start();
