@@ -121,7 +121,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AQuestWithTooFewKeysOpensTheNotEnoughKeysWindowInTheJournalsPlace()
+		public void AQuestWithTooFewKeysOpensTheNotEnoughKeysWindowInTheJournalsPlaceWhoseContinueOpensTheLevelWindow()
 		{
 			Start();
 			OpenJournal();
@@ -133,6 +133,13 @@ namespace Game.Tests
 			Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("training_Day1_Quest1").Status);
 			Program.Run("tap GameUI/Windows/NotEnoughKeys/Close");
 			Assert.False(Visible("NotEnoughKeys"));
+
+			// Continue sends the player to play for keys.
+			OpenJournal();
+			Program.Run("tap GameUI/Windows/Journal/Quests/List/training_Day1_Quest1/Buttons/Complete/Stars");
+			Program.Run("tap GameUI/Windows/NotEnoughKeys/Continue");
+			Assert.False(Visible("NotEnoughKeys"));
+			Assert.True(Visible("TasksForLevelAdvanced"));
 		}
 
 		[Fact]
