@@ -301,6 +301,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheCameraMovesToABuildingItIsSentTo()
+		{
+			Start();
+			// As a building's timed build at its end turns the camera to it.
+			GameController.Instance.Locations.GetBuildingByName("Fountain").Object.AimCamera();
+			Play(120);
+			Assert.Equal(-4f, GameController.Instance.GetMainCamera().transform.position.x, 1);
+			Assert.DoesNotContain("Error Wrong targetPosition", _log);
+		}
+
+		[Fact]
 		public void PassersAndAnimalsComeAndGoThroughTheGarden()
 		{
 			Start();
