@@ -120,6 +120,16 @@ namespace Game.Tests
 			Assert.Equal(coins + 150, GameController.Instance.GetCoins());
 			Assert.Empty(GameController.Instance.DailyChallenges.GetAvailableDailyChallenges());
 
+			// Back in the garden from its level, no list read before it stands open to start the completed challenge again.
+			PlayUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Match3Scene");
+			Program.Run("add TestMatch3Progres");
+			Program.Run("call TestMatch3Progres FailLevelMatch3");
+			PlayUntil(() => GameController.Instance.Locations.IsApplied);
+			Assert.False(Visible("DailyChallengesPopup"));
+			Program.Run("tap DailyChallengesPopup/Challenges/Challenge(Clone)/Button");
+			Program.Run("tap ChallengeProgressPopup/Play");
+			Assert.Equal(DailyChallengeState.Completed, challenge.CurrentState);
+
 			// Paid once: neither the next start nor a return to the garden pays it again.
 			MonoSingleton<Assets.Scripts.Core.StorageController>.Instance.SaveAll(false);
 			Start();
@@ -298,6 +308,17 @@ namespace Game.Tests
 			Play(60);
 			// The garden follows the finger: the camera goes the other way, by the distance dragged.
 			Assert.Equal(-4f, camera.position.x, 1);
+		}
+
+		[Fact]
+		public void TheCameraMovesToABuildingItIsSentTo()
+		{
+			Start();
+			// As a building's timed build at its end turns the camera to it.
+			GameController.Instance.Locations.GetBuildingByName("Fountain").Object.AimCamera();
+			Play(120);
+			Assert.Equal(-4f, GameController.Instance.GetMainCamera().transform.position.x, 1);
+			Assert.DoesNotContain("Error Wrong targetPosition", _log);
 		}
 
 		[Fact]
