@@ -1,8 +1,9 @@
 /*
- * Moves chips on the field: player swaps (swapped back when they make no match, unless forceSwap),
- * shuffle moves, chips collapsing into a new bomb, the push of an explosion, and flights of items
- * to a target along a curve. Each animation counts itself in SessionAssistant.main.animate while it
- * runs, so the session waits for it.
+ * Moves chips on the field: player swaps (swapped back when they make no match, unless forceSwap;
+ * a rainbow swapped sets off for its neighbour's colour), shuffle moves, chips collapsing into a
+ * new bomb, the push of an explosion, and flights of items to a target along a curve. Each
+ * animation counts itself in SessionAssistant.main.animate while it runs, so the session waits
+ * for it.
  */
 using System;
 using System.Collections;
@@ -51,7 +52,9 @@ namespace Match3Engine
             slotB.SetChip(a);
             yield return StartCoroutine(MoveBoth(a, slotB.transform.position, b, slotA.transform.position, swapDuration));
 
-            if (!forceSwap && !MakesMatch(slotA) && !MakesMatch(slotB))
+            // A rainbow swapped with a neighbour strikes the neighbour's colour, which now stands on its old slot.
+            Chip rainbow = a.powerup == Chip.PowerupType.Rainbow ? a : b.powerup == Chip.PowerupType.Rainbow ? b : null;
+            if (!forceSwap && rainbow == null && !MakesMatch(slotA) && !MakesMatch(slotB))
             {
                 slotA.SetChip(a);
                 slotB.SetChip(b);
@@ -62,6 +65,11 @@ namespace Match3Engine
                 SessionAssistant.main.lastMovementId = SessionAssistant.main.GetMovementID();
                 SessionAssistant.MovesCount--;
                 SessionAssistant.EventCount++;
+                if (rainbow != null)
+                {
+                    rainbow.lockDestroy = false;
+                    rainbow.DestroyChip();
+                }
             }
             SessionAssistant.main.animate--;
         }

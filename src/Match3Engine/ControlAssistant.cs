@@ -2,7 +2,8 @@
  * The player's input on the field. Taps and swipes on slots arrive through PressSlot/ReleaseSlot
  * (called by the slots' input handlers); while input is locked they are ignored, and while swaps
  * are locked a press only selects. The events tell boosters and level logic what was touched.
- * A second tap in a row on a bomb or a rainbow sets it off, unless the slot forbids it.
+ * A second tap in a row on a bomb sets it off, unless the slot forbids it (a rainbow, locked,
+ * waits for a swap).
  */
 using System;
 using UnityEngine;

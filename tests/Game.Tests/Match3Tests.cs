@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Assets.Scripts.Core;
 using Match3Engine;
 using UnityEngine.SceneManagement;
@@ -248,7 +249,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheFilledEnergyBarMakesARainbowChip()
+		public void TheFilledEnergyBarMakesARainbowChipThatASwapSetsOffForItsNeighboursColour()
 		{
 			Enter(3);
 
@@ -256,6 +257,19 @@ namespace Game.Tests
 				PlayAMove();
 
 			Assert.NotEmpty(FieldAssistant.main.allRainbows);
+			Play(120);
+			// Swapped with a neighbour of the goal's colour, it strikes every chip of that colour on the field: all to the goal.
+			Slot rainbow = FieldAssistant.main.allRainbows[0].GetChip().parentSlot.slot;
+			int goal = SessionAssistant.logic.Collecting[0].id, collected = SessionAssistant.logic.Collecting[0].collected;
+			Slot near = Utils.straightSides.Select(side => rainbow[side]).First(s => s != null && s.GetChip() != null && s.GetChip().id == goal);
+			int struck = FieldAssistant.main.allChips.Count(c => c.id == goal && c.parentSlot != null);
+			int moves = SessionAssistant.MovesCount;
+
+			Program.Run($"drag Slots/{rainbow.name} Slots/{near.name}");
+			Play(300);
+			Assert.Empty(FieldAssistant.main.allRainbows);
+			Assert.Equal(moves - 1, SessionAssistant.MovesCount);
+			Assert.True(SessionAssistant.logic.Collecting[0].collected >= collected + struck);
 			Assert.Equal(0, _exceptions);
 		}
 
