@@ -211,6 +211,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ALevelQuitAfterAMoveAsksAndCostsALife()
+		{
+			Enter(2);
+			Program.Run(Match);
+			Program.Run("wait 300");
+
+			Program.Run("tap Match3Window/HUD/SettingsPanel/Quit");
+			Program.Run("wait 120");
+			Assert.True(Visible("QuitMatch3PopUp"));
+			Program.Run("tap QuitMatch3PopUp/Play");
+			Assert.False(Visible("QuitMatch3PopUp"));
+			Assert.True(SessionAssistant.main.isPlaying);
+
+			Program.Run("tap Match3Window/HUD/SettingsPanel/Quit");
+			Program.Run("wait 120");
+			Program.Run("tap QuitMatch3PopUp/Close");
+			Assert.Equal(4, GameController.Instance.GetHearts());
+			Assert.True(Visible("TryLevelAgain"));
+			Assert.Equal(0, _exceptions);
+		}
+
+		[Fact]
 		public void OutOfMovesMoreMovesAreBought()
 		{
 			Enter(8);
