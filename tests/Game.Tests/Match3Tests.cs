@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Assets.Scripts.Core;
 using Match3Engine;
 using UnityEngine.SceneManagement;
@@ -210,6 +211,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ALevelQuitAfterAMoveAsksAndCostsALife()
+		{
+			Enter(2);
+			Program.Run(Match);
+			Program.Run("wait 300");
+
+			Program.Run("tap Match3Window/HUD/SettingsPanel/Quit");
+			Program.Run("wait 120");
+			Assert.True(Visible("QuitMatch3PopUp"));
+			Program.Run("tap QuitMatch3PopUp/Play");
+			Assert.False(Visible("QuitMatch3PopUp"));
+			Assert.True(SessionAssistant.main.isPlaying);
+
+			Program.Run("tap Match3Window/HUD/SettingsPanel/Quit");
+			Program.Run("wait 120");
+			Program.Run("tap QuitMatch3PopUp/Close");
+			Assert.Equal(4, GameController.Instance.GetHearts());
+			Assert.True(Visible("TryLevelAgain"));
+			Assert.Equal(0, _exceptions);
+		}
+
+		[Fact]
 		public void OutOfMovesMoreMovesAreBought()
 		{
 			Enter(8);
@@ -248,7 +271,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheFilledEnergyBarMakesARainbowChip()
+		public void TheFilledEnergyBarMakesARainbowChipThatASwapSetsOffForItsNeighboursColour()
 		{
 			Enter(3);
 			SessionAssistant.logic.Collecting[0].need = 1000; // the level goes on: a bomb set off after its goal gives coins, not energy
@@ -257,6 +280,19 @@ namespace Game.Tests
 				PlayAMove();
 
 			Assert.NotEmpty(FieldAssistant.main.allRainbows);
+			Play(120);
+			// Swapped with a neighbour of the goal's colour, it strikes every chip of that colour on the field: all to the goal.
+			Slot rainbow = FieldAssistant.main.allRainbows[0].GetChip().parentSlot.slot;
+			int goal = SessionAssistant.logic.Collecting[0].id, collected = SessionAssistant.logic.Collecting[0].collected;
+			Slot near = Utils.straightSides.Select(side => rainbow[side]).First(s => s != null && s.GetChip() != null && s.GetChip().id == goal);
+			int struck = FieldAssistant.main.allChips.Count(c => c.id == goal && c.parentSlot != null);
+			int moves = SessionAssistant.MovesCount;
+
+			Program.Run($"drag Slots/{rainbow.name} Slots/{near.name}");
+			Play(300);
+			Assert.Empty(FieldAssistant.main.allRainbows);
+			Assert.Equal(moves - 1, SessionAssistant.MovesCount);
+			Assert.True(SessionAssistant.logic.Collecting[0].collected >= collected + struck);
 			Assert.Equal(0, _exceptions);
 		}
 
