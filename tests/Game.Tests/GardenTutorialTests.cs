@@ -75,7 +75,8 @@ namespace Game.Tests
 			Program.Run("tap GameUI/HUD/Match3Button");
 			Program.Run("tap TasksForLevelAdvanced/Play");
 			Program.Run("wait 400");
-			Program.Run("drag Slots/Slot_2x0 Slots/Slot_2x1");
+			while (Match3Engine.SessionAssistant.MovesCount > 0)
+				Match3Started.PlayAMove(false);
 			PlayUntil(() => Shown("dc_out_of_moves"));
 			Assert.True(Visible("OutOfMoves"));
 			TapThrough();
@@ -186,7 +187,7 @@ namespace Game.Tests
 			Program.Run("tap TasksForLevelAdvanced/Play");
 			Program.Run("wait 400");
 			Program.Run("drag Slots/Slot_2x0 Slots/Slot_2x1");
-			Program.Run("wait 420");
+			Program.Run("wait 3900");
 			Program.Run("tap TimeUp/Close");
 			Program.Run("tap TryLevelAgain/Close");
 			PlayUntil(() => Shown("roulette_spin"));

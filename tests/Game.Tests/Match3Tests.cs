@@ -32,10 +32,11 @@ namespace Game.Tests
 		}
 
 		// The player's next move, then the frames until the field rests: a bomb on the field set off by a double tap, else
-		// the swap that lines up the most plain chips of a kind (of the first goal's kind among equals), dragged.
-		protected static void PlayAMove()
+		// the swap that lines up the most plain chips of a kind (of the first goal's kind among equals), dragged. A player who
+		// plays away from the goal sets off no bomb and swaps high on the field, other kinds than the first goal's first.
+		internal static void PlayAMove(bool forTheGoal = true)
 		{
-			Bomb bomb = FieldAssistant.main.allBombs.Find(b => FieldAssistant.main.IsChipFree(b.GetChip().parentSlot.slot));
+			Bomb bomb = FieldAssistant.main.allBombs.Find(b => forTheGoal && FieldAssistant.main.IsChipFree(b.GetChip().parentSlot.slot));
 			if (bomb != null)
 			{
 				string tap = "tap Slots/" + bomb.GetChip().parentSlot.name;
@@ -58,7 +59,8 @@ namespace Game.Tests
 						if (x2 >= width || y2 >= height || ids[x, y] < 0 || ids[x2, y2] < 0)
 							continue;
 						(ids[x, y], ids[x2, y2]) = (ids[x2, y2], ids[x, y]);
-						int score = Math.Max(Lined(ids, x, y, goal), Lined(ids, x2, y2, goal));
+						int Away(int i, int j) => Lined(ids, i, j, goal) == 0 ? 0 : 1 + y + y2 + (ids[i, j] == goal ? 0 : 2 * height);
+						int score = forTheGoal ? Math.Max(Lined(ids, x, y, goal), Lined(ids, x2, y2, goal)) : Math.Max(Away(x, y), Away(x2, y2));
 						(ids[x, y], ids[x2, y2]) = (ids[x2, y2], ids[x, y]);
 						if (score > bestScore)
 						{
@@ -197,8 +199,8 @@ namespace Game.Tests
 		{
 			Enter(8);
 
-			Program.Run(Match);
-			Program.Run("wait 300");
+			while (SessionAssistant.MovesCount > 0)
+				PlayAMove(false);
 			Assert.True(Visible("OutOfMoves"));
 
 			Program.Run("tap OutOfMoves/Close");
@@ -206,7 +208,7 @@ namespace Game.Tests
 			Assert.True(Visible("TryLevelAgain"));
 
 			Program.Run("tap TryLevelAgain/Retry");
-			Assert.Equal(1, SessionAssistant.MovesCount);
+			Assert.Equal(20, SessionAssistant.MovesCount);
 		}
 
 		[Fact]
@@ -215,8 +217,8 @@ namespace Game.Tests
 			Enter(8);
 			GameController.Instance.AddCoins(500, true, false);
 
-			Program.Run(Match);
-			Program.Run("wait 300");
+			while (SessionAssistant.MovesCount > 0)
+				PlayAMove(false);
 			Program.Run("tap OutOfMoves/Play");
 
 			Assert.Equal(5, SessionAssistant.MovesCount);
@@ -248,6 +250,40 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheTimeLevelIsWonByPlay()
+		{
+			Enter(5);
+			// The swap its tutorial asks for starts the clock.
+			Program.Run(Match);
+			Play(200);
+
+			while (SessionAssistant.logic.Collecting[0].collected < SessionAssistant.logic.Collecting[0].need && SessionAssistant.TimeLeft > 0)
+				PlayAMove();
+			PlayUntil(() => Visible("LevelComplete"));
+
+			Assert.Equal(6, GameController.Instance.GetMatch3Level());
+			Assert.Equal(0, _exceptions);
+		}
+
+		// Past the last playable level the garden's play button opens the endless levels' popup.
+		[Fact]
+		public void TheLastLevelIsWonByPlayAndTheEndlessLevelsFollow()
+		{
+			Enter(8);
+
+			while (SessionAssistant.logic.Collecting[0].collected < SessionAssistant.logic.Collecting[0].need && SessionAssistant.MovesCount > 0)
+				PlayAMove();
+			PlayUntil(() => Visible("LevelComplete"));
+			Assert.Equal(9, GameController.Instance.GetMatch3Level());
+
+			Program.Run("tap LevelComplete/Continue");
+			Program.Run("wait 60");
+			Program.Run("tap GameUI/HUD/Match3Button");
+			Assert.True(Visible("GameInfo"));
+			Assert.Equal(0, _exceptions);
+		}
+
+		[Fact]
 		public void TheFilledEnergyBarMakesARainbowChip()
 		{
 			Enter(3);
@@ -265,7 +301,7 @@ namespace Game.Tests
 			Enter(5);
 
 			Program.Run(Match);
-			Program.Run("wait 420");
+			Program.Run("wait 3900");
 
 			Assert.True(Visible("TimeUp"));
 		}
