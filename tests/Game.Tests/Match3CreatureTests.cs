@@ -191,6 +191,19 @@ namespace Game.Tests
 			Assert.Single(FieldAssistant.main.allNuts);
 		}
 
+		// Level 209 played to its win: a nut that falls once the nut goal is full is crushed off the field when broken.
+		[Fact]
+		public void ANutBrokenOnceItsGoalIsFullIsCrushed()
+		{
+			Enter(209);
+
+			while (!Visible("LevelComplete") && SessionAssistant.MovesCount > 0)
+				PlayAMove();
+
+			Assert.True(Visible("LevelComplete"));
+			Assert.Equal(0, _exceptions);
+		}
+
 		// Level 210: two star goals, red (40) and yellow (41), whose starred berries the level puts on the field; its other
 		// berries are neither red nor yellow.
 		[Fact]

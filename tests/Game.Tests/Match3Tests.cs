@@ -328,6 +328,27 @@ namespace Game.Tests
 			Assert.True(GameController.Instance.GetCoins() >= 20);
 		}
 
+		// The endless levels are drawn from the tournaments' levels, among them those of a cell kind or a creature each.
+		[Fact]
+		public void TheEndlessLevelsDrawALevelPastTheHundredth()
+		{
+			Start();
+			ResourceManager.GetTournamentSettings().disableTournaments = true;
+			StorageController.Instance.Progress.Match3Level = 9;
+			Program.Run("tap GameUI/HUD/Match3Button");
+			Program.Run("tap GameInfo/Play");
+			Program.Run("wait 200");
+			Assert.True(LevelLoadController.LoadedLevelNum > 100);
+
+			Program.Run("tap TasksForLevelAdvanced/Play");
+			Program.Run("wait 400");
+			while (!Visible("LevelComplete") && SessionAssistant.MovesCount > 0)
+				PlayAMove();
+			PlayUntil(() => Visible("LevelComplete"));
+			Assert.Equal(9, GameController.Instance.GetMatch3Level());
+			Assert.Equal(0, _exceptions);
+		}
+
 		[Fact]
 		public void TheLevelTutorialShowsItsStepAndEndsWithTheSwapItAsksFor()
 		{
