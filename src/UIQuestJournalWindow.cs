@@ -215,6 +215,7 @@ public class UIQuestJournalWindow : UIBaseWindow
     public void OnButtonMatch3Click()
     {
         UIGameWindow gameWindow = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI");
+        CloseWindow();
         gameWindow.OnStartMatch3ButtonClick(); 
     }
 

@@ -148,9 +148,16 @@ namespace Game.Tests
 			Start();
 			var journal = OpenJournal();
 			Assert.DoesNotContain("Event1_Quest1", journal.questsContainer.GetAllAvailableQuests().Select(e => e.GetQuest().Id));
-			Program.Run("tap GameUI/Windows/Journal/Close");
 
-			StorageController.Instance.Progress.Match3Level = 2;
+			// Level 1 won from the journal's match-3 button: back in the garden the journal is not left open from before it.
+			Program.Run("tap GameUI/Windows/Journal/Match3");
+			Program.Run("tap TasksForLevelAdvanced/Play");
+			Program.Run("wait 400");
+			Program.Run("drag Slots/Slot_2x0 Slots/Slot_2x1");
+			PlayUntil(() => Visible("LevelComplete"));
+			Program.Run("tap LevelComplete/Continue");
+			PlayUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "GardenScene");
+			Assert.False(Visible("Journal"));
 			OpenJournal();
 
 			Assert.Contains("Event1_Quest1", journal.questsContainer.GetAllAvailableQuests().Select(e => e.GetQuest().Id));
