@@ -248,6 +248,9 @@ namespace Game.Tests
 			PlayUntil(() => UIMainController.Instance.GetWindow("ChapterRewardPopup") != null && Visible("ChapterRewardPopup"));
 
 			Assert.Equal(coins + 250, GameController.Instance.GetCoins());
+			// Continue, tapped while the reward's coins fly, closes the window.
+			Program.Run("tap GameUI/Popups/ChapterRewardPopup/Continue");
+			PlayUntil(() => !Visible("ChapterRewardPopup"));
 			Assert.Equal(0, _exceptions);
 		}
 	}
