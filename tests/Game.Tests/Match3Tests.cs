@@ -354,6 +354,7 @@ namespace Game.Tests
 			Program.Run("tap GameInfo/Play");
 			Program.Run("wait 200");
 			Assert.Equal(LevelSequenceMod.InfinityMode, LevelLoadController.SequenceMode);
+			Assert.False(Visible("GameInfo"));
 
 			Program.Run("tap TasksForLevelAdvanced/Play");
 			Program.Run("wait 400");
