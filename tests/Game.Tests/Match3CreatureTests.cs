@@ -159,8 +159,8 @@ namespace Game.Tests
 			Assert.Null(FieldAssistant.main.GetSlot(4, 2).GetBlock());
 		}
 
-		// Level 208: a red corn cob at 3x1, beside the match's red berries, and two more red berries at 0x0 and 4x0; no other
-		// berry is red.
+		// Level 208: a red corn cob at 3x1, beside the match's red berries, and the field's two other red berries at 0x0 and 4x0
+		// (the refill's red berries line up later).
 		[Fact]
 		public void ACornCobBesideAMatchBurstsAndItsDebrisBreaksBerriesOfItsColour()
 		{
@@ -169,7 +169,7 @@ namespace Game.Tests
 			Assert.NotNull(cob);
 
 			Program.Run(Match);
-			Program.Run("wait 300");
+			Program.Run("wait 200");
 
 			Assert.Null(cob.GetChip().parentSlot);
 			// The match's three red berries and the two that the debris broke.
