@@ -343,39 +343,18 @@ namespace Game.Tests
 			Assert.True(Visible("TimeUp"));
 		}
 
+		// The endless levels are drawn from the tournaments' levels, among them those of a cell kind or a creature each.
 		[Fact]
 		public void PastTheLastLevelTheGardensPopupStartsTheEndlessLevels()
 		{
 			Start();
 			ResourceManager.GetTournamentSettings().disableTournaments = true;
 			StorageController.Instance.Progress.Match3Level = 9;
-			StorageController.Instance.Progress.InfM3Level = 1; // the endless level drawn and not yet won
 			Program.Run("tap GameUI/HUD/Match3Button");
 			Program.Run("tap GameInfo/Play");
 			Program.Run("wait 200");
 			Assert.Equal(LevelSequenceMod.InfinityMode, LevelLoadController.SequenceMode);
 			Assert.False(Visible("GameInfo"));
-
-			Program.Run("tap TasksForLevelAdvanced/Play");
-			Program.Run("wait 400");
-			Program.Run(Match);
-			Program.Run("wait 1200");
-
-			Assert.True(Visible("LevelComplete"));
-			Assert.Equal(9, GameController.Instance.GetMatch3Level());
-			Assert.True(GameController.Instance.GetCoins() >= 20);
-		}
-
-		// The endless levels are drawn from the tournaments' levels, among them those of a cell kind or a creature each.
-		[Fact]
-		public void TheEndlessLevelsDrawALevelPastTheHundredth()
-		{
-			Start();
-			ResourceManager.GetTournamentSettings().disableTournaments = true;
-			StorageController.Instance.Progress.Match3Level = 9;
-			Program.Run("tap GameUI/HUD/Match3Button");
-			Program.Run("tap GameInfo/Play");
-			Program.Run("wait 200");
 			Assert.True(LevelLoadController.LoadedLevelNum > 100);
 
 			Program.Run("tap TasksForLevelAdvanced/Play");
@@ -383,7 +362,9 @@ namespace Game.Tests
 			while (!Visible("LevelComplete") && SessionAssistant.MovesCount > 0)
 				PlayAMove();
 			PlayUntil(() => Visible("LevelComplete"));
+
 			Assert.Equal(9, GameController.Instance.GetMatch3Level());
+			Assert.True(GameController.Instance.GetCoins() >= 20);
 			Assert.Equal(0, _exceptions);
 		}
 
