@@ -308,6 +308,7 @@ public class GameController : MonoSingleton<GameController>
 			}
 			GardenSceneGameEventsQueue.Enqueue(new RunZeroQuestsGameEvent());
             UIMainController.Instance.NotifyActiveWindows(new UIEventsArgs {eventType = UIEventType.UpdateFrendiesIcon});
+            UIMainController.Instance.NotifyActiveWindows(new UIEventsArgs {eventType = UIEventType.Match3LevelUpdated});
         }
         else if (arg1 == "Match3Scene")
         {

@@ -193,6 +193,7 @@ namespace Game.Tests
 			// The match-3 windows went with their scene, and the garden's booster shop is still there.
 			Assert.DoesNotContain("LevelComplete", Program.Summary());
 			Assert.True(UIMainController.Instance.HasWindow("BuyBooster"));
+			Assert.Equal("2", UnityEngine.GameObject.Find("GameUI/HUD/Match3Button/Level").GetComponent<TMPro.TextMeshProUGUI>().text);
 		}
 
 		[Fact]
