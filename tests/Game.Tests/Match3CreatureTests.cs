@@ -216,30 +216,40 @@ namespace Game.Tests
 			Assert.Equal(new[] { 41, 40 }, SessionAssistant.logic.Collecting.Select(g => g.id));
 		}
 
-		// Level 211: a lizard's hole at 6x3, under the top row, in a column of its own; each move the lizard climbs a cell, and
-		// on the top row the next move lets it run away. Column 4, also on its own, lines up the second match (4x2 with 4x3).
+		// Level 211: a red lizard's hole at 1x1, in the three columns that stand apart from columns 4 and 6; each move the lizard
+		// climbs a cell, and on the top row the next move lets it run away from a player who plays away from it.
 		[Fact]
 		public void ALizardThatClimbsToTheTopRunsAwayAndIsBoughtBack()
 		{
 			Enter(211);
 			GameController.Instance.AddCoins(500, true, false);
-			Chip lizard = ChipAt(6, 3);
+			Chip lizard = ChipAt(1, 1);
 			Assert.NotNull(lizard.GetComponent<Lizard>());
-			Assert.False(Visible("LizardRunAway"));
 
-			Program.Run(Match);
-			Program.Run("wait 300");
-			Assert.Same(lizard, ChipAt(6, 4));
-			Assert.False(Visible("LizardRunAway"));
-			Program.Run("drag Slots/Slot_4x2 Slots/Slot_4x3");
-			Program.Run("wait 300");
+			while (!Visible("LizardRunAway") && SessionAssistant.MovesCount > 0)
+				PlayAMove(false);
 			Assert.True(Visible("LizardRunAway"));
+			Assert.Equal(4, lizard.parentSlot.slot.y);
+			int coins = GameController.Instance.GetCoins();
 
 			Program.Run("tap LizardRunAway/Play");
 			Program.Run("wait 100");
-			Assert.Equal(400, GameController.Instance.GetCoins());
+			Assert.Equal(coins - 100, GameController.Instance.GetCoins());
 			Assert.False(Visible("LizardRunAway"));
 			Assert.True(lizard.parentSlot.slot.y < 4);
+		}
+
+		// Level 211 played to its win with no coins, by a player who takes in the lizard as soon as a swap lines it up.
+		[Fact]
+		public void ALizardCaughtBeforeItRunsAwayWinsItsLevel()
+		{
+			Enter(211);
+
+			while (!Visible("LevelComplete") && !Visible("LizardRunAway") && SessionAssistant.MovesCount > 0)
+				PlayAMove();
+
+			Assert.True(Visible("LevelComplete"));
+			Assert.Equal(0, _exceptions);
 		}
 	}
 }

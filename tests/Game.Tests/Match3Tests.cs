@@ -29,12 +29,13 @@ namespace Game.Tests
 
 		protected static Chip ChipAt(int x, int y)
 		{
-			return FieldAssistant.main.GetSlot(x, y).GetChip();
+			return FieldAssistant.main.GetSlot(x, y)?.GetChip();
 		}
 
 		// The player's next move, then the frames until the field rests: a bomb on the field set off by a double tap, else
-		// the swap that lines up the most plain chips of a kind (of the first goal's kind among equals), dragged. A player who
-		// plays away from the goal sets off no bomb and swaps high on the field, other kinds than the first goal's first.
+		// the swap that lines up a lizard, else the one that lines up the most plain chips of a kind (of the first goal's kind
+		// among equals), dragged. A player who plays away from the goal sets off no bomb and swaps high on the field, other
+		// kinds than the first goal's first.
 		internal static void PlayAMove(bool forTheGoal = true)
 		{
 			Bomb bomb = FieldAssistant.main.allBombs.Find(b => forTheGoal && FieldAssistant.main.IsChipFree(b.GetChip().parentSlot.slot));
@@ -48,9 +49,14 @@ namespace Game.Tests
 			}
 			int goal = SessionAssistant.logic.Collecting[0].id, width = FieldAssistant.fieldWidth, height = FieldAssistant.fieldHeight;
 			var ids = new int[width, height];
+			(int x, int y) lizard = (-1, -1);
 			for (int x = 0; x < width; x++)
 				for (int y = 0; y < height; y++)
+				{
 					ids[x, y] = ChipAt(x, y) != null && ChipAt(x, y).powerup == Chip.PowerupType.None ? ChipAt(x, y).id : -1;
+					if (ChipAt(x, y) != null && ChipAt(x, y).GetComponent<Lizard>() != null)
+						lizard = (x, y);
+				}
 			string best = null;
 			int bestScore = 0;
 			for (int x = 0; x < width; x++)
@@ -62,6 +68,9 @@ namespace Game.Tests
 						(ids[x, y], ids[x2, y2]) = (ids[x2, y2], ids[x, y]);
 						int Away(int i, int j) => Lined(ids, i, j, goal) == 0 ? 0 : 1 + y + y2 + (ids[i, j] == goal ? 0 : 2 * height);
 						int score = forTheGoal ? Math.Max(Lined(ids, x, y, goal), Lined(ids, x2, y2, goal)) : Math.Max(Away(x, y), Away(x2, y2));
+						var moved = lizard == (x, y) ? (x2, y2) : lizard == (x2, y2) ? (x, y) : lizard;
+						if (forTheGoal && moved.Item1 >= 0 && Lined(ids, moved.Item1, moved.Item2, goal) > 0)
+							score += 100;
 						(ids[x, y], ids[x2, y2]) = (ids[x2, y2], ids[x, y]);
 						if (score > bestScore)
 						{
