@@ -99,7 +99,7 @@ public class UIMatch3Window : UIBaseWindow
             ignoreBlocker = true,
         };
         
-        _flyPointsPrefab.GetComponentInChildren<TextMeshProUGUI>().text = addCount.ToString();
+        _flyPointsPrefab.GetComponentInChildren<TextMeshProUGUI>(true).text = addCount.ToString();
         AnimController.PlayAnimation(animParams, _flyPointsPrefab);
 
 
