@@ -53,8 +53,9 @@ namespace Game.Tests
 			for (int x = 0; x < width; x++)
 				for (int y = 0; y < height; y++)
 				{
-					ids[x, y] = ChipAt(x, y) != null && ChipAt(x, y).powerup == Chip.PowerupType.None ? ChipAt(x, y).id : -1;
-					if (ChipAt(x, y) != null && ChipAt(x, y).GetComponent<Lizard>() != null)
+					Chip chip = ChipAt(x, y);
+					ids[x, y] = chip != null && chip.powerup == Chip.PowerupType.None ? chip.id : -1;
+					if (chip != null && chip.GetComponent<Lizard>() != null)
 						lizard = (x, y);
 				}
 			string best = null;
@@ -68,8 +69,8 @@ namespace Game.Tests
 						(ids[x, y], ids[x2, y2]) = (ids[x2, y2], ids[x, y]);
 						int Away(int i, int j) => Lined(ids, i, j, goal) == 0 ? 0 : 1 + y + y2 + (ids[i, j] == goal ? 0 : 2 * height);
 						int score = forTheGoal ? Math.Max(Lined(ids, x, y, goal), Lined(ids, x2, y2, goal)) : Math.Max(Away(x, y), Away(x2, y2));
-						var moved = lizard == (x, y) ? (x2, y2) : lizard == (x2, y2) ? (x, y) : lizard;
-						if (forTheGoal && moved.Item1 >= 0 && Lined(ids, moved.Item1, moved.Item2, goal) > 0)
+						(int x, int y) moved = lizard == (x, y) ? (x2, y2) : lizard == (x2, y2) ? (x, y) : lizard;
+						if (forTheGoal && moved.x >= 0 && Lined(ids, moved.x, moved.y, goal) > 0)
 							score += 100;
 						(ids[x, y], ids[x2, y2]) = (ids[x2, y2], ids[x, y]);
 						if (score > bestScore)
