@@ -55,7 +55,7 @@ public class ABAnalytics : MonoBehaviour
 		data.ab = AppendGroupNamePrefix(abGroupName);
 		data.ab_v = abv;
 		
-		Post("OnPayment ", data);
+		Post("OnPayment", data);
 	}
 
 	private void Post<T>(string methodName, T postData)
