@@ -102,7 +102,7 @@ public class AnimalsController : MonoSingleton<AnimalsController>
 
                     float calculateFraction = 0.9f;
                     animal.transform.position = new Vector3((pos.x + firstWaypoint.x) * calculateFraction, pos.y,
-                        (pos.x + firstWaypoint.x) * calculateFraction);
+                        (pos.z + firstWaypoint.z) * calculateFraction);
                     _ai.BehaviourMotion.Add(3);
                 }
 
