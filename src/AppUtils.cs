@@ -95,19 +95,23 @@ public static class AppUtils
     {
         // Walks every installed package through JNI and looks for an exact name match; cost grows
         // with the number of installed apps.
-        AndroidJavaClass up =
-    new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject ca = up.GetStatic<AndroidJavaObject>("currentActivity");
-        AndroidJavaObject pm = ca.Call<AndroidJavaObject>("getPackageManager");
-        AndroidJavaObject packages = pm.Call<AndroidJavaObject>("getInstalledPackages", 0);
-        int count = packages.Call<int>("size");
-        for (int i = 0; i < count; i++)
+        using (AndroidJavaClass up =
+    new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (AndroidJavaObject ca = up.GetStatic<AndroidJavaObject>("currentActivity"))
+        using (AndroidJavaObject pm = ca.Call<AndroidJavaObject>("getPackageManager"))
+        using (AndroidJavaObject packages = pm.Call<AndroidJavaObject>("getInstalledPackages", 0))
         {
-            AndroidJavaObject app = packages.Call<AndroidJavaObject>("get", i);
-            String packageNew = app.Get<String>("packageName");
+            int count = packages.Call<int>("size");
+            for (int i = 0; i < count; i++)
+            {
+                using (AndroidJavaObject app = packages.Call<AndroidJavaObject>("get", i))
+                {
+                    String packageNew = app.Get<String>("packageName");
 
-            if (packageNew.CompareTo(package) == 0)
-                return true;
+                    if (packageNew.CompareTo(package) == 0)
+                        return true;
+                }
+            }
         }
         return false;
     }

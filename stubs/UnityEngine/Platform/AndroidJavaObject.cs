@@ -1,7 +1,9 @@
 // Stand-in for UnityEngine's AndroidJavaObject and AndroidJavaClass (Unity engine, not served by any registry): the game runs on no Android device, so there is no Java side; every call answers the default value, and one that asks for a Java object gets such an object, with no Java side either.
+using System;
+
 namespace UnityEngine
 {
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         public AndroidJavaObject(string className, params object[] args)
         {
@@ -29,6 +31,11 @@ namespace UnityEngine
         public FieldType GetStatic<FieldType>(string fieldName)
         {
             return Answer<FieldType>();
+        }
+
+        // No Java reference is held, so there is none to release.
+        public void Dispose()
+        {
         }
 
         private static T Answer<T>()
