@@ -154,7 +154,7 @@ public class AssetBundlesLoader : MonoSingleton<AssetBundlesLoader>
                 loadAsset = LoadAssetFromBundle<T>(bundleName, fullPath);
             }
 
-            if (!useAssetCache)
+            if (!useAssetCache || loadAsset == null)
             {
                 return loadAsset;
             }
@@ -195,7 +195,7 @@ public class AssetBundlesLoader : MonoSingleton<AssetBundlesLoader>
                     Debug.LogErrorFormat("Failed to load Asset :{0} bundle:{1}", assetName, bundleName);
             }
 
-            if (!useAssetCache)
+            if (!useAssetCache || loadAsset == null)
             {
                 return loadAsset;
             }
@@ -240,6 +240,20 @@ public class AssetBundlesLoader : MonoSingleton<AssetBundlesLoader>
         {
             StartCoroutine(LoadAssetBundleWWW(bundleName, necessaryLoad, callback));
         }
+        else if (callback != null)
+        {
+            StartCoroutine(WaitAssetBundleLoad(bundleName, callback));
+        }
+    }
+
+    private IEnumerator WaitAssetBundleLoad(string bundleName, Action<bool> callback)
+    {
+        while (_bundlesLoadingWWW.ContainsKey(bundleName))
+        {
+            yield return null;
+        }
+
+        callback(_bundlesCache.ContainsKey(bundleName));
     }
 
     /// <summary>
@@ -419,6 +433,10 @@ public class AssetBundlesLoader : MonoSingleton<AssetBundlesLoader>
         }
         if (_bundlesCache.ContainsKey(bundleName) || _bundlesLoadingWWW.ContainsKey(bundleName))
         {
+            if (callback != null)
+            {
+                StartCoroutine(WaitAssetBundleLoad(bundleName, callback));
+            }
             yield break;
         }
 
@@ -444,6 +462,18 @@ public class AssetBundlesLoader : MonoSingleton<AssetBundlesLoader>
             Debug.Log("Bundle loaded from streaming assets " + bundleName);
             
             var bundle = asyncOperation.assetBundle;
+
+            if (bundle == null)
+            {
+                Debug.LogError("Bundle from streaming assets is null " + bundleName);
+                _bundlesLoadingWWW.Remove(bundleName);
+                if (callback != null)
+                {
+                    callback(false);
+                }
+
+                yield break;
+            }
             
             _bundlesCache.Add(bundleName, new AssetBundleCached {Bundle = bundle, Version = bundleVersion});
             _bundlesLoadingWWW.Remove(bundleName);
@@ -501,7 +531,10 @@ public class AssetBundlesLoader : MonoSingleton<AssetBundlesLoader>
                 yield return null;
             }
 
-            error = www.error;
+            if (string.IsNullOrEmpty(error))
+            {
+                error = www.error;
+            }
 
             if (ResourceManager.GetGeneralSettings().DebugMode)
             {
