@@ -81,7 +81,8 @@ namespace Assets.Scripts.Cutscene
 		{
 			if(StageQueue.Count>0)
 			{
-                StageQueue[0].Start();
+                if (!StageQueue[0].Start())
+                    StageQueue[0].IsFinished = true;
                 IsRunning = true;
                 return true;
 			}
