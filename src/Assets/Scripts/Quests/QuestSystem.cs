@@ -531,7 +531,7 @@ namespace Assets.Scripts.Quests
             List<QuestGroup> groups = new List<QuestGroup>();
             foreach (var group in QuestGroups.Values)
             {
-                if (group.GetAvalailableQuest() == null)
+                if (group.GetAvalailableQuest() == null && group.GetCompletedQuestsCount() > 0)
                 {
                     groups.Add(group);
                 }
