@@ -108,6 +108,7 @@ public class Bubble : ChipBehaviour
         }
         if (_bc.parentSlot.slot.locked == true || c.parentSlot.slot.locked == true)
         { 
+            _movingUp = false;
             yield break; 
         }
         SessionAssistant.main.animate++;
@@ -126,9 +127,9 @@ public class Bubble : ChipBehaviour
         {
             if (b != null && !_bc.destroing)
                 b.transform.position = Vector3.Lerp(posA, posB, progress / swapDuration);
-            if (c != null && !_bc.destroing)
+            if (c != null && !c.destroing)
                 c.transform.position = Vector3.Lerp(posB, posA, progress / swapDuration);
-            if ((b == null || _bc.destroing) && (c == null && c.destroing))
+            if ((b == null || _bc.destroing) && (c == null || c.destroing))
                 break;
             progress += Time.deltaTime;
             yield return 0;
@@ -162,6 +163,7 @@ public class Bubble : ChipBehaviour
         }
         if (_bc.parentSlot.slot.locked == true || FieldAssistant.main.IsSlotLocked(sb, false))
         { 
+            _movingUp = false;
             yield break; 
         }
         sb.waitChip = true;
