@@ -40,12 +40,16 @@ public class BuildingAnimationCurve
         float maxKey = curve.keys[curve.length - 1].value;
         var keys = curve.keys;
         var newKeys = new Keyframe[keys.Length];
+        float minKeyValue = keys.Min(x => x.value);
+        float maxKeyValue = keys.Max(x => x.value);
+        float valueScale = maxKeyValue != minKeyValue ? (evFunction(maxKeyValue) - evFunction(minKeyValue)) / (maxKeyValue - minKeyValue) : 1f;
+        float tangentScale = valueScale / timeMultiplier;
 
         for (int i = 0; i < keys.Length; i++)
         {
             float newKey = evFunction(keys[i].value);
             var newKeyTime = keys[i].time * timeMultiplier;
-            newKeys[i] = new Keyframe(newKeyTime, newKey, keys[i].inTangent, keys[i].outTangent);
+            newKeys[i] = new Keyframe(newKeyTime, newKey, keys[i].inTangent * tangentScale, keys[i].outTangent * tangentScale);
         }
 
         return newKeys;
