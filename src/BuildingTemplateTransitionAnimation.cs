@@ -172,7 +172,7 @@ public class BuildingTemplateTransitionAnimation : BuildingTransitionAnimation
     {
         if (_useDelayControlCurve)
         {
-            return _delay * _delayControlCurve.Evaluate(index / (_cachedGameObjects.Length - 2.0f));
+            return _delay * _delayControlCurve.Evaluate(index / Mathf.Max(_cachedGameObjects.Length - 2.0f, 1.0f));
         }
 
         return _delay;
