@@ -35,7 +35,7 @@ public class BuildingTweenTransition: BuildingTransitionAnimation
 
         if(cashRb == true)
         {
-            gameObject.transform.localRotation = new Quaternion(cashRotation.x, cashRotation.y, cashRotation.z,0);
+            gameObject.transform.localRotation = Quaternion.Euler(cashRotation.x, cashRotation.y, cashRotation.z);
         }
 
         gameObject.SetActive(true);
