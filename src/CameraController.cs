@@ -174,6 +174,7 @@ public class CameraController : MonoBehaviour {
                 }
                 _lastFingerId = Input.touchCount == 1 ? Input.GetTouch(0).fingerId : -1;
             } else {
+                _zoomingByTouch = false;
                 ProcessMouse();
 
                 bool isPointerFree = !CheckUIRaycast(Input.mousePosition);
@@ -292,6 +293,7 @@ public class CameraController : MonoBehaviour {
                 Vector2 touchPoint1 = touch1.position;
 
                 _initialOrthograpicSize = MainCamera.orthographicSize;
+                _initialCameraPosition = MainCamera.transform.position;
                 _initialTouchDistance = Vector2.Distance(touchPoint0, touchPoint1);
                 _initialMidPointScreen = (touch0.position + touch1.position) * 0.5f;
                 _initialWorldPointBeforeZoom = MainCamera.ScreenToWorldPoint(_initialMidPointScreen);
