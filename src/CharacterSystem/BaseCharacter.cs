@@ -150,7 +150,7 @@ namespace CharacterSystem
 
             for (int i = 0; i < Skins.Count; i++)
             {
-                if (Skins[i].name.Contains(skinId))
+                if (Skins[i] != null && Skins[i].name.Contains(skinId))
                 {
                     return true;
                 }
@@ -163,7 +163,10 @@ namespace CharacterSystem
         {
             for (int i = 0; i < Skins.Count; i++)
             {
-                Skins[i].SetActive(false);
+                if (Skins[i] != null)
+                {
+                    Skins[i].SetActive(false);
+                }
             }
         }
 
