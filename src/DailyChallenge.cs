@@ -99,8 +99,10 @@ public class DailyChallenge
         {
             CurrentState = DailyChallengeState.Completed;
         }
-
-        CurrentState = DailyChallengeState.Progress;
+        else
+        {
+            CurrentState = DailyChallengeState.Progress;
+        }
     }
 
     public void RecalculateExpired()
