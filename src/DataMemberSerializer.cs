@@ -154,7 +154,7 @@ public class ExtendedDataMemberSerializer<T> : DataMemberSerializer<T>
     {
         this._propertyType = propertyType;
         this._options = options;
-        this._typeCode = Type.GetTypeCode(serializeType);
+        this._typeCode = Type.GetTypeCode(propertyType ?? serializeType);
         this._deserializeType = deserializeType;
     }
 
