@@ -99,7 +99,7 @@ public class DefaultFlyingSetting : BaseFlyingElementSetting {
 				rectTr.DOScale(prevSize, moveTime / 2f);
 		});
 	
-		var showAnim = rectTr.DOMoveY(2f, 1f);
+		var showAnim = rectTr.DOMoveY(x3ElemPos.y + 2f, 1f);
 
 		var scaleAnim = rectTr.DOScale(prevSize * scaleBy, 0.5f).OnComplete(() => {
 			rectTr.DOScale(prevSize, 0.5f);
