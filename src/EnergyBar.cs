@@ -62,7 +62,9 @@ public class EnergyBar : MonoBehaviour
 
             topBorder.transform.localScale = new Vector3(topBorderWidthCurve.Evaluate(Value), 1, 1);
 
-            pos.y = Mathf.Clamp(pos.y, rainbowBottomShift, rainbowTopShift);
+            var rainbowPos = rainbow.localPosition;
+            rainbowPos.y = Mathf.Clamp(pos.y, rainbowBottomShift, rainbowTopShift);
+            rainbow.localPosition = rainbowPos;
 
             rainbowBacklight.color = new Color(1f, 1f, 1f, Mathf.Lerp (backlightMinOpacity, backlightMaxOpacity, Value));
         }
@@ -90,8 +92,8 @@ public class EnergyBar : MonoBehaviour
 
     public void PlayRefreshAnim()
     {
-        StartCoroutine(PlayRefreshAnimRoutine());
         ShowRainbow();
+        StartCoroutine(PlayRefreshAnimRoutine());
     }
 
     System.Collections.IEnumerator PlayRefreshAnimRoutine()
