@@ -43,6 +43,7 @@ public class FBSocialSharePhotoPlatform : FacebookSocialSharePlatform
 		yield return wwwLoadTexture;
 	    
 	    Texture2D texture = wwwLoadTexture.texture;
+	    wwwLoadTexture.Dispose();
 	    if (texture == null)
 	    {
 	        Debug.LogError("Texture not loaded! " + shareParams.GetImageURL());
