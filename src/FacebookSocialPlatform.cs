@@ -204,6 +204,7 @@ public class FacebookSocialPlatform : ISocialPlatform, ISFBFriends
             }
             else
             {
+                OnFbLogin -= onLogin;
                 UIMainController.Instance.GetWindow<UILostConnectionPopup>("LostConnection").OpenPopupCheckConnectionFB(x => { });
             }
         });
@@ -846,6 +847,7 @@ public class FacebookSocialPlatform : ISocialPlatform, ISFBFriends
                 if (callback != null)
                     callback(_friendPicture);
             }
+            www.Dispose();
         }
     }
 
@@ -881,5 +883,6 @@ public class FacebookSocialPlatform : ISocialPlatform, ISFBFriends
 
             callback(string.Empty, texture);
         }
+		www.Dispose();
 	}
 }
