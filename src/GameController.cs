@@ -611,14 +611,14 @@ public class GameController : MonoSingleton<GameController>
 	public bool TrySpendSilverKeys(int amount)
 	{
 		bool result = StorageController.Instance.SavesData.GR.UseResource(GameResourceType.SilverKeys, amount);
-		if (result) UIMainController.Instance.NotifyActiveWindows(new UIEventsValueChangedArgs() { eventType = UIEventType.SilverKeysUpdated, NewValue = GetFrendies() });
+		if (result) UIMainController.Instance.NotifyActiveWindows(new UIEventsValueChangedArgs() { eventType = UIEventType.SilverKeysUpdated, NewValue = StorageController.Instance.SavesData.GR.GetResourceAmmount(GameResourceType.SilverKeys) });
 		return result;
 	}
 
 	public void AddSilverKeys(int amount)
 	{
 		StorageController.Instance.SavesData.GR.AddResources(GameResourceType.SilverKeys, amount);
-		UIMainController.Instance.NotifyActiveWindows(new UIEventsValueChangedArgs() { eventType = UIEventType.SilverKeysUpdated, NewValue = GetFrendies() });
+		UIMainController.Instance.NotifyActiveWindows(new UIEventsValueChangedArgs() { eventType = UIEventType.SilverKeysUpdated, NewValue = StorageController.Instance.SavesData.GR.GetResourceAmmount(GameResourceType.SilverKeys) });
 	}
 
 	public int GetHearts()
@@ -1301,7 +1301,8 @@ public class GameController : MonoSingleton<GameController>
                 return StorageController.Instance.Progress.InfM3Level;
 
             StorageController.Instance.Progress.InfM3LevelCompleted = false;
-            levels.Remove(StorageController.Instance.Progress.InfM3Level);
+            if (levels.Count > 1)
+                levels.Remove(StorageController.Instance.Progress.InfM3Level);
         }
         int levelIndex = UnityEngine.Random.Range(0, levels.Count);
         StorageController.Instance.Progress.InfM3Level = levels[levelIndex];
