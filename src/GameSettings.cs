@@ -111,7 +111,8 @@ public class GameSettings : ScriptableObject
 	        {
 	            continue;
 	        }
-	        var startTamematicSkinDateUnix = DateTimeUtils.DateTimeToUnixTime(new DateTime(DateTime.Now.Year, tematicGameSkin.StartSkinMonth, tematicGameSkin.StartSkinDay));
+	        var startSkinDay = Math.Min(tematicGameSkin.StartSkinDay, DateTime.DaysInMonth(DateTime.Now.Year, tematicGameSkin.StartSkinMonth));
+	        var startTamematicSkinDateUnix = DateTimeUtils.DateTimeToUnixTime(new DateTime(DateTime.Now.Year, tematicGameSkin.StartSkinMonth, startSkinDay));
             var currTime = DateTimeUtils.GetCurrentTime();
             if (startTamematicSkinDateUnix <= currTime
                 && startTamematicSkinDateUnix + tematicGameSkin.TematicGameSkinDuration >= currTime)
