@@ -564,6 +564,10 @@ public class HUDController : MonoSingleton<HUDController>
         else
         {
             HammerBoosterButton.Interactable = hammerBoosterUnlocked;
+            if (swapBoosterUnlocked)
+            {
+                SwapBoosterButton2.Interactable = true;
+            }
         }
     }
 
@@ -578,9 +582,9 @@ public class HUDController : MonoSingleton<HUDController>
         {
             HammerBoosterButton.Interactable = false;
         }
-        else if (!MonoSingleton<GameController>.Instance.IsBoosterLocked(BoosterType.Hammer))
+        else if (!MonoSingleton<GameController>.Instance.IsBoosterLocked(BoosterType.Swap))
         {
-            SwapBoosterButton.Interactable = false;
+            SwapBoosterButton2.Interactable = false;
         }
     }
 
@@ -605,8 +609,8 @@ public class HUDController : MonoSingleton<HUDController>
     public void HiddenLockSwapBoosterButton(bool locked)
     {
         SwapBoosterButton button = secondary
-                    ? SwapBoosterButton2
-                    : SwapBoosterButton;
+                    ? SwapBoosterButton
+                    : SwapBoosterButton2;
         if (locked)
         {
             button.Disable();
