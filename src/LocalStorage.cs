@@ -184,10 +184,12 @@ public class LocalStorage
 
         try
         {
-            FileStream file = File.Create(Application.persistentDataPath + "/data.json");
-            file.Write(bytes, 0, bytes.Length);
-            file.Flush();
-            file.Close();
+            using (FileStream file = File.Create(Application.persistentDataPath + "/data.json"))
+            {
+                file.Write(bytes, 0, bytes.Length);
+                file.Flush();
+                file.Close();
+            }
         }
         catch (IOException ex)
         {
@@ -242,10 +244,12 @@ public class LocalStorage
 
         try
         {
-            FileStream file = File.Create(Application.persistentDataPath + "/datamp.json");
-            file.Write(bytes, 0, bytes.Length);
-            file.Flush();
-            file.Close();
+            using (FileStream file = File.Create(Application.persistentDataPath + "/datamp.json"))
+            {
+                file.Write(bytes, 0, bytes.Length);
+                file.Flush();
+                file.Close();
+            }
         }
         catch (IOException ex)
         {
