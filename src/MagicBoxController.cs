@@ -9,6 +9,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 using Assets.Scripts.Core;
@@ -220,10 +221,10 @@ public class MagicBoxController
 								animal.SpriteName = animal.Id;
 								animal.ElementName = reader4.GetAttribute("characterName");
 								// Convert.ToSingle turns a missing attribute into 0 and parses
-								// with the current culture.
-								animal.StartPosition.x = Convert.ToSingle(reader4.GetAttribute("positionx"));
-								animal.StartPosition.y = Convert.ToSingle(reader4.GetAttribute("positiony"));
-								animal.StartPosition.z = Convert.ToSingle(reader4.GetAttribute("positionz"));
+								// with the invariant culture.
+								animal.StartPosition.x = Convert.ToSingle(reader4.GetAttribute("positionx"), CultureInfo.InvariantCulture);
+								animal.StartPosition.y = Convert.ToSingle(reader4.GetAttribute("positiony"), CultureInfo.InvariantCulture);
+								animal.StartPosition.z = Convert.ToSingle(reader4.GetAttribute("positionz"), CultureInfo.InvariantCulture);
 
 								animal.EatingCount = Convert.ToInt32(reader4.GetAttribute("eatingcount"));
 								if(ResourceManager.GetGeneralSettings().environment == GeneralSettings.Environment.Production)
