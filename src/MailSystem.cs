@@ -21,7 +21,7 @@ public class MailSystem {
 	
 	/// <summary>
 	/// Event args are built once and reused for every notification; the removed-mail args get their
-	/// MailId overwritten on each claim.
+	/// MailId overwritten on each claim or removal.
 	/// </summary>
 	UIEventsArgs _mailAddedEventAtgs = new UIEventsArgs { eventType = UIEventType.MailAdded };
 	UIEventsMailsArgs _mailRemovedEventAtgs = new UIEventsMailsArgs { eventType = UIEventType.MailRemoved };
@@ -93,7 +93,8 @@ public class MailSystem {
 			return;
 		}
 		StorageController.Instance.SavesData.RemoveMail(id);
-		UIMainController.Instance.NotifyActiveWindows(_mailAddedEventAtgs);
+		_mailRemovedEventAtgs.MailId = id;
+		UIMainController.Instance.NotifyActiveWindows(_mailRemovedEventAtgs);
 	}
 
 	public void ClaimMail(Mail mail, bool instantMail = false) {
