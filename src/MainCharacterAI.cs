@@ -187,8 +187,8 @@ public class MainCharacterAI : MonoBehaviour
     {
         if (AiIsRunning && currentSpecialStage == null)
         {
-            List<ActionStage> oldActionQueue = ActionQueue;
-            Dictionary<string, ActionStage> oldAvailableActions = AvailableActions;
+            List<ActionStage> oldActionQueue = new List<ActionStage>(ActionQueue);
+            Dictionary<string, ActionStage> oldAvailableActions = new Dictionary<string, ActionStage>(AvailableActions);
 
             LoadSpecialActions(actionName);
             AddRandomActionToQueue();
@@ -316,7 +316,7 @@ public class MainCharacterAI : MonoBehaviour
                     }
                 }
 
-                if (!actionStage.IsRunning)
+                else if (!actionStage.IsRunning)
                     actionStage.Start();
             }
         }
