@@ -33,6 +33,7 @@ namespace Match3Engine {
 
         private Dictionary<Utils.TileBorder, Sprite[]> borderSprites;
         private int _prevEnvMask = 0;
+        private readonly Dictionary<Utils.TileBorder, SpriteRenderer> addBorders = new Dictionary<Utils.TileBorder, SpriteRenderer>();
 
         void Awake()
         {
@@ -81,6 +82,10 @@ namespace Match3Engine {
                 
                 var borderIndex = System.Array.IndexOf(Utils.GroundBorderMasks[side], tmp);
                 var border = borders[(int)side];
+                SpriteRenderer addBorder;
+                addBorders.TryGetValue(side, out addBorder);
+                if (addBorder != null)
+                    addBorder.enabled = false;
                 // A combination not listed in GroundBorderMasks hides that corner.
                 if (borderIndex >= 0) {
                     border.enabled = true;
@@ -89,9 +94,14 @@ namespace Match3Engine {
                     // child copy at index 4, so each sprite array needs at least five entries.
                     if (isFieldBorder && borderIndex == ADD_INDEX_BORDER)
                     {
-                        var addBorder = Instantiate<SpriteRenderer>(border, border.transform);
-                        addBorder.transform.localScale = new Vector3(1, 1, 1);
-                        addBorder.transform.localPosition = new Vector3(0, 0, 0);
+                        if (addBorder == null)
+                        {
+                            addBorder = Instantiate<SpriteRenderer>(border, border.transform);
+                            addBorders[side] = addBorder;
+                            addBorder.transform.localScale = new Vector3(1, 1, 1);
+                            addBorder.transform.localPosition = new Vector3(0, 0, 0);
+                        }
+                        addBorder.enabled = true;
                         addBorder.sprite = borderSprites[side][ADD_INDEX_CHILD];
                         border.sprite = borderSprites[side][ADD_INDEX_PARENT];
                     }
