@@ -76,6 +76,11 @@ namespace Match3Engine
         /// </summary>
         Coroutine _thieveCoroutineRef;
 
+        /// <summary>
+        /// Slot reserved by the running theft while the session counters are raised, else null.
+        /// </summary>
+        Slot _reservedSlot;
+
         void Awake()
         {
             if (!Sr)
@@ -264,6 +269,7 @@ namespace Match3Engine
             }
 
             globalSelSlots.Add(slot);
+            _reservedSlot = slot;
 
             // These counters keep the session busy during the theft. Every exit after this point
             // must decrement both.
@@ -280,6 +286,7 @@ namespace Match3Engine
                 SessionAssistant.main.animate--;
                 SessionAssistant.main.matching--;
                 globalSelSlots.Remove(slot);
+                _reservedSlot = null;
                 _thieveCoroutineRef = null;
                 yield break;
             }
@@ -317,15 +324,15 @@ namespace Match3Engine
             SessionAssistant.main.matching--;
 
             globalSelSlots.Remove(slot);
+            _reservedSlot = null;
 
             _thieveCoroutineRef = null;
         }
 
         /// <summary>
-        /// Scans allSlots in order and stops at the first unlocked slot whose own chip is neither
-        /// the target kind nor replace-locked and that has a target piece around it. The list
-        /// therefore holds at most one slot. A slot reserved in exceptList is then dropped, and the
-        /// result is null.
+        /// Scans allSlots in order and stops at the first unlocked slot, not reserved in exceptList,
+        /// whose own chip is neither the target kind nor replace-locked and that has a target piece
+        /// around it. The list therefore holds at most one slot. If no slot fits, the result is null.
         /// </summary>
         Slot FindSlotsForNextAction(List<Slot> exceptList)
         {
@@ -335,7 +342,7 @@ namespace Match3Engine
             {
                 foreach (Slot slot in FieldAssistant.main.allSlots)
                 {
-                    if (FieldAssistant.main.IsSlotLocked(slot))
+                    if (FieldAssistant.main.IsSlotLocked(slot) || exceptList.Contains(slot))
                     {
                         continue;
                     }
@@ -360,7 +367,7 @@ namespace Match3Engine
             {
                 foreach (Slot slot in FieldAssistant.main.allSlots)
                 {
-                    if (FieldAssistant.main.IsSlotLocked(slot))
+                    if (FieldAssistant.main.IsSlotLocked(slot) || exceptList.Contains(slot))
                     {
                         continue;
                     }
@@ -457,6 +464,18 @@ namespace Match3Engine
             // object is destroyed after its fade-out.
             if (livesCount == 0)
             {
+                if (_thieveCoroutineRef != null)
+                {
+                    StopCoroutine(_thieveCoroutineRef);
+                    _thieveCoroutineRef = null;
+                    if (_reservedSlot != null)
+                    {
+                        SessionAssistant.main.animate--;
+                        SessionAssistant.main.matching--;
+                        SessionAssistant.GetSelectedSlots(GetType()).Remove(_reservedSlot);
+                        _reservedSlot = null;
+                    }
+                }
                 _chip.destroing = true;
                 _chip.parentSlot.slot.gravity = true;
                 _chip.ParentRemove();
