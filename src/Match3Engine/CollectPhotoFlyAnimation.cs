@@ -57,6 +57,9 @@ namespace Match3Engine
             // because Y's time is never longer. For example, with a 1 s flight: 0.1 + 0.4 + 1 + 1
             // + 0.1 = 2.6 s.
             sequence.PrependInterval(0.1f);
+            sequence.timeScale = timeScale;
+            if (endCallback != null)
+                sequence.OnComplete(() => endCallback());
 
             return sequence.Duration();
         }

@@ -33,6 +33,8 @@ namespace DG.Tweening
         internal bool playedOnce;
         // Time played since the delay ended, over all loops.
         public float fullPosition;
+        // How fast the tween plays: 2 is twice as fast.
+        public float timeScale = 1f;
 
         internal float FullDuration()
         {
@@ -73,6 +75,7 @@ namespace DG.Tweening
                 DoKill();
                 return;
             }
+            deltaTime *= timeScale;
             if (elapsedDelay < delay)
             {
                 elapsedDelay += deltaTime;
