@@ -33,6 +33,7 @@ namespace Match3Engine
             sequence.Append(flyMoveX).Join(flyMoveY);
             sequence.Join(punchScale);
             sequence.Join(rotate);
+            sequence.OnComplete(() => { if (endCallback != null) endCallback(); });
 
             // The explosion starts 0.3 s before arrival, and the returned time reaches 0.3 s past
             // it. For example, a 1 s flight explodes at 0.7 s and returns 1.3 s.
