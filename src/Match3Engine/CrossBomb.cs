@@ -133,6 +133,9 @@ namespace Match3Engine
                 int height = FieldAssistant.fieldHeight;
                 for (int y = 0; y < height; y++)
                 {
+                    // Skips its own row, which has already exploded.
+                    if (y == sy) continue;
+
                     Slot temp = FieldAssistant.main.GetSlot(sx, y);
                     if (temp != null)
                     {
