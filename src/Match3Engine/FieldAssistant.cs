@@ -1978,7 +1978,12 @@ namespace Match3Engine
 				return false;
 			}
 
-			if (field.wallsV[fromX, fromY])
+			if (fromY == toY && Mathf.Abs(fromX - toX) == 1 && field.wallsV[Mathf.Min(fromX, toX), fromY])
+			{
+				return false;
+			}
+
+			if (fromX == toX && Mathf.Abs(fromY - toY) == 1 && field.wallsH[fromX, Mathf.Min(fromY, toY)])
 			{
 				return false;
 			}
