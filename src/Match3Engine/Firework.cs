@@ -185,7 +185,7 @@ namespace Match3Engine
             }
 
             // Part 5.1. ЦЕЛЬ #6: Собрать ингредиенты
-            if (destSlots.Count < pointsCount)
+            if (destSlots.Count < pointsCount && SessionAssistant.logic is CollectLevelLogic)
             {
                 var collecting = (SessionAssistant.logic as CollectLevelLogic).Collecting;
                 var collectChipSlots = new List<Slot>();
@@ -240,9 +240,11 @@ namespace Match3Engine
             {
                 for (int i = destSlots.Count; i < pointsCount; i++)
                 {
-                    destSlots.Add(FieldAssistant.main.GetRandomSlot(
+                    var randSlot = FieldAssistant.main.GetRandomSlot(
                         x => (x.GetChip() || x.GetBlock()) && !globalSelectedSlots.Contains(x),
-                        x => true));
+                        x => true);
+                    destSlots.Add(randSlot);
+                    globalSelectedSlots.Add(randSlot);
                 }
             }
 
@@ -260,6 +262,11 @@ namespace Match3Engine
                 AudioAssistant.ShotForced(Constants.BombCrushSounds[0], animDuration - 0.1f);
             }
             yield return new WaitForSeconds(animDuration);
+
+            foreach (Slot s in destSlots)
+            {
+                globalSelectedSlots.Remove(s);
+            }
         }
     }
 }
