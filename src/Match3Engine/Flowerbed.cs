@@ -106,7 +106,11 @@ namespace Match3Engine
 						usedSlots.Add(slot, null);
 						i++;
 					}
+					else
+						break;
 				}
+				else
+					break;
 			}
 
 			SessionAssistant.main.matching++;
