@@ -123,6 +123,7 @@ namespace Match3Engine
             foreach (var s in slotsList)
             {
                 usedSlots.Add(s, null);
+                globalSelectedSlots.Add(s);
             }
 
             int lockedChipsCount = pointsCount - usedSlots.Count;
