@@ -88,7 +88,8 @@ namespace Match3Engine
             {
                 level--;
                 // For example, going from level 3 to 2 shows sprites[1].
-                sr.sprite = sprites[level - 1];
+                if (level - 1 < sprites.Length)
+                    sr.sprite = sprites[level - 1];
                 FieldAssistant.main.field.jellies[slot.x, slot.y] = level;
             }
         }
