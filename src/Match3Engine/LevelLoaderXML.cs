@@ -38,11 +38,21 @@ namespace Match3Engine
 			readerSettings.DtdProcessing = DtdProcessing.Ignore;
 			readerSettings.XmlResolver = null;
 			T result;
-			using (XmlReader reader = XmlReader.Create(this._inputStream, readerSettings))
+			try
 			{
-				result = (T)((object)xmlSerializer.Deserialize(reader));
+				using (XmlReader reader = XmlReader.Create(this._inputStream, readerSettings))
+				{
+					result = (T)((object)xmlSerializer.Deserialize(reader));
+				}
 			}
-			this._inputStream.Close();
+			finally
+			{
+				this._inputStream.Close();
+				if (this._filename != null)
+				{
+					this._inputStream = null;
+				}
+			}
 			return result;
 		}
 
