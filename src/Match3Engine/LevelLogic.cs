@@ -1246,10 +1246,11 @@ namespace Match3Engine
                     }
                     AnimationAssistant.main.DisableMatchingBombs();
                     Coroutine collectBombs = base.StartCoroutine(this.CollapseAllPowerups());
-                    while (isCoinAnimPlaying && collectBombs != null)
+                    while (isCoinAnimPlaying)
                     {
                         yield return 0;
                     }
+                    yield return collectBombs;
                 }
                 while (!SessionAssistant.main.CanIWait())
                 {
@@ -1292,7 +1293,7 @@ namespace Match3Engine
             }
             if (this._finishHandler.RewardForLevelComplete)
             {
-                this._collectedCoinsCount = this._rewardForLevelComplete + this._movesCount;
+                this._collectedCoinsCount = this._rewardForLevelComplete + (this._timerSession ? 0 : this._movesCount);
                 MonoSingleton<HUDController>.Instance.ResetProgress();
                 MonoSingleton<HUDController>.Instance.AddSlotToCollectPanel(14);
                 MonoSingleton<HUDController>.Instance.SetCollectPanelSlotData(14, this._collectedCoinsCount);
@@ -1412,7 +1413,7 @@ namespace Match3Engine
                             yield return 0;
                             MonoSingleton<PoolManager>.Instance.RainbowCrushEffect_Pool.GetObject().Spawn(null, rainbow.transform.position);
                             SessionAssistant.logic.CollectEnergy(1, rainbow);
-                            yield return 1f;
+                            yield return new WaitForSeconds(1f);
                             AudioAssistant.Shot("RainbowCrush", 0f);
                             rainbow.Despawn();
                         }
