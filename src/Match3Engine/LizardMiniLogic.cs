@@ -29,7 +29,7 @@ namespace Match3Engine
 			base.Initialize(fd);
 			this._complete = true;
 
-			this._bornMoves = Mathf.Min(1, fd.lizardSettings.bornMovesCount);
+			this._bornMoves = Mathf.Max(0, fd.lizardSettings.bornMovesCount);
 			this._rebornMoves = 0;
 			this._maxOnField = fd.lizardSettings.maxOnField;
 			this._total = fd.lizardSettings.squidLevelTarget;
@@ -277,6 +277,8 @@ namespace Match3Engine
 
 		private void AddLizardOnField(int count)
 		{
+			if (count <= 0) { return; }
+
 			List<MonoBehaviour> lizardHoles = FieldAssistant.main.GetCachedItems(typeof(LizardHole));
 			List<MonoBehaviour> tArray = new List<MonoBehaviour>(lizardHoles);
 
