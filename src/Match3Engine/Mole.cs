@@ -130,7 +130,7 @@ namespace Match3Engine
                 {
                     if (_loop)
                     {
-                        _timeline -= (_framesCount - 1);
+                        _timeline -= _framesCount;
                         _frameNum = 0;
                     }
                     else
