@@ -38,7 +38,7 @@ namespace Match3Engine.NewFUE
             this.ShowAdditionalItems();
 
             UnityAction clickEvent = null;
-            clickEvent = () => { this.condition.isFinished = true; clickEvent = null; };
+            clickEvent = () => { this.condition.isFinished = true; MonoSingleton<HUDController>.Instance.BoosterPanelButton.onClick.RemoveListener(clickEvent); clickEvent = null; };
             MonoSingleton<HUDController>.Instance.BoosterPanelButton.onClick.AddListener(clickEvent);
             yield break;
         }

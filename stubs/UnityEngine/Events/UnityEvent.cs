@@ -71,6 +71,11 @@ namespace UnityEngine.Events
                 m_Listeners.Add(listener);
         }
 
+        internal void RemoveDelegate(Delegate listener)
+        {
+            m_Listeners.Remove(listener);
+        }
+
         internal Delegate[] Snapshot()
         {
             return m_Listeners.ToArray();
@@ -83,6 +88,11 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call)
         {
             AddDelegate(call);
+        }
+
+        public void RemoveListener(UnityAction call)
+        {
+            RemoveDelegate(call);
         }
 
         public void Invoke()
