@@ -47,7 +47,7 @@ namespace Match3Engine.NewFUE
             this.SetAllColliders(false);
 
             var pumpkin = GetPumpkinPowerup();
-            yield return new WaitUntil(() => pumpkin);
+            yield return new WaitUntil(() => (pumpkin = GetPumpkinPowerup()));
 
             this.centerSlot = new SceneSlot(pumpkin.GetChip().parentSlot.slot);
 
