@@ -19,6 +19,8 @@ namespace Match3Engine.NewFUE
                 return last.match3Type == match3Type && last.match3TypeKey == match3Key && last.match3Level == level;
             });
             int indexNum = conditions.IndexOf(lvl);
+            if (indexNum < 0)
+                return default(FUEMechanic);
 
             return mechanic[indexNum];
         }
