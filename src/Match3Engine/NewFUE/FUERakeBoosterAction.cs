@@ -55,7 +55,13 @@ namespace Match3Engine.NewFUE
             this.ShowAdditionalItems();
 
             UnityAction clickEvent = null;
-            clickEvent = () => { this.condition.isFinished = true; clickEvent = null; };
+            clickEvent = () =>
+            {
+                this.condition.isFinished = true;
+                MonoSingleton<HUDController>.Instance.HammerBoosterButton.uiButton.buttonRef.onClick.RemoveListener(clickEvent);
+                MonoSingleton<HUDController>.Instance.HammerBoosterButton2.uiButton.buttonRef.onClick.RemoveListener(clickEvent);
+                clickEvent = null;
+            };
             if (!MonoSingleton<HUDController>.Instance.IsBoosterButtonsShown)
             {
                 MonoSingleton<HUDController>.Instance.HammerBoosterButton.uiButton.buttonRef.onClick.AddListener(clickEvent);
