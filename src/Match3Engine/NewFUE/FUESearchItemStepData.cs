@@ -204,7 +204,7 @@ namespace Match3Engine.NewFUE
 		{
 			positions.Clear();
 			// power must match exactly, so a step set to 2 ignores shells of power 1 or 3.
-			var slots = FieldAssistant.main.allSlots.FindAll(x => x.GetChip().shell != null && x.GetChip().shell.power == power);
+			var slots = FieldAssistant.main.allSlots.FindAll(x => x.GetChip() != null && x.GetChip().shell != null && x.GetChip().shell.power == power);
 			for (int i = 0; i < slots.Count; i++)
 			{
 				positions.Add(slots[i].transform.position);
