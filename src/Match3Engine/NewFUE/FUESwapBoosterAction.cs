@@ -59,6 +59,8 @@ namespace Match3Engine.NewFUE
             {
                 condition.isFinished = true;
                 HUDController.Instance.HammerBoosterButton2.Interactable = true;
+                HUDController.Instance.SwapBoosterButton.uiButton.buttonRef.onClick.RemoveListener(clickEvent);
+                HUDController.Instance.SwapBoosterButton2.uiButton.buttonRef.onClick.RemoveListener(clickEvent);
                 clickEvent = null;
             };
 
