@@ -33,6 +33,12 @@ namespace Match3Engine.NewFUE
                 nearSlot = new SceneSlot(centerSlot.Slot[Side.Top]);
             }
 
+            if(nearSlot == null)
+            {
+                SetAllColliders(true);
+                yield break;
+            }
+
             HUDController.Instance.DisableButtons();
             centerSlot.Collider.enabled = false;
             nearSlot.Collider.enabled = false;
