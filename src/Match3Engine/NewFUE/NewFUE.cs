@@ -87,7 +87,7 @@ namespace Match3Engine.NewFUE
         /// </summary>
         public virtual System.Collections.IEnumerator SetSceneDefault(float delay)
         {
-            for (int i = 0; i < additionalItems.Count; i++)
+            for (int i = additionalItems.Count - 1; i >= 0; i--)
             {
                 if (additionalItems[i])
                     additionalItems[i].DestroyItem();
