@@ -78,14 +78,14 @@ namespace Match3Engine
                 {
                     Debug.LogError("CollectRollerChip_Pool is null!");
                 }
-                if (MonoSingleton<PoolManager>.Instance.CollectRollerChip_Pool.GetObject() == null)
-                {
-                    Debug.LogError("CollectRollerChip_Pool.GetObject() returns null!");
-                }
             }
 
             var chipSprite = chip.GetComponentInChildren<SpriteRenderer>();
             var effect = MonoSingleton<PoolManager>.Instance.CollectRollerChip_Pool.GetObject();
+            if (ResourceManager.GetGeneralSettings().DebugMode == true && effect == null)
+            {
+                Debug.LogError("CollectRollerChip_Pool.GetObject() returns null!");
+            }
             var spriteRen = effect.GetComponent<SpriteRenderer>();
             spriteRen.color = chipSprite.color;
             spriteRen.sprite = chipSprite.sprite;
