@@ -947,7 +947,7 @@ namespace Match3Engine {
                 // Each slot is paired with a random earlier index: two free chips swap, and a free
                 // chip moves into an empty unlocked slot in either direction.
                 for (int i = 0; i < count2; i++) {
-                    rand = UnityEngine.Random.Range(0, i - 1);
+                    rand = UnityEngine.Random.Range(0, i);
                     bool chips1Free = availSlots[i].chip && FieldAssistant.main.IsChipFree(availSlots[i].slot);
                     bool chips2Free = availSlots[rand].chip && FieldAssistant.main.IsChipFree(availSlots[rand].slot);
                     if (chips1Free && chips2Free) {
