@@ -94,7 +94,7 @@ namespace Match3Engine
 			float scaleLine = Mathf.Clamp01 (distance/minLength);
 
 			for (int i = 0; i < bend; ++i) {
-				float posFactor = (float)i / bend;
+				float posFactor = (float)i / Mathf.Max (1, bend - 1);
 				float factor = shift + posFactor;
 
 				factor %= 1f;
