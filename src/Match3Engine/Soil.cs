@@ -180,13 +180,13 @@ namespace Match3Engine
                         _chip.lockReplace = _defChipLockReplace;
                         _chip.shell = null;
 
-                        SpriteRenderer[] sprites = _chip.GetComponentsInChildren<SpriteRenderer>();
+                        SpriteRenderer[] sprites = _chip.id != 20 ? _chip.GetComponentsInChildren<SpriteRenderer>() : new SpriteRenderer[0];
                         foreach (SpriteRenderer spr in sprites)
                         {
                             spr.sortingOrder -= 40; //return sorting order back
                         }
 
-                        ParticleSystem[] particles = _chip.GetComponentsInChildren<ParticleSystem>(false);
+                        ParticleSystem[] particles = _chip.id != 20 ? _chip.GetComponentsInChildren<ParticleSystem>(false) : new ParticleSystem[0];
                         foreach (ParticleSystem particle in particles)
                         {
                             particle.GetComponent<Renderer>().sortingOrder -= 40;
