@@ -210,7 +210,8 @@ namespace Match3Engine {
             // Кнопка
             if (slot.GetLock()) {
                 slot.GetLock().ProcessClear();
-                chip.lockDestroy = false;
+                if (chip)
+                    chip.lockDestroy = false;
                 if (!SessionAssistant.logic.IsFirstMoveMaked)
                     SessionAssistant.logic.ProcessFirstMove();
             }
