@@ -14,6 +14,7 @@ namespace Match3Engine
     {
         private readonly Transform _parent;
         private readonly bool _active;
+        private readonly bool _ownParent;
 
         public UnityPool(Func<T> objGenerator, Transform parent, string name = null, bool activePool = false) : base(
             objGenerator
@@ -27,6 +28,7 @@ namespace Match3Engine
                 var go = new GameObject(name);
                 go.transform.SetParent(parent, false);
                 _parent = go.transform;
+                _ownParent = true;
             }
 
             _active = activePool;
@@ -85,7 +87,8 @@ namespace Match3Engine
         public override void Clear()
         {
             base.Clear();
-            UnityEngine.Object.Destroy(_parent);
+            if (_ownParent)
+                UnityEngine.Object.Destroy(_parent.gameObject);
         }
     }
 }
