@@ -117,7 +117,7 @@ public class Match3TournamentsController : IMatch3TournamentController, IUpdatea
 
 		SavePendingScore();
 
-		PostPendingScore();
+		PostPendingScore(callback);
 
 	}
 
