@@ -253,8 +253,8 @@ public class MovementController : MonoBehaviour
                             //Если другой чар стоит и находится на конечной точке куда мы идем, сбрасываем путь
                             if (!movController.IsMoving)
                             {
-                                var t = _hitTr.position.sqrMagnitude;
-                                var result = Mathf.Abs(t - Path[Path.Count - 1].sqrMagnitude);
+                                var t = _hitTr.position;
+                                var result = (t - Path[Path.Count - 1]).sqrMagnitude;
                                 if (result < 20)
                                 {
                                     _oneTimeDetected = false;
