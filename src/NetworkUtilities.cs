@@ -30,6 +30,8 @@ public class NetworkUtilities : MonoSingleton<NetworkUtilities>
         }
         // The result is true only when the request finished before the timeout without an error; a
         // timed-out request reports false.
-        callback.Invoke(www.isDone && www.error == null);
+        bool connected = www.isDone && www.error == null;
+        www.Dispose();
+        callback.Invoke(connected);
     }
 }
