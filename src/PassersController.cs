@@ -103,6 +103,12 @@ public class PassersController : MonoSingleton<PassersController>
 
         if (result == null)
         {
+            _spamPoints[data.zoneOfPoints].Add(positionName);
+            if (_unavailablePoints.TryGetValue(data.characterName, out var takenPoint) && takenPoint == positionName)
+            {
+                _unavailablePoints.Remove(data.characterName);
+            }
+            SpawnCharacterWithDelay(data.characterName);
             return;
         }
 
@@ -151,7 +157,8 @@ public class PassersController : MonoSingleton<PassersController>
         foreach (var passer in _passersDataBase.data.Collection)
         {
             var passerName = passer.characterName;
-            InvokeHelper.Invoke(() => { SpawnCharacterWithDelay(passerName); }, _passersDataBase.delay.GetRandom());
+            _invokeSpamChars++;
+            InvokeHelper.Invoke(() => { SpawnCharacterWithDelay(passerName); _invokeSpamChars--; }, _passersDataBase.delay.GetRandom());
         }
     }
 

@@ -329,9 +329,16 @@ namespace Game.Tests
 			Assert.NotEmpty(FieldAssistant.main.allRainbows);
 			Play(120);
 			// Swapped with a neighbour of the goal's colour, it strikes every chip of that colour on the field: all to the goal.
-			Slot rainbow = FieldAssistant.main.allRainbows[0].GetChip().parentSlot.slot;
-			int goal = SessionAssistant.logic.Collecting[0].id, collected = SessionAssistant.logic.Collecting[0].collected;
-			Slot near = Utils.straightSides.Select(side => rainbow[side]).First(s => s != null && s.GetChip() != null && s.GetChip().id == goal);
+			int goal = SessionAssistant.logic.Collecting[0].id;
+			Slot rainbow = null, near = null;
+			while (near == null && SessionAssistant.MovesCount > 0)
+			{
+				if (rainbow != null)
+					PlayAMove();
+				rainbow = FieldAssistant.main.allRainbows[0].GetChip().parentSlot.slot;
+				near = Utils.straightSides.Select(side => rainbow[side]).FirstOrDefault(s => s != null && s.GetChip() != null && s.GetChip().id == goal);
+			}
+			int collected = SessionAssistant.logic.Collecting[0].collected;
 			int struck = FieldAssistant.main.allChips.Count(c => c.id == goal && c.parentSlot != null);
 			int moves = SessionAssistant.MovesCount;
 
