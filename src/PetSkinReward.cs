@@ -33,7 +33,8 @@ public class PetSkinReward : BaseReward
         {
             skin.Unlocked = true;
             var character = GameController.Instance.Characters.GetCharacterByName(_petName);
-            character.SetCharacterSkin(_skinId);
+            if (character != null)
+                character.SetCharacterSkin(_skinId);
         }
     }
 }

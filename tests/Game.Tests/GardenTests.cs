@@ -209,6 +209,16 @@ namespace Game.Tests
 			Assert.False(Shown("Dog/Dog1"));
 		}
 
+		// A pet's skin won before the pet has come to the garden is kept for it in the wardrobe.
+		[Fact]
+		public void APetsSkinWonBeforeThePetComesIsKeptForIt()
+		{
+			Start();
+			Assert.Null(GameController.Instance.Characters.GetCharacterByName("Dog"));
+			new PetSkinReward("Dog", "Dog1").ReceiveReward();
+			Assert.True(GameController.Instance.MagicBox.GetPetSkinById("Dog1").Unlocked);
+		}
+
 		[Fact]
 		public void APlantIsWateredUntilItGivesItsReward()
 		{
