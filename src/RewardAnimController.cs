@@ -168,6 +168,8 @@ public class RewardAnimController : MonoBehaviour
         _flyingBooster.KillAnimation();
         _flyingHearts.KillAnimation();
         _flyingFrendies.KillAnimation();
+        _flyingKeys.KillAnimation();
+        _flyingRoullete.KillAnimation();
     }
 
     private void UpdateUICoins(int amount)
