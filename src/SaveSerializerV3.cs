@@ -33,5 +33,10 @@ public class SaveSerializerV3 : SaveSerializerV2
                 yield return new KeyValuePair<BoosterType, int>(type, count);
             }
         }
+        else
+        {
+            foreach (var booster in base.ReadBoosters(cls))
+                yield return booster;
+        }
     }
 }
