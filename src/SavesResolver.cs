@@ -99,6 +99,13 @@ public static class SavesResolver
                     readyAction();
                 }
             }
+            else if (response == null)
+            {
+                if (readyAction != null)
+                {
+                    readyAction();
+                }
+            }
             else if (localSaves == null)
             {
                 SaveUserProgress(response.ToString());
