@@ -208,7 +208,7 @@ public class SceneLoader : MonoSingleton<SceneLoader>
 
         _waitingForLogin = true;
         _loginEndTime = Time.time + 2.3f;
-        Debug.Log("try login " + (!MonoSingleton<SocialController>.Instance.FriendsPlatform.IsLoggedIn() ? string.Empty : AccessToken.CurrentAccessToken.TokenString));
+        Debug.Log("try login " + (!MonoSingleton<SocialController>.Instance.FriendsPlatform.IsLoggedIn() ? string.Empty : "with social account"));
 
         GameServer.Instance.TryLogin(OnFirstLoginTry);
 
