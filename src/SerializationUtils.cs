@@ -26,6 +26,10 @@ public static class SerializationUtils
 
     public static string Serialize<T>(T value, StringBuilder sb)
     {
+        if (_serializationContext == null)
+        {
+            CreateSerializationContext();
+        }
         sb.Length = 0;
         var stringBuilderWriter = new JsonStringBuilderWriter(sb, _serializationContext);
         stringBuilderWriter.WriteValue(value, typeof(T));
