@@ -211,7 +211,7 @@ public class ServerComm : MonoBehaviour {
             },
             (ProtocolMessagesIds.ProtocolMessagesIdsEnum serviceId, MemoryStream ms) => {
                 UserSNConnectResponse connectResponse = ProtoBuf.Serializer.Deserialize<UserSNConnectResponse>(ms);
-                if (connectResponse.success) {
+                if (connectResponse.success && connectResponse.loginResponse != null) {
                     log("UserSNConnectRequest, new user id:" + connectResponse.loginResponse.userId);
                     userId = connectResponse.loginResponse.userId;
                     PlayerPrefs.SetInt(USER_ID_FIELD_NAME, userId);
@@ -588,7 +588,7 @@ public class ServerComm : MonoBehaviour {
 
         // Passing form data makes WWW send a POST; yielding the WWW suspends the coroutine until
         // the response is complete.
-        WWW www = new WWW(requestUrl, form.data);
+        using (WWW www = new WWW(requestUrl, form.data)) {
         yield return www;
 
         // Success needs the body to match this exact text. Any other body, including the same JSON
@@ -598,6 +598,7 @@ public class ServerComm : MonoBehaviour {
         }
         else {
             callback(false, www.text);
+        }
         }
     }
 
@@ -636,6 +637,7 @@ public class ServerComm : MonoBehaviour {
 
                     // From here on, every request, including create account and login, goes to the
                     // game server.
+                    cs.Disconnect();
                     cs = new ClientSocket(gameServerIp, gameServerPort, verboseSocket, onSessionExpired);
                     Debug.Log("cs = new ClientSocket");
 
