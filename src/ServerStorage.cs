@@ -111,6 +111,7 @@ public class ServerStorage
                 return;
             }
 
+            _delayedSaveRequestBody = null;
             _inProgressSaveRequestBody = requestBody;
             PostSave();
         }
@@ -131,6 +132,8 @@ public class ServerStorage
     {
         if (CheckForUserAccountChange())
         {
+            _inProgressSaveRequestBody = null;
+            _delayedSaveRequestBody = null;
             GlobalStorageController.Instance.SavesResolver.ResolveSaveOnMap(x => { });
             return;
         }

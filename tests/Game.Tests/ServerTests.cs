@@ -204,6 +204,24 @@ namespace Game.Tests
 			Assert.Empty(KeptSessions().Packs);
 		}
 
+		// Saves posted while the server does not answer, then a newer one once it answers: the newer one stays on the server.
+		[Fact]
+		public void ASaveHeldBackWhileTheServerDidNotAnswerDoesNotOverwriteANewerOne()
+		{
+			LogIn();
+			ServerStorage storage = GlobalStorageController.Instance.ServerStorage;
+			JSONClass Saves(int coins) => JSONNode.Parse(SerializationUtils.Serialize(new SavesData { Progress = new ProgressData { Coins = coins, Match3Level = 1 } })).AsObject;
+			ResourceManager.GetGeneralSettings().serverBaseUrl = "http://127.0.0.1:1/";
+			storage.PostSave(Saves(10));
+			storage.PostSave(Saves(20));
+			Play(60);
+
+			ResourceManager.GetGeneralSettings().serverBaseUrl = _url;
+			storage.PostSave(Saves(30));
+			Play(120);
+			Assert.Equal(30, ServerCoins());
+		}
+
 		private static SessionsDTO KeptSessions()
 		{
 			return SerializationUtils.Deserialize<SessionsDTO>(PlayerPrefs.GetString("GS_Sessions"));
