@@ -24,7 +24,7 @@ public class SpecialOffersController
 
 	public bool IsOffersReceived()
 	{
-		return _specialOffers == null;
+		return _specialOffers != null;
 	}
 
 	public SpecialOffer GetByKey(string key)
@@ -107,6 +107,7 @@ public class SpecialOffersController
 		SpecialOffer[] list = _specialOffers.Values
 			.Where(x => x.IsAvailableOnLocation(location))
 			.Select(x => x as StoreSpecialOffer)
+			.Where(x => x != null)
 			.ToArray();
 		Array.Sort(list, _comparer);
 		

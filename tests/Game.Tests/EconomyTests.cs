@@ -233,6 +233,19 @@ namespace Game.Tests
 			Assert.Equal(0, _exceptions);
 		}
 
+		// The server lists a coins offer in the bank too, beside the starter offer: the bank still opens on the starter offer.
+		[Fact]
+		public void ACoinsOfferOfTheServerInTheBankLeavesTheBanksOffersShown()
+		{
+			Backend.GameBackend.HoldOffer(Newtonsoft.Json.Linq.JObject.Parse(@"{ ""id"": ""hammers"", ""type"": ""coins"", ""asset"": ""StarterOffer"",
+				""location"": ""BankCoins"", ""priority"": 2, ""previousPrice"": 200, ""price"": 100,
+				""rewards"": [ { ""id"": ""BoosterHammer"", ""amount"": 3 } ] }"));
+			StartWithAHeldOffer();
+
+			Assert.Equal("Starter pack", GameObject.Find("NewBankOffer(Clone)/Title").GetComponent<TMPro.TMP_Text>().text);
+			Assert.Equal(0, _exceptions);
+		}
+
 		[Fact]
 		public void ASpecialOfferOfTheServerIsShownInTheBankAndTaken()
 		{
