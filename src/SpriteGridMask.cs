@@ -54,6 +54,15 @@ public class SpriteGridMask : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        if (_maskTex != null)
+        {
+            Destroy(_maskTex);
+            _maskTex = null;
+        }
+    }
+
     /// <summary>
     /// Returns the distance from the sprite pivot to the centre of cell (x, y) inside the mask
     /// rectangle, converted from pixels to world units through pixelsPerUnit.
@@ -88,9 +97,9 @@ public class SpriteGridMask : MonoBehaviour
         // MaskRect is a fraction of the sprite. For example, x 0.25 on a 200-pixel-wide sprite at
         // scale 1 gives a pixel origin of 50, truncated to whole pixels.
         _maskRectInPixels = new Rect((int)(rect.x * spriteRect.width * worldScale.x), (int)(rect.y * spriteRect.height * worldScale.y), (int)(rect.width * spriteRect.width * worldScale.x), (int)(rect.height * spriteRect.height * worldScale.y));
-        // The negated origin and inverse size stretch the mask texture over exactly MaskRect, so a
-        // rect 0.5 wide gives a scale of 2.
-        Sr.material.SetTextureOffset(TextureParamName, -_maskRect.min);
+        // The negated origin divided by the size, and the inverse size, stretch the mask texture
+        // over exactly MaskRect, so a rect 0.5 wide gives a scale of 2.
+        Sr.material.SetTextureOffset(TextureParamName, new Vector2(-_maskRect.x / _maskRect.size.x, -_maskRect.y / _maskRect.size.y));
         Sr.material.SetTextureScale(TextureParamName, new Vector2(1f / _maskRect.size.x, 1f / _maskRect.size.y));
     }
 
