@@ -41,11 +41,19 @@ public class SpriteGridMesh : MonoBehaviour
 		CellMap = new bool[GridSizeX, GridSizeY];
 	}
 
+	void OnDestroy()
+	{
+		if (mesh != null)
+		{
+			Destroy(mesh);
+		}
+	}
+
 	public Vector2 GetOffsetInUnits(int x, int y)
 	{
         var scale = transform.localScale;
 		var meshCenter = new Vector2(MeshSize.x * 0.5f * scale.x, MeshSize.y * 0.5f * scale.y);
-		var cellCenter = new Vector2(x * CellSize.x + CellSize.x * 0.5f, y * CellSize.y + CellSize.y * 0.5f);
+		var cellCenter = new Vector2((x * CellSize.x + CellSize.x * 0.5f) * scale.x, (y * CellSize.y + CellSize.y * 0.5f) * scale.y);
         var diff = meshCenter - cellCenter;
 		return diff;
 	}    
@@ -53,7 +61,7 @@ public class SpriteGridMesh : MonoBehaviour
     public void SetSprite(Sprite sprite)
     {
         Mr.material.SetTexture("_MainTex", sprite.texture);
-        Mr.material.SetTextureOffset("_MainTex", sprite.textureRectOffset);
+        Mr.material.SetTextureOffset("_MainTex", new Vector2(sprite.textureRect.x / sprite.texture.width, sprite.textureRect.y / sprite.texture.height));
 		Mr.sortingOrder = sortingOrder;
 	}
 
@@ -117,6 +125,7 @@ public class SpriteGridMesh : MonoBehaviour
             }
         }
 
+		mesh.Clear();
 		mesh.vertices = vertices;
 		mesh.triangles = triangles;
 		mesh.uv = uv;

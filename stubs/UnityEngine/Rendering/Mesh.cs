@@ -75,6 +75,17 @@ namespace UnityEngine
             }
         }
 
+        // Empties the mesh, so that new vertices and triangles of any count can be set.
+        public void Clear()
+        {
+            m_Vertices = new Vector3[0];
+            m_Normals = new Vector3[0];
+            m_Triangles = new int[0];
+            m_Uv = new Vector2[0];
+            m_Colors = new Color[0];
+            RecalculateBounds();
+        }
+
         public void RecalculateBounds()
         {
             if (m_Vertices.Length == 0)

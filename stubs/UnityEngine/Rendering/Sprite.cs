@@ -51,6 +51,8 @@ namespace UnityEngine
         // The sprite is not packed into an atlas, so its texture rectangle is its rect.
         public Vector2 textureRectOffset { get { return Vector2.zero; } }
 
+        public Rect textureRect { get { return m_Rect; } }
+
         // In local units, centred on where the pivot puts the rect's centre.
         public Bounds bounds
         {
