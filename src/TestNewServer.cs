@@ -34,11 +34,18 @@ public class TestNewServer : MonoBehaviour
 
         if (GUILayout.Button("Start with FB"))
         {
+            MonoSingleton<SocialController>.Instance.FriendsPlatform.OnFbLogin -= OnFBLogin;
             MonoSingleton<SocialController>.Instance.FriendsPlatform.OnFbLogin += OnFBLogin;
             MonoSingleton<SocialController>.Instance.FriendsPlatform.LoginToFbWithInternetChecking(
                 FacebookSocialPlatform.FbLoginRewardedType.None, null
             );
         }
+    }
+
+    private void OnDestroy()
+    {
+        if (MonoSingleton<SocialController>.HasInstance)
+            MonoSingleton<SocialController>.Instance.FriendsPlatform.OnFbLogin -= OnFBLogin;
     }
 
     private void OnFBLogin(bool succes)
