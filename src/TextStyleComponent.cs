@@ -77,7 +77,11 @@ public class TextStyleComponent : MonoBehaviour
         _disabledStyle = false;
         // A style assigned in the inspector takes priority; styleName is looked up only when
         // textStyle is empty.
-        _cachedStyle = textStyle ?? ResourceManager.GetResource<TextStyleBase>("TextStyles/StylesTemplates", styleName);
+        _cachedStyle = textStyle != null ? textStyle : ResourceManager.GetResource<TextStyleBase>("TextStyles/StylesTemplates", styleName);
+        if (_cachedStyle == null)
+        {
+            return;
+        }
         if (applyToChilds)
         {
             TMP_Text[] texts = GetComponentsInChildren<TMP_Text>();
