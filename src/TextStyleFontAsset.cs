@@ -32,7 +32,7 @@ public class TextStyleFontAsset : TextStyleBase
 
             // Once the bundle is available, a material without a main texture gets the font's
             // atlas, so the glyphs have a texture to sample.
-            if (material.mainTexture == null)
+            if (material != null && material.mainTexture == null)
             {
                 material.mainTexture = fontAsset.atlas;
             }
