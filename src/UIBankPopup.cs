@@ -74,7 +74,7 @@ public class UIBankPopup : UIPopupWindow
     {
         int curIndx = GetCurrentIndex();
         
-        curIndx = Mathf.Clamp(curIndx * -1, 0, _pageCount);
+        curIndx = Mathf.Clamp(curIndx * -1, 0, _pageCount - 1);
 
         _bottomPointToggleList[curIndx].isOn = true;
         ActivateCurrentTopTab(curIndx);
