@@ -129,6 +129,10 @@ public class UIBaseMailPopup : UIPopupWindow
                 RewardAnimController animation = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").RewardAnimation;
                 animation.PlayRewardAnimation(rewardToAnimate, startPointOfCoinAnim, () => CloseWindow());
             }
+            else
+            {
+                CloseWindow();
+            }
         }
     }
 }
