@@ -101,13 +101,17 @@ public abstract class UIBaseWindow : MonoBehaviour
             UIBaseWindow wnd = pair.Value;
             if (nameId.Equals(pair.Key))
             {
-                wnd.OpenWindow();
                 w = wnd;
             }
             else
             {
                 wnd.CloseWindow();
             }
+        }
+
+        if (w != null)
+        {
+            w.OpenWindow();
         }
 
         return w;
@@ -220,6 +224,7 @@ public abstract class UIBaseWindow : MonoBehaviour
         {
             UIBaseWindow popup = UIMainController.Instance.LoadWindowByPrefab(prefab, this.ContainerForPopups);
             this._childPopups.Add(popup);
+            popup.ParentWindow = this;
             return popup;
         }
 
