@@ -23,8 +23,10 @@ public class UIBlackoutScreen : MonoBehaviour
         this.gameObject.SetActive(true);
         this.textElement.gameObject.SetActive(false);
         textElement.text = Language.Get(textKey, "Dialogues");
+        if (_topTweener != null && _topTweener.IsActive())
+            _topTweener.Kill();
         _gradientComponent.bottomColor.a = (byte)0;
-        DOTween.To(GetAlpha, UpdateAlpha, 1, animDuration)
+        _topTweener = DOTween.To(GetAlpha, UpdateAlpha, 1, animDuration)
             .OnComplete(ShowTextElement);
         PlayTweeners("open");
     }
@@ -36,7 +38,7 @@ public class UIBlackoutScreen : MonoBehaviour
 
     public void HideBack()
     {
-        DOTween.To(GetAlpha, UpdateAlpha, 0, animDuration)
+        _topTweener = DOTween.To(GetAlpha, UpdateAlpha, 0, animDuration)
             .OnComplete(SetGameObjectNotActive);
         PlayTweeners("close");
     }

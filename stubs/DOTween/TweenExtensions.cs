@@ -54,6 +54,12 @@ namespace DG.Tweening
             t.GotoFull(t.FullDuration(), withCallbacks);
         }
 
+        // Not killed yet.
+        public static bool IsActive(this Tween t)
+        {
+            return t != null && t.active;
+        }
+
         public static bool IsPlaying(this Tween t)
         {
             return t != null && t.active && t.isPlaying;
