@@ -62,6 +62,11 @@ public class UIBoosterButton : MonoBehaviour
 				this.highlight.gameObject.SetActive(true);
 				this.highlight.color = Color.white;
 				
+				if (this._highlightSq != null)
+				{
+					this._highlightSq.Kill();
+				}
+				
 				this._highlightSq = DOTween.Sequence();
 				this._highlightSq.Append(this.highlight.DOColor(new Color(1.0f, 1.0f, 1.0f, 0.0f), 0.8f).SetEase(Ease.Linear));
 				this._highlightSq.Append(this.highlight.DOColor(Color.white, 0.8f).SetEase(Ease.Linear));
