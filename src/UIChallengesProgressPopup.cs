@@ -58,7 +58,7 @@ private void GenerateProgressElements() {
     var unlockCount = DailyChallenge.GetCurrentMatch3UnlockCount();
     
     for (int i = 0; i < totalElementsCount; i++) {
-        if (elements.Count <= 0) break;
+        if (i >= elements.Count) break;
         
         elements[i].UpdateElement(false);
         
