@@ -38,7 +38,10 @@ public class UICraftedBoostersPopUp : UIBaseWindow {
             PlayRewardAnimations();
         }
         else if (CurrentState == WindowState.Closed) {
-            _rewards = null;
+            foreach (var item in _rewards.Values) {
+                Destroy(item.gameObject);
+            }
+            _rewards.Clear();
         }
     }
 }
