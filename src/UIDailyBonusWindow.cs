@@ -28,6 +28,12 @@ public class UIDailyBonusWindow : UIBaseWindow
         var selectedDayElement = container.GetAllItems().Values.FirstOrDefault(x => 
             x.Origin.dayId == StorageController.Instance.Progress.DailyBonusCounter - 1);
         
+        if (selectedDayElement == null)
+        {
+            ClosePopUp();
+            return;
+        }
+
         var rwds = selectedDayElement.rewardsRoot.GetComponentsInChildren<UIRewardItem>();
         bool hasBooster = false;
         
