@@ -23,7 +23,7 @@ public class UIDialogueBubble : UIMapAttachedElement
         var layoutElement = dialogueTextElement.GetComponent<LayoutElement>();
         dialogueTextElement.text = text;
 
-        if (text.Length > 22)
+        if (text.Length > dialogueTextLength)
         {
             layoutElement.preferredWidth = preferredWidth;
         }
