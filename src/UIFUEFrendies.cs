@@ -69,12 +69,9 @@ public class UIFUEFrendies : UIRichFUEObject {
         if (status)
         {
             // After a successful login, the friends popup opens only once the reward window is
-            // hidden. If the reward was already received, no action is installed here.
-            if (!StorageController.Instance.Progress.FbRewardReceived)
-            {
-                var rewardWindow = UIMainController.Instance.GetWindow<UIRewardWindow>("RewardReceived");
-                SetUpdateAction(() =>{ if (!rewardWindow.IsWindowVisible()) ShowFrendiesPopUp(); }, true);
-            }
+            // hidden; with no reward window shown, it opens at once.
+            var rewardWindow = UIMainController.Instance.GetWindow<UIRewardWindow>("RewardReceived");
+            SetUpdateAction(() =>{ if (!rewardWindow.IsWindowVisible()) ShowFrendiesPopUp(); }, true);
         }
         else
         {
