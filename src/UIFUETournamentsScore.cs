@@ -32,7 +32,7 @@ public class UIFUETournamentsScore : UIRichFUEObject
         {
             SetUpdateAction(() =>
             {
-                GetcurrentStage().circleMask.position = window.GetM3TournamentPanel().tGroup.transform.position;
+                GetcurrentStage().circleMask.position = window2.GetM3TournamentPanel().tGroup.transform.position;
             }, true);
 
             return;
@@ -43,7 +43,7 @@ public class UIFUETournamentsScore : UIRichFUEObject
         {
             SetUpdateAction(() =>
             {
-                GetcurrentStage().circleMask.position = window.GetM3TournamentPanel().tGroup.transform.position;
+                GetcurrentStage().circleMask.position = window3.GetM3TournamentPanel().tGroup.transform.position;
             }, true);
 
             return;
