@@ -29,6 +29,7 @@ public class UIFacebookloginPopUp : UIBaseWindow
         MonoSingleton<SocialController>.Instance.FriendsPlatform.LoginToFbWithInternetChecking(FacebookSocialPlatform.FbLoginRewardedType.RewardedCoins);
         _closeFue = false;
         CloseWindow();
+        _closeFue = true;
     }
 
     public void ClickCloseButton()
