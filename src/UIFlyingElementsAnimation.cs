@@ -54,7 +54,7 @@ public class UIFlyingElementsAnimation : MonoBehaviour
             realFlyCount = _leftRewardCount;
         }
 
-        if (!animParams.ignoreBlocker)
+        if (!animParams.ignoreBlocker && realFlyCount > 0)
         {
             _isAnimationPlaying = true;
         }
@@ -130,6 +130,7 @@ public class UIFlyingElementsAnimation : MonoBehaviour
         {
             if (sq.fullPosition == 0)
             {
+                sq.Kill();
                 Destroy((sq.target as RectTransform).gameObject);
             }
         }
