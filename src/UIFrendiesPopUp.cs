@@ -98,6 +98,7 @@ public class UIFrendiesPopUp : UIBaseWindow
 			{
 				if (!canUseFriends)
 				{
+					NoFriendsAction();
 					if (_permissionRequestsCounter>0)
 						return;
 					_permissionRequestsCounter++;
@@ -134,6 +135,7 @@ public class UIFrendiesPopUp : UIBaseWindow
 		uigw.OnInviteFriendsButtonClick();
 		_closeFue = false;
 		CloseWindow();
+		_closeFue = true;
 	}
 
 	void FrendiesSet()
