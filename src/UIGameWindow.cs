@@ -624,8 +624,8 @@ public class UIGameWindow : UIBaseWindow, ILocalize
 
     /// <summary>
     /// Returns the numeric type of the tournament that ends first, or -1 when the controllers are
-    /// missing, there is no tournament, or the remaining time's Hours component exceeds
-    /// hourToShowIcon. For example, 2 h 30 min left gives Hours 2, which passes a setting of 3, and
+    /// missing, there is no tournament, or the remaining time in whole hours exceeds
+    /// hourToShowIcon. For example, 2 h 30 min left gives 2 hours, which passes a setting of 3, and
     /// the type value is returned.
     /// </summary>
     private int GetFirstEndingTournamentType()
@@ -638,7 +638,7 @@ public class UIGameWindow : UIBaseWindow, ILocalize
         if (firstEndingTournament != null)
         {
             TimeSpan timeSpan = new TimeSpan(0, 0, firstEndingTournament.EndTournamentTime - GameServer.Instance.GetServerTime().value);
-            if (timeSpan.Hours <= ResourceManager.GetTournamentSettings().hourToShowIcon)
+            if ((int)timeSpan.TotalHours <= ResourceManager.GetTournamentSettings().hourToShowIcon)
             {
                 return (int)firstEndingTournament.Type;
             }
