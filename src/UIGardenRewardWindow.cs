@@ -19,6 +19,7 @@ public class UIGardenRewardWindow : UIPopupWindow {
 
     public void SetData(BaseReward reward) {
         _currentReward = reward;
+        _rewardItem = null;
         if (_rewardsDict.Count == 0) {
             Init();
         }
@@ -37,7 +38,11 @@ public class UIGardenRewardWindow : UIPopupWindow {
     public void OnContinueButtonClick() {
         if (_currentReward != null) {
             BaseReward coinsReward = BaseReward.CreateRewardByType(RewardType.Coins, _currentReward.GetAmount());
-            UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").RewardAnimation.PlayRewardAnimation(coinsReward, _rewardItem.iconRect, CloseWindow);
+            if (_rewardItem != null) {
+                UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").RewardAnimation.PlayRewardAnimation(coinsReward, _rewardItem.iconRect, CloseWindow);
+            } else {
+                CloseWindow();
+            }
                 
             _currentReward = null;
         }
