@@ -18,7 +18,7 @@ public class UIJournalFriend : UIObject<JournalFriend>
         photoImage.sprite = MonoSingleton<AssetBundlesLoader>.Instance.GetResourceAsset<Sprite>("commonresources", "JournalFriends", Origin.CurrentSpriteName);
         NametextElement.text = Origin.Unlocked ?  Origin.LocalizedName: Origin.UnavailableName;
 		
-        DescTextElement.transform.parent.gameObject.SetActive(false);
+        if (DescTextElement != null) DescTextElement.transform.parent.gameObject.SetActive(false);
         if (Origin.Unlocked && DescTextElement != null)
         {
             DescTextElement.transform.parent.gameObject.SetActive(true);
