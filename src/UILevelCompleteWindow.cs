@@ -90,10 +90,12 @@ public class UILevelCompleteWindow : UIBaseWindow
 		else
 			_complexityStarElement.SetActive(false);
 
-		// The first two groups start transparent so the fade chain in OnWindowStateChanged can
+		// The four groups start transparent so the fade chain in OnWindowStateChanged can
 		// reveal them.
 		_group1.alpha = 0;
 		_group2.alpha = 0;
+		_group3.alpha = 0;
+		_group4.alpha = 0;
 	}
 
 	public override void OnWindowStateChanged()
@@ -311,7 +313,7 @@ public class UILevelCompleteWindow : UIBaseWindow
 			{
 				if (tween != null)
 				{
-					if (tween.target != null)
+					if ((tween.target as RectTransform) != null)
 					{
 						Destroy((tween.target as RectTransform).gameObject);
 					}
