@@ -27,7 +27,7 @@ public class UILivesInboxContainer : UIContainerWithPool<UIRequestItem, RequestI
 
     protected override UIRequestItem Add(RequestInfo origin, bool spamToSpecialRoot = false)
     {
-        var item = base.Add(origin);
+        var item = base.Add(origin, spamToSpecialRoot);
         item.InboxContainer = this;
         return item;
     }
