@@ -65,7 +65,7 @@ public class UIM3TournamentPanel : MonoBehaviour
         while (added > 0)
         {
             added -= addedStep;
-            text.text = (added).ToString();
+            text.text = Mathf.Max(added, 0).ToString();
             yield return new WaitForSeconds(0.02f);
         }
 
