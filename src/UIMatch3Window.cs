@@ -167,9 +167,9 @@ public class UIMatch3Window : UIBaseWindow
         int added = 0;
         int addedStep = 5;
 
-        while (added <= count)
+        while (added < count)
         {
-            added += addedStep;
+            added = Mathf.Min(added + addedStep, count);
             HUDController.Instance.ProgressPanel.SetTPointsCount(prevValue + added);
             yield return new WaitForSeconds(.05f);
         }
