@@ -112,6 +112,7 @@ public class UIOutOfMovesWindow : UIBaseWindow
             }
 
             Plus.SetActive(false);
+            MovesInBonusCount.text = string.Empty;
             if (_actualDeal.moves > 0)
             {
                 MovesInBonusCount.text = "+" + _actualDeal.moves;
