@@ -20,6 +20,7 @@ public class UIProgressBar : MonoBehaviour
 
          oldValue = Mathf.Clamp(oldValue, minValue, maxValue);
          needValue = Mathf.Clamp(needValue, minValue, maxValue);
+         _slider.DOKill();
          
          if (needAnimation)
          {
