@@ -260,6 +260,7 @@ public class UIQuestElement : MonoBehaviour, IPoolableObject
         }
         else
         {
+            _clickCoins = false;
             StartQuest();
         }
     }
@@ -307,9 +308,12 @@ public class UIQuestElement : MonoBehaviour, IPoolableObject
                 if (!canPassQuestByFrendies)
                 {
                     ButtonMoneyComplete.gameObject.SetActive(_quest.CanBuy);
+                    ButtonStarsComplete.gameObject.SetActive(true);
+                    ButtonFrendiesComplete.gameObject.SetActive(false);
                 }
                 else
                 {
+                    ButtonMoneyComplete.gameObject.SetActive(false);
                     ButtonStarsComplete.gameObject.SetActive(!canPassQuestByFrendies);
                     ButtonFrendiesComplete.gameObject.SetActive(canPassQuestByFrendies);
                 }
