@@ -39,7 +39,8 @@ public class UIRequestItem : UIObject<RequestInfo>
 
     IEnumerator GetUserImage()
     {
-        var req = UnityWebRequest.Get(Origin.Sender.FriendPictureUrl);
+        using (var req = UnityWebRequest.Get(Origin.Sender.FriendPictureUrl))
+        {
         yield return req.SendWebRequest();
         if (req.isNetworkError)
         {
@@ -57,5 +58,6 @@ public class UIRequestItem : UIObject<RequestInfo>
             texture.LoadImage(req.downloadHandler.data);
             iconImage.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
     }
+        }
 }
 }

@@ -1,10 +1,11 @@
 // Stand-in for UnityEngine.Networking.UnityWebRequest (Unity engine, not served by any registry): a real HTTP request sent on a background task; done when the task finishes.
+using System;
 using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         private Task<WebAnswer> _task;
 
@@ -58,6 +59,11 @@ namespace UnityEngine.Networking
         public string error
         {
             get { return isDone ? _task.Result.ErrorText("HTTP/1.1 ") : null; }
+        }
+
+        // The answer is held in managed memory, so there is nothing native to release.
+        public void Dispose()
+        {
         }
     }
 }
