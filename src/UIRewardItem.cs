@@ -81,8 +81,8 @@ public class UIRewardItem : MonoBehaviour
                 textElement.alignment = TextAlignmentOptions.Left;
                 break;
             case TextSide.Top:
-                textRect.anchorMin = new Vector2(0.5f, 0);
-                textRect.anchorMax = new Vector2(0.5f, 0);
+                textRect.anchorMin = new Vector2(0.5f, 1);
+                textRect.anchorMax = new Vector2(0.5f, 1);
                 textRect.pivot = new Vector2(0.5f, 0);
                 textRect.anchoredPosition = Vector3.zero;
                 textElement.alignment = TextAlignmentOptions.Center;
