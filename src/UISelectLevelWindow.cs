@@ -10,6 +10,7 @@ public class UISelectLevelWindow : UIBaseWindow
     public int LevelsCount;
     public GameObject LevelButtonTemplate;
     public Transform ChildsContainer;
+    private bool _buttonsCreated;
     
     public override void OpenWindow()
     {
@@ -23,6 +24,11 @@ public class UISelectLevelWindow : UIBaseWindow
         {
             yield return 0;
         }        
+        if (_buttonsCreated)
+        {
+            yield break;
+        }
+        _buttonsCreated = true;
         
         for (int i = 0; i < LevelsCount; i++)
         {
