@@ -9,10 +9,12 @@ public class UISeqLevelCompleteWindow : UIBaseWindow
     public TMP_Text timerText;
     public GameObject timer;
     [SerializeField] private UIM3TournamentPanel _m3TournamentPanel;
+    private bool _sessionEnded;
 
     public override void OpenWindow()
     {
         base.OpenWindow();
+        _sessionEnded = false;
 
         if (LevelLoadController.SequenceMode != LevelSequenceMod.InfinityMode)
         {
@@ -76,7 +78,8 @@ public class UISeqLevelCompleteWindow : UIBaseWindow
 
         if (CurrentState == WindowState.Closed)
         {
-            LevelLoadController.LoadNextLevelFromSequence();
+            if (!_sessionEnded)
+                LevelLoadController.LoadNextLevelFromSequence();
         }
         else if (CurrentState == WindowState.Open)
         {
@@ -88,6 +91,7 @@ public class UISeqLevelCompleteWindow : UIBaseWindow
     {
         GameController.Instance.DailyChallenges.GetCurrentPlayingChallenge().SubstractCurrentUnlockCount();
         SessionAssistant.main.EndSession();
+        _sessionEnded = true;
         CloseWindow();
 
         UITrySequenceAgainWindow window = UIMainController.Instance.GetWindow<UITrySequenceAgainWindow>("TrySequenceAgain");

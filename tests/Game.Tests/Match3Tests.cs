@@ -474,6 +474,9 @@ namespace Game.Tests
 			Program.Run("tap SeqLevelComplete/Close");
 			Program.Run("wait 200");
 			Assert.True(Visible("TrySequenceAgain"));
+			// The next level's task window stays shut and the sequence stays at the level won.
+			Assert.False(Visible("TasksForLevelAdvanced"));
+			Assert.Equal(1, LevelLoadController.CurrSequenceNum);
 			Assert.Equal(0, GameController.Instance.DailyChallenges.GetCurrentPlayingChallenge().GetCurrentMatch3UnlockCount());
 
 			Program.Run("tap TrySequenceAgain/Retry");
