@@ -87,11 +87,8 @@ public class UISettingsWindow : UIBaseWindow, ILocalize
     {
         if (_fbCallBackIsSetted)
         {
-            if (!MonoSingleton<SocialController>.Instance.FriendsPlatform.IsLoggedIn())
-            {
-                _fbCallBackIsSetted = false;
-                MonoSingleton<SocialController>.Instance.FriendsPlatform.OnFbLogin -= FbLoginCallBack;
-            }
+            _fbCallBackIsSetted = false;
+            MonoSingleton<SocialController>.Instance.FriendsPlatform.OnFbLogin -= FbLoginCallBack;
         }
     }
 
@@ -113,6 +110,7 @@ public class UISettingsWindow : UIBaseWindow, ILocalize
         }
         else
         {
+            MonoSingleton<SocialController>.Instance.FriendsPlatform.OnFbLogin -= FbLoginCallBack;
             MonoSingleton<SocialController>.Instance.FriendsPlatform.OnFbLogin += FbLoginCallBack;
             _fbCallBackIsSetted = true;
 
