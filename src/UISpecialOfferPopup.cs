@@ -160,7 +160,10 @@ public class UISpecialOfferPopup : UIBaseSpecialOfferPopup
             
             var rewardList = _specialOffer.RewardsList.Rewards.Where(x => !(x is CoinsReward)).ToList();
 
-            _rewards = new UISpecialOfferReward[rewardList.Count];
+            if (_rewardElementsPlacement == null)
+            {
+                _rewards = new UISpecialOfferReward[rewardList.Count];
+            }
             var index = 0;            
             foreach (var item in rewardList)
             {
