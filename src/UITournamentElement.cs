@@ -20,9 +20,11 @@ public class UITournamentElement : MonoBehaviour
     public void SetUIItemData(M3Tournaments.M3TournamentLeaderboardDTO itemDTO,
         M3Tournaments.M3TournamentType type)
     {
-        scoreText.text = MonoSingleton<GameController>.Instance.M3Tournaments
-            .GetActualScoreByType(type)
-            .ToString();
+        scoreText.text = itemDTO.mine
+            ? MonoSingleton<GameController>.Instance.M3Tournaments
+                .GetActualScoreByType(type)
+                .ToString()
+            : itemDTO.score.ToString();
 
         playerNameMine.gameObject.SetActive(itemDTO.mine);
         playerNameMine.text = $"{itemDTO.name}";
