@@ -106,8 +106,8 @@ public class UITournamentFinishLevelWindow : UIBaseWindow
 
 
             // Dots are appended when the last shown rank is below the total, e.g. last rank 12 of
-            // 50. An empty list makes this index out of range.
-            if (items[items.Length - 1].rank < leaderboard.total)
+            // 50. An empty list adds no dots.
+            if (items.Length > 0 && items[items.Length - 1].rank < leaderboard.total)
             {
                 //Если последний в полученом массиве КАКБЫ не игрок с наибольшим рангом -> добавляем 3 точки вконце
                 var itemEnd = GetItemInstance();
