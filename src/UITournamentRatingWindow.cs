@@ -77,7 +77,7 @@ public class UITournamentRatingWindow : UIBaseWindow
 					_leaderboard.Add(leaderboard[i].type,leaderboard[i]);
 				}
 			}
-			RefreshUIElements(M3TournamentType.Day);
+			RefreshUIElements((M3TournamentType)_currentRating);
 		}else{
 			ShowEmptyLeaderboard();
 			myElement.ClearUIItemData((M3TournamentType)_currentRating);
@@ -112,6 +112,8 @@ public class UITournamentRatingWindow : UIBaseWindow
 		if (status)
 		{
 			_elementsList.ForEach(x => x.gameObject.SetActive(false));
+			_elementMy.gameObject.SetActive(false);
+			_elementMy2.gameObject.SetActive(false);
 
 			var myIndex = 0;
 			var indexInList = 0;
@@ -121,6 +123,7 @@ public class UITournamentRatingWindow : UIBaseWindow
 				var item = lb.list[i];
 				if (item.mine)
 				{
+					_elementMy.gameObject.SetActive(true);
 					_elementMy2.gameObject.SetActive(true);
 					_elementMy.SetUIItemData(item, tournament);
 					_elementMy2.SetUIItemData(item, tournament);
