@@ -34,6 +34,7 @@ public class UITournamentShortRatingElement : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error))
         {
             Debug.LogFormat("Error: {0}", www.error);
+            www.Dispose();
             LoadRandomImage(id);
             yield break;
         }
@@ -43,5 +44,6 @@ public class UITournamentShortRatingElement : MonoBehaviour
             texture,
             new Rect(0f, 0f, texture.width, texture.height),
             Vector2.zero);
+        www.Dispose();
     }
 }
