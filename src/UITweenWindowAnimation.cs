@@ -71,6 +71,8 @@ public class UITweenWindowAnimation : UIBaseWindowAnimation {
 
 	private void CompleteAllTweeners( GameObject go, string animationName )
 	{
+		if ( go == null )
+			return;
 		var tweeners = go.GetComponents<DOTweenAnimation>();
 		for ( var i = 0; i < tweeners.Length; i++ )
 			if ( animationName.Equals( tweeners[i].id ) )
