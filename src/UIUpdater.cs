@@ -19,6 +19,6 @@ public class UIUpdater : MonoBehaviour
 
     private void Update()
     {
-        _updateAction();
+        _updateAction?.Invoke();
     }
 }
