@@ -24,6 +24,7 @@ namespace XMLScriptableObjectTools
           
             if (character == null)
             {
+                Finish();
                 return;
             }
 
