@@ -27,7 +27,7 @@ namespace XMLScriptableObjectTools
             }
             else
             {
-                _cameraController.ZoomCamera(zoomValue, ignoreConstraints, false);
+                _cameraController.ZoomCamera(zoomValue, false, ignoreConstraints);
             }
         }
 
