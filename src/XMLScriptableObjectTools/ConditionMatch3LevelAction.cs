@@ -23,7 +23,7 @@ namespace XMLScriptableObjectTools
             }
             else if(CompareType == CompareType.Greater)
             {
-                _state = LevelCount >= GameController.Instance.GetMatch3Level();
+                _state = LevelCount > GameController.Instance.GetMatch3Level();
             }
             else if (CompareType == CompareType.Less)
             {
