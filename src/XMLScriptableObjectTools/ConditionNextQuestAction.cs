@@ -20,6 +20,7 @@ namespace XMLScriptableObjectTools
             
         {
             List<Quest> questList = QuestSystem.Instance.GetCurrentChapter().GetCurrentDay().GetAvailableQuests();
+            _state = false;
             foreach (Quest quest in questList)
             {
                 _state = false;
