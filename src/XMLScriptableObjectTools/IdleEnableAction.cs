@@ -26,6 +26,7 @@ namespace XMLScriptableObjectTools
             {
                 character.CharacterAI.Enable(enable);
                 Finish();
+                return;
             }
             else
             {
