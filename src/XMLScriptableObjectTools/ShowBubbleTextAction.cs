@@ -38,13 +38,21 @@ namespace XMLScriptableObjectTools
         public override void Finish()
         {
             base.Finish();
-            UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").dialogueBubble.Hide();
+            var gameWindow = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI");
+            if (gameWindow != null)
+            {
+                gameWindow.dialogueBubble.Hide();
+            }
         }
 
         public override void ForceFinish()
         {
             base.ForceFinish();
-            UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").dialogueBubble.Hide();
+            var gameWindow = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI");
+            if (gameWindow != null)
+            {
+                gameWindow.dialogueBubble.Hide();
+            }
         }
 
         public override void Update()
