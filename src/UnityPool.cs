@@ -109,7 +109,7 @@ public class UnityPool<T> where T : UnityEngine.Object, IUnityPoolable
 
         foreach (var trans in _objParents.Values)
         {
-            UnityEngine.Object.Destroy(trans);
+            UnityEngine.Object.Destroy(trans.gameObject);
         }
         _objParents.Clear();
     }
