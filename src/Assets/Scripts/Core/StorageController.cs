@@ -396,10 +396,12 @@ namespace Assets.Scripts.Core
 			byte[] bytes = Encoding.UTF8.GetBytes(str);
 			if (bytes.Length < 1) return false;
 
-			FileStream stream = File.Create(Application.persistentDataPath + "/" + GetBundlesFileName());
-			stream.Write(bytes, 0, bytes.Length);
-			stream.Flush();
-			stream.Close();
+			using (FileStream stream = File.Create(Application.persistentDataPath + "/" + GetBundlesFileName()))
+			{
+				stream.Write(bytes, 0, bytes.Length);
+				stream.Flush();
+				stream.Close();
+			}
 
 			return ReadBundlesJson(str);
 		}
