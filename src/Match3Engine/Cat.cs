@@ -202,8 +202,8 @@ namespace Match3Engine
                     if (_loop)
                     {
                         // Wraps back toward the start. Example: with 10 frames and a timeline of
-                        // 10.2, the timeline becomes 1.2 and frame 0 is shown.
-                        _timeline -= (_framesCount - 1);
+                        // 10.2, the timeline becomes 0.2 and frame 0 is shown.
+                        _timeline -= _framesCount;
                         _frameNum = 0;
                     }
                     else
