@@ -125,7 +125,7 @@ public class DailyBonusController : IGameUnit
 
         if (curDiff == 1)
         {
-            StorageController.Instance.Progress.LastTimeUpdatedDailyBonus = (int)DateTimeUtils.DateTimeToUnixTime(newDate);
+            StorageController.Instance.Progress.LastTimeUpdatedDailyBonus = DateTimeUtils.DateTimeToUnixTime(newDate);
             if (counter >= data.maxDayCount)
                 StorageController.Instance.Progress.DailyBonusCounter = 0;
             CreateReward(data);
@@ -133,7 +133,7 @@ public class DailyBonusController : IGameUnit
         }
         else if (curDiff == 2)
         {
-            StorageController.Instance.Progress.LastTimeUpdatedDailyBonus = (int)DateTimeUtils.DateTimeToUnixTime(newDate);
+            StorageController.Instance.Progress.LastTimeUpdatedDailyBonus = DateTimeUtils.DateTimeToUnixTime(newDate);
             counter = (counter - 1) / data.circleStep * data.circleStep;
             StorageController.Instance.Progress.DailyBonusCounter = counter;
             CreateReward(data);
@@ -141,7 +141,7 @@ public class DailyBonusController : IGameUnit
         }
         else if(curDiff > 2)
         {
-            StorageController.Instance.Progress.LastTimeUpdatedDailyBonus = (int)DateTimeUtils.DateTimeToUnixTime(newDate);
+            StorageController.Instance.Progress.LastTimeUpdatedDailyBonus = DateTimeUtils.DateTimeToUnixTime(newDate);
             StorageController.Instance.Progress.DailyBonusCounter = 0;
             CreateReward(data);
             StorageController.Instance.SaveAll();

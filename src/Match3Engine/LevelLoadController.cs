@@ -240,16 +240,16 @@ namespace Match3Engine
                 dictionary.Add(LocalizationUtils.GetPluralized("CollectGnome", "Match3", 1), new KeyValuePair<int, int>(11, 1));
 
             if (fieldData.turtleGoal != null)
-                dictionary.Add(LocalizationUtils.GetPluralized("CollectTurtle", "Match3", (int)fieldData.turtleGoal.count), new KeyValuePair<int, int>(52, (int)fieldData.turtleGoal.count));
+                dictionary.Add(LocalizationUtils.GetPluralized("CollectTurtle", "Match3", fieldData.turtleGoal.count), new KeyValuePair<int, int>(52, fieldData.turtleGoal.count));
 
             if (fieldData.bubbleGoal != null)
-                dictionary.Add(LocalizationUtils.GetPluralized("CollectBubble", "Match3", (int)fieldData.bubbleGoal.count), new KeyValuePair<int, int>(54, (int)fieldData.bubbleGoal.count));
+                dictionary.Add(LocalizationUtils.GetPluralized("CollectBubble", "Match3", fieldData.bubbleGoal.count), new KeyValuePair<int, int>(54, fieldData.bubbleGoal.count));
 
             if (fieldData.snailGoal != null)
-                dictionary.Add(LocalizationUtils.GetPluralized("CollectSnail", "Match3", (int)fieldData.snailGoal.count), new KeyValuePair<int, int>(50, (int)fieldData.snailGoal.count));
+                dictionary.Add(LocalizationUtils.GetPluralized("CollectSnail", "Match3", fieldData.snailGoal.count), new KeyValuePair<int, int>(50, fieldData.snailGoal.count));
 
             if (fieldData.fruitsBasketGoal != null)
-                dictionary.Add(LocalizationUtils.GetPluralized("CollectBasket", "Match3", (int)fieldData.fruitsBasketGoal.count), new KeyValuePair<int, int>(53, (int)fieldData.fruitsBasketGoal.count));
+                dictionary.Add(LocalizationUtils.GetPluralized("CollectBasket", "Match3", fieldData.fruitsBasketGoal.count), new KeyValuePair<int, int>(53, fieldData.fruitsBasketGoal.count));
 
             if (fieldData.jam != null)
                 dictionary.Add(LocalizationUtils.GetPluralized("CollectJam", "Match3", fieldData.jam.total), new KeyValuePair<int, int>(8, fieldData.jam.total));

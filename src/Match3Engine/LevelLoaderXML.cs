@@ -42,7 +42,7 @@ namespace Match3Engine
 			{
 				using (XmlReader reader = XmlReader.Create(this._inputStream, readerSettings))
 				{
-					result = (T)((object)xmlSerializer.Deserialize(reader));
+					result = (T)xmlSerializer.Deserialize(reader);
 				}
 			}
 			finally
