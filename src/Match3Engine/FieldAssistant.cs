@@ -680,7 +680,7 @@ namespace Match3Engine
 
 						box = obj.GetComponent<Fruitbox>();
 						slot.SetBlock(box);
-						box.id = (int)Mathf.Max(0, cellData.fruit);
+						box.id = Mathf.Max(0, cellData.fruit);
 						box.slot = slot;
 						box.Initialize();
 					}

@@ -187,7 +187,7 @@ namespace Match3Engine
             // Part 5.1. ЦЕЛЬ #6: Собрать ингредиенты
             if (destSlots.Count < pointsCount && SessionAssistant.logic is CollectLevelLogic)
             {
-                var collecting = (SessionAssistant.logic as CollectLevelLogic).Collecting;
+                var collecting = SessionAssistant.logic.Collecting;
                 var collectChipSlots = new List<Slot>();
                 var lockedCollectChipSlots = new List<Slot>();
                 foreach (var c in collecting)

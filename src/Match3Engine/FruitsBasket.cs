@@ -80,7 +80,7 @@ namespace Match3Engine
                 _currentFruitsCount += solution.count;
 
                 var currentProgress = _fruitsPercent * _currentFruitsCount;
-                int currentSlotsFilled = (int)currentProgress / _slotPercent;
+                int currentSlotsFilled = currentProgress / _slotPercent;
 
                 colorFilled.material.SetFloat("_Filled", currentProgress / 100.0f);
 

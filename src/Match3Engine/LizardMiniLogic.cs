@@ -356,7 +356,7 @@ namespace Match3Engine
 
 			for (int i = 0; i < resultHoles.Count; i++)
 			{
-				int color = ((int)resultHoles[i].color != -1) ? (int)resultHoles[i].color : ChipSet.GetRandomBerryId();
+				int color = (resultHoles[i].color != -1) ? resultHoles[i].color : ChipSet.GetRandomBerryId();
 				Slot ss = resultHoles[i].slot;
 
 				if (resultHoles[i].firstColor >= 0)
