@@ -46,7 +46,7 @@ public class InitialBundlesLoader
             return 1;
         }
 
-        return progress / (float)bundleNum;
+        return progress / bundleNum;
     }
 
     private void CreateTasks()

@@ -14,7 +14,7 @@ public class LocationAsset : BaseLocationAsset
 
 	public void InstantiateObj()
 	{
-		if (!this._haveWorkerInstance && this._obj != (UnityEngine.Object)null)
+		if (!this._haveWorkerInstance && this._obj != null)
 		{
 			UnityEngine.Object.Instantiate(this._obj, base.transform, false);
 			this._haveWorkerInstance = true;
@@ -43,7 +43,7 @@ public class LocationAsset : BaseLocationAsset
 
 	public override void PutObject(UnityEngine.Object obj)
 	{
-		if (obj == (UnityEngine.Object)null)
+		if (obj == null)
 		{
 			Debug.LogError("Asset not found " + this.assetName, base.gameObject);
 			return;

@@ -85,7 +85,7 @@ public class LocationBundlesController
 				num2 += MonoSingleton<AssetBundlesLoader>.Instance.GeBundleLoadingProgress(baseBundleAssetTask.BundleName);
 			}
 		}
-		return (num <= 0) ? 1f : (num2 / (float)num);
+		return (num <= 0) ? 1f : (num2 / num);
 	}
 
 	public IEnumerable<string> GetLoadedBundlesByLocationIndex()

@@ -70,7 +70,7 @@ public class LocationSpriteAsset : BaseLocationAsset
 		SpriteRenderer component = base.gameObject.GetComponent<SpriteRenderer>();
 		if (component != null)
 		{
-			component.sprite = (Sprite)null;
+			component.sprite = null;
 		}
 	}
 }
