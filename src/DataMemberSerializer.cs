@@ -42,7 +42,7 @@ public class BoolExtDataMemberSerializer<T> : DataMemberSerializer<T>
 
     public override bool IgnoreSerialization(T obj)
     {
-        return !(bool)_boolGetter(obj);
+        return !_boolGetter(obj);
     }
 
     protected override void WriteValue(T obj, IJsonWriter writer)

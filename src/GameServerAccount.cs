@@ -92,7 +92,7 @@ public class GameServerAccount : IGameServerCredentials
       case GameServerAuthType.Session:
         return "Session " + this.Session;
     }
-    return (string) null;
+    return null;
   }
 
   public void UpdateSessionId(string newSessionId)
