@@ -97,7 +97,7 @@ public class ConditionBuildingCompliteAction : ScConditionBase {
 		public string BuildingName;
 		
 		public override void Update(){
-			Building building = (Building)MonoSingleton<GameController>.Instance.Locations.GetBuildingByName (BuildingName);
+			Building building = MonoSingleton<GameController>.Instance.Locations.GetBuildingByName (BuildingName);
 			if(building!=null){
 
 				if(building.IsCustomizable())
@@ -169,7 +169,7 @@ public class ConditionBuildingCompliteAction : ScConditionBase {
 
 		public override void Update()
 		{
-			Building building = (Building)MonoSingleton<GameController>.Instance.Locations.GetBuildingByName (BuildingName);
+			Building building = MonoSingleton<GameController>.Instance.Locations.GetBuildingByName (BuildingName);
 			if(building==null)
 			{
 				_state = false;
@@ -235,7 +235,7 @@ public class ConditionBuildingCompliteAction : ScConditionBase {
 
         public override void Update()
         {
-            Quest quest = (Quest)MonoSingleton<QuestSystem>.Instance.GetQuestByName(QuestName);
+            Quest quest = MonoSingleton<QuestSystem>.Instance.GetQuestByName(QuestName);
 
             // A missing quest makes the condition false whatever isComplete says.
             if (quest == null)
