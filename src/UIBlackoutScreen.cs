@@ -25,7 +25,7 @@ public class UIBlackoutScreen : MonoBehaviour
         textElement.text = Language.Get(textKey, "Dialogues");
         if (_topTweener != null && _topTweener.IsActive())
             _topTweener.Kill();
-        _gradientComponent.bottomColor.a = (byte)0;
+        _gradientComponent.bottomColor.a = 0;
         _topTweener = DOTween.To(GetAlpha, UpdateAlpha, 1, animDuration)
             .OnComplete(ShowTextElement);
         PlayTweeners("open");

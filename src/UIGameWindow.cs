@@ -174,7 +174,7 @@ public class UIGameWindow : UIBaseWindow, ILocalize
             do
             {
                 progressAnimationsCallBack = a;
-                a = System.Threading.Interlocked.CompareExchange<UIGameWindow.ProgressAnimationsCallBack>(ref UIGameWindow.animationsCompletedCallback, (ProgressAnimationsCallBack)Delegate.Combine(progressAnimationsCallBack, (ProgressAnimationsCallBack)value), a);
+                a = System.Threading.Interlocked.CompareExchange<UIGameWindow.ProgressAnimationsCallBack>(ref UIGameWindow.animationsCompletedCallback, (ProgressAnimationsCallBack)Delegate.Combine(progressAnimationsCallBack, value), a);
             }
             while ((object)a != (object)progressAnimationsCallBack);
         }
@@ -185,7 +185,7 @@ public class UIGameWindow : UIBaseWindow, ILocalize
             do
             {
                 progressAnimationsCallBack = a;
-                a = System.Threading.Interlocked.CompareExchange<UIGameWindow.ProgressAnimationsCallBack>(ref UIGameWindow.animationsCompletedCallback, (ProgressAnimationsCallBack)Delegate.Remove(progressAnimationsCallBack, (ProgressAnimationsCallBack)value), a);
+                a = System.Threading.Interlocked.CompareExchange<UIGameWindow.ProgressAnimationsCallBack>(ref UIGameWindow.animationsCompletedCallback, (ProgressAnimationsCallBack)Delegate.Remove(progressAnimationsCallBack, value), a);
             }
             while ((object)a != (object)progressAnimationsCallBack);
         }

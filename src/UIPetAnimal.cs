@@ -195,7 +195,7 @@ public class UIPetAnimal : UILockedObject, IInformative
     {
         // The sprite is loaded by name from the "commonresources" asset bundle.
         PhotoImage.sprite =
-            (Sprite) MonoSingleton<AssetBundlesLoader>.Instance.GetBundleAssetByName<Sprite>("commonresources",
+            MonoSingleton<AssetBundlesLoader>.Instance.GetBundleAssetByName<Sprite>("commonresources",
                 spriteName, true);
     }
     
