@@ -153,7 +153,7 @@ public class MyShopController : IGameUnit
         int.TryParse(shopElement.Id[shopElement.Id.Length - 1].ToString(), out result);
         return plantElementByName.Unlocked && result == plantElementByName.CurrentSeedCount;
       }
-      Debug.LogError((object) ("Can't find plant: shopElementName - " + shopElement.ElementName));
+      Debug.LogError("Can't find plant: shopElementName - " + shopElement.ElementName);
       return false;
     }
     return false;
@@ -207,7 +207,7 @@ public class MyShopController : IGameUnit
   private void ShowBankOffersPopUp()
   {
     UIBankPopup window = UIMainController.Instance.GetWindow<UIBankPopup>("BankPopup");
-    window.OpenPopup((Action<PopupCallbackParameters>) (x => {}));
+    window.OpenPopup(x => {});
     window.OnOffersTabClick();
     window.SetSource("Default", "Shop");
   }
@@ -216,7 +216,7 @@ public class MyShopController : IGameUnit
   {
     UIMainController.Instance.GetWindow<UIQuestJournalWindow>("Journal").CloseWindow();
     UIGameWindow window = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI");
-    if ((UnityEngine.Object) window == (UnityEngine.Object) null)
+    if (window == null)
       return;
     window.OnStartMatch3ButtonClick();
   }

@@ -20,8 +20,8 @@ public class UIShopContainer : UIContainerWithPool<UILockedObject, BaseLockedObj
     bool flag = true;
     foreach (KeyValuePair<string, ShopElement> keyValuePair in allShopElementsDict)
     {
-      if (!this.Contains((BaseLockedObject) keyValuePair.Value) && keyValuePair.Value.AvailableInMyShop)
-        this.Add((BaseLockedObject) keyValuePair.Value, false);
+      if (!this.Contains(keyValuePair.Value) && keyValuePair.Value.AvailableInMyShop)
+        this.Add(keyValuePair.Value, false);
     }
     Dictionary<string, UILockedObject> items = this.GetAllItems();
     foreach (UILockedObject uiLockedObject1 in items.Values)
@@ -38,7 +38,7 @@ public class UIShopContainer : UIContainerWithPool<UILockedObject, BaseLockedObj
         flag = false;
       }
     }
-    foreach (UILockedObject uiLockedObject2 in items.OrderBy<KeyValuePair<string, UILockedObject>, bool>((Func<KeyValuePair<string, UILockedObject>, bool>) (x => ((ShopElement) x.Value.Origin).Unlocked)).ThenBy<KeyValuePair<string, UILockedObject>, bool>((Func<KeyValuePair<string, UILockedObject>, bool>) (x => ((ShopElement) x.Value.Origin).visibleInMyShop)).ThenBy<KeyValuePair<string, UILockedObject>, bool>((Func<KeyValuePair<string, UILockedObject>, bool>) (x => !((ShopElement) x.Value.Origin).canBuy)).ToDictionary<KeyValuePair<string, UILockedObject>, string, UILockedObject>((Func<KeyValuePair<string, UILockedObject>, string>) (x => x.Key), (Func<KeyValuePair<string, UILockedObject>, UILockedObject>) (x => x.Value)).Values)
+    foreach (UILockedObject uiLockedObject2 in items.OrderBy<KeyValuePair<string, UILockedObject>, bool>(x => ((ShopElement) x.Value.Origin).Unlocked).ThenBy<KeyValuePair<string, UILockedObject>, bool>(x => ((ShopElement) x.Value.Origin).visibleInMyShop).ThenBy<KeyValuePair<string, UILockedObject>, bool>(x => !((ShopElement) x.Value.Origin).canBuy).ToDictionary<KeyValuePair<string, UILockedObject>, string, UILockedObject>(x => x.Key, x => x.Value).Values)
       uiLockedObject2.transform.SetAsLastSibling();
     this.ShowNoItemsText((int) MonoSingleton<GameController>.Instance.MyShop.GetShowedItemsCount == 0);
   }
@@ -50,6 +50,6 @@ public class UIShopContainer : UIContainerWithPool<UILockedObject, BaseLockedObj
 
   public UIShopElement GetUIElementByOrigin(ShopElement shopElement)
   {
-    return (UIShopElement) this.GetByOrigin((BaseLockedObject) shopElement);
+    return (UIShopElement) this.GetByOrigin(shopElement);
   }
 }

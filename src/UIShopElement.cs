@@ -59,7 +59,7 @@ public class UIShopElement : UILockedObject
   {
     if (this.ParentContainer is UIShopContainer parentContainer)
     {
-      if ((Object) parentContainer.selectedShopElement != (Object) null)
+      if (parentContainer.selectedShopElement != null)
         parentContainer.selectedShopElement.SetState(false);
       parentContainer.selectedShopElement = this;
     }
@@ -69,7 +69,7 @@ public class UIShopElement : UILockedObject
   private void ShowLockedText(bool status)
   {
     if (status)
-      this.textElementWhenLocked.text = string.Format(Language.Get("MyShop.AvailableFrom", "Journal"), (object) ((ShopElement) this.Origin).match3Condition.conditionValue);
+      this.textElementWhenLocked.text = string.Format(Language.Get("MyShop.AvailableFrom", "Journal"), ((ShopElement) this.Origin).match3Condition.conditionValue);
     this.textElementWhenLocked.gameObject.SetActive(status);
   }
 
