@@ -20,14 +20,13 @@ public class FUEConditionsLoader
 	/// </summary>
 	public IEnumerable<FUEConditions> LoadFUEConditions()
 	{
-		string text = "dc_plant";
 		// The parameters carry the plant name for the hint window. The condition below looks up
 		// the same literal, so the two must change together.
 		DCFUEParams fueParams = new DCFUEParams
 		{
 			PlantationName = "Watermelon"
 		};
-		yield return new FUEConditions(text, fueParams, delegate(SavesData x)
+		yield return new FUEConditions("dc_plant", fueParams, delegate(SavesData x)
 		{
 			// The flag check comes first, so the lookups into live game objects run only while the
 			// flag test passes.
@@ -123,14 +122,13 @@ public class FUEConditionsLoader
 		{
 			x.Progress.AddFUEFlags(ProgressData.FUEFlags.FrendiesPart2);
 		}, FUELocations.None);
-		string text2 = "roulette_spin";
 		RouletteFUEParams fueParams2 = new RouletteFUEParams
 		{
 			RouletteId = "r1"
 		};
 		// The post action saves nothing. The condition itself stops the hint once SpinsUsed for r1
 		// is above zero.
-		yield return new FUEConditions(text2, fueParams2, delegate(SavesData x)
+		yield return new FUEConditions("roulette_spin", fueParams2, delegate(SavesData x)
 		{
 			// Returns false at the first unmet check, in this order: roulette enabled, r1 found,
 			// its gift available, no spins used, then the purchase controller present and

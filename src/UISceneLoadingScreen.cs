@@ -119,8 +119,7 @@ public class UISceneLoadingScreen : UIBaseWindow
     {
         hintTextBackImage.SetActive(true);
         string key = hintTextKeys[Random.Range(0, hintTextKeys.Length)];
-        string text = Language.Get(key, "Predefined");
-        hintTextElement.text = text;
+        hintTextElement.text = Language.Get(key, "Predefined");
     }
 
     public void HideRandomHintText()

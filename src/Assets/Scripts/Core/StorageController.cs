@@ -485,8 +485,7 @@ namespace Assets.Scripts.Core
 
 		private string GetBundlesFileName()
 		{
-			string str = string.Format(BUNDLES_FILENAME, ResourceManager.GetGeneralSettings().MajorBundleVersionInt);
-			return str;
+			return string.Format(BUNDLES_FILENAME, ResourceManager.GetGeneralSettings().MajorBundleVersionInt);
 		}
 
 		private int GetFullBundleVersion(int version)
