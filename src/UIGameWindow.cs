@@ -228,8 +228,8 @@ public class UIGameWindow : UIBaseWindow, ILocalize
                 break;
             case UIEventType.MessagesCounterUpdated:
                 {
-                    UIEventsMessagesArgs uIEventsMessagesArgs = args as UIEventsMessagesArgs;
-                    this.notificationsPanel.UpdateHeartsNotifications(uIEventsMessagesArgs.count);
+                    UIEventsMessagesArgs messagesArgs = args as UIEventsMessagesArgs;
+                    this.notificationsPanel.UpdateHeartsNotifications(messagesArgs.count);
                     break;
                 }
             case UIEventType.GameEventStarted:
@@ -618,8 +618,8 @@ public class UIGameWindow : UIBaseWindow, ILocalize
     /// </summary>
     private void UpdateTournamentState()
     {
-        bool flag = MonoSingleton<GameController>.Instance.IsUserReadyForTournaments() && MonoSingleton<GameController>.Instance.M3Tournaments != null;
-        this._tournamentB.SetActive(flag);
+        bool showTournament = MonoSingleton<GameController>.Instance.IsUserReadyForTournaments() && MonoSingleton<GameController>.Instance.M3Tournaments != null;
+        this._tournamentB.SetActive(showTournament);
     }
 
     /// <summary>
@@ -648,33 +648,33 @@ public class UIGameWindow : UIBaseWindow, ILocalize
 
     /// <summary>
     /// Picks the tournament with the smallest EndTournamentTime among Day, Week and Month, skipping
-    /// nulls; num equal to 0 means no candidate yet. Because the comparison is &gt;=, a tie goes to
+    /// nulls; earliestEndTime equal to 0 means no candidate yet. Because the comparison is &gt;=, a tie goes to
     /// the later entry: if Day ends at 5000 and Week and Month both end at 3000, Month is returned.
     /// Callers must make sure M3Tournaments is non-null first.
     /// </summary>
     private M3Tournament GetFirstEndingTournament()
     {
-        int num = 0;
+        int earliestEndTime = 0;
         M3Tournament result = null;
-        M3Tournament[] array = new M3Tournament[]
+        M3Tournament[] tournaments = new M3Tournament[]
         {
             MonoSingleton<GameController>.Instance.M3Tournaments.GetTournamentByType(M3Tournaments.M3TournamentType.Day),
             MonoSingleton<GameController>.Instance.M3Tournaments.GetTournamentByType(M3Tournaments.M3TournamentType.Week),
             MonoSingleton<GameController>.Instance.M3Tournaments.GetTournamentByType(M3Tournaments.M3TournamentType.Month)
         };
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < tournaments.Length; i++)
         {
-            M3Tournament tr = array[i];
+            M3Tournament tr = tournaments[i];
             if (tr != null)
             {
-                if (num == 0)
+                if (earliestEndTime == 0)
                 {
-                    num = tr.EndTournamentTime;
+                    earliestEndTime = tr.EndTournamentTime;
                     result = tr;
                 }
-                else if (num >= tr.EndTournamentTime)
+                else if (earliestEndTime >= tr.EndTournamentTime)
                 {
-                    num = tr.EndTournamentTime;
+                    earliestEndTime = tr.EndTournamentTime;
                     result = tr;
                 }
             }
@@ -739,9 +739,9 @@ public class UIGameWindow : UIBaseWindow, ILocalize
     /// </summary>
     private void UpdateTournamentTimer(TextMeshProUGUI timerT, int endTournamentTime)
     {
-        int num = endTournamentTime - GameServer.Instance.GetServerTime().value;
-        timerT.text = TextUtils.SecondsToText(num);
-        if (num < 1)
+        int secondsLeft = endTournamentTime - GameServer.Instance.GetServerTime().value;
+        timerT.text = TextUtils.SecondsToText(secondsLeft);
+        if (secondsLeft < 1)
         {
             this._tournamentTimer.StopUpdater();
             this._tournamentSpecial.SetActive(false);
@@ -817,8 +817,8 @@ public class UIGameWindow : UIBaseWindow, ILocalize
         {
             return;
         }
-        bool flag = instance.CanSubstractHeart();
-        if (flag)
+        bool canSubtractHeart = instance.CanSubstractHeart();
+        if (canSubtractHeart)
         {
                 heartsCountTextElement.text = instance.GetHearts().ToString();
             if (!instance.IsHeartsLimitReached())
@@ -844,8 +844,8 @@ public class UIGameWindow : UIBaseWindow, ILocalize
                 this.heartsTimerTextElement.text = this.GetTimeLeftNotLoseHeartsString();
             });
         }
-        this._heartPlusImg.SetActive(flag);
-        this._timerImg.SetActive(!flag);
+        this._heartPlusImg.SetActive(canSubtractHeart);
+        this._timerImg.SetActive(!canSubtractHeart);
     }
 
     private void UpdateUINotifications()
@@ -990,10 +990,10 @@ public class UIGameWindow : UIBaseWindow, ILocalize
         {
             return;
         }
-        bool flag = MonoSingleton<GameController>.Instance.FUE.ShouldShowNeedKeysFUE();
-        bool flag2 = IsAnyChildWindowOpened();
-        this._fueMatch3Button.SetActive(flag && !flag2);
-        this._fueJournalButton.SetActive(!flag && !flag2 && MonoSingleton<GameController>.Instance.FUE.ShouldShowCompleteQuestFUE());
+        bool needKeysFUE = MonoSingleton<GameController>.Instance.FUE.ShouldShowNeedKeysFUE();
+        bool childWindowOpened = IsAnyChildWindowOpened();
+        this._fueMatch3Button.SetActive(needKeysFUE && !childWindowOpened);
+        this._fueJournalButton.SetActive(!needKeysFUE && !childWindowOpened && MonoSingleton<GameController>.Instance.FUE.ShouldShowCompleteQuestFUE());
     }
 
     private void HideFUETutorialArrows()
