@@ -44,19 +44,19 @@ public static class SavesResolver
             }
             else
             {
-                int num = response["Progress"]["Match3Level"].AsInt;
-                int num2 = localSaves["Progress"]["Match3Level"].AsInt;
-                int num3 = response["Progress"]["Coins"].AsInt;
-                int num4 = localSaves["Progress"]["Coins"].AsInt;
-                if (num == num2 && num3 == num4)
+                int serverLevel = response["Progress"]["Match3Level"].AsInt;
+                int localLevel = localSaves["Progress"]["Match3Level"].AsInt;
+                int serverCoins = response["Progress"]["Coins"].AsInt;
+                int localCoins = localSaves["Progress"]["Coins"].AsInt;
+                if (serverLevel == localLevel && serverCoins == localCoins)
                 {
                     _userProgress = response;
                     readyAction();
                 }
                 else
                 {
-                    UISavesResolver uISavesResolver = CreateResolveWindow(num2, num4, num, num3);
-                    uISavesResolver.SelectCallBack = delegate(bool stayCurrentSaves)
+                    UISavesResolver window = CreateResolveWindow(localLevel, localCoins, serverLevel, serverCoins);
+                    window.SelectCallBack = delegate(bool stayCurrentSaves)
                     {
                         if (!stayCurrentSaves)
                         {
@@ -116,9 +116,9 @@ public static class SavesResolver
             }
             else
             {
-                int num = response["Progress"]["Match3Level"].AsInt;
-                int num2 = response["Progress"]["Coins"].AsInt;
-                if (num == actualLevel && num2 == actualCoins)
+                int serverLevel = response["Progress"]["Match3Level"].AsInt;
+                int serverCoins = response["Progress"]["Coins"].AsInt;
+                if (serverLevel == actualLevel && serverCoins == actualCoins)
                 {
                     if (readyAction != null)
                     {
@@ -127,8 +127,8 @@ public static class SavesResolver
                 }
                 else
                 {
-                    UISavesResolver uISavesResolver = CreateResolveWindow(actualLevel, actualCoins, num, num2);
-                    uISavesResolver.SelectCallBack = delegate(bool stayCurrentSaves)
+                    UISavesResolver window = CreateResolveWindow(actualLevel, actualCoins, serverLevel, serverCoins);
+                    window.SelectCallBack = delegate(bool stayCurrentSaves)
                     {
                         if (!stayCurrentSaves)
                         {
