@@ -57,35 +57,35 @@ public class LocationBundlesController
 
 	public string GetProgressString()
 	{
-		int num = 0;
-		int num2 = 0;
+		int total = 0;
+		int completed = 0;
 		foreach (BaseBundleAssetTask baseBundleAssetTask in this._tasksDict.Values)
 		{
 			if (baseBundleAssetTask is LoadLocationAssetsTask)
 			{
-				num++;
+				total++;
 				if (baseBundleAssetTask.IsCompleted)
 				{
-					num2++;
+					completed++;
 				}
 			}
 		}
-		return string.Format("{0}/{1}", num2, num);
+		return string.Format("{0}/{1}", completed, total);
 	}
 
 	public float GetProgressValue()
 	{
-		int num = 0;
-		float num2 = 0f;
+		int count = 0;
+		float progressSum = 0f;
 		foreach (BaseBundleAssetTask baseBundleAssetTask in this._tasksDict.Values)
 		{
 			if (baseBundleAssetTask is LoadLocationAssetsTask)
 			{
-				num++;
-				num2 += MonoSingleton<AssetBundlesLoader>.Instance.GeBundleLoadingProgress(baseBundleAssetTask.BundleName);
+				count++;
+				progressSum += MonoSingleton<AssetBundlesLoader>.Instance.GeBundleLoadingProgress(baseBundleAssetTask.BundleName);
 			}
 		}
-		return (num <= 0) ? 1f : (num2 / num);
+		return (count <= 0) ? 1f : (progressSum / count);
 	}
 
 	public IEnumerable<string> GetLoadedBundlesByLocationIndex()
@@ -132,24 +132,24 @@ public class LocationBundlesController
 
 	private void AddLocationAssetToTask(BaseLocationAsset locationAsset)
 	{
-		string text = locationAsset.bundleName;
-		text = MonoSingleton<AssetBundlesLoader>.Instance.AppendVariantName(text);
-		if (!this._tasksDict.ContainsKey(text))
+		string bundleName = locationAsset.bundleName;
+		bundleName = MonoSingleton<AssetBundlesLoader>.Instance.AppendVariantName(bundleName);
+		if (!this._tasksDict.ContainsKey(bundleName))
 		{
-			this._tasksDict.Add(text, this.CreateTask(text));
+			this._tasksDict.Add(bundleName, this.CreateTask(bundleName));
 		}
-		this._tasksDict[text].AddLocationAsset(locationAsset);
+		this._tasksDict[bundleName].AddLocationAsset(locationAsset);
 	}
 
 	private void AddLocationPartToTask(LocationAssetsHolder.LocationPart part)
 	{
-		string text = part.bundleName;
-		text = MonoSingleton<AssetBundlesLoader>.Instance.AppendVariantName(text);
-		if (!this._tasksDict.ContainsKey(text))
+		string bundleName = part.bundleName;
+		bundleName = MonoSingleton<AssetBundlesLoader>.Instance.AppendVariantName(bundleName);
+		if (!this._tasksDict.ContainsKey(bundleName))
 		{
-			this._tasksDict.Add(text, this.CreateTask(text));
+			this._tasksDict.Add(bundleName, this.CreateTask(bundleName));
 		}
-		this._tasksDict[text].SetLocationPart(part);
+		this._tasksDict[bundleName].SetLocationPart(part);
 	}
 
 	private void DoTasks()
@@ -219,8 +219,8 @@ public class LocationBundlesController
 		Match match = LocationBundlesController._locBundleDefault.Match(bundleName);
 		if (match.Success)
 		{
-			int num = int.Parse(match.Groups[1].Value);
-			if (num < this.GetCurrentLocationIndex())
+			int locationIndex = int.Parse(match.Groups[1].Value);
+			if (locationIndex < this.GetCurrentLocationIndex())
 			{
 				return new UnloadLocationAssetTask(bundleName);
 			}
@@ -228,12 +228,12 @@ public class LocationBundlesController
 		Match match2 = LocationBundlesController._locBundleRepaired.Match(bundleName);
 		if (match2.Success)
 		{
-			int num2 = int.Parse(match2.Groups[1].Value);
-			if (num2 > this.GetCurrentLocationIndex() + 1)
+			int repairedLocationIndex = int.Parse(match2.Groups[1].Value);
+			if (repairedLocationIndex > this.GetCurrentLocationIndex() + 1)
 			{
 				return new UnloadLocationAssetTask(bundleName);
 			}
-			if (num2 == this.GetCurrentLocationIndex() + 1)
+			if (repairedLocationIndex == this.GetCurrentLocationIndex() + 1)
 			{
 				return new PreloadLocationAssetTask(bundleName);
 			}
