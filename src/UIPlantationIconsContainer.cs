@@ -33,19 +33,19 @@ public class UIPlantationIconsContainer : MonoBehaviour
 		string id = plantation.id;
 		if (_icons.ContainsKey(id))
 		{
-			UIPlantationIconBase uIPlantationIconBase = _icons[id];
-			if (pourStatus != uIPlantationIconBase.GetIconType())
+			UIPlantationIconBase oldIcon = _icons[id];
+			if (pourStatus != oldIcon.GetIconType())
 			{
-				UIPlantationIconBase uIPlantationIconBase2 = CreatePlantationIcon(pourStatus);
-				uIPlantationIconBase2.AttachToBuilding(plantation);
-				_icons[id] = uIPlantationIconBase2;
-				DestroyPlantationIcon(uIPlantationIconBase);
+				UIPlantationIconBase newIcon = CreatePlantationIcon(pourStatus);
+				newIcon.AttachToBuilding(plantation);
+				_icons[id] = newIcon;
+				DestroyPlantationIcon(oldIcon);
 			}
 			return;
 		}
-		UIPlantationIconBase uIPlantationIconBase3 = CreatePlantationIcon(pourStatus);
-		uIPlantationIconBase3.AttachToBuilding(plantation);
-		_icons.Add(id, uIPlantationIconBase3);
+		UIPlantationIconBase icon = CreatePlantationIcon(pourStatus);
+		icon.AttachToBuilding(plantation);
+		_icons.Add(id, icon);
 	}
 
 	public void RemovePlantationIcon(Plantation plantation)
@@ -53,9 +53,9 @@ public class UIPlantationIconsContainer : MonoBehaviour
 		string id = plantation.id;
 		if (_icons.ContainsKey(id))
 		{
-			UIPlantationIconBase uIPlantationIconBase = _icons[id];
+			UIPlantationIconBase icon = _icons[id];
 			_icons.Remove(id);
-			DestroyPlantationIcon(uIPlantationIconBase);
+			DestroyPlantationIcon(icon);
 		}
 	}
 
