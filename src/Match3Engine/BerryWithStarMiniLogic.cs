@@ -102,7 +102,7 @@ namespace Match3Engine
 				Debug.Log($"[BerryWSLogic.ChipGenerationHandler] _berries.Count:{_berries.Count} _berriesCount:{_berriesCount}");
 			}
 			_berriesCount = _berries.Count;
-			bool flag = false;
+			bool needGeneration = false;
 			foreach (TaskData task in tasks)
 			{
 				if (task.bornChance == 0)
@@ -136,12 +136,12 @@ namespace Match3Engine
 					}
 					else
 					{
-						flag = true;
+						needGeneration = true;
 					}
 					break;
 				}
 			}
-			if (!flag)
+			if (!needGeneration)
 			{
 				if (ResourceManager.GetGeneralSettings().DebugMode)
 				{
@@ -230,16 +230,16 @@ namespace Match3Engine
 
 		private int GetBerriesCount(int id)
 		{
-			int num = 0;
+			int count = 0;
 			for (int i = 0; i < _berries.Count; i++)
 			{
 				Chip chip = (_berries[i] as BerryWithStar).GetChip();
 				if (chip.id == id && !chip.destroing && !chip.collapseToPowerup)
 				{
-					num++;
+					count++;
 				}
 			}
-			return num;
+			return count;
 		}
 
 		private void OnDestroy()

@@ -58,18 +58,18 @@ namespace Match3Engine
         IEnumerator JellyCrush()
         {
 
-            var num = 0;
+            var poolIndex = 0;
 
             // Effect pool 0 is used for the last layer and pool 1 for the layers before it.
             if (level == 1)
             {
-                num = 0;
+                poolIndex = 0;
             }
             else
             {
-                num = 1;
+                poolIndex = 1;
             }
-            MonoSingleton<PoolManager>.Instance.GrassCrushEffect_Pools[num].GetObject().Spawn(null, transform.position);
+            MonoSingleton<PoolManager>.Instance.GrassCrushEffect_Pools[poolIndex].GetObject().Spawn(null, transform.position);
             AudioAssistant.Shot("GrassCrush");
 
             if (level == 1)

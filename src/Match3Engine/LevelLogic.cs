@@ -572,12 +572,12 @@ namespace Match3Engine
             }
             if (this.IsComplete)
             {
-                int num = 1;
-                if (!Constants.CoinsForBomb.TryGetValue(chipBeh.GetChip().id, out num))
+                int coins = 1;
+                if (!Constants.CoinsForBomb.TryGetValue(chipBeh.GetChip().id, out coins))
                 {
-                    num = ((!(chipBeh is Rainbow)) ? ((chipBeh as Bomb).Radius + 1) : 4);
+                    coins = ((!(chipBeh is Rainbow)) ? ((chipBeh as Bomb).Radius + 1) : 4);
                 }
-                this.CollectCoinsFromBombs(chipBeh.transform, num);
+                this.CollectCoinsFromBombs(chipBeh.transform, coins);
             }
             else if (!(chipBeh is Rainbow))
             {
