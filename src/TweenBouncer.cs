@@ -56,9 +56,9 @@ public class TweenBouncer : MonoBehaviour
 
 	private float GetRandomDuration(Vector2 v2)
 	{
-		float num = Vector2.Distance(v2, _target.localPosition);
-		float num2 = Random.Range(_minSpeed, _maxSpeed);
-		return num / num2;
+		float distance = Vector2.Distance(v2, _target.localPosition);
+		float speed = Random.Range(_minSpeed, _maxSpeed);
+		return distance / speed;
 	}
 
 	private float GetRandomDuration()

@@ -24,8 +24,8 @@ namespace XMLScriptableObjectTools
 
             if (Animations.Count > 0)
             {
-                int num = UnityEngine.Random.Range(0, Animations.Count);
-                string animationName = Animations[num];
+                int index = UnityEngine.Random.Range(0, Animations.Count);
+                string animationName = Animations[index];
                 if (!string.IsNullOrEmpty(animationName))
                 {
                     anim.Animation = animationName;

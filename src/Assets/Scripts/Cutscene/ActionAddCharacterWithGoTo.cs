@@ -37,9 +37,9 @@ namespace Assets.Scripts.Cutscene
             BaseCharacter characterByName = GameController.Instance.Characters.GetCharacterByName(characterName);
             if (characterByName != null)
             {
-                float num = Vector3.Distance(characterByName.GetPosition(), gotoPosition);
+                float distance = Vector3.Distance(characterByName.GetPosition(), gotoPosition);
 
-                if (num >= 0f && num < _distForSpam)
+                if (distance >= 0f && distance < _distForSpam)
                 {
                     return;
                 }
