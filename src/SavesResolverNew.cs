@@ -153,20 +153,20 @@ public class SavesResolverNew
         SavesResolverNew.AutoMergeBehaviour autoMergeBehaviour, Action<SavesResolverNew.ResolveResult> callback)
     {
         SavesData localSavesData = GlobalStorageController.Instance.LocalStorage.GetLocalSaves();
-        JSONClass jSONClass = localSavesData != null ? JSONNode.Parse(SerializationUtils.Serialize(localSavesData)).AsObject : null;
+        JSONClass localSaves = localSavesData != null ? JSONNode.Parse(SerializationUtils.Serialize(localSavesData)).AsObject : null;
         if (resp == null)
         {
             CurrentResolveStatus = SavesResolverNew.ResolveStatus.Resolved;
-            if (!this.IsMismatchResolveType(type) && jSONClass != null)
+            if (!this.IsMismatchResolveType(type) && localSaves != null)
             {
-                GlobalStorageController.Instance.ServerStorage.PostSave(jSONClass);
+                GlobalStorageController.Instance.ServerStorage.PostSave(localSaves);
             }
 
             callback(SavesResolverNew.ResolveResult.KeepLocalSaves);
             return;
         }
 
-        if (jSONClass == null)
+        if (localSaves == null)
         {
             CurrentResolveStatus = SavesResolverNew.ResolveStatus.Resolved;
             GlobalStorageController.Instance.LocalStorage.SaveUserProgress(SerializationUtils.Deserialize<SavesData>(resp.ToString()));
@@ -175,15 +175,15 @@ public class SavesResolverNew
         }
 
         if (autoMergeBehaviour == SavesResolverNew.AutoMergeBehaviour.KeepLocalSaves &&
-            (IsAutoMergeRequired(type) || IsSavesMainDataMatch(jSONClass, resp)))
+            (IsAutoMergeRequired(type) || IsSavesMainDataMatch(localSaves, resp)))
         {
             CurrentResolveStatus = SavesResolverNew.ResolveStatus.Resolved;
-            GlobalStorageController.Instance.ServerStorage.PostSave(jSONClass);
+            GlobalStorageController.Instance.ServerStorage.PostSave(localSaves);
             callback(SavesResolverNew.ResolveResult.KeepLocalSaves);
         }
         else
         {
-            ShowResolvePopup(jSONClass, resp, type, callback);
+            ShowResolvePopup(localSaves, resp, type, callback);
         }
     }
 
