@@ -120,10 +120,10 @@ public class MailSystem {
 			Debug.Log("Problem loading XML");
 			return false;
 		}
-		var str = new System.IO.MemoryStream(textAsset.bytes);
+		var stream = new System.IO.MemoryStream(textAsset.bytes);
 		
 		
-		XmlReader reader = XmlReader.Create(str);
+		XmlReader reader = XmlReader.Create(stream);
 		reader.MoveToContent();
 
 		while (reader.ReadToFollowing("mail")) {
