@@ -14,7 +14,7 @@ public class UIImageWithAnchor : MonoBehaviour
         component.sprite = sprite;
         component.SetNativeSize();
         RectTransform rectTransform = base.transform as RectTransform;
-        float unitScale = 100f / sprite.pixelsPerUnit;
+        float unitScale = UIConstants.REFERENCE_PIXELS_PER_UNIT / sprite.pixelsPerUnit;
         float x = (ignoreX ? rectTransform.anchoredPosition.x : ((0f - Mathf.Sign(rectTransform.localScale.x)) * sprite.pivot.x * unitScale));
         float y = (ignoreY ? rectTransform.anchoredPosition.y : ((0f - Mathf.Sign(rectTransform.localScale.y)) * sprite.pivot.y * unitScale));
         rectTransform.anchoredPosition = new Vector2(x, y);
