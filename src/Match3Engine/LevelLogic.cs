@@ -590,7 +590,7 @@ namespace Match3Engine
                     this.CheckForExplosionChain(chipBeh as Bomb);
                     if (this._maxEnergyForRainbow > 0)
                     {
-                        base.StartCoroutine(this.CollectEnergyFromBombs(chipBeh.transform, (chipBeh as Bomb).Radius + 1, (!this._hasExplosionChain) ? energy : Mathf.RoundToInt((float)energy * 1.5f)));
+                        base.StartCoroutine(this.CollectEnergyFromBombs(chipBeh.transform, (chipBeh as Bomb).Radius + 1, (!this._hasExplosionChain) ? energy : Mathf.RoundToInt(energy * Constants.BOMBS_CHAIN_ENERGY_BOOST)));
                     }
                 }
             }
@@ -644,7 +644,7 @@ namespace Match3Engine
             {
                 this._hasExplosionChain = false;
             }
-            this.OnExplosionChainEnd(explosionPos / (float)chainPrevLength, Mathf.Clamp(chainPrevLength, 0, 5));
+            this.OnExplosionChainEnd(explosionPos / (float)chainPrevLength, Mathf.Clamp(chainPrevLength, 0, Constants.BOMBS_MAX_CHAIN));
             yield break;
         }
 
