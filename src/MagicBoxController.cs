@@ -234,7 +234,7 @@ public class MagicBoxController
 									// of 24 with an eatingcount of 4 gives 24 / 4 * 3600 = 21600,
 									// while 10 with 3 truncates to 3 * 3600 = 10800. Outside
 									// Production the spacing is the fixed value 20 instead.
-									animal.TimeBetweenEating = eatingTime / animal.EatingCount * 3600;
+									animal.TimeBetweenEating = eatingTime / animal.EatingCount * Constants.SEC_IN_HOUR;
 								}
 								else
 								{

@@ -213,7 +213,7 @@ public class ProgressData
 
     public bool IsRegistrationDayNow()
     {
-        return DateTimeUtils.GetCurrentTime() < CreateTime + 86400;
+        return DateTimeUtils.GetCurrentTime() < CreateTime + Constants.DAY_IN_SECONDS;
     }
 
     public void SetCompletedAchievementValue(SocialServices.AchievementIds id, bool value)

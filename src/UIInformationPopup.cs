@@ -57,7 +57,7 @@ public class UIInformationPopup : UIPopupWindow
                 if (plantElement != null)
                 {
                     textMesh.text = string.Format(Language.Get(textKey, "Journal"),
-                    plantElement.pourCount, plantElement.timeBetweenPour / 3600, plantElement.rewardCount);
+                    plantElement.pourCount, plantElement.timeBetweenPour / Constants.SEC_IN_HOUR, plantElement.rewardCount);
                 }
                 break;
 
