@@ -42,13 +42,21 @@ public class CraftBoosterLogic : MonoBehaviour
     public UICraftElement lightening;
 
     /// <summary>
-    /// Must run before the buttons are used, since it sets the counts and attaches the handlers. A
-    /// missing or locked watermelon element, a missing second plant, or an unhandled booster type
-    /// leaves the panel hidden.
+    /// Must run before the buttons are used, since it sets the counts and attaches the handlers,
+    /// in place of those that an earlier Init attached. A missing or locked watermelon element, a
+    /// missing second plant, or an unhandled booster type leaves the panel hidden.
     /// </summary>
     public void Init(BoosterType boosterType, Button addB, Button substractB)
     {
         tempCraftCount = 1;
+
+        craftB.onClick.RemoveAllListeners();
+        addB.onClick.RemoveListener(AddWatermelonCraft);
+        addB.onClick.RemoveListener(AddDynamiteAndLighteningCraft);
+        addB.onClick.RemoveListener(AddLighteningCraft);
+        substractB.onClick.RemoveListener(SubstractWatermelonCraft);
+        substractB.onClick.RemoveListener(SubstractDynamiteAndLighteningCraft);
+        substractB.onClick.RemoveListener(SubstractLighteningCraft);
 
         PlantElement plantElement = GameController.Instance.MagicBox.GetPlantElementByName(plantElementId: "Watermelon");
 
