@@ -88,10 +88,10 @@ public class UIFUERoulette : UIRichFUEObject
         _bankPopup = UIMainController.Instance.GetWindow<UIBankPopup>("BankPopup");
         UISecretChestTab _secretChestTab = _bankPopup.GetSecretChestTab();
         _chestElement = _secretChestTab.GetElementById(_chestId);
-        _chestElement.SetGiftMode();
 
         if (_chestElement != null)
         {
+            _chestElement.SetGiftMode();
             SetUpdateAction(() =>
             {
                 GetcurrentStage().circleMask.position = _chestElement.GetButton().transform.position;
