@@ -113,7 +113,7 @@ namespace Match3Engine
                         foreach (CollectLevelLogic.CollectingProgressData progressData in collectLogic.Collecting)
                         {
                             if (progressData.collected < progressData.need)
-                                CalcMovesPotencialForChipsCollect(moves, progressData.id, ChipCost);
+                                CalcMovesPotencialForChipsCollect(moves, progressData.id, progressData.need - progressData.collected, ChipCost);
                         }
 
                         if (FieldAssistant.main.HasCachedItems(typeof(Photo)))
@@ -257,16 +257,16 @@ namespace Match3Engine
             return best;
         }
 
-        private void CalcMovesPotencialForChipsCollect(List<SessionAssistant.Move> moves, int id, int cost = 2)
+        private void CalcMovesPotencialForChipsCollect(List<SessionAssistant.Move> moves, int id, int need, int cost = 2)
         {
             if (id < 0 || id == 8)
             {
                 return;
             }
             if (id == 6)
-                CalcMovesPotencialForNutCollect(moves,cost);
+                CalcMovesPotencialForNutCollect(moves, need, cost);
             else
-                CalcMovesPotencialForBerryCollect(moves, id, cost);
+                CalcMovesPotencialForBerryCollect(moves, id, need, cost);
         }
 
         private void CalcMovesPotencialForBerryCollect(List<SessionAssistant.Move> moves, int id, int need, int cost = 2)
