@@ -29,7 +29,7 @@ namespace XMLScriptableObjectTools
             }
 
             character.MovementController.SetDirection(DirectionToLook);
-            character.AnimController.PlayTriggerAnimation(Animation, false);
+            character.AnimController.PlayTriggerAnimation(Animation, PlayInReverse);
         }
 
         public override void Finish()
