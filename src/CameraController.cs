@@ -180,12 +180,12 @@ public class CameraController : MonoBehaviour {
                 bool isPointerFree = !CheckUIRaycast(Input.mousePosition);
                 if (inputController.ZoomOut) {
                     if (isPointerFree) {
-                        _targetOrthograpicSize -= zoomSpeed;
+                        _targetOrthograpicSize += zoomSpeed;
                     }
                 }
                 if (inputController.ZoomIn) {
                     if (isPointerFree) {
-                        _targetOrthograpicSize += zoomSpeed;
+                        _targetOrthograpicSize -= zoomSpeed;
                     }
                 }
             }

@@ -320,6 +320,23 @@ namespace Game.Tests
 			Assert.Equal(-4f, camera.position.x, 1);
 		}
 
+		// The mouse wheel turned back, as the player asks the garden's camera to zoom out.
+		private class WheelBack : BaseInputController
+		{
+			public override bool ZoomOut { get { return true; } }
+		}
+
+		[Fact]
+		public void TheZoomOutInputWidensTheGardensView()
+		{
+			Start();
+			CameraController camera = GameController.Instance.GetMainCamera();
+			float size = camera.MainCamera.orthographicSize;
+			camera.inputController = camera.gameObject.AddComponent<WheelBack>();
+			Play(30);
+			Assert.True(camera.MainCamera.orthographicSize > size);
+		}
+
 		[Fact]
 		public void TheCameraMovesToABuildingItIsSentTo()
 		{
