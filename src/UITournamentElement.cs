@@ -35,6 +35,7 @@ public class UITournamentElement : MonoBehaviour
         defBg.SetActive(!itemDTO.mine);
         mineBg.SetActive(itemDTO.mine);
         LoadPlayerIcon(itemDTO);
+        UpdateRewardSprite(itemDTO, MonoSingleton<GameController>.Instance.M3Tournaments.GetTournamentByType(type));
     }
 
     public void ClearUIItemData(

@@ -400,6 +400,13 @@ namespace Game.Tests
 			PlayUntil(() => GameController.Instance.M3Tournaments.GetTournamentByType(day)?.Score == 40);
 			Assert.Equal(1, GameController.Instance.M3Tournaments.GetTournamentByType(day).Position);
 			Assert.Equal(40, GameController.Instance.M3Tournaments.GetActualScoreByType(day));
+
+			// With its start windows seen, the rating shows the player's row, with its place's reward, while the board is too short.
+			Program.Run("tap TournamentStart1/Close");
+			Assets.Scripts.Core.StorageController.Instance.Progress.AddFUEFlags(ProgressData.FUEFlags.TournamentLevelCompleted | ProgressData.FUEFlags.TournamentStarted);
+			Program.Run("tap GameUI/HUD/TournamentButton");
+			PlayUntil(() => Visible("TournamentRating"));
+			PlayUntil(() => GameObject.Find("TournamentRating/Mine/Reward").GetComponent<UnityEngine.UI.Image>().sprite != null);
 		}
 
 		[Fact]
