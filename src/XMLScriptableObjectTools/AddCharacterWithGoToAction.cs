@@ -59,6 +59,9 @@ namespace XMLScriptableObjectTools
 
                 StorageController.Instance.AddCharactersInCache(scriptedCharacter);
             }
+
+            // At the go-to actions' default speed.
+            character.MovementController.MoveToTarget(gotoPosition, 2f);
         }
     }
 }

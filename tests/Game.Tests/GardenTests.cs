@@ -96,6 +96,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ACharacterAddedByACutsceneWalksToItsGoToPoint()
+		{
+			Start();
+			var nodes = PathfinderManager.Instance.waypointPathfinders[0].Map.Select(n => n.position).ToList();
+			Action<AddCharacterWithGoToAction>(a => { a.characterName = "Alice"; a.characterPosition = nodes.First(); a.gotoPosition = nodes.Last(); });
+			var alice = GameController.Instance.Characters.GetCharacterByName("Alice");
+			PlayUntil(() => Vector3.Distance(nodes.Last(), alice.transform.position) < 0.2f);
+		}
+
+		[Fact]
 		public void ADailyChallengeIsTakenProgressedAndCompletedWithItsReward()
 		{
 			StartPastTheFirstLevel();
